@@ -1,0 +1,9 @@
+/// <summary>
+/// Ignore defers the decision; Allow and Disallow decide it.
+/// </summary>
+public enum BuyableExtrasBuyResult
+{
+	Ignore,
+	Allow,
+	Disallow
+}

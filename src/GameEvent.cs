@@ -1,0 +1,9 @@
+/// <summary>
+/// A named event paired with its untyped arguments.
+/// </summary>
+public struct GameEvent
+{
+	public string eventName;
+
+	public object[] args;
+}

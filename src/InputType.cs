@@ -1,0 +1,10 @@
+/// <summary>
+/// The source an input binding reads from.
+/// </summary>
+public enum InputType
+{
+	None,
+	UnityKey,
+	UnityAxis,
+	CustomInput
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// The icon shown for an interaction prompt.
+/// </summary>
+public enum InteractionIconType
+{
+	Pickup,
+	Door,
+	Airdrop,
+	Chest
+}

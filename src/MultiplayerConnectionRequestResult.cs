@@ -1,0 +1,7 @@
+/// <summary>
+/// Only Success is defined at this point.
+/// </summary>
+public enum MultiplayerConnectionRequestResult
+{
+	Success
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Has the same three values as BuyableExtrasBuyResult.
+/// </summary>
+public enum PremiumAnimResult
+{
+	Ignore,
+	Allow,
+	Disallow
+}

@@ -1,0 +1,11 @@
+namespace ProceduralToolkit.Examples.UI
+{
+    /// <summary>
+    /// Outskirt styles around a maze.
+    /// </summary>
+    public enum MazeOutskirtType
+    {
+        None,
+        Simple
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Snaps either every point or just the centre point.
+/// </summary>
+public enum RoadSnapMode
+{
+	SnapAllPoints,
+	SnapCenterPoint
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The sleeve length used on a clothing model.
+/// </summary>
+public enum SleeveMode
+{
+	None,
+	Short,
+	Long
+}

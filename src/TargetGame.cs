@@ -1,0 +1,8 @@
+/// <summary>
+/// The game a build targets.
+/// </summary>
+public enum TargetGame
+{
+	SBR,
+	TABG
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Which side or sides of a trade are active.
+/// </summary>
+public enum TradeMode
+{
+	Both,
+	Left,
+	Right
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class VehicleBreakableJoint : MonoBehaviour
+{
+	private Transform originalParent;
+	private void Start()
+	{
+		// Allow the joint to break after a short delay
+		base.Invoke("EnableBreaking", 1f);
+		Collider component = base.GetComponent<Collider>();
+		component.enabled = false;
+	}
+	public void EnableBreaking()
+	{
+		HingeJoint component = base.GetComponent<HingeJoint>();
+		component.breakForce = 1500;
+	}
+	private void Update()
+	{
+	}
+	private void OnJointBreak(float breakForce)
+	{
+        Core.DebugLog("OnJointBreak: Force " + breakForce + " on obj " + base.gameObject.name + "!");
+        // Keeps the parent before detaching so the piece stays where it is in world space.
+        originalParent = base.transform.parent;
+        base.transform.SetParent(null, true);
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Unkown is zero and marks an unset side.
+/// </summary>
+public enum VehicleComponentSide
+{
+	Unkown,
+	Left,
+	Right
+}

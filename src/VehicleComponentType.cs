@@ -1,0 +1,12 @@
+/// <summary>
+/// Damageable vehicle parts; Unkown is zero.
+/// </summary>
+public enum VehicleComponentType
+{
+	Unkown,
+	FrontBumper,
+	RearBumper,
+	Door,
+	Boot,
+	Bonnet
+}

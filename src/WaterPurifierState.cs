@@ -1,0 +1,9 @@
+/// <summary>
+/// The saved integer value follows this order.
+/// </summary>
+public enum WaterPurifierState
+{
+	Empty,
+	Purifying,
+	Ready
+}
