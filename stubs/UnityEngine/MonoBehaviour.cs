@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.MonoBehaviour.
+using System;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.Object (base of all engine objects).
+using System;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		public string name { get; set; }
+	}
+}

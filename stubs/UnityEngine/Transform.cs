@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.Transform and UnityEngine.RectTransform.
+using System;
+
+namespace UnityEngine
+{
+	public class Transform : Component
+	{
+	}
+
+	public class RectTransform : Transform
+	{
+	}
+}
