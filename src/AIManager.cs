@@ -44,7 +44,7 @@ public class AIManager : MonoBehaviour
     {
         if (AIManagerSettings.bNeverSpawnAIs) { return null; }
         if (CharactersManager.instance == null) { return null; }
-        if (NetGame.state != GameState.Running) { return null; }
+        if (NetGame.state != NetGameState.Offline) { return null; }
 
         // Drop-out games put every spawned fighter on the zombie team, whatever team was asked
         // for.

@@ -106,7 +106,7 @@ public class AirDropPlane : MonoBehaviour
 
 	private void Update()
 	{
-		if (this.mode == AirDropMode.Cargo)
+		if (this.mode == AirDropMode.Items)
 		{
 			this.update_cargo();
 		}

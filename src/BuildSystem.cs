@@ -100,7 +100,7 @@ public class BuildSystem : MonoBehaviour {
     /// </summary>
     public void rebuildNav ()
     {
-        if (NetGame.state != NetGameState.OFF) {
+        if (NetGame.state != NetGameState.Offline) {
             return;
         }
         // The first call builds a surface over the children of the static world parent. Later
@@ -1436,7 +1436,7 @@ public class BuildSystem : MonoBehaviour {
                         }
                         this.updatePlacingObjectColor ();
                         this.rebuildNav ();
-                        if (NetGame.state != NetGameState.OFF) {
+                        if (NetGame.state != NetGameState.Offline) {
                             NetGame.Singleton.onBuildablePlaced (type, this.lX, this.lY, this.lZ, this.chosenRotIndex);
                         }
                         // The ghost is hidden after placing. The next updateBuilding validates the

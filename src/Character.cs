@@ -294,11 +294,11 @@ public class Character: MonoBehaviour
 				}
 				
 				////// set player skin color
-				if ( NetGame.state == NetGameState.Off )
+				if ( NetGame.state == NetGameState.Offline )
 				{
 					
 					if (  GameMode_Base.isEveryoneUnitedAgainstPlayer()
-						||  GameMode_Base.aiGameMode == AIGameMode.BattleRoyale 
+						||  GameMode_Base.aiGameMode == AIGameMode.Deathmatch 
 						||  GameMode_Base.aiGameMode == AIGameMode.MazeGame
 						||  GameMode_Base.aiGameMode == AIGameMode.DropOutGame
 						||  GameMode_Base.aiGameMode == AIGameMode.Arena
@@ -1031,7 +1031,7 @@ public class Character: MonoBehaviour
 		
 		if ( this.myPC == null )
 		{
-			if ( NetGame.state == NetGameState.Off )
+			if ( NetGame.state == NetGameState.Offline )
 			{
 				if ( CurrentProjectType.type == ProjectType.BlockyBattleRoyale )
 				{
@@ -1052,7 +1052,7 @@ public class Character: MonoBehaviour
 		// weapon in the endless modes, and a pistol otherwise.
 		if ( this.myPC != null )
 		{
-			if ( NetGame.state != NetGameState.Off )
+			if ( NetGame.state != NetGameState.Offline )
 			{
 				System_Inventory.singleton.deleteAllIventorySlots();
 				
@@ -1165,7 +1165,7 @@ public class Character: MonoBehaviour
 			return false;
 		}
 		
-		if ( this.curWeapon.weaponClass == WeaponClass.Pistol )
+		if ( this.curWeapon.weaponClass == WeaponClass.WP_Pistol )
 		{
 			return true;
 		}
@@ -1252,7 +1252,7 @@ public class Character: MonoBehaviour
 				meleeDamageToGive = 15;
 			}
 		
-			if ( NetGame.state == NetGameState.Off )
+			if ( NetGame.state == NetGameState.Offline )
 			{
 				if ( 
 					badGuy.applyDamage_offline(
@@ -1575,7 +1575,7 @@ public class Character: MonoBehaviour
 		}
 		
 		
-		if ( NetGame.state != NetGameState.Off )
+		if ( NetGame.state != NetGameState.Offline )
 		{
 			if ( NetGame.isZombieGame() )
 			{
@@ -1679,7 +1679,7 @@ public class Character: MonoBehaviour
 		if ( this.bLocalPlayer )
 		{
 			if (
-				GameMode_Base.aiGameMode == AIGameMode.BattleRoyale
+				GameMode_Base.aiGameMode == AIGameMode.Deathmatch
 				|| GameMode_Base.aiGameMode == AIGameMode.AllVsPlayer 
 				|| GameMode_Base.aiGameMode == AIGameMode.SnipersAllVsPlayer 
 				|| GameMode_Base.aiGameMode == AIGameMode.DropOutGame 
@@ -1815,7 +1815,7 @@ public class Character: MonoBehaviour
 			}
 		}
 		
-		if ( NetGame.state == NetGameState.Off )
+		if ( NetGame.state == NetGameState.Offline )
 		{
 			if (
 				GameMode_Base.aiGameMode == AIGameMode.TeamDeathMatch 
@@ -2046,7 +2046,7 @@ public class Character: MonoBehaviour
 	/// </summary>
 	public void doFiring()
 	{
-		if ( NetGame.state != NetGameState.Off &&
+		if ( NetGame.state != NetGameState.Offline &&
 			NetGame.gameType == MultiGameType.NOFIGHTING )
 		{
 			return;
@@ -2327,7 +2327,7 @@ public class Character: MonoBehaviour
 							
 							if ( veh != null )
 							{
-								if ( NetGame.state == NetGameState.Off )
+								if ( NetGame.state == NetGameState.Offline )
                                 {
                                     veh.applyDamage_offline( this, damageApplicated, getCurWeaponItemType() );
                                 }
@@ -2350,7 +2350,7 @@ public class Character: MonoBehaviour
 							
 							if ( ch != this && ch != null )
 							{
-								if ( NetGame.state == NetGameState.Off )
+								if ( NetGame.state == NetGameState.Offline )
 								{
 									bool bHelmet = false;
 									
@@ -2443,7 +2443,7 @@ public class Character: MonoBehaviour
 								
 								
 								// In network games blood always shows, regardless of distance.
-								if ( getCamDistToPointSQUARED( hit.point ) < maxCi || NetGame.state != NetGameState.Off )
+								if ( getCamDistToPointSQUARED( hit.point ) < maxCi || NetGame.state != NetGameState.Offline )
 								{
 									WeaponManager.Singleton.stream_blood.StreamParticleAt( hit.point, Quaternion.LookRotation( hit.normal )  );
 								}
@@ -2458,7 +2458,7 @@ public class Character: MonoBehaviour
 
 							// In network games, only the local player reports damage to
 							// buildables.
-							if ( bLocalPlayer && NetGame.state != NetGameState.Off )
+							if ( bLocalPlayer && NetGame.state != NetGameState.Offline )
 							{
 								Buildable buildable = hit.collider.GetComponentInParent<Buildable>();
 
@@ -2747,7 +2747,7 @@ public class Character: MonoBehaviour
 	{
 		// In a network game this path never applies damage and never reports a kill, so the caller
 		// has to route hits through NetGame instead.
-		if ( NetGame.state != NetGameState.Off )
+		if ( NetGame.state != NetGameState.Offline )
 		{
 			return false;
 		}
@@ -3252,7 +3252,7 @@ public class Character: MonoBehaviour
 				
 			}
 
-			if ( NetGame.state == NetGameState.Off )
+			if ( NetGame.state == NetGameState.Offline )
 			{
 				// killer holds this character's name and victim holds the attacker's name, or
 				// "Zone" when there is no attacker. The values are passed on in that order.
@@ -3326,7 +3326,7 @@ public class Character: MonoBehaviour
 		{
 			return this.myAI.nickName;
 		}
-		else if ( NetGame.state != NetGameState.Off && this.myNetPlayer != null )
+		else if ( NetGame.state != NetGameState.Offline && this.myNetPlayer != null )
 		{
 			return this.myNetPlayer.playerName;
 		}
@@ -3362,7 +3362,7 @@ public class Character: MonoBehaviour
 		// if true , call this::refreshSpecialConditionsText()
 		
 		
-		if ( NetGame.state != NetGameState.Off )
+		if ( NetGame.state != NetGameState.Offline )
 		{
 			this.remainingRefreshIntervalInWebGame += Time.deltaTime;
 			
@@ -3623,7 +3623,7 @@ public class Character: MonoBehaviour
 			{
 				// Offline the player is killed directly; online the server is told and the
 				// inventory is emptied locally.
-				if ( NetGame.state == NetGameState.Off )
+				if ( NetGame.state == NetGameState.Offline )
 				{
 					applyDamage_offline( null, 1000, ItemType.Zone, this.transform.position );
 				}
@@ -3782,7 +3782,7 @@ public class Character: MonoBehaviour
 			string txt = "";
 			string tmTxt = "";
 
-			if ( NetGame.state != NetGameState.Off )
+			if ( NetGame.state != NetGameState.Offline )
 			{
 				if ( PlayerCharacter.Singleton != null )
 				{
@@ -5263,7 +5263,7 @@ public class Character: MonoBehaviour
 			}
 			
 		}
-		else if ( w.weaponClass == WeaponClass.Pistol )
+		else if ( w.weaponClass == WeaponClass.WP_Pistol )
 		{
 			if ( w.uiName.CompareTo( "Makarov" ) == 0 )
 			{

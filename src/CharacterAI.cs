@@ -307,7 +307,7 @@ public class CharacterAI : MonoBehaviour
             return;
 
         int weaponId;
-        if (wantedWeapon == ItemType.NONE) {
+        if (wantedWeapon == ItemType.None) {
             weaponId = WeaponManager.Singleton.getRandomGunId();
         } else {
             weaponId = WeaponManager.Singleton.getIndexForitemType(wantedWeapon);

@@ -258,7 +258,7 @@ public class CharacterAnimator : MonoBehaviour
 		}
 		
 		//other states: pick pistol or rifle aim by weapon class
-		if (ch.curWeapon.weaponClass == WeaponClass.Pistol)
+		if (ch.curWeapon.weaponClass == WeaponClass.WP_Pistol)
 		{
 			if (ci.bAim)
 			{

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-public enum Difficulty
-{
-	Easy,Medium,Hard
-}
-
 public class DifficultyManager
 {
 	public static Difficulty difficulty;

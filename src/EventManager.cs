@@ -2,12 +2,6 @@ using System.Collections.Generic;
 using System.Reflection;
 
 
-public struct GameEventHandler
-{
-	public object obj ;
-	public MethodInfo methodInfo;
-}
-
 
 public class EventManager : ISystem
 {

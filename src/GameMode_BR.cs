@@ -36,7 +36,7 @@ public class GameMode_BR : GameMode_Base {
 				return;
 			}
 		}
-		if (NetGame.state != NGState.OfflineMatch) {
+		if (NetGame.state != NetGameState.Offline) {
 			return;
 		}
 		if (System_Main.gameSpeed < 0.01f) {
@@ -143,7 +143,7 @@ public class GameMode_BR : GameMode_Base {
 
 	void showStartMessage() {
 		string msg = "";
-		if (NetGame.state != NGState.OfflineMatch) {
+		if (NetGame.state != NetGameState.Offline) {
 			if (NetGame.isTeamGame()) {
 				msg = "This is Team Game - help your friends, attack enemies!";
 			} else if (NetGame.gameType == MultiGameType.NOFIGHTING) {
@@ -153,7 +153,7 @@ public class GameMode_BR : GameMode_Base {
 			} else {
 				msg = "This is Deathmatch - kill everyone!";
 			}
-		} else if (aiGameMode == AIGameMode.MonstersMap) {
+		} else if (aiGameMode == AIGameMode.Deathmatch) {
 			msg = "This is Deathmatch - kill everyone!";
 		} else if (aiGameMode == AIGameMode.AllVsPlayer || aiGameMode == AIGameMode.SnipersAllVsPlayer) {
 			msg = "You're the target! Everybody is against you!";
@@ -232,7 +232,7 @@ public class GameMode_BR : GameMode_Base {
 
 	// Update is called once per frame
 	void Update() {
-		if (NetGame.state == NGState.OfflineMatch) {
+		if (NetGame.state == NetGameState.Offline) {
 			updateOfflineGameLogic();
 		}
 	}
@@ -721,7 +721,7 @@ public class GameMode_BR : GameMode_Base {
 	public static List<NavMeshQueryFilter>	walkStyles;
 	public static AITeam		winningTeam;
 	public void setupAIGame() {
-		if (NetGame.state != NGState.OfflineMatch) {
+		if (NetGame.state != NetGameState.Offline) {
 			return;
 		}
 		playerTeam = AITeam.None;
@@ -1096,7 +1096,7 @@ public class GameMode_BR : GameMode_Base {
 		return false;
 	}
 	public override void refreshPlayerCounts() {
-		if (NetGame.state == NGState.OfflineMatch) {
+		if (NetGame.state == NetGameState.Offline) {
 			if (isZombieGame()) {
 				int surv = Character.countTeamAlive(AITeam.Survivors);
 				int zom = Character.countTeamAlive(AITeam.Zombies);
@@ -1219,7 +1219,7 @@ public class GameMode_BR : GameMode_Base {
 				s = " - YOU WON";
 			}
 		}
-		if (aiGameMode == AIGameMode.MonstersMap && PlayerCharacter.Singleton.ch.isAlive()) {
+		if (aiGameMode == AIGameMode.Deathmatch && PlayerCharacter.Singleton.ch.isAlive()) {
 			Debug.Log("Character.countAlivesExceptPlayerOrQueen()=" + Character.countAlivesExceptPlayerOrQueen());
 			if (Character.countAlivesExceptPlayerOrQueen() == 0) {
 				s = " - YOU WON";

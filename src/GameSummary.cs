@@ -109,7 +109,7 @@ public class UI_GameSummary : MonoBehaviour, IFastTimerListener
     {
         // Online, the server decides when the next round starts, so only a message is shown and no
         // timer runs.
-        if (NetGame.state != NetGameState.None)
+        if (NetGame.state != NetGameState.Offline)
         {
             if (txt_nextRound != null)
             {
@@ -130,7 +130,7 @@ public class UI_GameSummary : MonoBehaviour, IFastTimerListener
     /// </summary>
     public void OnGameSummaryPlayerListReceived(PlayerSummary[] list)
     {
-        if (NetGame.state != NetGameState.None)
+        if (NetGame.state != NetGameState.Offline)
         {
             if (btn_nextRound != null)
             {
@@ -172,7 +172,7 @@ public class UI_GameSummary : MonoBehaviour, IFastTimerListener
 
     void Update()
     {
-        if (NetGame.state == NetGameState.None)
+        if (NetGame.state == NetGameState.Offline)
         {
             if (roundEndTimer != null && isVisible)
             {

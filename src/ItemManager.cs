@@ -101,7 +101,7 @@ public class ItemManager : MonoBehaviour
 	/// </summary>
 	public ItemPickup instantiateItemPickupAndSetupPhysics(ItemType t, Vector3 p, int itemCount, int netItemIndex, float removeTime = -1f)
 	{
-		if (t == ItemType.Invalid)
+		if (t == ItemType.None)
 		{
 			return null;
 		}

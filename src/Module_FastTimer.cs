@@ -13,11 +13,6 @@ public class FastTimer
 	public int listenerId;
 }
 
-public interface IFastTimerListener
-{
-	void OnFastTimer(int id);
-}
-
 public class Module_FastTimer : ISystem
 {
     public static SystemGroup __group = SystemGroup.Engine;

@@ -6,14 +6,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Ionic.Zlib;
 
-public enum NetGameState
-{
-    Offline,
-    Connecting,
-    Spawning,
-    Playing
-}
-
 public class NetGame
 {
     public static ServerState serverState;                  // game state
@@ -467,7 +459,7 @@ public class NetGame
         NetPlayer findMe = this.findFirstNetPlayerWithoutNameSet();
         if (findMe != null)
         {
-            if (!this.eventsQueue.hasPendingEventOfType((int)CSPacketEvent.CS_RequestClientName))
+            if (!this.eventsQueue.hasPendingEventOfType((int)ClientEvent.CE_RequestClientName))
             {
                 eventsQueue.addEvent_RequestClientName(findMe.playerID);
             }
@@ -2448,7 +2440,7 @@ public class NetGame
         System.IO.MemoryStream ms = new System.IO.MemoryStream();
         System.IO.BinaryWriter bw = new System.IO.BinaryWriter(ms);
 
-        bw.Write((byte)C2G.C2G_Update);
+        bw.Write((byte)C2G.C2G_PlayerState);
         // The length and checksum slots are written as zeros, ahead of NetSecurity.Encode running
         // on the whole buffer.
         bw.Write((UInt16)(0));

@@ -8,7 +8,7 @@ public class RemoveInSinglePlayer : MonoBehaviour
 {
 	void Start()
 	{
-		if(NetGame.state==NetGame.State.SinglePlayer)
+		if(NetGame.state==NetGameState.Offline)
 			Destroy(gameObject);
 	}
 }

@@ -8,7 +8,7 @@ public class Scene_MainMenu : MonoBehaviour
 	/// </summary>
 	public static string startingMessage="";
 
-	public static ServerInfo onStartConnectTo = null;
+	public static ServerInfo onStartConnectTo;
 	public static bool bOnStartConnectTo = false;
 
 	private void Awake()

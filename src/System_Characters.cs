@@ -429,7 +429,7 @@ public class System_Characters : ISystem, IListener_Inventory
         int count = amount;
         // Online, the spawn is only requested over the network; offline, the pickup is created
         // locally.
-        if (NetGame.state != NetGameType.Offline)
+        if (NetGame.state != NetGameState.Offline)
         {
             NetGame.Singleton.SendItemSpawn(count, slot.type, spawnPos);
         }

@@ -30,7 +30,7 @@ public class System_GameMode_BR : ISystem
     public override void OnReady()
     {
         // Only offline play (state None) builds the AI game and spawns the local character here.
-        if (NetGame.state == NetGameState.None)
+        if (NetGame.state == NetGameState.Offline)
         {
             // create AI game
             GameMode_BR.Singleton.setupAIGame();
@@ -121,7 +121,7 @@ public class System_GameMode_BR : ISystem
 
         // Spawn rules, in order: networked play, then parachute zones, then the AI game mode, then
         // the default far-from-others point. Only the parachute branch sets bPara.
-        if (NetGame.state != NetGameState.None)
+        if (NetGame.state != NetGameState.Offline)
         {
             respawnPos = RespawnZone.getRandomSpawnPoint_FarFromOthers(GameMode_Base.playerTeam);
         }
@@ -190,7 +190,7 @@ public class System_GameMode_BR : ISystem
 
 
         // Only offline play enables the Character and runs its respawn handling here.
-        if (NetGame.state == NetGameState.None)
+        if (NetGame.state == NetGameState.Offline)
         {
             c.enabled = true;
             c.handleRespawn(bPara, false);

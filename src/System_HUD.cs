@@ -27,6 +27,9 @@ public class System_HUD : ISystem {
 	}
 
 	public static float DefaultFastNotifDuration = 6f;
+	public void TriggerFastNotifcation(string leftTxt){
+		TriggerFastNotifcation(leftTxt, "", DefaultFastNotifDuration);
+	}
 	public void TriggerFastNotifcation(string leftTxt, string rightTxt, float duration){
 		if (ui_fastNotifications != null) {
 			ui_fastNotifications.TriggerFastNotification (leftTxt, rightTxt, duration);

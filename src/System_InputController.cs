@@ -197,7 +197,7 @@ public class System_InputController : ISystem, IActionInputListener, IListener_S
 
 			// Play is frozen behind menus except when the player summary is showing or a network
 			// game is running.
-			if(System_GameSummary.singleton.ui_playerSummary.isVisible || NetGame.state != NetState.NONE) {
+			if(System_GameSummary.singleton.ui_playerSummary.isVisible || NetGame.state != NetGameState.Offline) {
 				System_Main.SetGameSpeed(1.0f);
 			} else {
 				System_Main.SetGameSpeed(0.0f);

@@ -82,7 +82,7 @@ public class System_Main : ISystem
             bool debug_mode_for_ads = false;
             if (CurrentProjectType.type == ProjectType.UgandanKnucklesBattleRoyale)
                 Advertisement.Initialize("YOUR_UNITY_ADS_GAME_ID_1", debug_mode_for_ads);
-            if (CurrentProjectType.type == ProjectType.TABR)
+            if (CurrentProjectType.type == ProjectType.SurvivalBattleRoyale)
                 Advertisement.Initialize("YOUR_UNITY_ADS_GAME_ID_2", debug_mode_for_ads);
             if (CurrentProjectType.type == ProjectType.BlockyBattleRoyale)
                 Advertisement.Initialize("YOUR_UNITY_ADS_GAME_ID_3", debug_mode_for_ads);
@@ -320,7 +320,7 @@ public class System_Main : ISystem
     /// The interval check and default callback apply only to the "video" zone; other zones are
     /// shown unconditionally.
     /// </summary>
-    public static void ShowAd(string zone, Action<ShowResult> callback, bool pauseGameDuringAd = true)
+    public static void ShowAd(string zone, Action<ShowResult> callback = null, bool pauseGameDuringAd = true)
     {
         if (zone == "video")
         {
@@ -353,7 +353,7 @@ public class System_Main : ISystem
 
 	public static bool IsSinglePlayer()
 	 	{
-		if (NetGame.state == NetGameState.NotStarted)
+		if (NetGame.state == NetGameState.Offline)
 		{
 	      return true;
 		}

@@ -296,7 +296,7 @@ public class System_Maps : ISystem
 			// old names
 			if (gm == AIGameMode.AllVsPlayer) return "1 vs All";
 			if (gm == AIGameMode.SnipersAllVsPlayer) return "Snipers 1 vs All";
-			if (gm == AIGameMode.DeathMatch) return "Deathmatch";
+			if (gm == AIGameMode.Deathmatch) return "Deathmatch";
 			if (gm == AIGameMode.DefendBeach) return "Attack and Defend";
 			if (gm == AIGameMode.DropOutGame) return "Dropout";
 			if (gm == AIGameMode.MazeGame) return "Maze";
@@ -314,7 +314,7 @@ public class System_Maps : ISystem
 
 			if (gm == AIGameMode.AllVsPlayer) return "Battle Royale 1 vs All";
 			if (gm == AIGameMode.SnipersAllVsPlayer) return "Sniper Only 1 vs All";
-			if (gm == AIGameMode.DeathMatch) return "Battle Royale DM";
+			if (gm == AIGameMode.Deathmatch) return "Battle Royale DM";
 			if (gm == AIGameMode.DefendBeach) return "Attack vs Defend";
 			if (gm == AIGameMode.DropOutGame) return "Dropout";
 			if (gm == AIGameMode.MazeGame) return "Maze";
@@ -342,7 +342,7 @@ public class System_Maps : ISystem
 		if (gm == AIGameMode.TankAttack) return emptyStrings;
 		if (gm == AIGameMode.DropOutGame) return emptyStrings;
 		if (gm == AIGameMode.MazeGame) return emptyStrings;
-		if (gm == AIGameMode.DeathMatch) return emptyStrings;
+		if (gm == AIGameMode.Deathmatch) return emptyStrings;
 		if (gm == AIGameMode.AllVsPlayer) return emptyStrings;
 		if (gm == AIGameMode.SnipersAllVsPlayer) return emptyStrings;
 		if (gm == AIGameMode.BaseBuilding) return emptyStrings;
@@ -367,7 +367,7 @@ public class System_Maps : ISystem
 		if (gm == AIGameMode.BaseBuilding) return emptyStrings;
 		if (gm == AIGameMode.ParachutesAttack) return emptyStrings;
 		if (gm == AIGameMode.MazeGame) return enemies;
-		if (gm == AIGameMode.DeathMatch) return enemies;
+		if (gm == AIGameMode.Deathmatch) return enemies;
 		if (gm == AIGameMode.AllVsPlayer) return enemies;
 		if (gm == AIGameMode.SnipersAllVsPlayer) return enemies;
 		return warTeams;

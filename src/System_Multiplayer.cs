@@ -101,7 +101,7 @@ public class System_Multiplayer : ISystem
 				req_waitingForServer = null;
 			}
 			else
-			if (req_waitingForServer.state == RoomRequestState.NotReady)
+			if (req_waitingForServer.state == RoomRequestState.Pending)
 			{
                 // Shows whole elapsed seconds of the search.
                 int t = ((int)gameSearchTime);
@@ -111,7 +111,7 @@ public class System_Multiplayer : ISystem
 			{
 				// An assignment that arrives outside the menu state stays pending until the menu
 				// state is reached.
-				if (NetGame.state == NetGameState.Menu)
+				if (NetGame.state == NetGameState.Offline)
 				{
                     if (System_MainMenu.singleton != null) {
                         if (System_MainMenu.singleton.ui_mainMenu != null)
@@ -201,7 +201,7 @@ public class System_Multiplayer : ISystem
 
 class TCPRequestGetRoomsList : ClientTCP
 {
-	public RoomRequestState state = RoomRequestState.NotReady;
+	public RoomRequestState state = RoomRequestState.Pending;
 
 	public ServerInfo[] rooms;
 
@@ -328,7 +328,7 @@ class TCPRequestGetRoomsList : ClientTCP
 
 class TCPRequestWaitingForServer : ClientTCP
 {
-	public RoomRequestState state = RoomRequestState.NotReady;
+	public RoomRequestState state = RoomRequestState.Pending;
 
 	public int targetServerPort = 0;
 	public string targetServerMap;

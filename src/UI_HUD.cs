@@ -170,7 +170,7 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
         // direction worth pointing at.
         this.FlashDamageEffect();          
 
-        if (damageSource != DamageSource.Falling)
+        if (damageSource != DamageSource.Fall)
         {
             this.FlashDamageIndicator(pos);
         }        
@@ -291,7 +291,7 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
         this.txt_playerCountTitle.text = colorStrZombie + zombiesAlive + "/" + zombiesTot +" \t " + colorStrSurvivor + survivorsAlive + "/" + survivorsTot;
     }
 
-    public void UpdatePlayerNum(int alive, int killed, int total, int specs)
+    public void UpdatePlayerNum(int alive, int killed, int total, int specs = 0)
     {
         this.txt_playerCountTitle.text = "ALIVE " + alive.ToString() + "\tTOTAL " + total.ToString();
     }
@@ -791,8 +791,8 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
             CHAT_SET_STATE(false);
         }
 
-        // This runs after the release check, so GameState.None keeps chat off either way.
-        if (NetGame.state == GameState.None)
+        // This runs after the release check, so NetGameState.Offline keeps chat off either way.
+        if (NetGame.state == NetGameState.Offline)
         {
             this.CHAT_SET_STATE(false);
         }
@@ -827,7 +827,7 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
 
     public void Start()
     {
-        if (NetGame.state == GameState.None)
+        if (NetGame.state == NetGameState.Offline)
         {
             WaitAndShowDialogFreeGunAfterWhile();
         }

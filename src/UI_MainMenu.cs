@@ -189,12 +189,12 @@ public class UI_MainMenu : MonoBehaviour, IListener_Multiplayer {
     public void UnlockFullVer() {
         if (CurrentProjectType.type == ProjectType.UgandanKnucklesBattleRoyale)
             iaps.singleton.BuyProductID("com.pp.bruk.unlock_full_version");
-        if (CurrentProjectType.type == ProjectType.OilyGunsBattleRoyale)
+        if (CurrentProjectType.type == ProjectType.SurvivalBattleRoyale)
             iaps.singleton.BuyProductID("com.pp.og.unlock_full_version");
         if (CurrentProjectType.type == ProjectType.BlockyBattleRoyale)
             iaps.singleton.BuyProductID("com.pp.bbr.unlock_full_version");
         if (CurrentProjectType.type == ProjectType.TABSBattleRoyale) {
-            if (System_Main.targetGame == TargetGame.TABS)
+            if (System_Main.targetGame == TargetGame.SBR)
                 iaps.singleton.BuyProductID("com.pp.og.unlock_full_version");
             if (System_Main.targetGame == TargetGame.TABG)
                 iaps.singleton.BuyProductID("com.pp.gamesim.unlock_full_version");

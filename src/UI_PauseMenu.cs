@@ -89,7 +89,7 @@ public class UI_PauseMenu : MonoBehaviour
                 {
                     iaps.singleton.BuyProductID("com.pp.bruk.unlock_full_version");
                 }
-                else if (CurrentProjectType.type == ProjectType.OverkillBattleRoyale)
+                else if (CurrentProjectType.type == ProjectType.SurvivalBattleRoyale)
                 {
                     iaps.singleton.BuyProductID("com.pp.og.unlock_full_version");
                 }
@@ -101,7 +101,7 @@ public class UI_PauseMenu : MonoBehaviour
                 {
                     // Each target game has its own product id; a target other than these two buys
                     // nothing.
-                    if (System_Main.targetGame == TargetGame.OG)
+                    if (System_Main.targetGame == TargetGame.SBR)
                     {
                         iaps.singleton.BuyProductID("com.pp.og.unlock_full_version");
                     }

@@ -52,7 +52,7 @@ public class Vehicle : MonoBehaviour
 
         if (tag_muzzle != null)
         {
-            if( NetGame.state != NetGame.State.offline )
+            if( NetGame.state != NetGameState.Offline )
                 NetGame.onTankShoot(this);
             Ray ray = new Ray();
             ray.origin = tag_muzzle.transform.position;
@@ -340,7 +340,7 @@ public class Vehicle : MonoBehaviour
 
         // Online sessions with vehicles disabled remove every vehicle; Destroy takes effect at
         // frame end, so this Update still runs to completion.
-        if (NetGame.state != NetGame.State.offline && NetGame.bVehiclesEnabled == false)
+        if (NetGame.state != NetGameState.Offline && NetGame.bVehiclesEnabled == false)
         {
             GameObject.Destroy(this.gameObject);
         }

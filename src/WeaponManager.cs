@@ -412,7 +412,7 @@ public class WeaponManager : MonoBehaviour
             {
                 // Offline, damage is applied here and kills are credited; online, the hit goes to
                 // the network layer.
-                if (NetGame.state == NetGameType.Offline)
+                if (NetGame.state == NetGameState.Offline)
                 {
                     //local apply
                     if (ch.applyDamage_offline(owner, dmg, ItemType.WP_Bazooka, ch.transform.position) == true)
