@@ -1,0 +1,109 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: each test gets its own PlayerPrefs folder, a reset engine and the game's
+/// statics as they were before any test ran; it drives the game as the host does.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	private static List<KeyValuePair<FieldInfo, object>> initialStatics;
+	private readonly string dataPath;
+
+	protected GameTest()
+	{
+		dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dataPath);
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+		EngineHost.Reset();
+		Advertisement.standInResult = ShowResult.Finished;
+		StandInStore.acceptPurchases = false;
+		ResetGameStatics();
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		Directory.Delete(dataPath, true);
+	}
+
+	protected static void LoadScene(string name, int frames = 3)
+	{
+		SceneManager.LoadScene(name);
+		Frames(frames);
+	}
+
+	protected static void Frames(int count, float deltaTime = 0.05f)
+	{
+		for (int i = 0; i < count; i++)
+			EngineHost.RunFrame(deltaTime);
+	}
+
+	protected static T Find<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	protected static void AssertNoScriptExceptions()
+	{
+		Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));
+	}
+
+	/// <summary>
+	/// Puts every static field of the game's scripts back to the value it had before the first
+	/// test; collections come back as fresh copies.
+	/// </summary>
+	private static void ResetGameStatics()
+	{
+		if (initialStatics == null)
+		{
+			initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Type type in typeof(Core).Assembly.GetTypes())
+			{
+				if (type.IsGenericTypeDefinition || type.IsDefined(typeof(CompilerGeneratedAttribute)) || type.Name.Contains("<"))
+					continue;
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsLiteral && !field.IsInitOnly && !field.Name.Contains("<"))
+						initialStatics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> entry in initialStatics)
+			entry.Key.SetValue(null, Copy(entry.Value));
+	}
+
+	private static object Copy(object value)
+	{
+		if (value is Array array)
+			return array.Clone();
+		if (value == null || value is string || value.GetType().IsValueType || value is Delegate || value is UnityEngine.Object)
+			return value;
+		if (value.GetType().GetConstructor(Type.EmptyTypes) == null)
+			return value;
+
+		object copy = Activator.CreateInstance(value.GetType());
+		if (value is IDictionary dictionary)
+		{
+			foreach (DictionaryEntry item in dictionary)
+				((IDictionary)copy).Add(item.Key, item.Value);
+		}
+		else if (value is IList list)
+		{
+			foreach (object item in list)
+				((IList)copy).Add(item);
+		}
+		return copy;
+	}
+}
