@@ -1,0 +1,376 @@
+// Stand-in for Unity's rendering types (Renderer, Material, Shader, Texture, Mesh, Light, Camera,
+// LODGroup, TextMesh): they hold their values; nothing is drawn. Camera does the real view math.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
+	public enum TextAlignment { Left, Center, Right }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+	public class Shader : Object
+	{
+		static readonly Dictionary<string, Shader> s_Found = new Dictionary<string, Shader>();
+		static readonly HashSet<string> s_Keywords = new HashSet<string>();
+
+		public static Shader Find(string name)
+		{
+			Shader s;
+			if (!s_Found.TryGetValue(name, out s))
+			{
+				s = new Shader();
+				s.name = name;
+				s_Found[name] = s;
+			}
+			return s;
+		}
+		public static void EnableKeyword(string keyword) { s_Keywords.Add(keyword); }
+		public static void DisableKeyword(string keyword) { s_Keywords.Remove(keyword); }
+		public static bool IsKeywordEnabled(string keyword) { return s_Keywords.Contains(keyword); }
+	}
+
+	public class Material : Object
+	{
+		Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+		Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+		Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
+		Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+		HashSet<string> m_Keywords = new HashSet<string>();
+
+		public Shader shader;
+
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source)
+		{
+			name = source.name;
+			shader = source.shader;
+			m_Colors = new Dictionary<string, Color>(source.m_Colors);
+			m_Floats = new Dictionary<string, float>(source.m_Floats);
+			m_Vectors = new Dictionary<string, Vector4>(source.m_Vectors);
+			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
+			m_Keywords = new HashSet<string>(source.m_Keywords);
+		}
+
+		public Color color { get { return m_Colors.ContainsKey("_Color") ? m_Colors["_Color"] : Color.white; } set { SetColor("_Color", value); } }
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+
+		public void SetColor(string name, Color value) { m_Colors[name] = value; }
+		public Color GetColor(string name) { Color c; m_Colors.TryGetValue(name, out c); return c; }
+		public void SetFloat(string name, float value) { m_Floats[name] = value; }
+		public float GetFloat(string name) { float f; m_Floats.TryGetValue(name, out f); return f; }
+		public void SetVector(string name, Vector4 value) { m_Vectors[name] = value; }
+		public Vector4 GetVector(string name) { Vector4 v; m_Vectors.TryGetValue(name, out v); return v; }
+		public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
+		public Texture GetTexture(string name) { Texture t; m_Textures.TryGetValue(name, out t); return t; }
+		public bool HasProperty(string name)
+		{
+			return m_Colors.ContainsKey(name) || m_Floats.ContainsKey(name) || m_Vectors.ContainsKey(name) || m_Textures.ContainsKey(name);
+		}
+		public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
+		public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
+		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
+	}
+
+	public sealed class MaterialPropertyBlock
+	{
+		internal Dictionary<string, object> m_Values = new Dictionary<string, object>();
+
+		public void SetColor(string name, Color value) { m_Values[name] = value; }
+		public void SetFloat(string name, float value) { m_Values[name] = value; }
+		public void SetVector(string name, Vector4 value) { m_Values[name] = value; }
+		public void SetTexture(string name, Texture value) { m_Values[name] = value; }
+		public Color GetColor(string name) { object o; return m_Values.TryGetValue(name, out o) && o is Color ? (Color)o : default(Color); }
+		public float GetFloat(string name) { object o; return m_Values.TryGetValue(name, out o) && o is float ? (float)o : 0f; }
+		public Vector4 GetVector(string name) { object o; return m_Values.TryGetValue(name, out o) && o is Vector4 ? (Vector4)o : default(Vector4); }
+		public Texture GetTexture(string name) { object o; m_Values.TryGetValue(name, out o); return o as Texture; }
+		public void Clear() { m_Values.Clear(); }
+		public bool isEmpty { get { return m_Values.Count == 0; } }
+	}
+
+	public class Texture : Object
+	{
+		internal int m_Width, m_Height;
+		public virtual int width { get { return m_Width; } set { m_Width = value; } }
+		public virtual int height { get { return m_Height; } set { m_Height = value; } }
+		public FilterMode filterMode = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode;
+		public float mipMapBias;
+		public int anisoLevel = 1;
+	}
+
+	public class Texture2D : Texture
+	{
+		Color[] m_Pixels;
+
+		public Texture2D(int width, int height)
+		{
+			m_Width = width;
+			m_Height = height;
+			m_Pixels = new Color[width * height];
+		}
+
+		public void SetPixel(int x, int y, Color color)
+		{
+			if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color;
+		}
+		public Color GetPixel(int x, int y)
+		{
+			x = Mathf.Clamp(x, 0, m_Width - 1);
+			y = Mathf.Clamp(y, 0, m_Height - 1);
+			return m_Pixels[y * m_Width + x];
+		}
+		public void Apply() { }
+	}
+
+	public class Sprite : Object
+	{
+	}
+
+	public class Mesh : Object
+	{
+		Vector3[] m_Vertices = new Vector3[0];
+		public Vector3[] normals = new Vector3[0];
+		public int[] triangles = new int[0];
+		public Bounds bounds;
+
+		public Vector3[] vertices { get { return m_Vertices; } set { m_Vertices = value; RecalculateBounds(); } }
+
+		public void RecalculateNormals() { }
+		public void RecalculateBounds()
+		{
+			if (m_Vertices.Length == 0) { bounds = new Bounds(); return; }
+			Bounds b = new Bounds(m_Vertices[0], Vector3.zero);
+			foreach (Vector3 v in m_Vertices) b.Encapsulate(v);
+			bounds = b;
+		}
+	}
+
+	public sealed class MeshFilter : Component
+	{
+		public Mesh sharedMesh;
+		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+	}
+
+	public class Renderer : Component
+	{
+		// one plain material until the scene or the code gives others
+		Material[] m_Materials = { new Material(Shader.Find("Standard")) };
+		bool m_Instanced;
+		MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
+
+		public bool enabled = true;
+		public int lightmapIndex = -1;
+
+		public Material sharedMaterial
+		{
+			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+			set { m_Materials = new Material[] { value }; m_Instanced = false; }
+		}
+		public Material[] sharedMaterials
+		{
+			get { return (Material[])m_Materials.Clone(); }
+			set { m_Materials = (Material[])value.Clone(); m_Instanced = false; }
+		}
+		// Like Unity: the first read gives this renderer its own copies of its materials.
+		public Material material
+		{
+			get { Instance(); return m_Materials.Length > 0 ? m_Materials[0] : null; }
+			set { sharedMaterial = value; m_Instanced = true; }
+		}
+		public Material[] materials
+		{
+			get { Instance(); return (Material[])m_Materials.Clone(); }
+			set { sharedMaterials = value; m_Instanced = true; }
+		}
+		void Instance()
+		{
+			if (m_Instanced) return;
+			Material[] copies = new Material[m_Materials.Length];
+			for (int i = 0; i < copies.Length; i++)
+				if (m_Materials[i] != null)
+				{
+					copies[i] = new Material(m_Materials[i]);
+					copies[i].name = m_Materials[i].name + " (Instance)";
+				}
+			m_Materials = copies;
+			m_Instanced = true;
+		}
+
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+		public void GetPropertyBlock(MaterialPropertyBlock properties)
+		{
+			properties.m_Values = new Dictionary<string, object>(m_Block.m_Values);
+		}
+		public void SetPropertyBlock(MaterialPropertyBlock properties)
+		{
+			m_Block = new MaterialPropertyBlock();
+			if (properties != null) m_Block.m_Values = new Dictionary<string, object>(properties.m_Values);
+		}
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	public class SkinnedMeshRenderer : Renderer
+	{
+		public Mesh sharedMesh;
+		public bool updateWhenOffscreen;
+	}
+
+	public struct LOD
+	{
+		public float screenRelativeTransitionHeight;
+		public Renderer[] renderers;
+
+		public LOD(float screenRelativeTransitionHeight, Renderer[] renderers)
+		{
+			this.screenRelativeTransitionHeight = screenRelativeTransitionHeight;
+			this.renderers = renderers;
+		}
+	}
+
+	public class LODGroup : Component
+	{
+		LOD[] m_LODs = new LOD[0];
+		public void SetLODs(LOD[] lods) { m_LODs = (LOD[])lods.Clone(); }
+		public LOD[] GetLODs() { return (LOD[])m_LODs.Clone(); }
+	}
+
+	public sealed class StaticBatchingUtility
+	{
+		public static void Combine(GameObject staticBatchRoot) { }
+	}
+
+	public class TextMesh : Component
+	{
+		public string text = "";
+		public Color color = Color.white;
+		public float characterSize = 1f;
+		public TextAlignment alignment;
+		public TextAnchor anchor;
+		public int fontSize;
+		public FontStyle fontStyle;
+	}
+
+	public class Light : Behaviour
+	{
+		public float intensity = 1f;
+		public Color color = Color.white;
+		public float range = 10f;
+	}
+
+	public class Camera : Behaviour
+	{
+		public float fieldOfView = 60f;
+		public float nearClipPlane = 0.3f;
+		public float farClipPlane = 1000f;
+		public bool orthographic;
+		public float orthographicSize = 5f;
+		public float depth;
+
+		bool m_CustomCulling;
+		Matrix4x4 m_CullingMatrix;
+
+		// The first enabled camera on an active object tagged MainCamera.
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in FindObjectsOfType<Camera>())
+					if (c.enabled && c.gameObject.CompareTag("MainCamera"))
+						return c;
+				return null;
+			}
+		}
+
+		[Obsolete("Property near has been deprecated. Use Camera.nearClipPlane instead.")]
+		public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
+
+		public float aspect { get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; } }
+		public int pixelWidth { get { return Screen.width; } }
+		public int pixelHeight { get { return Screen.height; } }
+
+		// OpenGL convention as Unity: the camera looks down -z in camera space.
+		public Matrix4x4 worldToCameraMatrix
+		{
+			get
+			{
+				Matrix4x4 flip = Matrix4x4.identity;
+				flip.m22 = -1f;
+				return flip * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
+			}
+		}
+		public Matrix4x4 projectionMatrix
+		{
+			get
+			{
+				if (orthographic)
+				{
+					float w = orthographicSize * aspect;
+					return Matrix4x4.Ortho(-w, w, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
+				}
+				float f = 1f / Mathf.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
+				Matrix4x4 m = Matrix4x4.zero;
+				m.m00 = f / aspect;
+				m.m11 = f;
+				m.m22 = -(farClipPlane + nearClipPlane) / (farClipPlane - nearClipPlane);
+				m.m23 = -2f * farClipPlane * nearClipPlane / (farClipPlane - nearClipPlane);
+				m.m32 = -1f;
+				return m;
+			}
+		}
+		public Matrix4x4 cullingMatrix
+		{
+			get { return m_CustomCulling ? m_CullingMatrix : projectionMatrix * worldToCameraMatrix; }
+			set { m_CullingMatrix = value; m_CustomCulling = true; }
+		}
+		public void ResetCullingMatrix() { m_CustomCulling = false; }
+
+		public Ray ViewportPointToRay(Vector3 position)
+		{
+			float sx = position.x * 2f - 1f, sy = position.y * 2f - 1f;
+			Quaternion rot = transform.rotation;
+			if (orthographic)
+			{
+				Vector3 o = new Vector3(sx * orthographicSize * aspect, sy * orthographicSize, nearClipPlane);
+				return new Ray(transform.position + rot * o, rot * Vector3.forward);
+			}
+			float tan = Mathf.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
+			Vector3 dir = new Vector3(sx * tan * aspect, sy * tan, 1f);
+			return new Ray(transform.position + rot * (dir * nearClipPlane), rot * dir);
+		}
+		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
+
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			if (orthographic)
+				return new Vector3((local.x / (orthographicSize * aspect) + 1f) * 0.5f, (local.y / orthographicSize + 1f) * 0.5f, local.z);
+			float tan = Mathf.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
+			return new Vector3((local.x / (local.z * tan * aspect) + 1f) * 0.5f, (local.y / (local.z * tan) + 1f) * 0.5f, local.z);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			float sx = position.x * 2f - 1f, sy = position.y * 2f - 1f;
+			Vector3 local;
+			if (orthographic)
+				local = new Vector3(sx * orthographicSize * aspect, sy * orthographicSize, position.z);
+			else
+			{
+				float tan = Mathf.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
+				local = new Vector3(sx * tan * aspect * position.z, sy * tan * position.z, position.z);
+			}
+			return transform.position + transform.rotation * local;
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
+		public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
+		public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
+	}
+}
