@@ -1,0 +1,82 @@
+// Stand-in for UnityEngine.Application: fixed answers of a Linux player; Quit only raises
+// EngineHost.QuitRequested; persistentDataPath follows GAME_DATA_PATH when it is set.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, PS4 = 25, XboxOne = 27, tvOS = 31, Switch = 32
+	}
+
+	public enum SystemLanguage
+	{
+		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
+		Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
+		Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
+		Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+	}
+
+	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		public static event LogCallback logMessageReceived;
+		internal static LogCallback s_RegisteredLogCallback;
+
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static bool isMobilePlatform { get { return false; } }
+		public static bool isEditor { get { return false; } }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+		public static int targetFrameRate { get; set; } = -1;
+		public static string identifier { get { return "com.standin.game"; } }
+		public static string version { get { return "1.0"; } }
+		public static string dataPath { get { return AppContext.BaseDirectory; } }
+
+		public static string persistentDataPath
+		{
+			get
+			{
+				string path = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+				if (string.IsNullOrEmpty(path))
+					path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "BattleRoyaleStandIn");
+				return path;
+			}
+		}
+
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+
+		public static void Quit()
+		{
+			Debug.Log("Application.Quit");
+			EngineHost.QuitRequested = true;
+		}
+
+		[Obsolete("Use SceneManager.GetActiveScene")]
+		public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
+
+		[Obsolete("Use SceneManager.LoadScene")]
+		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+
+		[Obsolete("Application.RegisterLogCallback is deprecated. Use Application.logMessageReceived instead.")]
+		public static void RegisterLogCallback(LogCallback handler) { s_RegisteredLogCallback = handler; }
+
+		internal static void RaiseLog(string condition, string stackTrace, LogType type)
+		{
+			if (s_RegisteredLogCallback != null)
+				s_RegisteredLogCallback(condition, stackTrace, type);
+			if (logMessageReceived != null)
+				logMessageReceived(condition, stackTrace, type);
+		}
+
+		internal static void ResetLogCallbacks()
+		{
+			s_RegisteredLogCallback = null;
+			logMessageReceived = null;
+		}
+	}
+}

@@ -1,0 +1,83 @@
+// Stand-ins for Unity's plain settings and services: SystemInfo, Screen, Cursor, QualitySettings,
+// RenderSettings, Resources (nothing to load), WWW (no network), AsyncOperation.
+namespace UnityEngine
+{
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get { return true; } }
+		public float progress { get { return 1f; } }
+		public bool allowSceneActivation { get; set; } = true;
+	}
+
+	public enum BatteryStatus { Unknown, Charging, Discharging, NotCharging, Full }
+
+	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+
+	public static class SystemInfo
+	{
+		public static string deviceModel { get { return "PC"; } }
+		public static string deviceName { get { return "standin"; } }
+		public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
+		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
+		public static string operatingSystem { get { return "Linux"; } }
+		public static BatteryStatus batteryStatus { get { return BatteryStatus.Unknown; } }
+		public static float batteryLevel { get { return -1f; } }
+		public static int graphicsMemorySize { get { return 1024; } }
+		public static int maxCubemapSize { get { return 16384; } }
+		public static int maxTextureSize { get { return 16384; } }
+		public static int processorFrequency { get { return 3000; } }
+		public static int systemMemorySize { get { return 8192; } }
+	}
+
+	public static class Screen
+	{
+		public static int width { get { return 1280; } }
+		public static int height { get { return 720; } }
+		public static float dpi { get { return 96f; } }
+	}
+
+	public enum CursorLockMode { None, Locked, Confined }
+
+	public static class Cursor
+	{
+		public static CursorLockMode lockState { get; set; }
+		public static bool visible { get; set; } = true;
+	}
+
+	public static class QualitySettings
+	{
+		static int s_Level = 3;
+		public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
+		public static int GetQualityLevel() { return s_Level; }
+		public static void SetQualityLevel(int index) { s_Level = index; }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
+	}
+
+	public static class RenderSettings
+	{
+		public static Material skybox { get; set; }
+		public static bool fog { get; set; }
+		public static Color fogColor { get; set; }
+		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
+		public static float fogStartDistance { get; set; }
+		public static float fogEndDistance { get; set; } = 300f;
+	}
+
+	public static class Resources
+	{
+		public static Object Load(string path) { return null; }
+		public static T Load<T>(string path) where T : Object { return null; }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+	}
+
+	public class WWW : System.IDisposable
+	{
+		public WWW(string url) { this.url = url; }
+		public string url { get; private set; }
+		public bool isDone { get { return true; } }
+		public byte[] bytes { get { return new byte[0]; } }
+		public string text { get { return ""; } }
+		public string error { get { return null; } }
+		public void Dispose() { }
+	}
+}
