@@ -58,9 +58,9 @@ public class MasterServer
 			{
 				s = listener.AcceptSocket();
 			}
-			catch (SocketException)
+			catch (Exception)
 			{
-				return;
+				return; // stopped
 			}
 			new Thread(() => Serve(s)) { IsBackground = true }.Start();
 		}
