@@ -35,11 +35,10 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-		Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-		Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
-		Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+		// Replaced on each write, never changed in place, so a copy made by Instantiate shares nothing.
+		Dictionary<string, object> m_Props = new Dictionary<string, object>();
 		HashSet<string> m_Keywords = new HashSet<string>();
+		internal Renderer m_Owner; // the renderer that made this copy through .material
 
 		public Shader shader;
 
@@ -48,30 +47,32 @@ namespace UnityEngine
 		{
 			name = source.name;
 			shader = source.shader;
-			m_Colors = new Dictionary<string, Color>(source.m_Colors);
-			m_Floats = new Dictionary<string, float>(source.m_Floats);
-			m_Vectors = new Dictionary<string, Vector4>(source.m_Vectors);
-			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
-			m_Keywords = new HashSet<string>(source.m_Keywords);
+			m_Props = source.m_Props;
+			m_Keywords = source.m_Keywords;
 		}
 
-		public Color color { get { return m_Colors.ContainsKey("_Color") ? m_Colors["_Color"] : Color.white; } set { SetColor("_Color", value); } }
+		public Color color { get { object o; return m_Props.TryGetValue("_Color", out o) && o is Color ? (Color)o : Color.white; } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-		public void SetColor(string name, Color value) { m_Colors[name] = value; }
-		public Color GetColor(string name) { Color c; m_Colors.TryGetValue(name, out c); return c; }
-		public void SetFloat(string name, float value) { m_Floats[name] = value; }
-		public float GetFloat(string name) { float f; m_Floats.TryGetValue(name, out f); return f; }
-		public void SetVector(string name, Vector4 value) { m_Vectors[name] = value; }
-		public Vector4 GetVector(string name) { Vector4 v; m_Vectors.TryGetValue(name, out v); return v; }
-		public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
-		public Texture GetTexture(string name) { Texture t; m_Textures.TryGetValue(name, out t); return t; }
-		public bool HasProperty(string name)
+		void Set(string name, object value)
 		{
-			return m_Colors.ContainsKey(name) || m_Floats.ContainsKey(name) || m_Vectors.ContainsKey(name) || m_Textures.ContainsKey(name);
+			Dictionary<string, object> props = new Dictionary<string, object>(m_Props);
+			props[name] = value;
+			m_Props = props;
 		}
-		public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-		public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
+		T Get<T>(string name) { object o; return m_Props.TryGetValue(name, out o) && o is T ? (T)o : default(T); }
+
+		public void SetColor(string name, Color value) { Set(name, value); }
+		public Color GetColor(string name) { return Get<Color>(name); }
+		public void SetFloat(string name, float value) { Set(name, value); }
+		public float GetFloat(string name) { return Get<float>(name); }
+		public void SetVector(string name, Vector4 value) { Set(name, value); }
+		public Vector4 GetVector(string name) { return Get<Vector4>(name); }
+		public void SetTexture(string name, Texture value) { Set(name, value); }
+		public Texture GetTexture(string name) { return Get<Texture>(name); }
+		public bool HasProperty(string name) { return m_Props.ContainsKey(name); }
+		public void EnableKeyword(string keyword) { m_Keywords = new HashSet<string>(m_Keywords) { keyword }; }
+		public void DisableKeyword(string keyword) { HashSet<string> k = new HashSet<string>(m_Keywords); k.Remove(keyword); m_Keywords = k; }
 		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
 	}
 
@@ -158,8 +159,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		// one plain material until the scene or the code gives others
-		Material[] m_Materials = { new Material(Shader.Find("Standard")) };
-		bool m_Instanced;
+		Material[] m_Materials = { new Material(Shader.Find("Standard")) { name = "Default-Material" } };
 		MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
 
 		public bool enabled = true;
@@ -168,36 +168,35 @@ namespace UnityEngine
 		public Material sharedMaterial
 		{
 			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set { m_Materials = new Material[] { value }; m_Instanced = false; }
+			set { m_Materials = new Material[] { value }; }
 		}
 		public Material[] sharedMaterials
 		{
 			get { return (Material[])m_Materials.Clone(); }
-			set { m_Materials = (Material[])value.Clone(); m_Instanced = false; }
+			set { m_Materials = (Material[])value.Clone(); }
 		}
-		// Like Unity: the first read gives this renderer its own copies of its materials.
+		// Like Unity: reading them gives this renderer its own copies of the materials it does not own yet.
 		public Material material
 		{
 			get { Instance(); return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set { sharedMaterial = value; m_Instanced = true; }
+			set { sharedMaterial = value; }
 		}
 		public Material[] materials
 		{
 			get { Instance(); return (Material[])m_Materials.Clone(); }
-			set { sharedMaterials = value; m_Instanced = true; }
+			set { sharedMaterials = value; }
 		}
 		void Instance()
 		{
-			if (m_Instanced) return;
-			Material[] copies = new Material[m_Materials.Length];
+			Material[] copies = (Material[])m_Materials.Clone();
 			for (int i = 0; i < copies.Length; i++)
-				if (m_Materials[i] != null)
+				if (copies[i] != null && copies[i].m_Owner != this)
 				{
-					copies[i] = new Material(m_Materials[i]);
+					copies[i] = new Material(copies[i]);
 					copies[i].name = m_Materials[i].name + " (Instance)";
+					copies[i].m_Owner = this;
 				}
 			m_Materials = copies;
-			m_Instanced = true;
 		}
 
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }

@@ -9,6 +9,7 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 
+	[Serializable]
 	public class UnityEvent
 	{
 		readonly List<UnityAction> m_Calls = new List<UnityAction>();
@@ -23,6 +24,7 @@ namespace UnityEngine.Events
 		}
 	}
 
+	[Serializable]
 	public class UnityEvent<T0>
 	{
 		readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
@@ -114,6 +116,7 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable
 	{
+		[Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
 
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
@@ -121,6 +124,7 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable
 	{
+		[Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
 
 		bool m_IsOn;
@@ -140,6 +144,7 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
+		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
 		float m_MinValue;
@@ -165,6 +170,7 @@ namespace UnityEngine.UI
 
 	public class Scrollbar : Selectable
 	{
+		[Serializable]
 		public class ScrollEvent : UnityEvent<float> { }
 
 		float m_Value;
@@ -187,6 +193,7 @@ namespace UnityEngine.UI
 
 	public class Dropdown : Selectable
 	{
+		[Serializable]
 		public class OptionData
 		{
 			public string text;
@@ -194,6 +201,7 @@ namespace UnityEngine.UI
 			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
 		}
+		[Serializable]
 		public class DropdownEvent : UnityEvent<int> { }
 
 		List<OptionData> m_Options = new List<OptionData>();
@@ -237,7 +245,9 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
+		[Serializable]
 		public class OnChangeEvent : UnityEvent<string> { }
+		[Serializable]
 		public class SubmitEvent : UnityEvent<string> { }
 
 		string m_Text = "";
