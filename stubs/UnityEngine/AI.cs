@@ -47,8 +47,6 @@ namespace UnityEngine.AI
 		public NavMeshObstacleShape shape = NavMeshObstacleShape.Box;
 		public float height = 1f;
 		public float radius = 0.5f;
-		public Vector3 size = Vector3.one;
-		public Vector3 center;
 	}
 
 	public sealed class NavMeshAgent : Behaviour
