@@ -7,7 +7,7 @@ using System;
 //
 // ================================================
 
-public class PlayerCharacter : MonoBehaviour, IListener_Extras, IListener_Upgrades
+public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_Upgrades
 {
     public CharacterAddons addons;
 	public static PlayerCharacter Singleton = null;

@@ -1,0 +1,75 @@
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The player's look: bought in the garage (Content_Character, 15 gold), shown on the garage's
+/// presentation character, and sent in the connect packet once the player has a character.
+/// </summary>
+public class CharacterLookTests : GameTest
+{
+	[Fact]
+	public void ModelBoughtInGarageIsWornAndTheLookGoesIntoTheConnectPacket()
+	{
+		System_SimplyData.SetInt("gametimestamp", 20); // gold
+		PlayerPrefs.SetString("playername", "Alice");
+		LoadScene("MainMenu", 5);
+
+		// The models are art the project doesn't hold: two blank ones stand in on the figure.
+		BlockyCharacter figure = GameObject.Find("PresentationCharacter").GetComponent<BlockyCharacter>();
+		GameObject[] models = { new GameObject("MS_Soldier_01"), new GameObject("MS_FemaleMedic_03") };
+		figure.skins.AddRange(models);
+
+		Content_Character content = Resources.FindObjectsOfTypeAll<Content_Character>()[0];
+		System_MainMenu.singleton.ui_mainMenu.ChangeActiveContent(content);
+		Frames(1);
+		content.OnClothItemSelected(Item(content, "def", -12)); // "Character"
+		Frames(1);
+		ClothViewItem medic = Item(content, "models", 1);
+		Assert.Equal("FEMALE MEDIC", medic.txt_title.text);
+		content.OnClothItemSelected(medic);
+		content.DoAction("put_on");
+		Frames(1);
+
+		Assert.Equal(5, System_Gold.GetGold());
+		Assert.Equal(1, Blocky_Game.Cloth_Model);
+		Assert.True(models[1].activeSelf && !models[0].activeSelf);
+
+		// A match gives the player his character; back in the menu he joins a server.
+		LoadScene("Play", 10);
+		for (int i = 0; i < 200 && PlayerCharacter.Singleton == null; i++)
+			Frames(1);
+		Assert.Same(PlayerCharacter.Singleton, PlayerCharacterBase.Singleton);
+		LoadScene("MainMenu", 5);
+
+		using (UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+		{
+			int port = ((IPEndPoint)server.Client.LocalEndPoint).Port;
+			System_Multiplayer.RequestConnectToServer(new ServerInfo { name = "Town", map = "FirstIsland", maxPlayers = 8, port = port });
+			for (int i = 0; i < 100 && server.Available == 0; i++)
+			{
+				Frames(1);
+				Thread.Sleep(1);
+			}
+			IPEndPoint from = null;
+			BinaryReader br = new BinaryReader(new MemoryStream(server.Receive(ref from)));
+			Assert.Equal(1, br.ReadByte()); // C2G 1 Connect
+			br.ReadBytes(6 + 4 + 3);
+			Assert.Equal((byte)ProjectType.BlockyBattleRoyale, br.ReadByte());
+			Assert.Equal("Alice\0", new string(br.ReadChars(6)));
+			// The player character's block: legs, shirt, shoes (none: the garage's first run
+			// takes them off) and the legs/shirt colour ids.
+			Assert.Equal(new byte[] { 255, 255, 255, 0 }, br.ReadBytes(4));
+		}
+		AssertNoScriptExceptions();
+	}
+
+	static ClothViewItem Item(Content_Character content, string cat, int id)
+	{
+		return content.clothViewContentTransf.GetComponentsInChildren<ClothViewItem>().First(i => i.cat == cat && i.clothId == id);
+	}
+}
