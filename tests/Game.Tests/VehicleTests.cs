@@ -1,0 +1,109 @@
+using UnityEngine;
+using Xunit;
+
+public class VehicleTests : GameTest
+{
+	// The vehicle prefab as VehicleManager lists it: handling, a door, the wheel mesh and a wheel tag.
+	static void AddJeepModel()
+	{
+		GameObject model = new GameObject("Jeep1");
+		model.AddComponent<Handling>().handlingName = "Jeep1";
+		new GameObject("door_lf_ok").transform.SetParent(model.transform, false);
+		GameObject wheel = new GameObject("wheel");
+		wheel.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+		wheel.transform.SetParent(model.transform, false);
+		new GameObject("wheel_lf_dummy").transform.SetParent(model.transform, false);
+		model.SetActive(false);
+		VehicleManager.Singleton.loadVehicles.Add(model);
+	}
+
+	static Vehicle SpawnJeep(bool ai)
+	{
+		AddJeepModel();
+		VehicleSpawner spawner = new GameObject("VehicleSpawner").AddComponent<VehicleSpawner>();
+		spawner.wantedName = "Jeep1";
+		spawner.hasAI = ai;
+		spawner.team = AITeam.Reds;
+		spawner.forcedBeh = TankBehaviour.TankForceForwarDRive;
+		Frames(5);
+		Vehicle veh = Find<Vehicle>();
+		veh.transform.position = PlayerCharacter.Singleton.transform.position + Vector3.right;
+		return veh;
+	}
+
+	static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Frames(1);
+		Input.SetKey(key, false);
+		Frames(1);
+	}
+
+	static Character StartMatch()
+	{
+		LoadScene("Play", 10);
+		for (int i = 0; i < 200 && PlayerCharacter.Singleton == null; i++)
+			Frames(1);
+		if (Dialog_DialogFreeGun.Singleton != null && Dialog_DialogFreeGun.Singleton.IsVisible())
+			Dialog_DialogFreeGun.Singleton.Response_No();
+		Frames(2);
+		return PlayerCharacter.Singleton.ch;
+	}
+
+	[Fact]
+	public void PlayerEntersDrivesVehicleDestroyedUnderHimAndLeavesIt()
+	{
+		Character ch = StartMatch();
+		Vehicle veh = SpawnJeep(false);
+		VehiclePhysics phy = veh.GetComponent<VehiclePhysics>();
+
+		Press(KeyCode.Tab);
+		Assert.Same(veh, ch.currentVehicle);
+
+		Input.SetKey(KeyCode.W, true);
+		Input.SetKey(KeyCode.D, true);
+		Frames(3);
+		Assert.Equal(1f, phy.controlVertical);
+		Assert.Equal(1f, phy.controlHorizontal);
+		Assert.True(veh.wheels[0].collider.motorTorque > 0f);
+
+		// The zone hurts the seated player: the vehicle takes the hits.
+		float health = ch.health;
+		for (int i = 0; i < 20 && !veh.isDestroyed(); i++)
+			ch.applyDamage_offline(null, 100f, ItemType.Zone, ch.transform.position);
+		Assert.True(veh.isDestroyed());
+		Assert.Equal(health, ch.health);
+
+		Press(KeyCode.G);
+		Assert.Null(ch.currentVehicle);
+		Frames(2);
+		Assert.Equal(0f, phy.controlVertical);
+		Input.SetKey(KeyCode.W, false);
+		Input.SetKey(KeyCode.D, false);
+
+		veh.transform.position = ch.transform.position + Vector3.right;
+		Press(KeyCode.Tab);
+		Assert.Null(ch.currentVehicle);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
+	public void AiVehicleDrivesByItsBehaviourIsRefusedToThePlayerAndDiesToHisExplosion()
+	{
+		Character ch = StartMatch();
+		Vehicle veh = SpawnJeep(true);
+		Frames(2);
+		Assert.Equal(1f, veh.GetComponent<VehiclePhysics>().controlVertical);
+
+		Press(KeyCode.Tab);
+		Assert.Null(ch.currentVehicle);
+
+		int kills = ch.kills;
+		WeaponManager.Singleton.doExplosion_Interaction(veh.transform.position, ch, true, false);
+		Assert.True(veh.isDestroyed());
+		Assert.Equal(kills + 1, ch.kills);
+		Frames(1);
+		Assert.Empty(VehicleAI.vehicleAIs);
+		AssertNoScriptExceptions();
+	}
+}
