@@ -68,6 +68,23 @@ namespace UnityEngine
 		public static Object Load(string path) { return null; }
 		public static T Load<T>(string path) where T : Object { return null; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+
+		// All live objects of the type, inactive ones too.
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object
+		{
+			System.Collections.Generic.List<T> result = new System.Collections.Generic.List<T>();
+			foreach (GameObject go in Engine.GameObjects)
+			{
+				if (go.m_Destroyed)
+					continue;
+				if (go is T)
+					result.Add(go as T);
+				foreach (Component c in go.m_Components)
+					if (c is T)
+						result.Add(c as T);
+			}
+			return result.ToArray();
+		}
 	}
 
 	public class WWW : System.IDisposable
