@@ -257,6 +257,11 @@ public class CharacterAnimator : MonoBehaviour
 			return CharacterTorsoState.Throw;
 		}
 		
+		if (ch.curWeapon == null)
+		{
+			return CharacterTorsoState.Unarmed;
+		}
+
 		//other states: pick pistol or rifle aim by weapon class
 		if (ch.curWeapon.weaponClass == WeaponClass.WP_Pistol)
 		{

@@ -27,6 +27,10 @@ namespace UnityEngine
 		{
 			if (p == m_Parent)
 				return;
+			// Unity refuses a parent that is the transform itself or one of its children.
+			for (Transform t = p; t != null; t = t.m_Parent)
+				if (t == this)
+					return;
 			Vector3 pos = position, scale = lossyScale;
 			Quaternion rot = rotation;
 			bool was = m_GameObject.activeInHierarchy;
