@@ -288,10 +288,14 @@ namespace UnityEngine
 		public Vector3 velocity { get { return m_Velocity; } }
 		public bool isGrounded { get { return m_Grounded; } }
 
-		// Nothing blocks: the transform moves by the whole motion; a move that is not upward counts as grounded.
+		// Nothing blocks but the ground, the plane y = 0, where a downward move stops; a move that is
+		// not upward counts as grounded.
 		public CollisionFlags Move(Vector3 motion)
 		{
-			transform.position += motion;
+			Vector3 p = transform.position;
+			if (motion.y < 0f && p.y + motion.y < 0f)
+				motion.y = Mathf.Min(0f, -p.y);
+			transform.position = p + motion;
 			m_Velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
 			m_Grounded = motion.y <= 0f;
 			return m_Grounded ? CollisionFlags.Below : CollisionFlags.None;
