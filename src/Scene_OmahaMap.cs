@@ -10,6 +10,7 @@ public class Scene_OmahaMap : MonoBehaviour
 
 		Core.LoadAllSystemsByGroup(SystemGroup.Engine);
 		Core.LoadSystem(typeof(System_Interaction));
+		Core.LoadSystem(typeof(System_Upgrades));
 		Core.LoadSystem(typeof(System_Water));
 		Core.LoadSystem(typeof(System_LoadScreen));
 		Core.LoadSystem(typeof(System_PauseMenu));

@@ -20,6 +20,7 @@ public class Scene_TestForMiniGames : MonoBehaviour
 
 		Core.LoadAllSystemsByGroup(SystemGroup.Engine);
 		Core.LoadSystem(typeof(System_Interaction));
+		Core.LoadSystem(typeof(System_Upgrades));
 		Core.LoadSystem(typeof(System_Water));
 		Core.LoadSystem(typeof(System_LoadScreen));
 		Core.LoadSystem(typeof(System_GameZone));
