@@ -93,14 +93,19 @@ public class VehicleTests : GameTest
 		Character ch = StartMatch();
 		Vehicle veh = SpawnJeep(true);
 		Frames(2);
+		Character crew = veh.owner;
+		Assert.Equal(AITeam.Reds, crew.team);
 		Assert.Equal(1f, veh.GetComponent<VehiclePhysics>().controlVertical);
 
 		Press(KeyCode.Tab);
 		Assert.Null(ch.currentVehicle);
 
+		// Far from the other bots, so only the vehicle is in the blast.
+		veh.transform.position = new Vector3(1000f, 0f, 1000f);
 		int kills = ch.kills;
 		WeaponManager.Singleton.doExplosion_Interaction(veh.transform.position, ch, true, false);
 		Assert.True(veh.isDestroyed());
+		Assert.Equal(0f, crew.health);
 		Assert.Equal(kills + 1, ch.kills);
 		Frames(1);
 		Assert.Empty(VehicleAI.vehicleAIs);
