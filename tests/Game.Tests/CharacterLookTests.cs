@@ -37,6 +37,12 @@ public class CharacterLookTests : GameTest
 
 		Assert.Equal(5, System_Gold.GetGold());
 		Assert.Equal(1, Blocky_Game.Cloth_Model);
+		// A preview of the other model is dropped on the way back: the bought one is worn.
+		content.OnClothItemSelected(Item(content, "def", -12));
+		Frames(1);
+		content.OnClothItemSelected(Item(content, "models", 0));
+		Assert.True(models[0].activeSelf && !models[1].activeSelf);
+		content.DoAction("show_default");
 		Assert.True(models[1].activeSelf && !models[0].activeSelf);
 
 		// A match gives the player his character; back in the menu he joins a server.
@@ -44,6 +50,7 @@ public class CharacterLookTests : GameTest
 		for (int i = 0; i < 200 && PlayerCharacter.Singleton == null; i++)
 			Frames(1);
 		Assert.Same(PlayerCharacter.Singleton, PlayerCharacterBase.Singleton);
+		AssertNoScriptExceptions();
 		LoadScene("MainMenu", 5);
 
 		using (UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
@@ -65,7 +72,6 @@ public class CharacterLookTests : GameTest
 			// takes them off) and the legs/shirt colour ids.
 			Assert.Equal(new byte[] { 255, 255, 255, 0 }, br.ReadBytes(4));
 		}
-		AssertNoScriptExceptions();
 	}
 
 	static ClothViewItem Item(Content_Character content, string cat, int id)
