@@ -29,7 +29,8 @@ namespace UnityEngine.SceneManagement
 		[Obsolete("Use SceneManager.UnloadSceneAsync.")]
 		public static bool UnloadScene(string sceneName)
 		{
-			Engine.RequestUnload(sceneName);
+			// The old call unloads at once, unlike UnloadSceneAsync.
+			Engine.UnloadNow(sceneName);
 			return true;
 		}
 
