@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class MapMarkerTests : GameTest
+{
+	// The match as the menu sets it up; the map's markers are placed once Play has loaded its
+	// scenes, before the game mode sets the round up (it does so a frame later).
+	static void StartMatch(string map, AIGameMode mode, int redBots, int blueBots, System.Action placeMarkers)
+	{
+		Scene_Play.requestedMapName = map;
+		Scene_Play.prefs_singleplayer_gamemode_id = mode;
+		Scene_Play.prefs_singleplayer_gamemode_team_id = 0;
+		Scene_Play.prefs_singleplayer_opponents_team_a = redBots;
+		Scene_Play.prefs_singleplayer_opponents_team_b = blueBots;
+		SceneManager.LoadScene("Play");
+		Frames(1);
+		placeMarkers();
+		Frames(1);
+	}
+
+	// The free-gun offer pauses the round until the player answers it.
+	static void DeclineFreeGun()
+	{
+		Frames(2);
+		Dialog_DialogFreeGun.Singleton.Response_No();
+	}
+
+	static string SummaryTitle()
+	{
+		return System_GameSummary.singleton.ui_gameSummary.txt_title.text;
+	}
+
+	[Fact]
+	public void PlayerAndBotsStartInsideTheMapsParachutingZone()
+	{
+		StartMatch("FirstIsland", AIGameMode.Deathmatch, 3, 0, () =>
+		{
+			GameObject zone = new GameObject("ParaZone");
+			zone.transform.position = new Vector3(300, 500, -200);
+			zone.transform.localScale = new Vector3(100, 40, 100);
+			zone.AddComponent<ParachutingSpawnZone>();
+		});
+
+		Assert.Equal(4, Character.chars.Count);
+		foreach (Character c in Character.chars)
+		{
+			Vector3 p = c.transform.position;
+			Assert.InRange(p.x, 250f, 350f);
+			Assert.InRange(p.z, -250f, -150f);
+			// Bots start up to 300 below the zone so they don't land together.
+			Assert.InRange(p.y, c.myPC != null ? 470f : 170f, 520f);
+		}
+		Assert.NotEqual(Character.chars[1].transform.position, Character.chars[2].transform.position);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
+	public void AttackerWhoEntersEveryBunkerWinsDefendBeach()
+	{
+		List<Collider> bunkers = new List<Collider>();
+		StartMatch("UgandaBeach", AIGameMode.DefendBeach, 0, 1, () =>
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject b = new GameObject("Bunker" + i);
+				b.layer = 13;
+				b.AddComponent<TriggerTargetZone>();
+				bunkers.Add(b.AddComponent<BoxCollider>());
+			}
+		});
+		PlayerCharacter pc = PlayerCharacter.Singleton;
+		Assert.Equal(AITeam.Reds, pc.ch.team);
+		DeclineFreeGun();
+		Frames(110);
+
+		pc.OnTriggerEnter(bunkers[0]);
+		pc.OnTriggerEnter(bunkers[0]);
+		pc.OnTriggerEnter(bunkers[1]);
+		Assert.Contains("2/3 BUNKERS", System_HUD.singleton.uiHud.txt_playerCountTitle.text);
+		Frames(70);
+		Assert.False(System_GameSummary.singleton.ui_gameSummary.isVisible);
+
+		pc.OnTriggerEnter(bunkers[2]);
+		Assert.Contains("3/3 BUNKERS", System_HUD.singleton.uiHud.txt_playerCountTitle.text);
+		Frames(70);
+		Assert.Equal("ROUND FINISHED - ATTACKERS WON", SummaryTitle());
+	}
+
+	[Fact]
+	public void DropOutBoardsTilesFallUntilTheRoundEnds()
+	{
+		StartMatch("Dropout", AIGameMode.DropOutGame, 0, 0, () => { });
+		DeclineFreeGun();
+
+		Transform board = GameObject.Find("PlatformsParentDropOut").transform;
+		Assert.Equal(256, board.childCount);
+		Assert.Equal(256, TileThink.getRemainingTiles());
+		float minX = float.MaxValue, maxX = float.MinValue;
+		foreach (Transform tile in board)
+		{
+			Assert.True(tile.GetComponent<Rigidbody>().isKinematic);
+			minX = Mathf.Min(minX, tile.position.x);
+			maxX = Mathf.Max(maxX, tile.position.x);
+		}
+		// 16 tiles of 2.25 with 0.05 between them, centred on the map.
+		Assert.Equal(15 * 2.3f, maxX - minX, 3);
+		Assert.Equal(0f, minX + maxX, 3);
+
+		// Every tile falls within 84 s; the next round would load 10 s after the summary.
+		Frames(176, 0.5f);
+		Assert.True(TileThink.getRemainingTiles() <= 1);
+		Assert.Equal("ROUND FINISHED - YOU WON!", SummaryTitle());
+	}
+}
