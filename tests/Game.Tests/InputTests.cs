@@ -1,0 +1,73 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>
+/// The player's controls in a match (jobs I1-I2): keys through System_InputController's binds, and
+/// the touch controls and control modes through System_InputAction's custom inputs.
+/// </summary>
+public class InputTests : GameTest
+{
+	private static PlayerCharacter EnterMatch()
+	{
+		LoadScene("Play", 10);
+		for (int i = 0; i < 200 && PlayerCharacter.Singleton == null; i++)
+			Frames(1);
+		// The free-weapon offer opens with the match; the player declines it.
+		if (Dialog_DialogFreeGun.Singleton != null && Dialog_DialogFreeGun.Singleton.IsVisible())
+			Dialog_DialogFreeGun.Singleton.Response_No();
+		Frames(1);
+		return PlayerCharacter.Singleton;
+	}
+
+	private static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Frames(1);
+		Input.SetKey(key, false);
+		Frames(1);
+	}
+
+	[Fact]
+	public void I1_KeysMoveCrouchAndOpenWindowsThatBlockPlay()
+	{
+		PlayerCharacter player = EnterMatch();
+		Vector3 start = player.transform.position;
+		Input.SetKey(KeyCode.W, true);
+		Frames(10);
+		Input.SetKey(KeyCode.W, false);
+		Frames(1);
+		Assert.True(Vector3.Distance(start, player.transform.position) > 0.5f);
+
+		Press(KeyCode.C);
+		Assert.True(player.ch.bCrouch);
+
+		Press(KeyCode.I);
+		Assert.True(System_UIItems.singleton.ui_inventory.isVisible);
+		Assert.Equal(CursorLockMode.None, Cursor.lockState);
+		// The open window keeps the key from the character.
+		Press(KeyCode.C);
+		Assert.True(player.ch.bCrouch);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
+	public void I2_TouchButtonsAndControlModes()
+	{
+		PlayerCharacter player = EnterMatch();
+		System_Settings.singleton.SetControllingMode(2);
+		UI_HUD hud = System_HUD.singleton.uiHud;
+		Assert.True(hud.joystickArrowsLeft.activeSelf);
+		Assert.False(hud.joystickPadLeft.activeSelf);
+
+		// The HUD's crouch button (its code is inspector data).
+		SimplyTouchButton crouch = new GameObject("Crouch").AddComponent<SimplyTouchButton>();
+		crouch.keyInputCode = CustomInputCode.Touch_buttonToggleCrouch;
+		crouch.OnPointerDown(new PointerEventData(null));
+		Frames(1);
+		crouch.OnPointerUp(new PointerEventData(null));
+		Frames(1);
+		Assert.True(player.ch.bCrouch);
+		AssertNoScriptExceptions();
+	}
+}
