@@ -14,6 +14,8 @@ namespace UnityEngine
 		internal Engine.SceneData m_Scene;
 		// A blank stand-in for missing art/prefabs: GetComponent adds what is asked for.
 		internal bool m_IsPlaceholder;
+		// A scene line's prefab: kept inactive in its scene, its copies start active as a prefab's do.
+		internal bool m_IsPrefab;
 
 		public int layer;
 		public string tag = "Untagged";
