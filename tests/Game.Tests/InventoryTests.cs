@@ -101,7 +101,11 @@ public class InventoryTests : GameTest
 	public void BuildableCostsAreCheckedAndTaken()
 	{
 		StartMatch();
-		Buildable b = BuildSystem.Singleton.tempObject.GetComponent<Buildable>();
+		// The build ghost is there only while a hammer is in hand: take one and play its raise through.
+		PickUp(ItemType.Hammer, 1);
+		PlayerCharacter.Singleton.ch.GetComponent<Animator>().Play("RifleRaiseFromShoulderToLower", 1, 2f);
+		Frames(2);
+		Buildable b = BuildSystem.Singleton.getActiveBuildable();
 		b.reqTypes = new[] { ItemType.Plank, ItemType.Scrap };
 		b.reqCnts = new[] { 30, 5 };
 

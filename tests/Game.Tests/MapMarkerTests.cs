@@ -47,8 +47,10 @@ public class MapMarkerTests : GameTest
 		foreach (Character c in Character.chars)
 		{
 			Vector3 p = c.transform.position;
-			Assert.InRange(p.x, 250f, 350f);
-			Assert.InRange(p.z, -250f, -150f);
+			// A bot glides 15 units/s from its first frame (toward its landing spot, not yet chosen).
+			float glide = c.myPC != null ? 0f : 0.75f;
+			Assert.InRange(p.x, 250f - glide, 350f + glide);
+			Assert.InRange(p.z, -250f - glide, -150f + glide);
 			// Bots start up to 300 below the zone so they don't land together.
 			Assert.InRange(p.y, c.myPC != null ? 470f : 170f, 520f);
 		}

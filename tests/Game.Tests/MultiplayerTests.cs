@@ -75,8 +75,9 @@ public class MultiplayerTests : GameTest, IDisposable
 
 		int aliceId = bob.players.Keys.Single();
 		bob.State(16, BitConverter.GetBytes((ushort)aliceId));
-		Vector3 alice = NetGame.Singleton.localPlayer.transform.position;
-		Assert.True(Vector3.Distance(alice, bob.players[aliceId]) < 0.1f, alice + " vs " + bob.players[aliceId]);
+		// Alice drops in from the spawn height and sends where she is every 0.125 s: once she
+		// has landed, Bob sees her where she stands.
+		Until(() => Vector3.Distance(NetGame.Singleton.localPlayer.transform.position, bob.players[aliceId]) < 0.1f, bob);
 		Until(() => bob.events.Contains(aliceId + "=Alice"), bob);
 
 		System_HUD.singleton.uiHud.field.text = "hello all";
