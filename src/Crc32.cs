@@ -35,7 +35,7 @@ public class Crc32
 	{
 		byte[] bytes = new byte[to - from];
 		s.Position = from;
-		s.Read(bytes, 0, bytes.Length);
+		s.ReadExactly(bytes, 0, bytes.Length);
 		return ComputeChecksumFromTo(bytes, 0, bytes.Length);
 	}
 
