@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -53,6 +54,90 @@ public abstract class GameTest : IDisposable
 	protected static T Find<T>() where T : UnityEngine.Object
 	{
 		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	// An offline match as the menu sets it up. Once Play's scenes have loaded, its weapon list (scene
+	// values, not in Scenes.txt) gets the pistol and the map gets the test's markers, before the game
+	// mode sets the round up a frame later.
+	protected static void LoadMatch(AIGameMode mode, string map, int teamA, int teamB, Action placeMarkers = null)
+	{
+		Scene_Play.prefs_singleplayer_gamemode_id = mode;
+		Scene_Play.requestedMapName = map;
+		Scene_Play.prefs_singleplayer_opponents_team_a = teamA;
+		Scene_Play.prefs_singleplayer_opponents_team_b = teamB;
+		Scene_Play.prefs_singleplayer_difficulity = (int)Difficulty.Hard;
+		UnityEngine.Random.InitState(7);
+		LoadScene("Play", 1);
+		AddPistol();
+		if (placeMarkers != null)
+			placeMarkers();
+		Frames(1);
+	}
+
+	// The match loaded and its free-gun offer declined.
+	protected static PlayerCharacter StartMatch(AIGameMode mode = AIGameMode.Deathmatch, string map = "Tabs1", int teamA = 0, int teamB = 0)
+	{
+		LoadMatch(mode, map, teamA, teamB);
+		DeclineFreeGun();
+		return PlayerCharacter.Singleton;
+	}
+
+	// The free-gun offer opens with the match and pauses the round until the player answers it.
+	protected static void DeclineFreeGun()
+	{
+		Frames(2);
+		Dialog_DialogFreeGun.Singleton.Response_No();
+		Frames(2);
+	}
+
+	// The pistol of the match's weapon list: the gun that the round hands out and the bots carry.
+	protected static void AddPistol()
+	{
+		AddWeapon(ItemType.WP_Makarov, WeaponClass.WP_Pistol).maxClip = 8;
+	}
+
+	// A weapon prefab of the match's weapon list, as the game's catalogue holds it.
+	protected static Weapon AddWeapon(ItemType t, WeaponClass c)
+	{
+		Weapon w = new GameObject(t.ToString()).AddComponent<Weapon>();
+		w.itemType = t;
+		w.weaponClass = c;
+		w.gameObject.SetActive(false);
+		WeaponManager wm = WeaponManager.Singleton;
+		w.weaponId = wm.weapons.Length;
+		wm.weapons = wm.weapons.Concat(new[] { w }).ToArray();
+		return w;
+	}
+
+	// A pickup prefab as the match's item list holds it.
+	protected static void AddPickupPrefab(ItemType t)
+	{
+		GameObject go = new GameObject("pfb_" + t);
+		go.AddComponent<ItemPickup>().itemType = t;
+		go.SetActive(false);
+		ItemManager.Singleton.pickups = ItemManager.Singleton.pickups.Concat(new[] { go.GetComponent<ItemPickup>() }).ToArray();
+	}
+
+	protected static void Press(KeyCode key, int frames = 1)
+	{
+		Input.SetKey(key, true);
+		Frames(frames);
+		Input.SetKey(key, false);
+		Frames(1);
+	}
+
+	// The characters' animator controller is an asset that is not here: like it, this plays the torso
+	// state that CharacterAnimator asked for (its bTorso bool) to its end, whose callback follows.
+	protected static void EndTorsoAnim(Character ch)
+	{
+		Frames(1);
+		Animator an = ch.GetComponent<Animator>();
+		foreach (string s in new[] { "RifleRaiseFromShoulderToLower", "RiflePutBackToShoulderFromLower", "PistolReload", "MeleePunch", "MeleePunchMirrored" })
+		{
+			if (an.GetBool("bTorso" + s))
+				an.Play(s, 1, 2f);
+		}
+		Frames(1);
 	}
 
 	protected static void AssertNoScriptExceptions()

@@ -8,30 +8,10 @@ using Xunit;
 /// </summary>
 public class InputTests : GameTest
 {
-	private static PlayerCharacter EnterMatch()
-	{
-		LoadScene("Play", 10);
-		for (int i = 0; i < 200 && PlayerCharacter.Singleton == null; i++)
-			Frames(1);
-		// The free-weapon offer opens with the match; the player declines it.
-		if (Dialog_DialogFreeGun.Singleton != null && Dialog_DialogFreeGun.Singleton.IsVisible())
-			Dialog_DialogFreeGun.Singleton.Response_No();
-		Frames(1);
-		return PlayerCharacter.Singleton;
-	}
-
-	private static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Frames(1);
-		Input.SetKey(key, false);
-		Frames(1);
-	}
-
 	[Fact]
 	public void I1_KeysMoveCrouchAndOpenWindowsThatBlockPlay()
 	{
-		PlayerCharacter player = EnterMatch();
+		PlayerCharacter player = StartMatch(AIGameMode.BaseBuilding, "FirstIsland", 8, 8);
 		Vector3 start = player.transform.position;
 		Input.SetKey(KeyCode.W, true);
 		Frames(10);
@@ -54,7 +34,7 @@ public class InputTests : GameTest
 	[Fact]
 	public void I2_TouchButtonsAndControlModes()
 	{
-		PlayerCharacter player = EnterMatch();
+		PlayerCharacter player = StartMatch(AIGameMode.BaseBuilding, "FirstIsland", 8, 8);
 		System_Settings.singleton.SetControllingMode(2);
 		UI_HUD hud = System_HUD.singleton.uiHud;
 		Assert.True(hud.joystickArrowsLeft.activeSelf);

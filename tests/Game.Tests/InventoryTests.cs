@@ -13,24 +13,11 @@ public class InventoryTests : GameTest
 		get { return System_Inventory.singleton; }
 	}
 
-	static void StartMatch()
+	// The host's default match, with the player's hands and bags emptied.
+	static void StartEmptyHanded()
 	{
-		LoadScene("Play", 10);
-		for (int i = 0; i < 200 && PlayerCharacter.Singleton == null; i++)
-			Frames(1);
-		Assert.NotNull(PlayerCharacter.Singleton);
-		if (Dialog_DialogFreeGun.Singleton != null && Dialog_DialogFreeGun.Singleton.IsVisible())
-			Dialog_DialogFreeGun.Singleton.Response_No();
-		Frames(2);
+		Assert.NotNull(StartMatch(AIGameMode.BaseBuilding, "FirstIsland", 8, 8));
 		Inv.deleteAllIventorySlots();
-	}
-
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Frames(1);
-		Input.SetKey(key, false);
-		Frames(1);
 	}
 
 	// Drops a pickup at the player's feet and takes it with the Use key.
@@ -54,7 +41,7 @@ public class InventoryTests : GameTest
 	[Fact]
 	public void PickupsTakenWithUseStackByMaxStackAndSlotType()
 	{
-		StartMatch();
+		StartEmptyHanded();
 
 		ItemPickup planks = PickUp(ItemType.Plank, 250);
 		Assert.True(planks == null);
@@ -82,7 +69,7 @@ public class InventoryTests : GameTest
 	[Fact]
 	public void ConsumableIsUsedFromItsSlot()
 	{
-		StartMatch();
+		StartEmptyHanded();
 		PickUp(ItemType.Bandage, 2);
 		Character ch = PlayerCharacter.Singleton.ch;
 		ch.health = 50;
@@ -100,8 +87,9 @@ public class InventoryTests : GameTest
 	[Fact]
 	public void BuildableCostsAreCheckedAndTaken()
 	{
-		StartMatch();
+		StartEmptyHanded();
 		// The build ghost is there only while a hammer is in hand: take one and play its raise through.
+		AddWeapon(ItemType.Hammer, WeaponClass.Melee);
 		PickUp(ItemType.Hammer, 1);
 		PlayerCharacter.Singleton.ch.GetComponent<Animator>().Play("RifleRaiseFromShoulderToLower", 1, 2f);
 		Frames(2);

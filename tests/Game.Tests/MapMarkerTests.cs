@@ -1,32 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MapMarkerTests : GameTest
 {
-	// The match as the menu sets it up; the map's markers are placed once Play has loaded its
-	// scenes, before the game mode sets the round up (it does so a frame later).
-	static void StartMatch(string map, AIGameMode mode, int redBots, int blueBots, System.Action placeMarkers)
-	{
-		Scene_Play.requestedMapName = map;
-		Scene_Play.prefs_singleplayer_gamemode_id = mode;
-		Scene_Play.prefs_singleplayer_gamemode_team_id = 0;
-		Scene_Play.prefs_singleplayer_opponents_team_a = redBots;
-		Scene_Play.prefs_singleplayer_opponents_team_b = blueBots;
-		SceneManager.LoadScene("Play");
-		Frames(1);
-		placeMarkers();
-		Frames(1);
-	}
-
-	// The free-gun offer pauses the round until the player answers it.
-	static void DeclineFreeGun()
-	{
-		Frames(2);
-		Dialog_DialogFreeGun.Singleton.Response_No();
-	}
-
 	static string SummaryTitle()
 	{
 		return System_GameSummary.singleton.ui_gameSummary.txt_title.text;
@@ -35,7 +12,7 @@ public class MapMarkerTests : GameTest
 	[Fact]
 	public void PlayerAndBotsStartInsideTheMapsParachutingZone()
 	{
-		StartMatch("FirstIsland", AIGameMode.Deathmatch, 3, 0, () =>
+		LoadMatch(AIGameMode.Deathmatch, "FirstIsland", 3, 0, () =>
 		{
 			GameObject zone = new GameObject("ParaZone");
 			zone.transform.position = new Vector3(300, 500, -200);
@@ -62,7 +39,7 @@ public class MapMarkerTests : GameTest
 	public void AttackerWhoEntersEveryBunkerWinsDefendBeach()
 	{
 		List<Collider> bunkers = new List<Collider>();
-		StartMatch("UgandaBeach", AIGameMode.DefendBeach, 0, 1, () =>
+		LoadMatch(AIGameMode.DefendBeach, "UgandaBeach", 0, 1, () =>
 		{
 			for (int i = 0; i < 3; i++)
 			{
@@ -93,7 +70,7 @@ public class MapMarkerTests : GameTest
 	[Fact]
 	public void DropOutBoardsTilesFallUntilTheRoundEnds()
 	{
-		StartMatch("Dropout", AIGameMode.DropOutGame, 0, 0, () => { });
+		LoadMatch(AIGameMode.DropOutGame, "Dropout", 0, 0);
 		DeclineFreeGun();
 
 		Transform board = GameObject.Find("PlatformsParentDropOut").transform;

@@ -15,30 +15,6 @@ public class MatchJobsTests : GameTest
 		get { return PlayerCharacter.Singleton.ch; }
 	}
 
-	static Character StartMatch(AIGameMode mode = AIGameMode.Deathmatch, string map = "Tabs1", int teamA = 0, int teamB = 0)
-	{
-		Scene_Play.prefs_singleplayer_gamemode_id = mode;
-		Scene_Play.requestedMapName = map;
-		Scene_Play.prefs_singleplayer_opponents_team_a = teamA;
-		Scene_Play.prefs_singleplayer_opponents_team_b = teamB;
-		Scene_Play.prefs_singleplayer_difficulity = (int)Difficulty.Hard;
-		LoadScene("Play", 10);
-		for (int i = 0; i < 200 && PlayerCharacter.Singleton == null; i++)
-			Frames(1);
-		if (Dialog_DialogFreeGun.Singleton != null && Dialog_DialogFreeGun.Singleton.IsVisible())
-			Dialog_DialogFreeGun.Singleton.Response_No();
-		Frames(2);
-		return Me;
-	}
-
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Frames(1);
-		Input.SetKey(key, false);
-		Frames(1);
-	}
-
 	// A bot spawned by the match's AI manager at a distance ahead of the player.
 	static CharacterAI Bot(float ahead, AITeam team = AITeam.None, ItemType weapon = ItemType.None)
 	{
@@ -56,28 +32,6 @@ public class MatchJobsTests : GameTest
 	static void Blast(Character victim, Character owner)
 	{
 		WeaponManager.Singleton.doExplosion_Interaction(victim.transform.position, owner, true, false);
-		Frames(1);
-	}
-
-	// A pickup prefab as the match's item list holds it.
-	static void AddPickupPrefab(ItemType t)
-	{
-		GameObject go = new GameObject("pfb_" + t);
-		go.AddComponent<ItemPickup>().itemType = t;
-		go.SetActive(false);
-		ItemManager.Singleton.pickups = ItemManager.Singleton.pickups.Concat(new[] { go.GetComponent<ItemPickup>() }).ToArray();
-	}
-
-	// The characters' animator controller is not here: like it, this plays the torso state that
-	// CharacterAnimator asked for to its end, whose callback follows.
-	static void EndTorsoAnim(Character ch)
-	{
-		Animator an = ch.GetComponent<Animator>();
-		foreach (string s in new[] { "RifleRaiseFromShoulderToLower" })
-		{
-			if (an.GetBool("bTorso" + s))
-				an.Play(s, 1, 2f);
-		}
 		Frames(1);
 	}
 
@@ -261,7 +215,11 @@ public class MatchJobsTests : GameTest
 		Assert.StartsWith("NEXT ROUND STARTS IN 1", summary.txt_nextRound.text);
 
 		Scene_Play before = Find<Scene_Play>();
-		Frames(300);
+		int waited = 0;
+		for (; waited < 300 && Find<Scene_Play>() == before; waited++)
+			Frames(1);
+		AddPistol();
+		Frames(300 - waited);
 		Assert.NotNull(Find<Scene_Play>());
 		Assert.NotSame(before, Find<Scene_Play>());
 		for (int i = 0; i < 200 && PlayerCharacter.Singleton == null; i++)
@@ -297,7 +255,9 @@ public class MatchJobsTests : GameTest
 
 		Scene_Play before = Find<Scene_Play>();
 		pause.DoAction("restart_play");
-		Frames(3);
+		Frames(1);
+		AddPistol();
+		Frames(2);
 		Assert.NotSame(before, Find<Scene_Play>());
 		Frames(20);
 		System_PauseMenu.singleton.ui_pauseMenu.DoAction("menu");
@@ -360,12 +320,9 @@ public class MatchJobsTests : GameTest
 		SliderSniperZoom zoom = sliderGo.AddComponent<SliderSniperZoom>();
 		zoom.txt = new GameObject("zoom_txt").AddComponent<Text>();
 		slider.onValueChanged.AddListener(v => zoom.onValueChanged());
-		Weapon sniper = new GameObject("Sniper").AddComponent<Weapon>();
-		sniper.itemType = ItemType.WP_Sniper;
+		Weapon sniper = AddWeapon(ItemType.WP_Sniper, WeaponClass.Rifle);
 		sniper.bHasScope = true;
 		sniper.maxClip = 5;
-		sniper.gameObject.SetActive(false);
-		WeaponManager.Singleton.weapons = WeaponManager.Singleton.weapons.Concat(new[] { sniper }).ToArray();
 
 		System_Inventory.singleton.addItem(ItemType.WP_Sniper, 5, false);
 		Frames(2);

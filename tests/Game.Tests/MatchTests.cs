@@ -10,28 +10,6 @@ using Xunit;
 /// </summary>
 public class MatchTests : GameTest
 {
-	static PlayerCharacter StartMatch(AIGameMode mode, string map = "Tabs1", int bots = 2)
-	{
-		Scene_Play.requestedMapName = map;
-		Scene_Play.prefs_singleplayer_gamemode_id = mode;
-		Scene_Play.prefs_singleplayer_opponents_team_a = bots;
-		Scene_Play.prefs_singleplayer_opponents_team_b = 0;
-		Scene_Play.prefs_singleplayer_difficulity = 3;
-		Random.InitState(7);
-		LoadScene("Play", 5);
-		Dialog_DialogFreeGun.Singleton.Response_No();
-		Frames(2);
-		return PlayerCharacter.Singleton;
-	}
-
-	static void Press(KeyCode key, int frames = 1)
-	{
-		Input.SetKey(key, true);
-		Frames(frames);
-		Input.SetKey(key, false);
-		Frames(1);
-	}
-
 	// The fast notifications the HUD shows right now.
 	static string[] Notices()
 	{
@@ -46,7 +24,9 @@ public class MatchTests : GameTest
 		System_MainMenu.singleton.ui_mainMenu.ChangeActiveContent(play);
 		play.sliderTeamACount.value = 3;
 		play.Play();
-		Frames(5);
+		Frames(1);
+		AddPistol();
+		Frames(4);
 
 		Assert.Equal(new[] { "Play", "Additive_Tabs1" }, EngineHost.LoadedScenes.Where(s => s == "Play" || s == "Additive_Tabs1"));
 		Assert.Equal(AIGameMode.Deathmatch, GameMode_Base.aiGameMode);
@@ -72,7 +52,7 @@ public class MatchTests : GameTest
 	[Fact]
 	public void P2_KeysAndMouseMoveLookCrouchSprintAimAndAWindowPausesTheOfflineGame()
 	{
-		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch);
+		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 2);
 		Character ch = pc.ch;
 		Vector3 start = pc.transform.position;
 
@@ -122,20 +102,6 @@ public class MatchTests : GameTest
 		Input.SetMouseButton(button, true);
 		Frames(frames);
 		Input.SetMouseButton(button, false);
-		Frames(1);
-	}
-
-	// The characters' animator controller is an asset that is not here: like it, this plays the torso
-	// state that CharacterAnimator asked for (its bTorso bool) to its end, whose callback follows.
-	static void EndTorsoAnim(Character ch)
-	{
-		Frames(1);
-		Animator an = ch.GetComponent<Animator>();
-		foreach (string s in new[] { "RifleRaiseFromShoulderToLower", "RiflePutBackToShoulderFromLower", "PistolReload", "MeleePunch", "MeleePunchMirrored" })
-		{
-			if (an.GetBool("bTorso" + s))
-				an.Play(s, 1, 2f);
-		}
 		Frames(1);
 	}
 
@@ -195,22 +161,10 @@ public class MatchTests : GameTest
 		Assert.Equal(ItemType.WP_Makarov, pc.ch.getCurWeaponItemType());
 		AssertNoScriptExceptions();
 	}
-	// A weapon prefab of the match's weapon list, as the game's catalogue holds it.
-	static void AddWeapon(ItemType t, WeaponClass c)
-	{
-		Weapon w = new GameObject(t.ToString()).AddComponent<Weapon>();
-		w.itemType = t;
-		w.weaponClass = c;
-		w.gameObject.SetActive(false);
-		WeaponManager wm = WeaponManager.Singleton;
-		w.weaponId = wm.weapons.Length;
-		wm.weapons = wm.weapons.Concat(new[] { w }).ToArray();
-	}
-
 	[Fact]
 	public void P4_PillsFromTheConsumableSlotHealAndAnEmptySlotIsSaid()
 	{
-		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch);
+		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 2);
 		Press(KeyCode.F);
 		Assert.Contains("YOUR EQUIPMENT CONSUMABLE SLOT IS EMPTY!", Notices());
 
@@ -228,7 +182,7 @@ public class MatchTests : GameTest
 	[Fact]
 	public void P5_UseOpensAndClosesADoorInReachButNotOneThatIsMoving()
 	{
-		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch);
+		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 2);
 		GameObject go = new GameObject("Door");
 		go.AddComponent<MeshRenderer>();
 		Door door = go.AddComponent<Door>();
@@ -249,7 +203,7 @@ public class MatchTests : GameTest
 	[Fact]
 	public void P6_ItemWindowsOpenByTheirKeysPauseTheGameAndCloseBackToPlay()
 	{
-		StartMatch(AIGameMode.Deathmatch);
+		StartMatch(AIGameMode.Deathmatch, "Tabs1", 2);
 		System_UIItems ui = System_UIItems.singleton;
 		var windows = new (KeyCode, UI_ItemsPanelBase)[] { (KeyCode.I, ui.ui_inventory), (KeyCode.N, ui.ui_crafting), (KeyCode.H, ui.ui_extras), (KeyCode.K, ui.ui_anims), (KeyCode.T, ui.ui_trade) };
 		foreach (var (key, window) in windows)
@@ -270,7 +224,7 @@ public class MatchTests : GameTest
 	[Fact]
 	public void P7_ExtrasBoughtWithGoldGiveTheirItemsAndTooDearOnesAreRefused()
 	{
-		StartMatch(AIGameMode.Deathmatch);
+		StartMatch(AIGameMode.Deathmatch, "Tabs1", 2);
 		System_Gold.GiveGold(30);
 		Press(KeyCode.H);
 		Transform rows = System_UIItems.singleton.ui_extras.contentTransform;
@@ -300,7 +254,9 @@ public class MatchTests : GameTest
 	{
 		Scene_Play.requestedMapName = "Tabs1";
 		Scene_Play.prefs_singleplayer_gamemode_id = AIGameMode.Deathmatch;
-		LoadScene("Play", 5);
+		LoadScene("Play", 1);
+		AddPistol();
+		Frames(4);
 		Dialog_DialogFreeGun dialog = Dialog_DialogFreeGun.Singleton;
 		Assert.True(dialog.IsVisible());
 
@@ -320,7 +276,9 @@ public class MatchTests : GameTest
 		Assert.NotNull(System_Inventory.singleton.getInventorySlotOfSlotType(SlotType.Weapon1));
 
 		PlayerPrefs.SetInt("full_ver", 1);
-		LoadScene("Play", 15);
+		LoadScene("Play", 1);
+		AddPistol();
+		Frames(14);
 		Assert.False(Dialog_DialogFreeGun.Singleton.IsVisible());
 		Assert.NotNull(System_Inventory.singleton.getInventorySlotOfSlotType(SlotType.Weapon1));
 		AssertNoScriptExceptions();
@@ -331,8 +289,16 @@ public class MatchTests : GameTest
 	{
 		PlayerCharacter pc = StartMatch(AIGameMode.BaseBuilding, "BuildingFlat", 0);
 		UI_HUD hud = System_HUD.singleton.uiHud;
+		// The tools and the kinds of the pieces they place, as their prefabs hold them.
 		AddWeapon(ItemType.Hammer, WeaponClass.Melee);
 		AddWeapon(ItemType.WP_Wrench, WeaponClass.Melee);
+		BuildSystem bs = BuildSystem.Singleton;
+		bs.prefab_floor.GetComponent<Buildable>().type = BuildableType.Floor;
+		bs.prefab_wall.GetComponent<Buildable>().type = BuildableType.Wall;
+		bs.prefab_stairs.GetComponent<Buildable>().type = BuildableType.Stairs;
+		bs.prefab_pillar.GetComponent<Buildable>().type = BuildableType.Pillar;
+		ConstructingSystem.Singleton.pfbConstructables[0].type = ItemType.WP_Turret1;
+		ConstructingSystem.Singleton.pfbConstructables[1].type = ItemType.Jeep;
 		System_Inventory.singleton.addItem(ItemType.Hammer, 1, false);
 		Frames(2);
 		EndTorsoAnim(pc.ch);
@@ -353,8 +319,9 @@ public class MatchTests : GameTest
 		Assert.Empty(BuildSystem.Singleton.build);
 		Assert.Equal(50, System_Inventory.singleton.getItemCount(ItemType.Plank));
 
-		// The wrench, the one tool left with a count, is taken in hand in place of the hammer.
+		// The next-weapon key takes the wrench in hand in place of the hammer.
 		System_Inventory.singleton.addItem(ItemType.WP_Wrench, 1, false);
+		Press(KeyCode.E);
 		EndTorsoAnim(pc.ch);
 		EndTorsoAnim(pc.ch);
 		Frames(1);
@@ -397,7 +364,7 @@ public class MatchTests : GameTest
 	[Fact]
 	public void P13_TheZoneShrinksAndHurtsOutsideAndTheKillPlaneKills()
 	{
-		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch);
+		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 2);
 		GameZone zone = System_GameZone.gameZone;
 		Frames(10, 1f);
 		Assert.InRange(zone.radius, 270f, 290f);

@@ -31,29 +31,10 @@ public class VehicleTests : GameTest
 		return veh;
 	}
 
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Frames(1);
-		Input.SetKey(key, false);
-		Frames(1);
-	}
-
-	static Character StartMatch()
-	{
-		LoadScene("Play", 10);
-		for (int i = 0; i < 200 && PlayerCharacter.Singleton == null; i++)
-			Frames(1);
-		if (Dialog_DialogFreeGun.Singleton != null && Dialog_DialogFreeGun.Singleton.IsVisible())
-			Dialog_DialogFreeGun.Singleton.Response_No();
-		Frames(2);
-		return PlayerCharacter.Singleton.ch;
-	}
-
 	[Fact]
 	public void PlayerEntersDrivesVehicleDestroyedUnderHimAndLeavesIt()
 	{
-		Character ch = StartMatch();
+		Character ch = StartMatch(AIGameMode.BaseBuilding, "FirstIsland", 8, 8).ch;
 		Vehicle veh = SpawnJeep(false);
 		VehiclePhysics phy = veh.GetComponent<VehiclePhysics>();
 
@@ -90,7 +71,7 @@ public class VehicleTests : GameTest
 	[Fact]
 	public void AiVehicleDrivesByItsBehaviourIsRefusedToThePlayerAndDiesToHisExplosion()
 	{
-		Character ch = StartMatch();
+		Character ch = StartMatch(AIGameMode.BaseBuilding, "FirstIsland", 8, 8).ch;
 		Vehicle veh = SpawnJeep(true);
 		Frames(2);
 		Character crew = veh.owner;
