@@ -110,9 +110,8 @@ public class BoxOfItems : MonoBehaviour, Interactionable, IUITrader
 
 	public bool tryAddItem(InventorySlot slot, ItemType t, int count)
 	{
-		if (!System_Inventory.singleton.hasItem(t, count))
+		if (!System_Inventory.singleton.takeFunds(t, count))
 			return false;
-		System_Inventory.singleton.takeFunds(t, count);
 		System_Inventory.singleton.onInventoryModified();
 		if (NetGame.state != NetGameState.Offline)
 		{

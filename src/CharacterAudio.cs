@@ -42,14 +42,12 @@ public class CharacterAudio : MonoBehaviour
 
     public void OnShoot(bool bLocalPlayer, ItemType it, Weapon w)
     {
-        if (w != null)
-            play(bLocalPlayer, w.soundShoot);
+        play(bLocalPlayer, w.soundShoot);
     }
 
     public void OnReload(bool bLocalPlayer, ItemType it, Weapon w)
     {
-        if (w != null)
-            play(bLocalPlayer, w.soundReload);
+        play(bLocalPlayer, w.soundReload);
     }
 
     public void OnDryFireShoot(bool bLocalPlayer, ItemType it, Weapon w)

@@ -1,11 +1,10 @@
 /// <summary>
-/// Catalogue entry of an item type (System_Items.ItemInfos): its name, description, class and
-/// how many fit in one inventory slot.
+/// Catalogue entry of an item type (System_Items.ItemInfos): its name, class and how many fit in
+/// one inventory slot. Nothing in the scripts reads the description.
 /// </summary>
 public class ItemInfo
 {
 	public string Name;
-	public string desc;
 	public ItemClass itemClass;
 	public int maxStack;
 
@@ -19,7 +18,6 @@ public class ItemInfo
 	public ItemInfo(string name, string desc, ItemClass itemClass, bool flag, int maxStack)
 	{
 		this.Name = name;
-		this.desc = desc;
 		this.itemClass = itemClass;
 		this.maxStack = maxStack;
 	}

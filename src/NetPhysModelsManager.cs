@@ -27,7 +27,7 @@ public class NetPhysModelsManager : MonoBehaviour
 	/// </summary>
 	public static GameObject getPrefabSave(int modelID)
 	{
-		if (singleton == null || singleton.models == null || modelID < 0 || modelID >= singleton.models.Length)
+		if (singleton == null || modelID < 0 || modelID >= singleton.models.Length)
 		{
 			return null;
 		}

@@ -18,7 +18,7 @@ public class PlayerVehicleController : MonoBehaviour
 
     void Update()
     {
-        if (veh.isLocalPlayerInside() && System_InputController.actionMoveX != null)
+        if (veh.isLocalPlayerInside())
         {
             phy.controlHorizontal = System_InputController.actionMoveX.value;
             phy.controlVertical = System_InputController.actionMoveY.value;

@@ -1,8 +1,7 @@
-using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Loads the simple message dialog's scene; Show puts a text in Dialog_SimplyDialog and opens it.
+/// Loads the simple message dialog's scene (Dialog_SimplyDialog, which System_UINotification shows).
 /// </summary>
 public class System_SimplyDialog : ISystem
 {
@@ -21,18 +20,5 @@ public class System_SimplyDialog : ISystem
 		base.Unload();
 		Core.UnloadScene("Additive_SimplyDialog");
 		singleton = null;
-	}
-
-	/// <summary>
-	/// Does nothing while the dialog's scene has not loaded yet.
-	/// </summary>
-	public void Show(string text)
-	{
-		Dialog_SimplyDialog dialog = Dialog_SimplyDialog.singleton;
-		if (dialog == null)
-			return;
-
-		dialog.txt_content.text = text;
-		dialog.gameObject.SetActive(true);
 	}
 }

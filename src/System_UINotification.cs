@@ -10,8 +10,7 @@ public static class System_UINotification
 		if (dialog == null)
 			return;
 
-		if (dialog.txt_content != null)
-			dialog.txt_content.text = text;
+		dialog.txt_content.text = text;
 		dialog.gameObject.SetActive(true);
 	}
 }

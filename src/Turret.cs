@@ -19,7 +19,7 @@ public class Turret : MonoBehaviour
     {
         for (int i = 0; i < allTurrets.Count; i++)
         {
-            if (allTurrets[i] != null && allTurrets[i].netTurretID == id)
+            if (allTurrets[i].netTurretID == id)
                 return allTurrets[i];
         }
         return null;
@@ -81,13 +81,13 @@ public class Turret : MonoBehaviour
     /// </summary>
     public void onAttackHeld()
     {
-        if (owner == null || owner.timeUntilNextAttack > 0)
+        if (owner.timeUntilNextAttack > 0)
             return;
         Weapon w = GetComponent<Weapon>();
         if (owner.curWeapon != w)
         {
             owner.curWeapon = w;
-            owner.curWeaponMuzzle = w.transform.FindDeepChild("Muzzle");
+            owner.refreshMuzzleRef();
         }
         owner.doFiring();
     }

@@ -45,7 +45,7 @@ public class VehicleAI : MonoBehaviour
 
     public bool isAlive()
     {
-        return veh != null && veh.isAlive();
+        return veh.isAlive();
     }
 
     Character findEnemy()
@@ -55,7 +55,7 @@ public class VehicleAI : MonoBehaviour
         for (int i = 0; i < Character.chars.Count; i++)
         {
             Character ch = Character.chars[i];
-            if (ch == null || ch == crew || !ch.isAlive())
+            if (ch == crew || !ch.isAlive())
                 continue;
             if (team != AITeam.None && ch.team == team)
                 continue;

@@ -18,7 +18,6 @@ public class GameServer
 	public int MaxPlayers;
 	/// <summary>Port 0 takes a free port; Port holds the real one after Start.</summary>
 	public int Port;
-	public string CustomGameTypeString = "";
 
 	const int TimeoutMs = 10000;
 

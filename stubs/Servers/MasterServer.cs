@@ -126,10 +126,6 @@ public class MasterServer
 			bw.Write((byte)room.Players);
 			bw.Write((byte)room.MaxPlayers);
 			bw.Write((ushort)room.Port);
-			if (room.Type == MultiGameType.CUSTOM_GAME)
-			{
-				BinaryUtils.writeStr(bw, room.CustomGameTypeString);
-			}
 		}
 		return GameServer.Finish(bw);
 	}

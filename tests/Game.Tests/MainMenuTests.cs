@@ -312,7 +312,7 @@ public class MainMenuTests : GameTest, IListener_MainMenu
 	{
 		LoadScene("MainMenu");
 		Assert.Null(Message);
-		System_SimplyDialog.singleton.Show("Hello");
+		System_UINotification.SafeShow("Hello");
 		Assert.Equal("Hello", Message);
 		Dialog_SimplyDialog.singleton.HIDE_WINDOW();
 		Assert.Null(Message);
