@@ -9,10 +9,6 @@ namespace UnityEngine.AI
 	public struct NavMeshHit
 	{
 		public Vector3 position;
-		public Vector3 normal;
-		public float distance;
-		public int mask;
-		public bool hit;
 	}
 
 	public struct NavMeshQueryFilter
@@ -20,14 +16,12 @@ namespace UnityEngine.AI
 		float[] m_AreaCosts;
 
 		public int areaMask { get; set; }
-		public int agentTypeID { get; set; }
 
 		public void SetAreaCost(int areaIndex, float cost)
 		{
 			if (m_AreaCosts == null) m_AreaCosts = new float[32];
 			m_AreaCosts[areaIndex] = cost;
 		}
-		public float GetAreaCost(int areaIndex) { return m_AreaCosts != null ? m_AreaCosts[areaIndex] : 1f; }
 	}
 
 	public static class NavMesh
@@ -36,7 +30,7 @@ namespace UnityEngine.AI
 
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = 1, hit = true };
+			hit = new NavMeshHit { position = sourcePosition };
 			return true;
 		}
 	}
@@ -55,8 +49,6 @@ namespace UnityEngine.AI
 		bool m_HasPath;
 
 		public float speed = 3.5f;
-		public float angularSpeed = 120f;
-		public float acceleration = 8f;
 		public float stoppingDistance;
 		public bool autoRepath = true;
 		public bool isStopped;

@@ -17,12 +17,9 @@ namespace UnityEngine.Advertisements
 		public static ShowResult standInResult = ShowResult.Finished;
 
 		public static bool isInitialized { get; private set; }
-		public static bool isSupported { get { return true; } }
 
 		public static void Initialize(string gameId, bool testMode) { isInitialized = true; }
 
-		public static void Show() { Show(null, null); }
-		public static void Show(ShowOptions showOptions) { Show(null, showOptions); }
 		public static void Show(string placementId, ShowOptions showOptions)
 		{
 			if (showOptions != null && showOptions.resultCallback != null)

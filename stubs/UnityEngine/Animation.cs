@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
+	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms }
 
 	public class RuntimeAnimatorController : Object
 	{
@@ -30,16 +30,9 @@ namespace UnityEngine
 		public AnimatorCullingMode cullingMode;
 		public bool applyRootMotion;
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public int layerCount { get { return 0; } }
 
 		public void SetBool(string name, bool value) { m_Params[name] = value; }
-		public void SetFloat(string name, float value) { m_Params[name] = value; }
-		public void SetInteger(string name, int value) { m_Params[name] = value; }
-		public void SetTrigger(string name) { m_Params[name] = true; }
-		public void ResetTrigger(string name) { m_Params[name] = false; }
 		public bool GetBool(string name) { object o; return m_Params.TryGetValue(name, out o) && o is bool && (bool)o; }
-		public float GetFloat(string name) { object o; return m_Params.TryGetValue(name, out o) && o is float ? (float)o : 0f; }
-		public int GetInteger(string name) { object o; return m_Params.TryGetValue(name, out o) && o is int ? (int)o : 0; }
 
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
 		{
@@ -68,8 +61,6 @@ namespace UnityEngine
 	public struct ParticleCollisionEvent
 	{
 		public Component colliderComponent;
-		public Vector3 intersection;
-		public Vector3 normal;
 	}
 
 	public static class ParticlePhysicsExtensions
@@ -83,14 +74,8 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		bool m_Playing;
-
-		public bool isPlaying { get { return m_Playing; } }
-
-		public void Play() { m_Playing = true; }
-		public void Play(bool withChildren) { m_Playing = true; }
-		public void Stop() { m_Playing = false; }
-		public void Stop(bool withChildren) { m_Playing = false; }
+		public void Stop() { }
+		public void Stop(bool withChildren) { }
 		public void Emit(int count) { }
 	}
 }

@@ -7,19 +7,16 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, PS4 = 25, XboxOne = 27, tvOS = 31, Switch = 32
+		IPhonePlayer = 8, Android = 11,
+		LinuxPlayer = 13, tvOS = 31
 	}
 
 	public enum SystemLanguage
 	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-		Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-		Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-		Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English
 	}
 
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
 	public static class Application
 	{
@@ -29,13 +26,10 @@ namespace UnityEngine
 		internal static LogCallback s_RegisteredLogCallback;
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static bool isEditor { get { return false; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string identifier { get { return "com.standin.game"; } }
 		public static string version { get { return "1.0"; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 
 		public static string persistentDataPath
 		{

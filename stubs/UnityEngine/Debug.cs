@@ -9,7 +9,7 @@ namespace UnityEngine
 
 		static void Write(LogType type, string message, string stackTrace)
 		{
-			string prefix = type == LogType.Warning ? "Warning: " : type == LogType.Error || type == LogType.Assert ? "Error: " : type == LogType.Exception ? "Exception: " : "";
+			string prefix = type == LogType.Warning ? "Warning: " : type == LogType.Error ? "Error: " : type == LogType.Exception ? "Exception: " : "";
 			Console.WriteLine(prefix + message + (type == LogType.Exception ? "\n" + stackTrace : ""));
 			if (s_InCallback)
 				return;
@@ -31,21 +31,14 @@ namespace UnityEngine
 		static string Text(object message) { return message != null ? message.ToString() : "Null"; }
 
 		public static void Log(object message) { Write(LogType.Log, Text(message), ""); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Write(LogType.Warning, Text(message), ""); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write(LogType.Error, Text(message), ""); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.ToString()); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
 
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
 		internal static void ResetCallbacks() { Application.ResetLogCallbacks(); }
 	}

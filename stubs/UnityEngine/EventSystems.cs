@@ -17,7 +17,6 @@ namespace UnityEngine.EventSystems
 
 		public int pointerId;
 		public Vector2 position;
-		public Vector2 delta;
 		public Camera pressEventCamera;
 	}
 
@@ -30,5 +29,4 @@ namespace UnityEngine.EventSystems
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
 	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 }

@@ -15,9 +15,7 @@ namespace UnityEngine
 
 	public class GUI
 	{
-		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb) { return value; }
 	}
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum PrimitiveType { Cube, Plane }
 
 	public sealed class GameObject : Object
 	{
@@ -22,12 +22,6 @@ namespace UnityEngine
 		public bool isStatic;
 
 		public GameObject() : this("New Game Object") { }
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
-		}
 
 		public GameObject(string name)
 		{
@@ -96,16 +90,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Engine.GameObjects)
-				if (go.tag == tag && go.activeInHierarchy)
-					return go;
-			return null;
-		}
-
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{
 			GameObject go = new GameObject(type.ToString());
@@ -113,10 +97,7 @@ namespace UnityEngine
 			go.AddComponentByName("MeshRenderer");
 			switch (type)
 			{
-				case PrimitiveType.Sphere: go.AddComponentByName("SphereCollider"); break;
 				case PrimitiveType.Cube: go.AddComponentByName("BoxCollider"); break;
-				case PrimitiveType.Capsule:
-				case PrimitiveType.Cylinder: go.AddComponentByName("CapsuleCollider"); break;
 				default: go.AddComponentByName("MeshCollider"); break;
 			}
 			return go;
@@ -154,14 +135,6 @@ namespace UnityEngine
 			return Placeholder(null, type);
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-				if (c.GetType().Name == type)
-					return c;
-			return null;
-		}
-
 		public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
 
 		public Component[] GetComponents(Type type)
@@ -175,7 +148,6 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
@@ -186,7 +158,6 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
@@ -218,7 +189,6 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
 		public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
-		public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
 
 		public Component GetComponentInParent(Type type, bool includeInactive)
 		{

@@ -4,12 +4,9 @@ namespace UnityEngine
 {
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
-	public enum BatteryStatus { Unknown, Charging, Discharging, NotCharging, Full }
+	public enum BatteryStatus { Unknown }
 
 	public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
@@ -33,10 +30,9 @@ namespace UnityEngine
 	{
 		public static int width { get { return 1280; } }
 		public static int height { get { return 720; } }
-		public static float dpi { get { return 96f; } }
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None, Locked }
 
 	public static class Cursor
 	{
@@ -46,11 +42,8 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		static int s_Level = 3;
 		public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
-		public static int GetQualityLevel() { return s_Level; }
-		public static void SetQualityLevel(int index) { s_Level = index; }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
+		public static void SetQualityLevel(int index) { }
 	}
 
 	public static class RenderSettings
@@ -66,7 +59,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static Object Load(string path) { return null; }
-		public static T Load<T>(string path) where T : Object { return null; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 
 		// All live objects of the type, inactive ones too.
@@ -89,12 +81,10 @@ namespace UnityEngine
 
 	public class WWW : System.IDisposable
 	{
-		public WWW(string url) { this.url = url; }
-		public string url { get; private set; }
+		public WWW(string url) { }
 		public bool isDone { get { return true; } }
 		public byte[] bytes { get { return new byte[0]; } }
 		public string text { get { return ""; } }
-		public string error { get { return null; } }
 		public void Dispose() { }
 	}
 }

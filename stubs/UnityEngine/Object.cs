@@ -7,8 +7,6 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		static int s_NextId;
-		internal int m_InstanceID = NewId();
 		internal bool m_Destroyed;
 		internal string m_Name = "";
 
@@ -17,10 +15,6 @@ namespace UnityEngine
 			get { Component c = this as Component; return c != null && (object)c.m_GameObject != null ? c.m_GameObject.m_Name : m_Name; }
 			set { Component c = this as Component; if (c != null && (object)c.m_GameObject != null) c.m_GameObject.m_Name = value; else m_Name = value; }
 		}
-
-		internal static int NewId() { return ++s_NextId; }
-
-		public int GetInstanceID() { return m_InstanceID; }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
@@ -52,28 +46,13 @@ namespace UnityEngine
 				Engine.DestroyNow(obj);
 		}
 
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null)
-				go.transform.root.gameObject.m_Scene = Engine.DontDestroyScene;
-		}
-
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, parent, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Engine.Clone(original, parent, instantiateInWorldSpace, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, null, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Clone(original, parent, true, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Engine.Clone(original, parent, worldPositionStays, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, null, true, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, true, position, rotation); }
 
 		internal Object CloneShallow()
 		{
 			Object copy = (Object)MemberwiseClone();
-			copy.m_InstanceID = NewId();
 			return copy;
 		}
 

@@ -1,25 +1,23 @@
 // Stand-in for Unity's physics (Physics, LayerMask, Rigidbody, colliders, joints, WheelCollider,
 // CharacterController): there is no physics world. Queries hit nothing; bodies hold their values;
-// CharacterController.Move and Rigidbody.MovePosition move the transform.
+// CharacterController.Move moves the transform.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
+	public enum QueryTriggerInteraction { UseGlobal }
+	public enum ForceMode { Force = 0, Acceleration = 5, VelocityChange = 2 }
+	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
 	[Flags]
 	public enum RigidbodyConstraints
 	{
 		None = 0,
-		FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64
 	}
 	public enum JointProjectionMode { None, PositionAndRotation }
 	[Flags]
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4, CollidedSides = 1, CollidedAbove = 2, CollidedBelow = 4 }
+	public enum CollisionFlags { None = 0, Below = 4 }
 
 	public struct LayerMask
 	{
@@ -37,13 +35,7 @@ namespace UnityEngine
 
 		int m_Mask;
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
-
 		public static int NameToLayer(string layerName) { return Array.IndexOf(s_Names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : ""; }
 		public static int GetMask(params string[] layerNames)
 		{
 			int mask = 0;
@@ -62,22 +54,13 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
 		public const int AllLayers = -1;
 
-		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return false;
-		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
 			hitInfo = new RaycastHit();
@@ -92,28 +75,14 @@ namespace UnityEngine
 			hitInfo = new RaycastHit();
 			return false;
 		}
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return new RaycastHit[0];
-		}
 		public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
 			return 0;
-		}
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			hitInfo = new RaycastHit();
-			return false;
 		}
 		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
 			return new Collider[0];
 		}
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return new Collider[0];
-		}
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
 	}
 
 	public class Rigidbody : Component
@@ -121,7 +90,6 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public bool isKinematic;
-		public bool useGravity = true;
 		public float mass = 1f;
 		public float drag;
 		public float angularDrag = 0.05f;
@@ -129,13 +97,9 @@ namespace UnityEngine
 		public Vector3 inertiaTensor = Vector3.one;
 		public RigidbodyConstraints constraints;
 		public CollisionDetectionMode collisionDetectionMode;
-		bool m_Sleeping;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 
 		// No simulation: a force changes the velocity by what one physics step would give it.
 		Vector3 Change(Vector3 force, ForceMode mode)
@@ -144,25 +108,17 @@ namespace UnityEngine
 			{
 				case ForceMode.Force: return force / mass * Time.fixedDeltaTime;
 				case ForceMode.Acceleration: return force * Time.fixedDeltaTime;
-				case ForceMode.Impulse: return force / mass;
 				default: return force;
 			}
 		}
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change(force, mode); m_Sleeping = false; }
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change(force, mode); }
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) { AddForce(force, mode); }
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change(torque, mode); m_Sleeping = false; }
-
-		public void Sleep() { m_Sleeping = true; }
-		public void WakeUp() { m_Sleeping = false; }
-		public bool IsSleeping() { return m_Sleeping; }
+		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change(torque, mode); }
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
@@ -180,13 +136,6 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public Vector3 center;
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), transform.lossyScale * radius * 2f); } }
-	}
-
-	public class CapsuleCollider : Collider
-	{
-		public float radius = 0.5f;
-		public float height = 2f;
-		public Vector3 center;
 	}
 
 	public class MeshCollider : Collider
@@ -233,7 +182,6 @@ namespace UnityEngine
 		public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1f, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1f };
 
 		public float rpm { get { return 0f; } }
-		public bool isGrounded { get { return false; } }
 
 		public void GetWorldPose(out Vector3 pos, out Quaternion quat)
 		{
@@ -249,7 +197,6 @@ namespace UnityEngine
 
 	public class Joint : Component
 	{
-		public Rigidbody connectedBody;
 		public float breakForce = Mathf.Infinity;
 		public Vector3 connectedAnchor;
 		public bool autoConfigureConnectedAnchor = true;
@@ -257,10 +204,6 @@ namespace UnityEngine
 	}
 
 	public class HingeJoint : Joint
-	{
-	}
-
-	public class FixedJoint : Joint
 	{
 	}
 
@@ -281,7 +224,6 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public float stepOffset = 0.3f;
 		public float slopeLimit = 45f;
-		public float skinWidth = 0.08f;
 		Vector3 m_Velocity;
 		bool m_Grounded;
 
@@ -300,22 +242,13 @@ namespace UnityEngine
 			m_Grounded = motion.y <= 0f;
 			return m_Grounded ? CollisionFlags.Below : CollisionFlags.None;
 		}
-		public bool SimpleMove(Vector3 speed)
-		{
-			Move(new Vector3(speed.x, 0f, speed.z) * Time.deltaTime);
-			return m_Grounded;
-		}
 	}
 
 	public class ControllerColliderHit
 	{
 		public CharacterController controller;
 		public Collider collider;
-		public Vector3 point;
-		public Vector3 normal;
 		public Vector3 moveDirection;
-		public float moveLength;
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}

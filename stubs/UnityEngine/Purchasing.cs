@@ -6,10 +6,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+	public enum ProductType { NonConsumable }
+	public enum PurchaseProcessingResult { Complete }
+	public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
+	public enum InitializationFailureReason { }
 
 	public interface IStoreListener
 	{
@@ -21,8 +21,6 @@ namespace UnityEngine.Purchasing
 
 	public interface IStoreController
 	{
-		ProductCollection products { get; }
-		void InitiatePurchase(Product product);
 		void InitiatePurchase(string productId);
 	}
 
@@ -39,16 +37,13 @@ namespace UnityEngine.Purchasing
 	public class ProductDefinition
 	{
 		public string id { get; private set; }
-		public ProductType type { get; private set; }
-		public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+		public ProductDefinition(string id, ProductType type) { this.id = id; }
 	}
 
 	public class Product
 	{
 		internal Product(ProductDefinition definition) { this.definition = definition; }
 		public ProductDefinition definition { get; private set; }
-		public bool availableToPurchase { get { return true; } }
-		public bool hasReceipt { get { return false; } }
 	}
 
 	public class ProductCollection

@@ -6,21 +6,16 @@ namespace UnityEngine
 	public static class Random
 	{
 		static uint s0, s1, s2, s3;
-		static int lastSeed;
 
 		static Random() { InitState(Environment.TickCount); }
 
 		public static void InitState(int seed)
 		{
-			lastSeed = seed;
 			s0 = (uint)seed;
 			s1 = s0 * 1812433253u + 1u;
 			s2 = s1 * 1812433253u + 1u;
 			s3 = s2 * 1812433253u + 1u;
 		}
-
-		[Obsolete("Deprecated. Use InitState() function or Random.state property instead.")]
-		public static int seed { get { return lastSeed; } set { InitState(value); } }
 
 		static uint Next()
 		{
@@ -63,15 +58,6 @@ namespace UnityEngine
 				float angle = Range(0f, Mathf.PI * 2f);
 				float r = Mathf.Sqrt(value);
 				return new Vector2(r * Mathf.Cos(angle), r * Mathf.Sin(angle));
-			}
-		}
-		public static Quaternion rotation
-		{
-			get
-			{
-				float u1 = value, u2 = Range(0f, Mathf.PI * 2f), u3 = Range(0f, Mathf.PI * 2f);
-				float a = Mathf.Sqrt(1f - u1), b = Mathf.Sqrt(u1);
-				return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
 			}
 		}
 	}

@@ -1,21 +1,20 @@
-// Stand-in for Unity's rendering types (Renderer, Material, Shader, Texture, Mesh, Light, Camera,
+// Stand-in for Unity's rendering types (Renderer, Material, Shader, Texture, Mesh, Camera,
 // LODGroup, TextMesh): they hold their values; nothing is drawn. Camera does the real view math.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
-	public enum TextAlignment { Left, Center, Right }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FilterMode { Point, Bilinear }
+	public enum TextureWrapMode { Repeat }
+	public enum FogMode { Linear = 1, ExponentialSquared }
+	public enum TextAlignment { Left, Center }
+	public enum TextAnchor { UpperLeft, MiddleCenter }
+	public enum FontStyle { Normal, Bold }
 
 	public class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> s_Found = new Dictionary<string, Shader>();
-		static readonly HashSet<string> s_Keywords = new HashSet<string>();
 
 		public static Shader Find(string name)
 		{
@@ -28,16 +27,14 @@ namespace UnityEngine
 			}
 			return s;
 		}
-		public static void EnableKeyword(string keyword) { s_Keywords.Add(keyword); }
-		public static void DisableKeyword(string keyword) { s_Keywords.Remove(keyword); }
-		public static bool IsKeywordEnabled(string keyword) { return s_Keywords.Contains(keyword); }
+		public static void EnableKeyword(string keyword) { }
+		public static void DisableKeyword(string keyword) { }
 	}
 
 	public class Material : Object
 	{
 		// Replaced on each write, never changed in place, so a copy made by Instantiate shares nothing.
 		Dictionary<string, object> m_Props = new Dictionary<string, object>();
-		HashSet<string> m_Keywords = new HashSet<string>();
 		internal Renderer m_Owner; // the renderer that made this copy through .material
 
 		public Shader shader;
@@ -48,10 +45,9 @@ namespace UnityEngine
 			name = source.name;
 			shader = source.shader;
 			m_Props = source.m_Props;
-			m_Keywords = source.m_Keywords;
 		}
 
-		public Color color { get { object o; return m_Props.TryGetValue("_Color", out o) && o is Color ? (Color)o : Color.white; } set { SetColor("_Color", value); } }
+		public Color color { set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		void Set(string name, object value)
@@ -64,16 +60,12 @@ namespace UnityEngine
 
 		public void SetColor(string name, Color value) { Set(name, value); }
 		public Color GetColor(string name) { return Get<Color>(name); }
-		public void SetFloat(string name, float value) { Set(name, value); }
 		public float GetFloat(string name) { return Get<float>(name); }
 		public void SetVector(string name, Vector4 value) { Set(name, value); }
 		public Vector4 GetVector(string name) { return Get<Vector4>(name); }
 		public void SetTexture(string name, Texture value) { Set(name, value); }
 		public Texture GetTexture(string name) { return Get<Texture>(name); }
 		public bool HasProperty(string name) { return m_Props.ContainsKey(name); }
-		public void EnableKeyword(string keyword) { m_Keywords = new HashSet<string>(m_Keywords) { keyword }; }
-		public void DisableKeyword(string keyword) { HashSet<string> k = new HashSet<string>(m_Keywords); k.Remove(keyword); m_Keywords = k; }
-		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
 	}
 
 	public sealed class MaterialPropertyBlock
@@ -81,22 +73,14 @@ namespace UnityEngine
 		internal Dictionary<string, object> m_Values = new Dictionary<string, object>();
 
 		public void SetColor(string name, Color value) { m_Values[name] = value; }
-		public void SetFloat(string name, float value) { m_Values[name] = value; }
-		public void SetVector(string name, Vector4 value) { m_Values[name] = value; }
 		public void SetTexture(string name, Texture value) { m_Values[name] = value; }
-		public Color GetColor(string name) { object o; return m_Values.TryGetValue(name, out o) && o is Color ? (Color)o : default(Color); }
-		public float GetFloat(string name) { object o; return m_Values.TryGetValue(name, out o) && o is float ? (float)o : 0f; }
-		public Vector4 GetVector(string name) { object o; return m_Values.TryGetValue(name, out o) && o is Vector4 ? (Vector4)o : default(Vector4); }
-		public Texture GetTexture(string name) { object o; m_Values.TryGetValue(name, out o); return o as Texture; }
-		public void Clear() { m_Values.Clear(); }
-		public bool isEmpty { get { return m_Values.Count == 0; } }
 	}
 
 	public class Texture : Object
 	{
 		internal int m_Width, m_Height;
-		public virtual int width { get { return m_Width; } set { m_Width = value; } }
-		public virtual int height { get { return m_Height; } set { m_Height = value; } }
+		public virtual int width { get { return m_Width; } }
+		public virtual int height { get { return m_Height; } }
 		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode;
 		public float mipMapBias;
@@ -105,24 +89,14 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		Color[] m_Pixels;
-
 		public Texture2D(int width, int height)
 		{
 			m_Width = width;
 			m_Height = height;
-			m_Pixels = new Color[width * height];
 		}
 
 		public void SetPixel(int x, int y, Color color)
 		{
-			if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color;
-		}
-		public Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, m_Width - 1);
-			y = Mathf.Clamp(y, 0, m_Height - 1);
-			return m_Pixels[y * m_Width + x];
 		}
 		public void Apply() { }
 	}
@@ -135,12 +109,10 @@ namespace UnityEngine
 	{
 		Vector3[] m_Vertices = new Vector3[0];
 		public Vector3[] normals = new Vector3[0];
-		public int[] triangles = new int[0];
 		public Bounds bounds;
 
 		public Vector3[] vertices { get { return m_Vertices; } set { m_Vertices = value; RecalculateBounds(); } }
 
-		public void RecalculateNormals() { }
 		public void RecalculateBounds()
 		{
 			if (m_Vertices.Length == 0) { bounds = new Bounds(); return; }
@@ -153,7 +125,6 @@ namespace UnityEngine
 	public sealed class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public class Renderer : Component
@@ -226,19 +197,11 @@ namespace UnityEngine
 	{
 		public float screenRelativeTransitionHeight;
 		public Renderer[] renderers;
-
-		public LOD(float screenRelativeTransitionHeight, Renderer[] renderers)
-		{
-			this.screenRelativeTransitionHeight = screenRelativeTransitionHeight;
-			this.renderers = renderers;
-		}
 	}
 
 	public class LODGroup : Component
 	{
-		LOD[] m_LODs = new LOD[0];
-		public void SetLODs(LOD[] lods) { m_LODs = (LOD[])lods.Clone(); }
-		public LOD[] GetLODs() { return (LOD[])m_LODs.Clone(); }
+		public void SetLODs(LOD[] lods) { }
 	}
 
 	public sealed class StaticBatchingUtility
@@ -257,13 +220,6 @@ namespace UnityEngine
 		public FontStyle fontStyle;
 	}
 
-	public class Light : Behaviour
-	{
-		public float intensity = 1f;
-		public Color color = Color.white;
-		public float range = 10f;
-	}
-
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
@@ -271,10 +227,6 @@ namespace UnityEngine
 		public float farClipPlane = 1000f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
-		public float depth;
-
-		bool m_CustomCulling;
-		Matrix4x4 m_CullingMatrix;
 
 		// The first enabled camera on an active object tagged MainCamera.
 		public static Camera main
@@ -305,31 +257,11 @@ namespace UnityEngine
 				return flip * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
 			}
 		}
-		public Matrix4x4 projectionMatrix
-		{
-			get
-			{
-				if (orthographic)
-				{
-					float w = orthographicSize * aspect;
-					return Matrix4x4.Ortho(-w, w, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
-				}
-				float f = 1f / Mathf.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
-				Matrix4x4 m = Matrix4x4.zero;
-				m.m00 = f / aspect;
-				m.m11 = f;
-				m.m22 = -(farClipPlane + nearClipPlane) / (farClipPlane - nearClipPlane);
-				m.m23 = -2f * farClipPlane * nearClipPlane / (farClipPlane - nearClipPlane);
-				m.m32 = -1f;
-				return m;
-			}
-		}
 		public Matrix4x4 cullingMatrix
 		{
-			get { return m_CustomCulling ? m_CullingMatrix : projectionMatrix * worldToCameraMatrix; }
-			set { m_CullingMatrix = value; m_CustomCulling = true; }
+			set { }
 		}
-		public void ResetCullingMatrix() { m_CustomCulling = false; }
+		public void ResetCullingMatrix() { }
 
 		public Ray ViewportPointToRay(Vector3 position)
 		{
@@ -354,22 +286,6 @@ namespace UnityEngine
 			float tan = Mathf.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
 			return new Vector3((local.x / (local.z * tan * aspect) + 1f) * 0.5f, (local.y / (local.z * tan) + 1f) * 0.5f, local.z);
 		}
-		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			float sx = position.x * 2f - 1f, sy = position.y * 2f - 1f;
-			Vector3 local;
-			if (orthographic)
-				local = new Vector3(sx * orthographicSize * aspect, sy * orthographicSize, position.z);
-			else
-			{
-				float tan = Mathf.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
-				local = new Vector3(sx * tan * aspect * position.z, sy * tan * position.z, position.z);
-			}
-			return transform.position + transform.rotation * local;
-		}
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 		public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
 	}
 }

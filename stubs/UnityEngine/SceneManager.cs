@@ -4,13 +4,11 @@ using System;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Additive = 1 }
 
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
-		public bool isLoaded { get; internal set; }
 	}
 
 	public static class SceneManager
@@ -20,7 +18,7 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetActiveScene()
 		{
 			Engine.SceneData s = Engine.ActiveScene;
-			return new Scene { name = s.name, buildIndex = s.buildIndex, isLoaded = true };
+			return new Scene { name = s.name };
 		}
 
 		public static void LoadScene(string sceneName) { Engine.RequestLoad(sceneName, false); }
@@ -29,15 +27,9 @@ namespace UnityEngine.SceneManagement
 		[Obsolete("Use SceneManager.UnloadSceneAsync.")]
 		public static bool UnloadScene(string sceneName)
 		{
-			// The old call unloads at once, unlike UnloadSceneAsync.
+			// The old call unloads at once.
 			Engine.UnloadNow(sceneName);
 			return true;
-		}
-
-		public static AsyncOperation UnloadSceneAsync(string sceneName)
-		{
-			Engine.RequestUnload(sceneName);
-			return new AsyncOperation();
 		}
 	}
 

@@ -2,5 +2,5 @@
 // directive, and this one type of it makes the namespace exist.
 namespace UnityEngine.SocialPlatforms
 {
-	public enum TimeScope { Today, Week, AllTime }
+	public enum TimeScope { }
 }

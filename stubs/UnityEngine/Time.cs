@@ -3,24 +3,20 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static float s_DeltaTime, s_UnscaledDeltaTime, s_Time, s_UnscaledTime;
+		static float s_DeltaTime, s_Time, s_UnscaledTime;
 		static int s_FrameCount;
-		internal static float s_LevelLoadTime, s_FixedAccumulator;
+		internal static float s_FixedAccumulator;
 		internal static bool s_InFixedStep;
 
 		public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
-		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
 		public static float time { get { return s_Time; } }
-		public static float unscaledTime { get { return s_UnscaledTime; } }
 		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		internal static void Advance(float step)
 		{
-			s_UnscaledDeltaTime = step;
 			s_DeltaTime = step * timeScale;
 			s_Time += s_DeltaTime;
 			s_UnscaledTime += step;
@@ -29,7 +25,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_DeltaTime = s_UnscaledDeltaTime = s_Time = s_UnscaledTime = s_LevelLoadTime = s_FixedAccumulator = 0f;
+			s_DeltaTime = s_Time = s_UnscaledTime = s_FixedAccumulator = 0f;
 			s_FrameCount = 0;
 			s_InFixedStep = false;
 			timeScale = 1f;
