@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -19,10 +20,7 @@ public class CharacterLookTests : GameTest
 		PlayerPrefs.SetString("playername", "Alice");
 		LoadScene("MainMenu", 5);
 
-		// The models are art the project doesn't hold: two blank ones stand in on the figure.
-		BlockyCharacter figure = GameObject.Find("PresentationCharacter").GetComponent<BlockyCharacter>();
-		GameObject[] models = { new GameObject("MS_Soldier_01"), new GameObject("MS_FemaleMedic_03") };
-		figure.skins.AddRange(models);
+		List<GameObject> models = GameObject.Find("PresentationCharacter").GetComponent<BlockyCharacter>().skins;
 
 		Content_Character content = Resources.FindObjectsOfTypeAll<Content_Character>()[0];
 		System_MainMenu.singleton.ui_mainMenu.ChangeActiveContent(content);

@@ -149,10 +149,9 @@ public class MainMenuTests : GameTest, IListener_MainMenu
 		Assert.True(dialog.gameObject.activeSelf);
 		Assert.Equal("32", dialog.txt_opponents.text);
 
-		// The mode labels are the dropdown's inspector data, which the project doesn't hold.
-		dialog.dropdownGamemode.AddOptions(Enumerable.Range(0, 13).Select(i => "mode " + i).ToList());
-		dialog.dropdownGamemode.value = 5;
-		dialog.OnDropdownGameModeChanged(5);
+		int beach = dialog.dropdownGamemode.options.FindIndex(o => o.text == System_Maps.getGameModeLabel(AIGameMode.DefendBeach));
+		dialog.dropdownGamemode.value = beach;
+		dialog.OnDropdownGameModeChanged(beach);
 		Assert.Equal(new[] { "ATTACKERS", "DEFENDERS" }, dialog.dropdownTeam.options.Select(o => o.text));
 		dialog.Play();
 		Assert.Equal(AIGameMode.DefendBeach, Scene_Play.prefs_singleplayer_gamemode_id);
@@ -227,17 +226,11 @@ public class MainMenuTests : GameTest, IListener_MainMenu
 	public void M11_DailyRewardIsClaimedOncePerDay()
 	{
 		LoadScene("MainMenu");
-		// The reward table (day, amount) is inspector data the project doesn't hold.
 		DailyRewardSystem rewards = Get<DailyRewardSystem>();
-		for (int i = 0; i < rewards.DailyRewards.Length; i++)
-		{
-			rewards.DailyRewards[i].day = i + 1;
-			rewards.DailyRewards[i].amount = (i + 1) * 10;
-		}
-
 		Menu.DoAction("show_daily_rewards");
 		Assert.True(rewards.window.activeSelf);
-		Assert.Equal("10 G", rewards.DailyRewards[0].TxtAmount.text);
+		DailyRewardItem day1 = rewards.DailyRewards.Single(d => d.TxtDay.text == "DAY 1");
+		Assert.Equal("10 G", day1.TxtAmount.text);
 		Assert.True(rewards.ClaimRwrd.interactable);
 
 		rewards.ClaimReward();
@@ -249,8 +242,6 @@ public class MainMenuTests : GameTest, IListener_MainMenu
 		// Back in the menu the same day: nothing left to claim.
 		LoadScene("MainMenu");
 		rewards = Get<DailyRewardSystem>();
-		for (int i = 0; i < rewards.DailyRewards.Length; i++)
-			rewards.DailyRewards[i].day = i + 1;
 		Menu.DoAction("show_daily_rewards");
 		Assert.False(rewards.ClaimRwrd.interactable);
 		rewards.ClaimReward();
@@ -271,6 +262,7 @@ public class MainMenuTests : GameTest, IListener_MainMenu
 		Assert.True(settings.isVisible);
 		Assert.Equal(0.3f, settings.slider_drawDistance.value);
 		Assert.True(settings.toggle_clouds.isOn);
+		Assert.Equal(4, settings.dropdown_graphicsQuality.value);
 
 		settings.OnSliderGUIScaleChanged(1f);
 		settings.OnSliderDrawDistanceChanged(1f);
@@ -304,6 +296,19 @@ public class MainMenuTests : GameTest, IListener_MainMenu
 
 		Menu.DoAction("quit");
 		Assert.True(EngineHost.QuitRequested);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
+	public void M14_TappedStarLightsThatManyStars()
+	{
+		LoadScene("MainMenu");
+		Dialog_Rate rate = Get<Dialog_Rate>();
+		rate.DecideToShowRaitingWindow();
+		rate.Rating_OnPointerDownOnStar(3);
+		Color lit = new Color(1f, 185f / 255f, 0f), faded = new Color(122f / 255f, 106f / 255f, 65f / 255f);
+		Assert.Equal(new[] { lit, lit, lit, faded, faded }, rate.RatingStars.Select(s => s.color));
+		Frames(11); // the window's close after half a second
 		AssertNoScriptExceptions();
 	}
 
