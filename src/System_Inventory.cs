@@ -214,6 +214,17 @@ public class System_Inventory : ISystem
 		onInventoryModified();
 	}
 
+	/// <summary>
+	/// Takes the slot out and tells the listeners, which put its items on the ground.
+	/// </summary>
+	public void dropInventorySlot(InventorySlot slot)
+	{
+		slots.Remove(slot);
+		for (int q = 0; q < eventHandlers.Count; q++)
+			eventHandlers[q].OnInventorySlotDropped(slot, slot.count);
+		onInventoryModified();
+	}
+
 	public void deleteAllIventorySlots()
 	{
 		List<InventorySlot> old = slots;

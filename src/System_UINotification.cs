@@ -1,6 +1,6 @@
 /// <summary>
-/// Shows a message to the player in the simple dialog when its scene is loaded; does nothing
-/// otherwise.
+/// Shows a message to the player: in the simple dialog when its scene is loaded, else in the HUD's
+/// notification line; does nothing when neither is.
 /// </summary>
 public static class System_UINotification
 {
@@ -8,7 +8,11 @@ public static class System_UINotification
 	{
 		Dialog_SimplyDialog dialog = Dialog_SimplyDialog.singleton;
 		if (dialog == null)
+		{
+			if (System_HUD.singleton != null)
+				System_HUD.singleton.TriggerFastNotifcation(text);
 			return;
+		}
 
 		dialog.txt_content.text = text;
 		dialog.gameObject.SetActive(true);

@@ -204,8 +204,6 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
 
     public void CHAT_SAY()
     {
-        // Only checks the cooldown; nothing shown here resets timeUntilNextSay after a send, so it
-        // counts down from 0 and blocks nothing.
         if (timeUntilNextSay > 0)
         {
             System_UINotification.SafeShow("Please wait some time between sending messages.");
@@ -214,6 +212,7 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
 
         NetGame.OnLocalPlayerChatSay(field.text);
         this.field.text = string.Empty;
+        this.timeUntilNextSay = DELAY_BETWEEN_SAY;
     }
 
     public void UpdateExitVehTouchButtonVis()

@@ -340,9 +340,26 @@ public class GameServer
 				break;
 			}
 			case ClientEvent.CE_ClientSpawnItemsList:
+			{
 				br.ReadUInt16();
-				br.ReadBytes(br.ReadByte() * 2);
+				byte[] items = br.ReadBytes(br.ReadByte() * 2);
+				if (apply)
+				{
+					// a dead player's items: each one spawns where the player was, for everyone
+					for (int i = 0; i < items.Length; i += 2)
+					{
+						ev = Event(ServerEvent.SE_SpawnItem);
+						ev.Write((ushort)nextNetId++);
+						ev.Write(items[i]);
+						ev.Write((ushort)items[i + 1]);
+						ev.Write(c.x);
+						ev.Write(c.y);
+						ev.Write(c.z);
+						ToAll(null, ev);
+					}
+				}
 				break;
+			}
 			case ClientEvent.CE_RequestRespawn:
 				break;
 			case ClientEvent.CE_Box_GetContents:

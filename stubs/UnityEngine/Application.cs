@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Application: fixed answers of a Linux player; Quit only raises
-// EngineHost.QuitRequested; persistentDataPath follows GAME_DATA_PATH when it is set.
+// EngineHost.QuitRequested; persistentDataPath follows GAME_DATA_PATH and platform GAME_PLATFORM
+// (a RuntimePlatform name) when they are set.
 using System;
 using System.IO;
 
@@ -25,7 +26,14 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceived;
 		internal static LogCallback s_RegisteredLogCallback;
 
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static RuntimePlatform platform
+		{
+			get
+			{
+				string name = Environment.GetEnvironmentVariable("GAME_PLATFORM");
+				return string.IsNullOrEmpty(name) ? RuntimePlatform.LinuxPlayer : (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), name);
+			}
+		}
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string identifier { get { return "com.standin.game"; } }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Input, KeyCode, Touch and TouchPhase. Nothing is read from devices:
-// the host or a test sets keys, buttons, axes and the mouse (SetKey, SetMouseButton, SetAxis,
-// mousePosition). A press shows in GetKeyDown in the first frame after it.
+// the host or a test sets keys, buttons, axes, the mouse and touches (SetKey, SetMouseButton, SetAxis,
+// mousePosition, SetTouches). A press shows in GetKeyDown in the first frame after it. As in Unity,
+// a touch also holds mouse button 0.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,6 +33,8 @@ namespace UnityEngine
 
 		public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
 
+		public static void SetTouches(params Touch[] touches) { s_Touches = touches; }
+
 		internal static void Reset()
 		{
 			s_Down.Clear();
@@ -51,7 +54,7 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return Live && s_Down.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { int f; return Live && s_PressFrame.TryGetValue(key, out f) && f == Time.frameCount; }
 
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button) || (button == 0 && Live && s_Touches.Length > 0); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 
 		public static float GetAxisRaw(string axisName)

@@ -43,7 +43,9 @@ namespace UnityEngine
 	public static class QualitySettings
 	{
 		public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
-		public static void SetQualityLevel(int index) { }
+		static int s_Level;
+		public static void SetQualityLevel(int index) { s_Level = index; }
+		public static int GetQualityLevel() { return s_Level; }
 	}
 
 	public static class RenderSettings

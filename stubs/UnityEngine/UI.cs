@@ -87,7 +87,8 @@ namespace UnityEngine.UI
 	{
 		public Sprite sprite;
 
-		public float fillAmount { set { } }
+		float m_FillAmount = 1f;
+		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = value; } }
 	}
 
 	public class RawImage : MaskableGraphic

@@ -312,13 +312,11 @@ public class MatchJobsTests : GameTest
 	public void P24_SniperZoomSliderSetsTheScopeView()
 	{
 		StartMatch();
-		// The HUD's zoom slider, wired as its inspector holds it, and a sniper in the weapon list.
+		// The HUD's zoom slider, its change event wired as its inspector holds it, and a sniper in the weapon list.
 		GameObject sliderGo = System_HUD.singleton.uiHud.scope_zoom_slider;
-		Slider slider = sliderGo.AddComponent<Slider>();
-		slider.maxValue = 60;
+		Slider slider = sliderGo.GetComponent<Slider>();
 		slider.value = 20;
-		SliderSniperZoom zoom = sliderGo.AddComponent<SliderSniperZoom>();
-		zoom.txt = new GameObject("zoom_txt").AddComponent<Text>();
+		SliderSniperZoom zoom = sliderGo.GetComponent<SliderSniperZoom>();
 		slider.onValueChanged.AddListener(v => zoom.onValueChanged());
 		Weapon sniper = AddWeapon(ItemType.WP_Sniper, WeaponClass.Rifle);
 		sniper.bHasScope = true;
