@@ -188,7 +188,7 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		public Vector2 sizeDelta;
+		public Vector2 sizeDelta = new Vector2(100f, 100f);
 		public Vector2 anchoredPosition;
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
