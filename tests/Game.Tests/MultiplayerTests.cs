@@ -87,6 +87,29 @@ public class MultiplayerTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void ADroppedItemAndADeadPlayersLootReachTheOtherClient()
+	{
+		Raw bob = new Raw(town.Port);
+		bob.Connect("Bob");
+		bob.State();
+		OpenServerList()[0].OnClick();
+		Until(() => NetGame.state == NetGameState.Playing && NetGame.Singleton.localPlayer != null && bob.players.Count == 1, bob);
+		int aliceId = bob.players.Keys.Single();
+
+		System_Inventory.singleton.addItem(ItemType.Pills, 3, false);
+		System_Inventory.singleton.addItem(ItemType.Bandage, 2, false);
+		System_UIItems.singleton.ShowInventory();
+		UI_ItemBox pills = System_UIItems.singleton.ui_inventory.contentTransform.GetComponentsInChildren<UI_ItemBox>().Single(r => r.itemType == ItemType.Pills);
+		pills.GetComponent<Button>().onClick.Invoke();
+		System_UIItems.singleton.ui_inventory.Hide();
+		Until(() => bob.events.Contains("Pills x3"), bob);
+
+		bob.State(1, new byte[] { (byte)aliceId, 0, 255 }); // Bob's hit kills Alice
+		Until(() => bob.events.Contains("Bandage x2"), bob);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
 	public void ADisconnectReasonBringsTheClientBackToTheMenu()
 	{
 		List<UI_ServerItem> rows = OpenServerList();
@@ -136,7 +159,7 @@ public class MultiplayerTests : GameTest, IDisposable
 	{
 		public Vector3 pos = new Vector3(10, 5, 20);
 		public Dictionary<int, Vector3> players = new Dictionary<int, Vector3>();
-		public List<string> events = new List<string>(); // names (SE 18) and chat lines (SE 20)
+		public List<string> events = new List<string>(); // names (SE 18), chat lines (SE 20) and spawned items (SE 6)
 		readonly UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
 		readonly IPEndPoint server;
 		int id, sentEvents, ack;
@@ -187,6 +210,9 @@ public class MultiplayerTests : GameTest, IDisposable
 				byte type = br.ReadByte();
 				if (type == 18) events.Add(br.ReadUInt16() + "=" + Str(br));
 				else if (type == 20) events.Add(Str(br));
+				else if (type == 6) { br.ReadUInt16(); events.Add((ItemType)br.ReadByte() + " x" + br.ReadUInt16()); br.ReadBytes(12); }
+				else if (type == 8) { Str(br); Str(br); br.ReadBytes(3); }
+				else if (type == 11) br.ReadBytes(2);
 				else break; // nothing else is read here
 				ack = index;
 			}
