@@ -89,6 +89,7 @@ public class MissingBehaviourTests : GameTest, IDisposable
 		Click(row);
 		Assert.Equal(0, System_Inventory.singleton.getItemCount(ItemType.Pills));
 		Assert.Empty(Rows(ui.contentTransform));
+		// Inactive objects too: the helper's prefab is an inactive object, so its copies start inactive.
 		ItemPickup dropped = Resources.FindObjectsOfTypeAll<ItemPickup>().Single(p => p.bDroppedByPlayer);
 		Assert.Equal(ItemType.Pills, dropped.itemType);
 		Assert.Equal(3, dropped.count);
