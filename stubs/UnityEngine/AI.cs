@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.AI (NavMesh, NavMeshAgent, NavMeshObstacle): the whole world is
-// walkable. SamplePosition hits at the point asked; an agent walks straight to its destination.
+// Stand-in for Unity's UnityEngine.AI (NavMesh, NavMeshAgent, NavMeshObstacle): the whole ground is
+// walkable. SamplePosition hits the ground below or above the point asked; an agent walks straight to
+// its destination, on the ground.
 using System;
 
 namespace UnityEngine.AI
@@ -27,11 +28,15 @@ namespace UnityEngine.AI
 	public static class NavMesh
 	{
 		public const int AllAreas = -1;
+		// The navmesh covers the static world: the Default and Buildable layers.
+		internal static readonly int Walkable = LayerMask.GetMask("Default", "Buildable");
 
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition };
-			return true;
+			float y;
+			bool found = Physics.GroundNear(sourcePosition, maxDistance, Walkable, null, out y);
+			hit = new NavMeshHit { position = found ? new Vector3(sourcePosition.x, y, sourcePosition.z) : Vector3.zero };
+			return found;
 		}
 	}
 
@@ -63,6 +68,9 @@ namespace UnityEngine.AI
 
 		public bool SetDestination(Vector3 target)
 		{
+			float y;
+			if (Physics.GroundNear(target, Mathf.Infinity, NavMesh.Walkable, null, out y))
+				target.y = y;
 			m_Destination = target;
 			m_HasPath = true;
 			return true;
@@ -91,6 +99,9 @@ namespace UnityEngine.AI
 				return;
 			}
 			Vector3 next = Vector3.MoveTowards(pos, m_Destination, speed * dt);
+			float y;
+			if (Physics.GroundNear(next, Mathf.Infinity, NavMesh.Walkable, transform, out y))
+				next.y = y;
 			velocity = (next - pos) / dt;
 			transform.position = next;
 			Vector3 flat = new Vector3(velocity.x, 0f, velocity.z);

@@ -100,6 +100,13 @@ namespace UnityEngine
 				case PrimitiveType.Cube: go.AddComponentByName("BoxCollider"); break;
 				default: go.AddComponentByName("MeshCollider"); break;
 			}
+			// Unity's plane: 10 by 10 units, flat, its collider's mesh the same.
+			if (type == PrimitiveType.Plane)
+			{
+				Mesh plane = new Mesh { vertices = new[] { new Vector3(-5f, 0f, -5f), new Vector3(5f, 0f, 5f) } };
+				go.GetComponent<MeshFilter>().sharedMesh = plane;
+				go.GetComponent<MeshCollider>().sharedMesh = plane;
+			}
 			return go;
 		}
 

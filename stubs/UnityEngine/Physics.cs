@@ -63,25 +63,180 @@ namespace UnityEngine
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 		}
 		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			return false;
+			RaycastHit hit;
+			return Raycast(ray, out hit, maxDistance, layerMask);
 		}
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			List<RaycastHit> hits = Hits(ray, maxDistance, layerMask, null);
+			hitInfo = hits.Count > 0 ? hits[0] : new RaycastHit();
+			return hits.Count > 0;
 		}
+		// Unity gives these in no set order; here they come nearest first.
 		public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			return 0;
+			List<RaycastHit> hits = Hits(ray, maxDistance, layerMask, null);
+			int n = Math.Min(hits.Count, results.Length);
+			hits.CopyTo(0, results, 0, n);
+			return n;
 		}
 		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			return new Collider[0];
+			if (orientation.x == 0f && orientation.y == 0f && orientation.z == 0f && orientation.w == 0f)
+				orientation = Quaternion.identity;
+			List<Collider> found = new List<Collider>();
+			foreach (Collider c in Colliders(layerMask, null))
+			{
+				if (c.Overlaps(center, halfExtents, orientation))
+					found.Add(c);
+			}
+			return found.ToArray();
+		}
+
+		// The colliders of active objects on the mask's layers, less those under skip (a mover's own).
+		static List<Collider> Colliders(int layerMask, Transform skip)
+		{
+			List<Collider> found = new List<Collider>();
+			foreach (Component comp in Engine.Components)
+			{
+				Collider c = comp as Collider;
+				if (c == null || c.m_Destroyed || !c.enabled || c is WheelCollider || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0)
+					continue;
+				if (skip != null && Under(c.transform, skip))
+					continue;
+				found.Add(c);
+			}
+			return found;
+		}
+
+		static bool Under(Transform t, Transform root)
+		{
+			for (; t != null; t = t.parent)
+				if (t == root)
+					return true;
+			return false;
+		}
+
+		// Every collider the ray enters within maxDistance, nearest first; one that holds the
+		// origin is not hit, as in Unity.
+		internal static List<RaycastHit> Hits(Ray ray, float maxDistance, int layerMask, Transform skip)
+		{
+			List<RaycastHit> hits = new List<RaycastHit>();
+			if (ray.direction.sqrMagnitude == 0f)
+				return hits;
+			foreach (Collider c in Colliders(layerMask, skip))
+			{
+				RaycastHit hit;
+				if (c.Cast(ray, out hit) && hit.distance <= maxDistance)
+				{
+					hit.collider = c;
+					hits.Add(hit);
+				}
+			}
+			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+			return hits;
+		}
+
+		// The top of the ground (any collider of the default layers but the mover's own) below p,
+		// searched from reach above it: float.NegativeInfinity where there is none.
+		internal static float GroundBelow(Vector3 p, float reach, Transform skip)
+		{
+			List<RaycastHit> hits = Hits(new Ray(p + Vector3.up * reach, Vector3.down), Mathf.Infinity, DefaultRaycastLayers, skip);
+			return hits.Count > 0 ? hits[0].point.y : float.NegativeInfinity;
+		}
+
+		// The top on the mask's layers nearest to p in height within maxDistance, below or above
+		// it; where no collider is under p, the plane y = 0.
+		internal static bool GroundNear(Vector3 p, float maxDistance, int layerMask, Transform skip, out float y)
+		{
+			List<RaycastHit> hits = Hits(new Ray(new Vector3(p.x, p.y + Mathf.Min(maxDistance, 100000f), p.z), Vector3.down), Mathf.Infinity, layerMask, skip);
+			y = 0f;
+			if (hits.Count == 0)
+				return Mathf.Abs(p.y) <= maxDistance;
+			float best = Mathf.Infinity;
+			foreach (RaycastHit h in hits)
+			{
+				if (Mathf.Abs(h.point.y - p.y) < best)
+				{
+					best = Mathf.Abs(h.point.y - p.y);
+					y = h.point.y;
+				}
+			}
+			return best <= maxDistance;
+		}
+
+		// Slab test of a ray against the box center +- half in a frame: the entry distance and face.
+		internal static bool CastBox(Vector3 o, Vector3 d, Vector3 center, Vector3 half, out float t, out int axis, out float side)
+		{
+			float tMin = float.NegativeInfinity, tMax = Mathf.Infinity;
+			t = 0f; axis = 0; side = 0f;
+			for (int i = 0; i < 3; i++)
+			{
+				float lo = At(center, i) - At(half, i), hi = At(center, i) + At(half, i);
+				if (Mathf.Abs(At(d, i)) < 1e-9f)
+				{
+					if (At(o, i) < lo || At(o, i) > hi)
+						return false;
+					continue;
+				}
+				float t1 = (lo - At(o, i)) / At(d, i), t2 = (hi - At(o, i)) / At(d, i);
+				float s = -1f;
+				if (t1 > t2) { float x = t1; t1 = t2; t2 = x; s = 1f; }
+				if (t1 > tMin) { tMin = t1; axis = i; side = s; }
+				tMax = Mathf.Min(tMax, t2);
+			}
+			if (tMin > tMax || tMin < 0f)
+				return false;
+			t = tMin;
+			return true;
+		}
+
+		// Entry distance of a ray into a sphere that does not hold its origin.
+		internal static bool CastSphere(Vector3 o, Vector3 d, Vector3 center, float r, out float t)
+		{
+			Vector3 oc = o - center;
+			float b = Vector3.Dot(oc, d), c = oc.sqrMagnitude - r * r, h = b * b - c;
+			t = -b - Mathf.Sqrt(Mathf.Max(h, 0f));
+			return c > 0f && h >= 0f && t >= 0f;
+		}
+
+		static float At(Vector3 v, int i) { return i == 0 ? v.x : i == 1 ? v.y : v.z; }
+
+		internal static Vector3 ClosestOnSegment(Vector3 p, Vector3 a, Vector3 b)
+		{
+			Vector3 ab = b - a;
+			float len = ab.sqrMagnitude;
+			return len == 0f ? a : a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / len);
+		}
+
+		// Separating-axis test of two boxes given by centre, half extents and rotation.
+		internal static bool BoxesOverlap(Vector3 ca, Vector3 ha, Quaternion ra, Vector3 cb, Vector3 hb, Quaternion rb)
+		{
+			Vector3[] a = { ra * Vector3.right, ra * Vector3.up, ra * Vector3.forward };
+			Vector3[] b = { rb * Vector3.right, rb * Vector3.up, rb * Vector3.forward };
+			List<Vector3> axes = new List<Vector3>(a);
+			axes.AddRange(b);
+			foreach (Vector3 x in a)
+				foreach (Vector3 y in b)
+					if (Vector3.Cross(x, y).sqrMagnitude > 1e-6f)
+						axes.Add(Vector3.Cross(x, y).normalized);
+			Vector3 dist = cb - ca;
+			foreach (Vector3 n in axes)
+			{
+				float pa = 0f, pb = 0f;
+				for (int i = 0; i < 3; i++)
+				{
+					pa += At(ha, i) * Mathf.Abs(Vector3.Dot(a[i], n));
+					pb += At(hb, i) * Mathf.Abs(Vector3.Dot(b[i], n));
+				}
+				if (Mathf.Abs(Vector3.Dot(dist, n)) > pa + pb)
+					return false;
+			}
+			return true;
 		}
 	}
 
@@ -122,6 +277,40 @@ namespace UnityEngine
 
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+		// The shape's geometry for the queries; a collider without a shape of its own answers by
+		// its bounds (mesh colliders).
+		internal virtual bool Cast(Ray ray, out RaycastHit hit)
+		{
+			Bounds b = bounds;
+			return CastFrame(ray, b.center, b.size * 0.5f, Quaternion.identity, Vector3.one, out hit);
+		}
+		internal virtual bool Overlaps(Vector3 center, Vector3 half, Quaternion rotation)
+		{
+			Bounds b = bounds;
+			return Physics.BoxesOverlap(center, half, rotation, b.center, b.size * 0.5f, Quaternion.identity);
+		}
+
+		// A box in the frame placed at pos with rotation rot and scale: the ray is taken into it,
+		// which keeps distances along the ray.
+		internal static bool CastFrame(Ray ray, Vector3 pos, Vector3 half, Quaternion rot, Vector3 scale, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			if (scale.x == 0f || scale.y == 0f || scale.z == 0f)
+				return false;
+			Quaternion inv = Quaternion.Inverse(rot);
+			Vector3 inverse = new Vector3(1f / scale.x, 1f / scale.y, 1f / scale.z);
+			Vector3 o = Vector3.Scale(inv * (ray.origin - pos), inverse);
+			Vector3 d = Vector3.Scale(inv * ray.direction, inverse);
+			float t; int axis; float side;
+			if (!Physics.CastBox(o, d, Vector3.zero, half, out t, out axis, out side))
+				return false;
+			Vector3 n = axis == 0 ? new Vector3(side, 0f, 0f) : axis == 1 ? new Vector3(0f, side, 0f) : new Vector3(0f, 0f, side);
+			hit.distance = t;
+			hit.point = ray.GetPoint(t);
+			hit.normal = (rot * Vector3.Scale(n, inverse)).normalized;
+			return true;
+		}
 	}
 
 	public class BoxCollider : Collider
@@ -129,6 +318,17 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 		public Vector3 center;
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+
+		internal override bool Cast(Ray ray, out RaycastHit hit)
+		{
+			return CastFrame(ray, transform.TransformPoint(center), size * 0.5f, transform.rotation, transform.lossyScale, out hit);
+		}
+		internal override bool Overlaps(Vector3 c, Vector3 half, Quaternion rotation)
+		{
+			Vector3 s = transform.lossyScale;
+			Vector3 h = Vector3.Scale(size * 0.5f, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			return Physics.BoxesOverlap(c, half, rotation, transform.TransformPoint(center), h, transform.rotation);
+		}
 	}
 
 	public class SphereCollider : Collider
@@ -136,12 +336,61 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public Vector3 center;
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), transform.lossyScale * radius * 2f); } }
+
+		float WorldRadius()
+		{
+			Vector3 s = transform.lossyScale;
+			return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+		}
+		internal override bool Cast(Ray ray, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Vector3 c = transform.TransformPoint(center);
+			float t;
+			if (!Physics.CastSphere(ray.origin, ray.direction, c, WorldRadius(), out t))
+				return false;
+			hit.distance = t;
+			hit.point = ray.GetPoint(t);
+			hit.normal = (hit.point - c).normalized;
+			return true;
+		}
+		internal override bool Overlaps(Vector3 c, Vector3 half, Quaternion rotation)
+		{
+			// The box's point nearest the sphere's centre lies within the radius.
+			Vector3 p = Quaternion.Inverse(rotation) * (transform.TransformPoint(center) - c);
+			Vector3 q = new Vector3(Mathf.Clamp(p.x, -half.x, half.x), Mathf.Clamp(p.y, -half.y, half.y), Mathf.Clamp(p.z, -half.z, half.z));
+			return (p - q).sqrMagnitude <= WorldRadius() * WorldRadius();
+		}
 	}
 
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
 		public bool convex;
+
+		// The mesh's box as the transform places it, axis-aligned.
+		public override Bounds bounds
+		{
+			get
+			{
+				if (sharedMesh == null)
+					return new Bounds(transform.position, Vector3.zero);
+				Bounds local = sharedMesh.bounds;
+				Bounds b = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
+				for (int i = 1; i < 8; i++)
+					b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) != 0 ? local.max.x : local.min.x, (i & 2) != 0 ? local.max.y : local.min.y, (i & 4) != 0 ? local.max.z : local.min.z)));
+				return b;
+			}
+		}
+		internal override bool Cast(Ray ray, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			return sharedMesh != null && base.Cast(ray, out hit);
+		}
+		internal override bool Overlaps(Vector3 c, Vector3 half, Quaternion rotation)
+		{
+			return sharedMesh != null && base.Overlaps(c, half, rotation);
+		}
 	}
 
 	public struct WheelHit
@@ -230,16 +479,70 @@ namespace UnityEngine
 		public Vector3 velocity { get { return m_Velocity; } }
 		public bool isGrounded { get { return m_Grounded; } }
 
-		// Nothing blocks but the ground, the plane y = 0, where a downward move stops; a move that is
-		// not upward counts as grounded.
+		// The capsule's end centres and radius in the world.
+		void Capsule(out Vector3 a, out Vector3 b, out float r)
+		{
+			Vector3 s = transform.lossyScale;
+			r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.z));
+			float half = Mathf.Max(height * Mathf.Abs(s.y) * 0.5f - r, 0f);
+			Vector3 c = transform.TransformPoint(center);
+			a = c - transform.up * half;
+			b = c + transform.up * half;
+		}
+
+		// The ray's entry into the capsule: the nearest of its side and its two end spheres.
+		internal override bool Cast(Ray ray, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Vector3 a, b;
+			float r;
+			Capsule(out a, out b, out r);
+			Vector3 o = ray.origin, d = ray.direction;
+			if ((o - Physics.ClosestOnSegment(o, a, b)).sqrMagnitude <= r * r)
+				return false;
+			float best = Mathf.Infinity, t;
+			Vector3 ba = b - a, oa = o - a;
+			float baba = Vector3.Dot(ba, ba), bard = Vector3.Dot(ba, d), baoa = Vector3.Dot(ba, oa);
+			float qa = baba - bard * bard, qb = baba * Vector3.Dot(d, oa) - baoa * bard, qc = baba * oa.sqrMagnitude - baoa * baoa - r * r * baba;
+			float h = qb * qb - qa * qc;
+			if (qa > 1e-9f && h >= 0f)
+			{
+				t = (-qb - Mathf.Sqrt(h)) / qa;
+				float y = baoa + t * bard;
+				if (t >= 0f && y > 0f && y < baba)
+					best = t;
+			}
+			if (Physics.CastSphere(o, d, a, r, out t) && t < best)
+				best = t;
+			if (Physics.CastSphere(o, d, b, r, out t) && t < best)
+				best = t;
+			if (best == Mathf.Infinity)
+				return false;
+			hit.distance = best;
+			hit.point = ray.GetPoint(best);
+			hit.normal = (hit.point - Physics.ClosestOnSegment(hit.point, a, b)).normalized;
+			return true;
+		}
+
+		// Nothing blocks but the ground: the top of the collider below the controller, or the plane
+		// y = 0 where there is none. A downward move stops on it, a step up to stepOffset is
+		// climbed, and the controller is grounded when it ends on it.
 		public CollisionFlags Move(Vector3 motion)
 		{
 			Vector3 p = transform.position;
-			if (motion.y < 0f && p.y + motion.y < 0f)
-				motion.y = Mathf.Min(0f, -p.y);
-			transform.position = p + motion;
-			m_Velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
-			m_Grounded = motion.y <= 0f;
+			Vector3 next = p + motion;
+			float foot = (center.y - height * 0.5f) * transform.lossyScale.y;
+			float ground = Physics.GroundBelow(new Vector3(next.x, p.y + foot, next.z), stepOffset, transform);
+			if (ground == float.NegativeInfinity)
+				ground = p.y + foot >= 0f ? 0f : float.NegativeInfinity;
+			m_Grounded = false;
+			if (motion.y <= 0f && next.y + foot <= ground)
+			{
+				next.y = ground - foot;
+				m_Grounded = true;
+			}
+			transform.position = next;
+			m_Velocity = Time.deltaTime > 0f ? (next - p) / Time.deltaTime : Vector3.zero;
 			return m_Grounded ? CollisionFlags.Below : CollisionFlags.None;
 		}
 	}
