@@ -1,8 +1,10 @@
 // Stand-in for Unity's physics (Physics, LayerMask, Rigidbody, colliders, joints, WheelCollider,
-// CharacterController): there is no physics world. Queries hit nothing; bodies hold their values;
-// CharacterController.Move moves the transform.
+// CharacterController): plain geometry, no forces. Rays and overlaps test the colliders of active
+// objects (box, sphere and controller as their shapes, mesh colliders by their bounds) and give the
+// nearest hit; controllers stand on the ground below them; bodies hold their values.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -137,8 +139,7 @@ namespace UnityEngine
 					hits.Add(hit);
 				}
 			}
-			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-			return hits;
+			return hits.OrderBy(h => h.distance).ToList();
 		}
 
 		// The top of the ground (any collider of the default layers but the mover's own) below p,
@@ -475,6 +476,8 @@ namespace UnityEngine
 		public float slopeLimit = 45f;
 		Vector3 m_Velocity;
 		bool m_Grounded;
+		// Unity's default: the capsule keeps this far above what it stands on.
+		const float SkinWidth = 0.08f;
 
 		public Vector3 velocity { get { return m_Velocity; } }
 		public bool isGrounded { get { return m_Grounded; } }
@@ -531,7 +534,7 @@ namespace UnityEngine
 		{
 			Vector3 p = transform.position;
 			Vector3 next = p + motion;
-			float foot = (center.y - height * 0.5f) * transform.lossyScale.y;
+			float foot = (center.y - height * 0.5f) * transform.lossyScale.y - SkinWidth;
 			float ground = Physics.GroundBelow(new Vector3(next.x, p.y + foot, next.z), stepOffset, transform);
 			if (ground == float.NegativeInfinity)
 				ground = p.y + foot >= 0f ? 0f : float.NegativeInfinity;

@@ -1,0 +1,116 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The world the game's rays and movement meet: shots hit the characters' hitboxes, the hammer
+/// aims at the ground, and each map's ground holds the player above its water.
+/// </summary>
+public class PhysicsWorldTests : GameTest
+{
+	static Ray Crosshair()
+	{
+		return Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.5f));
+	}
+
+	// The mouse turns the view up (positive) or down (negative).
+	static void Look(float mouseY)
+	{
+		Input.SetAxis("Mouse Y", mouseY);
+		Frames(1);
+		Input.SetAxis("Mouse Y", 0f);
+		Frames(1);
+	}
+
+	static void Click()
+	{
+		Input.SetMouseButton(0, true);
+		Frames(1);
+		Input.SetMouseButton(0, false);
+		Frames(1);
+	}
+
+	[Fact]
+	public void W1_APistolShotHurtsTheBotOnTheCrosshairAndAShotAtTheSkyNobody()
+	{
+		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 1);
+		Character bot = Character.chars.First(c => c.myAI != null);
+		System_Inventory.singleton.addItem(ItemType.WP_Makarov, 8, false);
+		Frames(2);
+		EndTorsoAnim(pc.ch);
+
+		// The bot stands on the ground where the crosshair, turned down, meets it a metre up.
+		Look(-20f);
+		Ray r = Crosshair();
+		Vector3 p = r.GetPoint((r.origin.y - 1f) / -r.direction.y);
+		bot.myAI.setPosition(new Vector3(p.x, 0f, p.z));
+		Look(40f);
+		Click();
+		Assert.Equal("7/8", System_HUD.singleton.uiHud.txt_ammo.text);
+		Assert.Equal(100f, bot.health);
+
+		Look(-40f);
+		Frames(10);
+		Click();
+		Assert.Equal("6/8", System_HUD.singleton.uiHud.txt_ammo.text);
+		Assert.True(bot.health < 100f);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
+	public void W2_ABotThatSeesThePlayerHurtsHimWithItsGun()
+	{
+		// The bots' pistol as the weapon list is to hold it: its name picks its grip and its muzzle
+		// is what the bots aim.
+		LoadMatch(AIGameMode.Deathmatch, "Tabs1", 1, 0, () =>
+		{
+			Weapon pistol = WeaponManager.Singleton.weapons.Last();
+			pistol.uiName = "Makarov";
+			new GameObject("Muzzle").transform.SetParent(pistol.transform, false);
+		});
+		DeclineFreeGun();
+		PlayerCharacter pc = PlayerCharacter.Singleton;
+		Character bot = Character.chars.First(c => c.myAI != null);
+		bot.myAI.setPosition(pc.transform.position - pc.transform.forward * 4f);
+		Frames(5);
+		EndTorsoAnim(bot);
+		Frames(30);
+		Assert.True(pc.ch.health < 100f);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
+	public void W3_TheHammerPlacesAFloorOnTheAimedGroundCell()
+	{
+		LoadMatch(AIGameMode.BaseBuilding, "FirstIsland", 0, 0, () => AddWeapon(ItemType.Hammer, WeaponClass.Melee));
+		DeclineFreeGun();
+		PlayerCharacter pc = PlayerCharacter.Singleton;
+		BuildSystem.Singleton.prefab_floor.GetComponent<Buildable>().type = BuildableType.Floor;
+		System_Inventory.singleton.addItem(ItemType.Hammer, 1, false);
+		Frames(2);
+		EndTorsoAnim(pc.ch);
+		Look(-20f);
+		Click();
+
+		// The island's ground is at 17: the cell is where the crosshair meets it, on the 2-unit grid
+		// at the level of 4 units nearest to it.
+		Ray r = Crosshair();
+		Vector3 aimed = r.GetPoint((r.origin.y - 17f) / -r.direction.y);
+		Buildable floor = Assert.Single(BuildSystem.Singleton.build);
+		Assert.Equal(new Vector3(Mathf.RoundToInt(aimed.x / 2f) * 2f, 16f, Mathf.RoundToInt(aimed.z / 2f) * 2f), floor.transform.position);
+		AssertNoScriptExceptions();
+	}
+
+	[Theory]
+	[InlineData(AIGameMode.Deathmatch, "FirstIsland", 17f)]
+	[InlineData(AIGameMode.Arena, "Arena", 26f)]
+	public void W4_ThePlayerStandsOnTheMapsGroundAboveItsWaterAfterSpawning(AIGameMode mode, string map, float ground)
+	{
+		PlayerCharacter pc = StartMatch(mode, map);
+		Frames(5);
+		Assert.Equal(ground, pc.transform.position.y, 1);
+		Assert.True(pc.ch.bOnGround);
+		Assert.True(pc.ch.distToWater > 0f);
+		AssertNoScriptExceptions();
+	}
+}
