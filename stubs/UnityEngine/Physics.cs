@@ -142,11 +142,13 @@ namespace UnityEngine
 			return hits.OrderBy(h => h.distance).ToList();
 		}
 
-		// The top of the ground (any collider of the default layers but the mover's own) below p,
-		// searched from reach above it: float.NegativeInfinity where there is none.
+		// The top of the ground below p, searched from reach above it: any collider of the default
+		// layers but the mover's own and the builder's aiming planes (GhostPlaneLayer), or
+		// float.NegativeInfinity where there is none.
 		internal static float GroundBelow(Vector3 p, float reach, Transform skip)
 		{
-			List<RaycastHit> hits = Hits(new Ray(p + Vector3.up * reach, Vector3.down), Mathf.Infinity, DefaultRaycastLayers, skip);
+			int mask = DefaultRaycastLayers & ~(1 << LayerMask.NameToLayer("GhostPlaneLayer"));
+			List<RaycastHit> hits = Hits(new Ray(p + Vector3.up * reach, Vector3.down), Mathf.Infinity, mask, skip);
 			return hits.Count > 0 ? hits[0].point.y : float.NegativeInfinity;
 		}
 
@@ -267,6 +269,27 @@ namespace UnityEngine
 				default: return force;
 			}
 		}
+		// Unity's default contact offset: a body this far into the ground still stands on it.
+		const float ContactOffset = 0.01f;
+
+		// No fall either: a free body (not kinematic, not part of another object) rests on the ground
+		// below it, its lowest collider on the top of what it stands on.
+		void FixedUpdate()
+		{
+			if (isKinematic || transform.parent != null)
+				return;
+			Vector3 p = transform.position;
+			float bottom = p.y;
+			foreach (Collider c in GetComponentsInChildren<Collider>())
+			{
+				if (c.enabled && !(c is WheelCollider))
+					bottom = Mathf.Min(bottom, c.bounds.min.y);
+			}
+			float ground = Physics.GroundBelow(new Vector3(p.x, bottom, p.z), p.y - bottom + ContactOffset, transform);
+			if (ground != float.NegativeInfinity && ground != bottom)
+				transform.position = new Vector3(p.x, p.y + ground - bottom, p.z);
+		}
+
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change(force, mode); }
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) { AddForce(force, mode); }
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change(torque, mode); }
