@@ -31,9 +31,10 @@ public class PhysicsWorldTests : GameTest
 	}
 
 	[Fact]
-	public void W1_APistolShotHurtsTheBotOnTheCrosshairAndAShotAtTheSkyNobody()
+	public void W1_APistolShotKillsTheBotOnTheCrosshairWhoseGunFallsToTheGroundAndAShotAtTheSkyHitsNobody()
 	{
 		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 1);
+		AddPickupPrefab(ItemType.WP_Makarov);
 		Character bot = Character.chars.First(c => c.myAI != null);
 		System_Inventory.singleton.addItem(ItemType.WP_Makarov, 8, false);
 		Frames(2);
@@ -44,6 +45,9 @@ public class PhysicsWorldTests : GameTest
 		Ray r = Crosshair();
 		Vector3 p = r.GetPoint((r.origin.y - 1f) / -r.direction.y);
 		bot.myAI.setPosition(new Vector3(p.x, 0f, p.z));
+		Frames(5);
+		EndTorsoAnim(bot);
+		Assert.Equal(ItemType.WP_Makarov, bot.getCurWeaponItemType());
 		Look(40f);
 		Click();
 		Assert.Equal("7/8", System_HUD.singleton.uiHud.txt_ammo.text);
@@ -51,9 +55,14 @@ public class PhysicsWorldTests : GameTest
 
 		Look(-40f);
 		Frames(10);
+		bot.health = 10;
 		Click();
-		Assert.Equal("6/8", System_HUD.singleton.uiHud.txt_ammo.text);
-		Assert.True(bot.health < 100f);
+		Assert.False(bot.isAlive());
+		Assert.Equal(1, pc.ch.kills);
+		// Its gun drops from its eyes and rests on Tabs1's ground at 0.
+		ItemPickup gun = Find<ItemPickup>();
+		Assert.Equal(ItemType.WP_Makarov, gun.itemType);
+		Assert.Equal(0f, gun.GetComponent<Collider>().bounds.min.y, 3);
 		AssertNoScriptExceptions();
 	}
 
