@@ -1,7 +1,8 @@
 // Stand-in for Unity's physics (Physics, LayerMask, Rigidbody, colliders, joints, WheelCollider,
 // CharacterController): plain geometry, no forces. Rays and overlaps test the colliders of active
 // objects (box, sphere and controller as their shapes, mesh colliders by their bounds) and give the
-// nearest hit; controllers stand on the ground below them; bodies hold their values.
+// nearest hit; controllers and free bodies stand on the ground below them; bodies otherwise hold
+// their values.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -88,8 +89,6 @@ namespace UnityEngine
 		}
 		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
-			if (orientation.x == 0f && orientation.y == 0f && orientation.z == 0f && orientation.w == 0f)
-				orientation = Quaternion.identity;
 			List<Collider> found = new List<Collider>();
 			foreach (Collider c in Colliders(layerMask, null))
 			{
