@@ -9,6 +9,7 @@ public class Turret : MonoBehaviour
 {
     static List<Turret> allTurrets = new List<Turret>();
 
+    [HideInInspector]
     public Character owner;
     public int netTurretID;
 

@@ -1,0 +1,56 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Matches started from the menu's Play with nothing added: the weapons, pickups, vehicles, pieces
+/// and places they use come from the scene list.
+/// </summary>
+public class MatchDataTests : GameTest
+{
+	// The menu's Play panel set to a mode, on the mode's first map.
+	static void PlayFromMenu(AIGameMode mode)
+	{
+		LoadScene("MainMenu");
+		Content_Play play = Resources.FindObjectsOfTypeAll<Content_Play>()[0];
+		System_MainMenu.singleton.ui_mainMenu.ChangeActiveContent(play);
+		play.dropdownGamemode.value = (int)mode;
+		play.RefreshTeams();
+		play.RefreshMap();
+		UnityEngine.Random.InitState(7);
+		play.Play();
+		Frames(5);
+	}
+
+	[Fact]
+	public void DeathmatchFromTheMenuSpawnsThePlayerAmongTheItemsOnTheGround()
+	{
+		PlayFromMenu(AIGameMode.Deathmatch);
+		Assert.NotNull(PlayerCharacter.Singleton);
+		Assert.True(PlayerCharacter.Singleton.ch.isAlive());
+		Assert.NotEmpty(Object.FindObjectsOfType<ItemPickup>());
+		AssertNoScriptExceptions();
+	}
+
+	[Theory]
+	[InlineData(AIGameMode.Deathmatch)]
+	[InlineData(AIGameMode.AllVsPlayer)]
+	[InlineData(AIGameMode.TeamDeathMatch)]
+	[InlineData(AIGameMode.Zombie1vsAll)]
+	[InlineData(AIGameMode.ZombieTDM)]
+	[InlineData(AIGameMode.DefendBeach)]
+	[InlineData(AIGameMode.MazeGame)]
+	[InlineData(AIGameMode.DropOutGame)]
+	[InlineData(AIGameMode.TankAttack)]
+	[InlineData(AIGameMode.Arena)]
+	[InlineData(AIGameMode.ParachutesAttack)]
+	[InlineData(AIGameMode.SnipersAllVsPlayer)]
+	public void EachModeOfTheMenuRunsHalfAMinute(AIGameMode mode)
+	{
+		PlayFromMenu(mode);
+		Assert.Equal(mode, GameMode_Base.aiGameMode);
+		Assert.True(PlayerCharacter.Singleton.ch.isAlive());
+		Frames(600);
+		AssertNoScriptExceptions();
+	}
+}
