@@ -56,9 +56,8 @@ public abstract class GameTest : IDisposable
 		return UnityEngine.Object.FindObjectOfType<T>();
 	}
 
-	// An offline match as the menu sets it up. Once Play's scenes have loaded, its weapon list (scene
-	// values, not in Scenes.txt) gets the pistol and the map gets the test's markers, before the game
-	// mode sets the round up a frame later.
+	// An offline match as the menu sets it up. Once Play's scenes have loaded, the map gets the
+	// test's markers, before the game mode sets the round up a frame later.
 	protected static void LoadMatch(AIGameMode mode, string map, int teamA, int teamB, Action placeMarkers = null)
 	{
 		Scene_Play.prefs_singleplayer_gamemode_id = mode;
@@ -68,7 +67,6 @@ public abstract class GameTest : IDisposable
 		Scene_Play.prefs_singleplayer_difficulity = (int)Difficulty.Hard;
 		UnityEngine.Random.InitState(7);
 		LoadScene("Play", 1);
-		AddPistol();
 		if (placeMarkers != null)
 			placeMarkers();
 		Frames(1);
@@ -88,34 +86,6 @@ public abstract class GameTest : IDisposable
 		Frames(2);
 		Dialog_DialogFreeGun.Singleton.Response_No();
 		Frames(2);
-	}
-
-	// The pistol of the match's weapon list: the gun that the round hands out and the bots carry.
-	protected static void AddPistol()
-	{
-		AddWeapon(ItemType.WP_Makarov, WeaponClass.WP_Pistol).maxClip = 8;
-	}
-
-	// A weapon prefab of the match's weapon list, as the game's catalogue holds it.
-	protected static Weapon AddWeapon(ItemType t, WeaponClass c)
-	{
-		Weapon w = new GameObject(t.ToString()).AddComponent<Weapon>();
-		w.itemType = t;
-		w.weaponClass = c;
-		w.gameObject.SetActive(false);
-		WeaponManager wm = WeaponManager.Singleton;
-		w.weaponId = wm.weapons.Length;
-		wm.weapons = wm.weapons.Concat(new[] { w }).ToArray();
-		return w;
-	}
-
-	// A pickup prefab as the match's item list holds it.
-	protected static void AddPickupPrefab(ItemType t)
-	{
-		GameObject go = new GameObject("pfb_" + t);
-		go.AddComponent<ItemPickup>().itemType = t;
-		go.SetActive(false);
-		ItemManager.Singleton.pickups = ItemManager.Singleton.pickups.Concat(new[] { go.GetComponent<ItemPickup>() }).ToArray();
 	}
 
 	protected static void Press(KeyCode key, int frames = 1)

@@ -89,7 +89,6 @@ public class InventoryTests : GameTest
 	{
 		StartEmptyHanded();
 		// The build ghost is there only while a hammer is in hand: take one and play its raise through.
-		AddWeapon(ItemType.Hammer, WeaponClass.Melee);
 		PickUp(ItemType.Hammer, 1);
 		PlayerCharacter.Singleton.ch.GetComponent<Animator>().Play("RifleRaiseFromShoulderToLower", 1, 2f);
 		Frames(2);

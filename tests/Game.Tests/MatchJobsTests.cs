@@ -119,7 +119,6 @@ public class MatchJobsTests : GameTest
 	public void P17_BotSeesThePlayerAndDropsItsWeaponWhenKilled()
 	{
 		StartMatch();
-		AddPickupPrefab(ItemType.WP_Makarov);
 		CharacterAI bot = Bot(-6, AITeam.None, ItemType.WP_Makarov);
 		Frames(40);
 		EndTorsoAnim(bot.ch);
@@ -129,8 +128,9 @@ public class MatchJobsTests : GameTest
 
 		Blast(bot.ch, Me);
 		Assert.False(bot.ch.isAlive());
-		ItemPickup drop = Object.FindObjectsOfType<ItemPickup>().Single(p => p.itemType == ItemType.WP_Makarov && p.gameObject.activeInHierarchy);
-		Assert.True(Vector3.Distance(drop.transform.position, bot.ch.transform.position) < 3f);
+		// The match's items lie about too: the bot's pistol is the one at its body.
+		Assert.Contains(Object.FindObjectsOfType<ItemPickup>(), p => p.itemType == ItemType.WP_Makarov && p.gameObject.activeInHierarchy
+			&& Vector3.Distance(p.transform.position, bot.ch.transform.position) < 3f);
 		// A second blast at the body counts no second kill.
 		Blast(bot.ch, Me);
 		Assert.Equal(1, Me.kills);
@@ -218,7 +218,6 @@ public class MatchJobsTests : GameTest
 		int waited = 0;
 		for (; waited < 300 && Find<Scene_Play>() == before; waited++)
 			Frames(1);
-		AddPistol();
 		Frames(300 - waited);
 		Assert.NotNull(Find<Scene_Play>());
 		Assert.NotSame(before, Find<Scene_Play>());
@@ -255,9 +254,7 @@ public class MatchJobsTests : GameTest
 
 		Scene_Play before = Find<Scene_Play>();
 		pause.DoAction("restart_play");
-		Frames(1);
-		AddPistol();
-		Frames(2);
+		Frames(3);
 		Assert.NotSame(before, Find<Scene_Play>());
 		Frames(20);
 		System_PauseMenu.singleton.ui_pauseMenu.DoAction("menu");
@@ -312,7 +309,7 @@ public class MatchJobsTests : GameTest
 	public void P24_SniperZoomSliderSetsTheScopeView()
 	{
 		StartMatch();
-		// The HUD's zoom slider, wired as its inspector holds it, and a sniper in the weapon list.
+		// The HUD's zoom slider, wired as its inspector holds it.
 		GameObject sliderGo = System_HUD.singleton.uiHud.scope_zoom_slider;
 		Slider slider = sliderGo.AddComponent<Slider>();
 		slider.maxValue = 60;
@@ -320,9 +317,6 @@ public class MatchJobsTests : GameTest
 		SliderSniperZoom zoom = sliderGo.AddComponent<SliderSniperZoom>();
 		zoom.txt = new GameObject("zoom_txt").AddComponent<Text>();
 		slider.onValueChanged.AddListener(v => zoom.onValueChanged());
-		Weapon sniper = AddWeapon(ItemType.WP_Sniper, WeaponClass.Rifle);
-		sniper.bHasScope = true;
-		sniper.maxClip = 5;
 
 		System_Inventory.singleton.addItem(ItemType.WP_Sniper, 5, false);
 		Frames(2);

@@ -24,9 +24,7 @@ public class MatchTests : GameTest
 		System_MainMenu.singleton.ui_mainMenu.ChangeActiveContent(play);
 		play.sliderTeamACount.value = 3;
 		play.Play();
-		Frames(1);
-		AddPistol();
-		Frames(4);
+		Frames(5);
 
 		Assert.Equal(new[] { "Play", "Additive_Tabs1" }, EngineHost.LoadedScenes.Where(s => s == "Play" || s == "Additive_Tabs1"));
 		Assert.Equal(AIGameMode.Deathmatch, GameMode_Base.aiGameMode);
@@ -129,16 +127,16 @@ public class MatchTests : GameTest
 		Assert.Equal(CharWeaponState.NoWeapon, pc.ch.wpState);
 
 		// The map's pistol: picked into the first weapon slot it comes out of the holster.
-		System_Inventory.singleton.addItem(ItemType.WP_Makarov, 8, false);
+		System_Inventory.singleton.addItem(ItemType.WP_Makarov, 30, false);
 		Frames(2);
 		EndTorsoAnim(pc.ch);
 		Assert.Equal(ItemType.WP_Makarov, pc.ch.getCurWeaponItemType());
-		Assert.Equal("8/8", hud.txt_ammo.text);
+		Assert.Equal("30/30", hud.txt_ammo.text);
 		Press(KeyCode.R);
 		Assert.NotEqual(CharWeaponState.Reload, pc.ch.wpState);
 
 		Click(0);
-		Assert.Equal("7/8", hud.txt_ammo.text);
+		Assert.Equal("29/30", hud.txt_ammo.text);
 		Press(KeyCode.R);
 		Assert.NotEqual(CharWeaponState.Reload, pc.ch.wpState);
 		Assert.Contains("CANT RELOAD BECAUSE HAS NO AMMO FOR THE WEAPON!", Notices());
@@ -149,7 +147,7 @@ public class MatchTests : GameTest
 		Frames(21);
 		EndTorsoAnim(pc.ch);
 		Assert.Equal(CharWeaponState.Idle, pc.ch.wpState);
-		Assert.Equal("8/8", hud.txt_ammo.text);
+		Assert.Equal("30/30", hud.txt_ammo.text);
 		Assert.Equal(19, System_Inventory.singleton.getItemCount(ItemType.Ammo_9mm));
 
 		Press(KeyCode.Q);
@@ -254,9 +252,7 @@ public class MatchTests : GameTest
 	{
 		Scene_Play.requestedMapName = "Tabs1";
 		Scene_Play.prefs_singleplayer_gamemode_id = AIGameMode.Deathmatch;
-		LoadScene("Play", 1);
-		AddPistol();
-		Frames(4);
+		LoadScene("Play", 5);
 		Dialog_DialogFreeGun dialog = Dialog_DialogFreeGun.Singleton;
 		Assert.True(dialog.IsVisible());
 
@@ -276,9 +272,7 @@ public class MatchTests : GameTest
 		Assert.NotNull(System_Inventory.singleton.getInventorySlotOfSlotType(SlotType.Weapon1));
 
 		PlayerPrefs.SetInt("full_ver", 1);
-		LoadScene("Play", 1);
-		AddPistol();
-		Frames(14);
+		LoadScene("Play", 15);
 		Assert.False(Dialog_DialogFreeGun.Singleton.IsVisible());
 		Assert.NotNull(System_Inventory.singleton.getInventorySlotOfSlotType(SlotType.Weapon1));
 		AssertNoScriptExceptions();
@@ -289,16 +283,6 @@ public class MatchTests : GameTest
 	{
 		PlayerCharacter pc = StartMatch(AIGameMode.BaseBuilding, "BuildingFlat", 0);
 		UI_HUD hud = System_HUD.singleton.uiHud;
-		// The tools and the kinds of the pieces they place, as their prefabs hold them.
-		AddWeapon(ItemType.Hammer, WeaponClass.Melee);
-		AddWeapon(ItemType.WP_Wrench, WeaponClass.Melee);
-		BuildSystem bs = BuildSystem.Singleton;
-		bs.prefab_floor.GetComponent<Buildable>().type = BuildableType.Floor;
-		bs.prefab_wall.GetComponent<Buildable>().type = BuildableType.Wall;
-		bs.prefab_stairs.GetComponent<Buildable>().type = BuildableType.Stairs;
-		bs.prefab_pillar.GetComponent<Buildable>().type = BuildableType.Pillar;
-		ConstructingSystem.Singleton.pfbConstructables[0].type = ItemType.WP_Turret1;
-		ConstructingSystem.Singleton.pfbConstructables[1].type = ItemType.Jeep;
 		System_Inventory.singleton.addItem(ItemType.Hammer, 1, false);
 		Frames(2);
 		EndTorsoAnim(pc.ch);

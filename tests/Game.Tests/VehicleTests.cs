@@ -3,23 +3,8 @@ using Xunit;
 
 public class VehicleTests : GameTest
 {
-	// The vehicle prefab as VehicleManager lists it: handling, a door, the wheel mesh and a wheel tag.
-	static void AddJeepModel()
-	{
-		GameObject model = new GameObject("Jeep1");
-		model.AddComponent<Handling>().handlingName = "Jeep1";
-		new GameObject("door_lf_ok").transform.SetParent(model.transform, false);
-		GameObject wheel = new GameObject("wheel");
-		wheel.AddComponent<MeshFilter>().sharedMesh = new Mesh();
-		wheel.transform.SetParent(model.transform, false);
-		new GameObject("wheel_lf_dummy").transform.SetParent(model.transform, false);
-		model.SetActive(false);
-		VehicleManager.Singleton.loadVehicles.Add(model);
-	}
-
 	static Vehicle SpawnJeep(bool ai)
 	{
-		AddJeepModel();
 		VehicleSpawner spawner = new GameObject("VehicleSpawner").AddComponent<VehicleSpawner>();
 		spawner.wantedName = "Jeep1";
 		spawner.hasAI = ai;
