@@ -19,16 +19,22 @@ public class MatchDataTests : GameTest
 		play.RefreshMap();
 		UnityEngine.Random.InitState(7);
 		play.Play();
-		Frames(5);
+		Frames(3);
 	}
 
 	[Fact]
 	public void DeathmatchFromTheMenuSpawnsThePlayerAmongTheItemsOnTheGround()
 	{
 		PlayFromMenu(AIGameMode.Deathmatch);
-		Assert.NotNull(PlayerCharacter.Singleton);
+		DeclineFreeGun();
 		Assert.True(PlayerCharacter.Singleton.ch.isAlive());
-		Assert.NotEmpty(Object.FindObjectsOfType<ItemPickup>());
+		Assert.True(System_GameZone.isWithinGameZone(PlayerCharacter.Singleton.transform.position));
+		// The round lays out 30 to 60 items in the zone, more than half of them guns of the weapon list
+		// (worn helmets are pickups switched off).
+		ItemPickup[] items = Object.FindObjectsOfType<ItemPickup>().Where(i => i.enabled).ToArray();
+		Assert.True(items.Length >= 30, items.Length.ToString());
+		Assert.All(items, i => Assert.True(System_GameZone.isWithinGameZone(i.transform.position)));
+		Assert.Contains(items, i => WeaponManager.Singleton.getWeaponDefForItemType(i.itemType) != null);
 		AssertNoScriptExceptions();
 	}
 
@@ -50,6 +56,7 @@ public class MatchDataTests : GameTest
 		PlayFromMenu(mode);
 		Assert.Equal(mode, GameMode_Base.aiGameMode);
 		Assert.True(PlayerCharacter.Singleton.ch.isAlive());
+		DeclineFreeGun();
 		Frames(600);
 		AssertNoScriptExceptions();
 	}
