@@ -29,7 +29,7 @@ public class MatchDataTests : GameTest
 		DeclineFreeGun();
 		Assert.True(PlayerCharacter.Singleton.ch.isAlive());
 		Assert.True(System_GameZone.isWithinGameZone(PlayerCharacter.Singleton.transform.position));
-		// The round lays out 30 to 60 items in the zone, more than half of them guns of the weapon list
+		// The round lays out 30 to 60 items in the zone, about half of them guns of the weapon list
 		// (worn helmets are pickups switched off).
 		ItemPickup[] items = Object.FindObjectsOfType<ItemPickup>().Where(i => i.enabled).ToArray();
 		Assert.True(items.Length >= 30, items.Length.ToString());
