@@ -60,4 +60,41 @@ public class MatchDataTests : GameTest
 		Frames(600);
 		AssertNoScriptExceptions();
 	}
+
+	static void Click()
+	{
+		Input.SetMouseButton(0, true);
+		Frames(1);
+		Input.SetMouseButton(0, false);
+		Frames(1);
+	}
+
+	// The ghost shows where the view meets the ground: the stand-in's physics world (branch i14).
+	[Fact(Skip = "needs the stand-in physics world of branch i14; drop this Skip once it is merged")]
+	public void TheHammerPlacesAWallForItsPlanksAndRefusesItWithout()
+	{
+		PlayerCharacter pc = StartMatch(AIGameMode.BaseBuilding, "FirstIsland");
+		System_Inventory.singleton.addItem(ItemType.Hammer, 1, false);
+		Frames(2);
+		EndTorsoAnim(pc.ch);
+		Press(KeyCode.RightArrow);
+		Assert.Equal("Wall (2/4)", System_HUD.singleton.uiHud.buildableWindowTitle.text);
+		// Looking down at the ground in front.
+		Input.SetAxis("Mouse Y", -20f);
+		Frames(1);
+		Input.SetAxis("Mouse Y", 0f);
+		Frames(1);
+
+		Click();
+		Assert.Empty(BuildSystem.Singleton.build);
+
+		// The wall's 10 planks, once the hammer's swing is over.
+		System_Inventory.singleton.addItem(ItemType.Plank, 15, false);
+		Frames(20);
+		Click();
+		Buildable wall = Assert.Single(BuildSystem.Singleton.build);
+		Assert.Equal(BuildableType.Wall, wall.type);
+		Assert.Equal(5, System_Inventory.singleton.getItemCount(ItemType.Plank));
+		AssertNoScriptExceptions();
+	}
 }
