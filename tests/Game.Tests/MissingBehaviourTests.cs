@@ -36,7 +36,6 @@ public class MissingBehaviourTests : GameTest, IDisposable
 	public void ABuildRefusalInAMatchShowsInTheHud()
 	{
 		PlayerCharacter pc = StartMatch(AIGameMode.BaseBuilding, "BuildingFlat", 0);
-		AddWeapon(ItemType.Hammer, WeaponClass.Melee);
 		System_Inventory.singleton.addItem(ItemType.Hammer, 1, false);
 		Frames(2);
 		EndTorsoAnim(pc.ch);
@@ -79,7 +78,6 @@ public class MissingBehaviourTests : GameTest, IDisposable
 	public void PillsDroppedFromTheInventoryWindowLieOnTheGroundAsAPickup()
 	{
 		PlayerCharacter pc = StartMatch();
-		AddPickupPrefab(ItemType.Pills);
 		System_Inventory.singleton.addItem(ItemType.Pills, 3, false);
 		UI_Inventory ui = System_UIItems.singleton.ui_inventory;
 		Press(KeyCode.I);
@@ -89,8 +87,7 @@ public class MissingBehaviourTests : GameTest, IDisposable
 		Click(row);
 		Assert.Equal(0, System_Inventory.singleton.getItemCount(ItemType.Pills));
 		Assert.Empty(Rows(ui.contentTransform));
-		// Inactive objects too: the helper's prefab is an inactive object, so its copies start inactive.
-		ItemPickup dropped = Resources.FindObjectsOfTypeAll<ItemPickup>().Single(p => p.bDroppedByPlayer);
+		ItemPickup dropped = Object.FindObjectsOfType<ItemPickup>().Single(p => p.bDroppedByPlayer);
 		Assert.Equal(ItemType.Pills, dropped.itemType);
 		Assert.Equal(3, dropped.count);
 		Assert.True(Vector3.Distance(pc.transform.position, dropped.transform.position) < 2f);

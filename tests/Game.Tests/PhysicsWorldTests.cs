@@ -34,9 +34,8 @@ public class PhysicsWorldTests : GameTest
 	public void W1_APistolShotKillsTheBotOnTheCrosshairWhoseGunFallsToTheGroundAndAShotAtTheSkyHitsNobody()
 	{
 		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 1);
-		AddPickupPrefab(ItemType.WP_Makarov);
 		Character bot = Character.chars.First(c => c.myAI != null);
-		System_Inventory.singleton.addItem(ItemType.WP_Makarov, 8, false);
+		System_Inventory.singleton.addItem(ItemType.WP_Makarov, 30, false);
 		Frames(2);
 		EndTorsoAnim(pc.ch);
 
@@ -47,21 +46,26 @@ public class PhysicsWorldTests : GameTest
 		bot.myAI.setPosition(new Vector3(p.x, 0f, p.z));
 		Frames(5);
 		EndTorsoAnim(bot);
-		Assert.Equal(ItemType.WP_Makarov, bot.getCurWeaponItemType());
+		ItemType botGun = bot.getCurWeaponItemType();
 		Look(40f);
 		Click();
-		Assert.Equal("7/8", System_HUD.singleton.uiHud.txt_ammo.text);
+		Assert.Equal("29/30", System_HUD.singleton.uiHud.txt_ammo.text);
 		Assert.Equal(100f, bot.health);
 
 		Look(-40f);
 		Frames(10);
-		bot.health = 10;
 		Click();
+		Assert.True(bot.health < 100f);
+		for (int i = 0; i < 20 && bot.isAlive(); i++)
+		{
+			Frames(5);
+			Click();
+		}
 		Assert.False(bot.isAlive());
 		Assert.Equal(1, pc.ch.kills);
 		// Its gun drops from its eyes and rests on Tabs1's ground at 0.
-		ItemPickup gun = Find<ItemPickup>();
-		Assert.Equal(ItemType.WP_Makarov, gun.itemType);
+		ItemPickup gun = Object.FindObjectsOfType<ItemPickup>().OrderBy(i => Vector3.Distance(i.transform.position, bot.transform.position)).First();
+		Assert.Equal(botGun, gun.itemType);
 		Assert.Equal(0f, gun.GetComponent<Collider>().bounds.min.y, 3);
 		AssertNoScriptExceptions();
 	}
@@ -69,16 +73,7 @@ public class PhysicsWorldTests : GameTest
 	[Fact]
 	public void W2_ABotThatSeesThePlayerHurtsHimWithItsGun()
 	{
-		// The bots' pistol as the weapon list is to hold it: its name picks its grip and its muzzle
-		// is what the bots aim.
-		LoadMatch(AIGameMode.Deathmatch, "Tabs1", 1, 0, () =>
-		{
-			Weapon pistol = WeaponManager.Singleton.weapons.Last();
-			pistol.uiName = "Makarov";
-			new GameObject("Muzzle").transform.SetParent(pistol.transform, false);
-		});
-		DeclineFreeGun();
-		PlayerCharacter pc = PlayerCharacter.Singleton;
+		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 1);
 		Character bot = Character.chars.First(c => c.myAI != null);
 		bot.myAI.setPosition(pc.transform.position - pc.transform.forward * 4f);
 		Frames(5);
@@ -91,11 +86,9 @@ public class PhysicsWorldTests : GameTest
 	[Fact]
 	public void W3_TheHammerPlacesAFloorOnTheAimedGroundCell()
 	{
-		LoadMatch(AIGameMode.BaseBuilding, "FirstIsland", 0, 0, () => AddWeapon(ItemType.Hammer, WeaponClass.Melee));
-		DeclineFreeGun();
-		PlayerCharacter pc = PlayerCharacter.Singleton;
-		BuildSystem.Singleton.prefab_floor.GetComponent<Buildable>().type = BuildableType.Floor;
+		PlayerCharacter pc = StartMatch(AIGameMode.BaseBuilding, "FirstIsland");
 		System_Inventory.singleton.addItem(ItemType.Hammer, 1, false);
+		System_Inventory.singleton.addItem(ItemType.Plank, 10, false);
 		Frames(2);
 		EndTorsoAnim(pc.ch);
 		Look(-20f);

@@ -1,0 +1,99 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Matches started from the menu's Play with nothing added: the weapons, pickups, vehicles, pieces
+/// and places they use come from the scene list.
+/// </summary>
+public class MatchDataTests : GameTest
+{
+	// The menu's Play panel set to a mode, on the mode's first map.
+	static void PlayFromMenu(AIGameMode mode)
+	{
+		LoadScene("MainMenu");
+		Content_Play play = Resources.FindObjectsOfTypeAll<Content_Play>()[0];
+		System_MainMenu.singleton.ui_mainMenu.ChangeActiveContent(play);
+		play.dropdownGamemode.value = (int)mode;
+		play.RefreshTeams();
+		play.RefreshMap();
+		UnityEngine.Random.InitState(7);
+		play.Play();
+		Frames(3);
+	}
+
+	[Fact]
+	public void DeathmatchFromTheMenuSpawnsThePlayerAmongTheItemsOnTheGround()
+	{
+		PlayFromMenu(AIGameMode.Deathmatch);
+		DeclineFreeGun();
+		Assert.True(PlayerCharacter.Singleton.ch.isAlive());
+		Assert.True(System_GameZone.isWithinGameZone(PlayerCharacter.Singleton.transform.position));
+		// The round lays out 30 to 60 items in the zone, about half of them guns of the weapon list
+		// (worn helmets are pickups switched off).
+		ItemPickup[] items = Object.FindObjectsOfType<ItemPickup>().Where(i => i.enabled).ToArray();
+		Assert.True(items.Length >= 30, items.Length.ToString());
+		Assert.All(items, i => Assert.True(System_GameZone.isWithinGameZone(i.transform.position)));
+		Assert.Contains(items, i => WeaponManager.Singleton.getWeaponDefForItemType(i.itemType) != null);
+		AssertNoScriptExceptions();
+	}
+
+	[Theory]
+	[InlineData(AIGameMode.Deathmatch)]
+	[InlineData(AIGameMode.AllVsPlayer)]
+	[InlineData(AIGameMode.TeamDeathMatch)]
+	[InlineData(AIGameMode.Zombie1vsAll)]
+	[InlineData(AIGameMode.ZombieTDM)]
+	[InlineData(AIGameMode.DefendBeach)]
+	[InlineData(AIGameMode.MazeGame)]
+	[InlineData(AIGameMode.DropOutGame)]
+	[InlineData(AIGameMode.TankAttack)]
+	[InlineData(AIGameMode.Arena)]
+	[InlineData(AIGameMode.ParachutesAttack)]
+	[InlineData(AIGameMode.SnipersAllVsPlayer)]
+	public void EachModeOfTheMenuRunsHalfAMinute(AIGameMode mode)
+	{
+		PlayFromMenu(mode);
+		Assert.Equal(mode, GameMode_Base.aiGameMode);
+		Assert.True(PlayerCharacter.Singleton.ch.isAlive());
+		DeclineFreeGun();
+		Frames(600);
+		AssertNoScriptExceptions();
+	}
+
+	static void Click()
+	{
+		Input.SetMouseButton(0, true);
+		Frames(1);
+		Input.SetMouseButton(0, false);
+		Frames(1);
+	}
+
+	[Fact]
+	public void TheHammerPlacesAWallForItsPlanksAndRefusesItWithout()
+	{
+		PlayerCharacter pc = StartMatch(AIGameMode.BaseBuilding, "FirstIsland");
+		System_Inventory.singleton.addItem(ItemType.Hammer, 1, false);
+		Frames(2);
+		EndTorsoAnim(pc.ch);
+		Press(KeyCode.RightArrow);
+		Assert.Equal("Wall (2/4)", System_HUD.singleton.uiHud.buildableWindowTitle.text);
+		// Looking down at the ground in front.
+		Input.SetAxis("Mouse Y", -20f);
+		Frames(1);
+		Input.SetAxis("Mouse Y", 0f);
+		Frames(1);
+
+		Click();
+		Assert.Empty(BuildSystem.Singleton.build);
+
+		// The wall's 10 planks, once the hammer's swing is over.
+		System_Inventory.singleton.addItem(ItemType.Plank, 15, false);
+		Frames(20);
+		Click();
+		Buildable wall = Assert.Single(BuildSystem.Singleton.build);
+		Assert.Equal(BuildableType.Wall, wall.type);
+		Assert.Equal(5, System_Inventory.singleton.getItemCount(ItemType.Plank));
+		AssertNoScriptExceptions();
+	}
+}
