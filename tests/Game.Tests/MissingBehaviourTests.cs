@@ -87,7 +87,7 @@ public class MissingBehaviourTests : GameTest, IDisposable
 		Click(row);
 		Assert.Equal(0, System_Inventory.singleton.getItemCount(ItemType.Pills));
 		Assert.Empty(Rows(ui.contentTransform));
-		ItemPickup dropped = Object.FindObjectsOfType<ItemPickup>().Single(p => p.bDroppedByPlayer);
+		ItemPickup dropped = UnityEngine.Object.FindObjectsOfType<ItemPickup>().Single(p => p.bDroppedByPlayer);
 		Assert.Equal(ItemType.Pills, dropped.itemType);
 		Assert.Equal(3, dropped.count);
 		Assert.True(Vector3.Distance(pc.transform.position, dropped.transform.position) < 2f);
