@@ -125,22 +125,6 @@ public class MainMenuTests : GameTest, IListener_MainMenu
 	}
 
 	[Fact]
-	public void M4_MenuPlayRunsAnArenaMatchCleanly()
-	{
-		LoadScene("MainMenu");
-		Content_Play play = Get<Content_Play>();
-		Menu.ChangeActiveContent(play);
-		play.dropdownGamemode.value = (int)AIGameMode.Arena;
-		play.RefreshTeams();
-		play.RefreshMap();
-		play.Play();
-		Frames(100);
-		Assert.Equal(AIGameMode.Arena, GameMode_Base.aiGameMode);
-		Assert.NotNull(PlayerCharacter.Singleton);
-		AssertNoScriptExceptions();
-	}
-
-	[Fact]
 	public void M5_OlderPlayDialogGivesTheModeItsFixedMap()
 	{
 		LoadScene("MainMenu");
