@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
 		dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+		Environment.SetEnvironmentVariable("GAME_PLATFORM", null);
 		EngineHost.Reset();
 		Advertisement.standInResult = ShowResult.Finished;
 		StandInStore.acceptPurchases = false;
