@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,7 +14,6 @@ public class UI_Trading : UI_ItemsPanelBase
 	public Transform contentClient;
 
 	IUITrader trader;
-	List<GameObject> rows = new List<GameObject>();
 
 	void Awake()
 	{
@@ -44,30 +42,11 @@ public class UI_Trading : UI_ItemsPanelBase
 
 	void Refresh()
 	{
-		// Detached before Destroy, which finishes at the end of the frame.
-		foreach (GameObject row in rows)
-		{
-			row.transform.SetParent(null);
-			Destroy(row);
-		}
-		rows.Clear();
-
+		ClearRows();
 		foreach (InventorySlot slot in trader.getItems())
-			AddRow(slot, UI_ItemBoxType.TradingTrader, contentTrader);
+			AddRow(prefab_itemBox, contentTrader, slot.type, UI_ItemBoxType.TradingTrader, delegate { Trade(slot, UI_ItemBoxType.TradingTrader); });
 		foreach (InventorySlot slot in System_Inventory.singleton.slots)
-			AddRow(slot, UI_ItemBoxType.TradingClient, contentClient);
-	}
-
-	void AddRow(InventorySlot slot, UI_ItemBoxType type, Transform content)
-	{
-		UI_ItemBox box = Instantiate(prefab_itemBox).GetComponent<UI_ItemBox>();
-		box.gameObject.SetActive(true);
-		box.transform.SetParent(content);
-		box.itemType = slot.type;
-		box.type = type;
-		box.UpdateData();
-		box.GetComponent<Button>().onClick.AddListener(delegate { Trade(slot, type); });
-		rows.Add(box.gameObject);
+			AddRow(prefab_itemBox, contentClient, slot.type, UI_ItemBoxType.TradingClient, delegate { Trade(slot, UI_ItemBoxType.TradingClient); });
 	}
 
 	void Trade(InventorySlot slot, UI_ItemBoxType type)
