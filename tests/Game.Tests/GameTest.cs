@@ -96,6 +96,24 @@ public abstract class GameTest : IDisposable
 		Frames(1);
 	}
 
+	// A mouse button held for the given frames, then let go.
+	protected static void Click(int button = 0, int frames = 1)
+	{
+		Input.SetMouseButton(button, true);
+		Frames(frames);
+		Input.SetMouseButton(button, false);
+		Frames(1);
+	}
+
+	// The mouse turns the view up (positive) or down (negative).
+	protected static void Look(float mouseY)
+	{
+		Input.SetAxis("Mouse Y", mouseY);
+		Frames(1);
+		Input.SetAxis("Mouse Y", 0f);
+		Frames(1);
+	}
+
 	// The characters' animator controller is an asset that is not here: like it, this plays the torso
 	// state that CharacterAnimator asked for (its bTorso bool) to its end, whose callback follows.
 	protected static void EndTorsoAnim(Character ch)

@@ -61,14 +61,6 @@ public class MatchDataTests : GameTest
 		AssertNoScriptExceptions();
 	}
 
-	static void Click()
-	{
-		Input.SetMouseButton(0, true);
-		Frames(1);
-		Input.SetMouseButton(0, false);
-		Frames(1);
-	}
-
 	[Fact]
 	public void TheHammerPlacesAWallForItsPlanksAndRefusesItWithout()
 	{
@@ -79,10 +71,7 @@ public class MatchDataTests : GameTest
 		Press(KeyCode.RightArrow);
 		Assert.Equal("Wall (2/4)", System_HUD.singleton.uiHud.buildableWindowTitle.text);
 		// Looking down at the ground in front.
-		Input.SetAxis("Mouse Y", -20f);
-		Frames(1);
-		Input.SetAxis("Mouse Y", 0f);
-		Frames(1);
+		Look(-20f);
 
 		Click();
 		Assert.Empty(BuildSystem.Singleton.build);

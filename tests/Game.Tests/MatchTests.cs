@@ -95,13 +95,6 @@ public class MatchTests : GameTest
 		Assert.Equal(start, pc.transform.position);
 		AssertNoScriptExceptions();
 	}
-	static void Click(int button, int frames = 1)
-	{
-		Input.SetMouseButton(button, true);
-		Frames(frames);
-		Input.SetMouseButton(button, false);
-		Frames(1);
-	}
 
 	static Character Bot()
 	{

@@ -42,10 +42,7 @@ public class MissingBehaviourTests : GameTest, IDisposable
 		Frames(1);
 
 		// No spot aimed at: the click is refused with a message.
-		Input.SetMouseButton(0, true);
-		Frames(1);
-		Input.SetMouseButton(0, false);
-		Frames(1);
+		Click();
 		Assert.Contains(Notices(), n => n.StartsWith("YOU CAN'T BUILD "));
 		AssertNoScriptExceptions();
 	}

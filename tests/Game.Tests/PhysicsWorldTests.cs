@@ -13,23 +13,6 @@ public class PhysicsWorldTests : GameTest
 		return Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.5f));
 	}
 
-	// The mouse turns the view up (positive) or down (negative).
-	static void Look(float mouseY)
-	{
-		Input.SetAxis("Mouse Y", mouseY);
-		Frames(1);
-		Input.SetAxis("Mouse Y", 0f);
-		Frames(1);
-	}
-
-	static void Click()
-	{
-		Input.SetMouseButton(0, true);
-		Frames(1);
-		Input.SetMouseButton(0, false);
-		Frames(1);
-	}
-
 	[Fact]
 	public void W1_APistolShotKillsTheBotOnTheCrosshairWhoseGunFallsToTheGroundAndAShotAtTheSkyHitsNobody()
 	{
