@@ -313,10 +313,7 @@ public class GameServer
 				if (apply)
 				{
 					// everyone spawns it, the dropper too: it only asked for it
-					ev = Event(ServerEvent.SE_SpawnItem);
-					ev.Write((ushort)nextNetId++);
-					ev.Write(itemType);
-					ev.Write(count);
+					ev = SpawnItemEvent(itemType, count);
 					ev.Write(pos);
 					ToAll(null, ev);
 				}
@@ -348,10 +345,7 @@ public class GameServer
 					// a dead player's items: each one spawns where the player was, for everyone
 					for (int i = 0; i < items.Length; i += 2)
 					{
-						ev = Event(ServerEvent.SE_SpawnItem);
-						ev.Write((ushort)nextNetId++);
-						ev.Write(items[i]);
-						ev.Write((ushort)items[i + 1]);
+						ev = SpawnItemEvent(items[i], items[i + 1]);
 						ev.Write(c.x);
 						ev.Write(c.y);
 						ev.Write(c.z);
@@ -468,6 +462,16 @@ public class GameServer
 	{
 		BinaryWriter ev = new BinaryWriter(new MemoryStream());
 		ev.Write((byte)type);
+		return ev;
+	}
+
+	// An item for everyone to spawn under a new net id; its position follows.
+	BinaryWriter SpawnItemEvent(byte itemType, ushort count)
+	{
+		BinaryWriter ev = Event(ServerEvent.SE_SpawnItem);
+		ev.Write((ushort)nextNetId++);
+		ev.Write(itemType);
+		ev.Write(count);
 		return ev;
 	}
 
