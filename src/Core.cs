@@ -31,13 +31,12 @@ public static class Core
 	}
 
 	/// <summary>
-	/// Drops the systems that don't survive a scene change, without unloading them.
+	/// Unloads and drops the systems that don't survive a scene change.
 	/// </summary>
 	public static void Stop()
 	{
 		host = null;
-		systems.RemoveAll(s => !IsSupportingSceneChanging(s.GetType()));
-		notReadySystems.RemoveAll(s => !systems.Contains(s));
+		UnloadAllSystems();
 	}
 
 	public static ISystem LoadSystem(Type type)

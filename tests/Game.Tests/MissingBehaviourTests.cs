@@ -72,8 +72,9 @@ public class MissingBehaviourTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void PillsDroppedFromTheInventoryWindowLieOnTheGroundAsAPickup()
+	public void PillsDroppedFromTheInventoryWindowInAMatchFromTheMenuLieOnTheGroundOnce()
 	{
+		LoadScene("MainMenu"); // the menu's systems end with it
 		PlayerCharacter pc = StartMatch();
 		System_Inventory.singleton.addItem(ItemType.Pills, 3, false);
 		UI_Inventory ui = System_UIItems.singleton.ui_inventory;

@@ -103,6 +103,8 @@ public class MultiplayerTests : GameTest, IDisposable
 		pills.GetComponent<Button>().onClick.Invoke();
 		System_UIItems.singleton.ui_inventory.Hide();
 		Until(() => bob.events.Contains("Pills x3"), bob);
+		Frames(10);
+		Assert.Single(bob.events, "Pills x3");
 
 		bob.State(1, new byte[] { (byte)aliceId, 0, 255 }); // Bob's hit kills Alice
 		Until(() => bob.events.Contains("Bandage x2"), bob);
