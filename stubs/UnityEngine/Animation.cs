@@ -1,6 +1,8 @@
 // Stand-in for Unity's Animator and ParticleSystem: no clips play and no particles fly. The Animator
 // stores its parameters and the state last asked for on each layer; a state's normalizedTime is the
-// time since it began (each state counts as a one-second clip, scaled by speed).
+// time since it began (each state counts as a one-second clip, scaled by speed). It holds the
+// characters' controller in its plainest form: a bool bTorso<State> turning true enters <State> on
+// layer 1, b<State> on layer 0.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -31,7 +33,12 @@ namespace UnityEngine
 		public bool applyRootMotion;
 		public RuntimeAnimatorController runtimeAnimatorController;
 
-		public void SetBool(string name, bool value) { m_Params[name] = value; }
+		public void SetBool(string name, bool value)
+		{
+			if (value && !GetBool(name) && name.StartsWith("b"))
+				Play(name.Substring(name.StartsWith("bTorso") ? 6 : 1), name.StartsWith("bTorso") ? 1 : 0);
+			m_Params[name] = value;
+		}
 		public bool GetBool(string name) { object o; return m_Params.TryGetValue(name, out o) && o is bool && (bool)o; }
 
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f)

@@ -114,20 +114,6 @@ public abstract class GameTest : IDisposable
 		Frames(1);
 	}
 
-	// The characters' animator controller is an asset that is not here: like it, this plays the torso
-	// state that CharacterAnimator asked for (its bTorso bool) to its end, whose callback follows.
-	protected static void EndTorsoAnim(Character ch)
-	{
-		Frames(1);
-		Animator an = ch.GetComponent<Animator>();
-		foreach (string s in new[] { "RifleRaiseFromShoulderToLower", "RiflePutBackToShoulderFromLower", "PistolReload", "MeleePunch", "MeleePunchMirrored" })
-		{
-			if (an.GetBool("bTorso" + s))
-				an.Play(s, 1, 2f);
-		}
-		Frames(1);
-	}
-
 	protected static void AssertNoScriptExceptions()
 	{
 		Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));

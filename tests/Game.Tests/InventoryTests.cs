@@ -88,10 +88,9 @@ public class InventoryTests : GameTest
 	public void BuildableCostsAreCheckedAndTaken()
 	{
 		StartEmptyHanded();
-		// The build ghost is there only while a hammer is in hand: take one and play its raise through.
+		// The build ghost is there only while a hammer is in hand: take one and wait out its raise.
 		PickUp(ItemType.Hammer, 1);
-		PlayerCharacter.Singleton.ch.GetComponent<Animator>().Play("RifleRaiseFromShoulderToLower", 1, 2f);
-		Frames(2);
+		Frames(12);
 		Buildable b = BuildSystem.Singleton.getActiveBuildable();
 		b.reqTypes = new[] { ItemType.Plank, ItemType.Scrap };
 		b.reqCnts = new[] { 30, 5 };

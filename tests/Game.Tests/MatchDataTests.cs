@@ -66,8 +66,7 @@ public class MatchDataTests : GameTest
 	{
 		PlayerCharacter pc = StartMatch(AIGameMode.BaseBuilding, "FirstIsland");
 		System_Inventory.singleton.addItem(ItemType.Hammer, 1, false);
-		Frames(2);
-		EndTorsoAnim(pc.ch);
+		Frames(12);
 		Press(KeyCode.RightArrow);
 		Assert.Equal("Wall (2/4)", System_HUD.singleton.uiHud.buildableWindowTitle.text);
 		// Looking down at the ground in front.

@@ -121,7 +121,6 @@ public class MatchJobsTests : GameTest
 		StartMatch();
 		CharacterAI bot = Bot(-6, AITeam.None, ItemType.WP_Makarov);
 		Frames(40);
-		EndTorsoAnim(bot.ch);
 		Assert.Equal(2, Character.chars.Count);
 		Assert.Same(Me, bot.enemy);
 		Assert.Equal(ItemType.WP_Makarov, bot.ch.getCurWeaponItemType());
@@ -317,8 +316,7 @@ public class MatchJobsTests : GameTest
 		slider.onValueChanged.AddListener(v => zoom.onValueChanged());
 
 		System_Inventory.singleton.addItem(ItemType.WP_Sniper, 5, false);
-		Frames(2);
-		EndTorsoAnim(Me);
+		Frames(12);
 		Assert.Equal(ItemType.WP_Sniper, Me.getCurWeaponItemType());
 
 		Press(KeyCode.Mouse1);

@@ -116,13 +116,12 @@ public class MatchTests : GameTest
 		Assert.Equal(1, pc.ch.kills);
 		Assert.Equal(1, System_Main.GetStat(StatCode.Kills));
 		Assert.Contains(Notices(), n => n.StartsWith("UNKNOWN PLAYER killed ") && n.EndsWith(" with FISTS"));
-		EndTorsoAnim(pc.ch);
+		Frames(20);
 		Assert.Equal(CharWeaponState.NoWeapon, pc.ch.wpState);
 
 		// The map's pistol: picked into the first weapon slot it comes out of the holster.
 		System_Inventory.singleton.addItem(ItemType.WP_Makarov, 30, false);
-		Frames(2);
-		EndTorsoAnim(pc.ch);
+		Frames(12);
 		Assert.Equal(ItemType.WP_Makarov, pc.ch.getCurWeaponItemType());
 		Assert.Equal("30/30", hud.txt_ammo.text);
 		Press(KeyCode.R);
@@ -138,17 +137,16 @@ public class MatchTests : GameTest
 		Press(KeyCode.R);
 		Assert.Equal(CharWeaponState.Reload, pc.ch.wpState);
 		Frames(21);
-		EndTorsoAnim(pc.ch);
 		Assert.Equal(CharWeaponState.Idle, pc.ch.wpState);
 		Assert.Equal("30/30", hud.txt_ammo.text);
 		Assert.Equal(19, System_Inventory.singleton.getItemCount(ItemType.Ammo_9mm));
 
 		Press(KeyCode.Q);
 		Assert.Equal("-", hud.txt_ammo.text);
-		EndTorsoAnim(pc.ch);
+		Frames(11);
 		Assert.Null(pc.ch.curWeapon);
 		Press(KeyCode.E);
-		EndTorsoAnim(pc.ch);
+		Frames(11);
 		Assert.Equal(ItemType.WP_Makarov, pc.ch.getCurWeaponItemType());
 		AssertNoScriptExceptions();
 	}
@@ -277,9 +275,7 @@ public class MatchTests : GameTest
 		PlayerCharacter pc = StartMatch(AIGameMode.BaseBuilding, "BuildingFlat", 0);
 		UI_HUD hud = System_HUD.singleton.uiHud;
 		System_Inventory.singleton.addItem(ItemType.Hammer, 1, false);
-		Frames(2);
-		EndTorsoAnim(pc.ch);
-		Frames(1);
+		Frames(13);
 		Assert.True(pc.isBuildingModeActive());
 		Assert.Equal("Floor (1/4)", hud.buildableWindowTitle.text);
 		Press(KeyCode.RightArrow);
@@ -299,9 +295,7 @@ public class MatchTests : GameTest
 		// The next-weapon key takes the wrench in hand in place of the hammer.
 		System_Inventory.singleton.addItem(ItemType.WP_Wrench, 1, false);
 		Press(KeyCode.E);
-		EndTorsoAnim(pc.ch);
-		EndTorsoAnim(pc.ch);
-		Frames(1);
+		Frames(30);
 		Assert.True(pc.isConstructingModeActive());
 		Assert.Equal("WP Turret 1 (1/2)", hud.buildableWindowTitle.text);
 		ConstructingSystem.Singleton.selectedNextBuildable();

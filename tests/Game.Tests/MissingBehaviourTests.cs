@@ -37,9 +37,7 @@ public class MissingBehaviourTests : GameTest, IDisposable
 	{
 		PlayerCharacter pc = StartMatch(AIGameMode.BaseBuilding, "BuildingFlat", 0);
 		System_Inventory.singleton.addItem(ItemType.Hammer, 1, false);
-		Frames(2);
-		EndTorsoAnim(pc.ch);
-		Frames(1);
+		Frames(13);
 
 		// No spot aimed at: the click is refused with a message.
 		Click();

@@ -19,16 +19,14 @@ public class PhysicsWorldTests : GameTest
 		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 1);
 		Character bot = Character.chars.First(c => c.myAI != null);
 		System_Inventory.singleton.addItem(ItemType.WP_Makarov, 30, false);
-		Frames(2);
-		EndTorsoAnim(pc.ch);
+		Frames(12);
 
 		// The bot stands on the ground where the crosshair, turned down, meets it a metre up.
 		Look(-20f);
 		Ray r = Crosshair();
 		Vector3 p = r.GetPoint((r.origin.y - 1f) / -r.direction.y);
 		bot.myAI.setPosition(new Vector3(p.x, 0f, p.z));
-		Frames(5);
-		EndTorsoAnim(bot);
+		Frames(20);
 		ItemType botGun = bot.getCurWeaponItemType();
 		Look(40f);
 		Click();
@@ -59,9 +57,8 @@ public class PhysicsWorldTests : GameTest
 		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 1);
 		Character bot = Character.chars.First(c => c.myAI != null);
 		bot.myAI.setPosition(pc.transform.position - pc.transform.forward * 4f);
-		Frames(5);
-		EndTorsoAnim(bot);
-		Frames(30);
+		// It raises its gun once it sees the player, then turns the gun's muzzle on him and fires.
+		Frames(160);
 		Assert.True(pc.ch.health < 100f);
 		AssertNoScriptExceptions();
 	}
@@ -72,8 +69,7 @@ public class PhysicsWorldTests : GameTest
 		PlayerCharacter pc = StartMatch(AIGameMode.BaseBuilding, "FirstIsland");
 		System_Inventory.singleton.addItem(ItemType.Hammer, 1, false);
 		System_Inventory.singleton.addItem(ItemType.Plank, 10, false);
-		Frames(2);
-		EndTorsoAnim(pc.ch);
+		Frames(12);
 		Look(-20f);
 		Click();
 
