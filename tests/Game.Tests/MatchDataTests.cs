@@ -84,4 +84,33 @@ public class MatchDataTests : GameTest
 		Assert.Equal(5, System_Inventory.singleton.getItemCount(ItemType.Plank));
 		AssertNoScriptExceptions();
 	}
+
+	[Fact]
+	public void APistolPickedUpIsReadyASecondLaterAndAnUnarmedBotPunchesThePlayer()
+	{
+		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "FirstIsland");
+		// One of the round's pistols, taken with Use where it lies: it is raised in half a second.
+		ItemPickup pistol = Object.FindObjectsOfType<ItemPickup>().First(i => i.enabled
+			&& WeaponManager.Singleton.getWeaponDefForItemType(i.itemType)?.weaponClass == WeaponClass.WP_Pistol);
+		pc.transform.position = pistol.transform.position;
+		Frames(1);
+		Press(KeyCode.Tab);
+		Assert.Equal(CharWeaponState.Raise, pc.ch.wpState);
+		Frames(20);
+		Assert.Equal(pistol.itemType, pc.ch.getCurWeaponItemType());
+		InventorySlot slot = System_Inventory.singleton.getInventorySlotOfSlotType(SlotType.Weapon1);
+		int rounds = slot.count;
+		Click();
+		Assert.Equal(rounds - 1, slot.count);
+
+		// A zombie carries no weapon: just behind the player, facing him, it punches him, and again
+		// once its punch has played.
+		System_AI.aiMgr.spawnAI(pc.transform.position - pc.transform.forward, AITeam.Zombies);
+		Frames(20);
+		float health = pc.ch.health;
+		Assert.True(health < 100f);
+		Frames(20);
+		Assert.True(pc.ch.health < health);
+		AssertNoScriptExceptions();
+	}
 }
