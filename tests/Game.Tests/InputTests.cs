@@ -40,9 +40,7 @@ public class InputTests : GameTest
 		Assert.True(hud.joystickArrowsLeft.activeSelf);
 		Assert.False(hud.joystickPadLeft.activeSelf);
 
-		// The HUD's crouch button (its code is inspector data).
-		SimplyTouchButton crouch = new GameObject("Crouch").AddComponent<SimplyTouchButton>();
-		crouch.keyInputCode = CustomInputCode.Touch_buttonToggleCrouch;
+		SimplyTouchButton crouch = hud.transform.Find("ButtonToggleCrouch").GetComponent<SimplyTouchButton>();
 		crouch.OnPointerDown(new PointerEventData(null));
 		Frames(1);
 		crouch.OnPointerUp(new PointerEventData(null));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,21 +37,52 @@ public class MapMarkerTests : GameTest
 	}
 
 	[Fact]
+	public void PlayerAndBotsStartOnTheGroundInsideTheZone()
+	{
+		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "UK_Dust", 3);
+		// The player drops from above the map's spawn zone.
+		Frames(60);
+		GameZone zone = System_GameZone.gameZone;
+		Assert.Equal(4, Character.chars.Count);
+		foreach (Character c in Character.chars)
+		{
+			Assert.Equal(28f, c.transform.position.y, 1);
+			Assert.True(Vector3.Distance(c.transform.position, zone.transform.position) < zone.radius - 100f);
+		}
+		Assert.True(pc.ch.bOnGround);
+		Assert.Equal(100f, pc.ch.health);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
+	public void TankAttackIsWonByWalkingToEveryFlag()
+	{
+		PlayerCharacter pc = StartMatch(AIGameMode.TankAttack, "TankLand");
+		UI_HUD hud = System_HUD.singleton.uiHud;
+		Assert.Contains("0/3 FLAGS", hud.txt_playerCountTitle.text);
+
+		// The flags lie in a row on the player's right, toward the Blues' base.
+		Input.SetKey(KeyCode.D, true);
+		for (int i = 0; i < 600 && FlagOneTimeCapture.getTriggeredCount() < 1; i++)
+			Frames(1, 0.1f);
+		Assert.Contains("1/3 FLAGS", hud.txt_playerCountTitle.text);
+		for (int i = 0; i < 600 && !FlagOneTimeCapture.areAllTriggered(); i++)
+			Frames(1, 0.1f);
+		Input.SetKey(KeyCode.D, false);
+		Assert.Contains("3/3 FLAGS", hud.txt_playerCountTitle.text);
+		Frames(70);
+		Assert.StartsWith("ROUND FINISHED", SummaryTitle());
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
 	public void AttackerWhoEntersEveryBunkerWinsDefendBeach()
 	{
-		List<Collider> bunkers = new List<Collider>();
-		LoadMatch(AIGameMode.DefendBeach, "UgandaBeach", 0, 1, () =>
-		{
-			for (int i = 0; i < 3; i++)
-			{
-				GameObject b = new GameObject("Bunker" + i);
-				b.layer = 13;
-				b.AddComponent<TriggerTargetZone>();
-				bunkers.Add(b.AddComponent<BoxCollider>());
-			}
-		});
+		LoadMatch(AIGameMode.DefendBeach, "UgandaBeach", 0, 1);
 		PlayerCharacter pc = PlayerCharacter.Singleton;
 		Assert.Equal(AITeam.Reds, pc.ch.team);
+		// The map's bunkers, which the player enters as the engine tells him.
+		List<Collider> bunkers = TriggerTargetZone.all.Select(t => t.GetComponent<Collider>()).ToList();
 		DeclineFreeGun();
 		Frames(110);
 

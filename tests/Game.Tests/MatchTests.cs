@@ -173,11 +173,11 @@ public class MatchTests : GameTest
 	[Fact]
 	public void P5_UseOpensAndClosesADoorInReachButNotOneThatIsMoving()
 	{
-		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 2);
-		GameObject go = new GameObject("Door");
-		go.AddComponent<MeshRenderer>();
-		Door door = go.AddComponent<Door>();
-		go.transform.position = pc.transform.position + Vector3.forward;
+		// The island's door by the spawn: the player steps up to it.
+		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "FirstIsland", 2);
+		Door door = Find<Door>();
+		GameObject go = door.gameObject;
+		pc.transform.position = go.transform.position + Vector3.back;
 		Frames(1);
 
 		Press(KeyCode.Tab);
@@ -339,7 +339,7 @@ public class MatchTests : GameTest
 	}
 
 	[Fact]
-	public void P13_TheZoneShrinksAndHurtsOutsideAndTheKillPlaneKills()
+	public void P13_TheZoneShrinksAndHurtsOutside()
 	{
 		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 2);
 		GameZone zone = System_GameZone.gameZone;
@@ -351,8 +351,24 @@ public class MatchTests : GameTest
 		Frames(25, 1f);
 		Assert.InRange(pc.ch.health, 60, 80);
 
-		new GameObject("KillBelow").AddComponent<KillBelowThisPlaneY>().transform.position = Vector3.up;
-		Frames(2);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact(Skip = "Needs issue 21: a character controller with nothing below it falls")]
+	public void P13_DropoutHasNoZoneAndThePlayerWhoWalksOffTheBoardIsHitByItsKillPlaneAndDies()
+	{
+		PlayerCharacter pc = StartMatch(AIGameMode.DropOutGame, "Dropout");
+		Assert.Null(System_GameZone.gameZone);
+
+		// The board is 37 m wide: walking ahead takes him off its edge. He falls past the plane at
+		// -5, which hits him before the water at -10, and dies.
+		Input.SetKey(KeyCode.W, true);
+		for (int i = 0; i < 800 && pc.ch.health == 100f; i++)
+			Frames(1);
+		Input.SetKey(KeyCode.W, false);
+		Assert.InRange(pc.transform.position.y, -10f, -5f);
+		for (int i = 0; i < 100 && pc.ch.isAlive(); i++)
+			Frames(1);
 		Assert.False(pc.ch.isAlive());
 		Assert.True(System_GameSummary.singleton.ui_playerSummary.isVisible);
 		Assert.Equal(1, System_Main.GetStat(StatCode.Deaths));

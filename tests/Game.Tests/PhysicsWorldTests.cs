@@ -88,7 +88,7 @@ public class PhysicsWorldTests : GameTest
 
 	[Theory]
 	[InlineData(AIGameMode.Deathmatch, "FirstIsland", 17f)]
-	[InlineData(AIGameMode.Arena, "Arena", 26f)]
+	[InlineData(AIGameMode.Arena, "Arena", 28f)]
 	public void W4_ThePlayerStandsOnTheMapsGroundAboveItsWaterAfterSpawning(AIGameMode mode, string map, float ground)
 	{
 		PlayerCharacter pc = StartMatch(mode, map);

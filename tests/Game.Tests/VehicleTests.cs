@@ -1,17 +1,15 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class VehicleTests : GameTest
 {
-	static Vehicle SpawnJeep(bool ai)
+	// The tank map's vehicles from its spawners: the player's tank, or the Blues' AI tank, brought
+	// beside the player.
+	static Vehicle MapVehicle(bool ai)
 	{
-		VehicleSpawner spawner = new GameObject("VehicleSpawner").AddComponent<VehicleSpawner>();
-		spawner.wantedName = "Jeep1";
-		spawner.hasAI = ai;
-		spawner.team = AITeam.Reds;
-		spawner.forcedBeh = TankBehaviour.TankForceForwarDRive;
 		Frames(5);
-		Vehicle veh = Find<Vehicle>();
+		Vehicle veh = Object.FindObjectsOfType<Vehicle>().Single(v => (v.GetComponent<VehicleAI>() != null) == ai);
 		veh.transform.position = PlayerCharacter.Singleton.transform.position + Vector3.right;
 		return veh;
 	}
@@ -19,8 +17,8 @@ public class VehicleTests : GameTest
 	[Fact]
 	public void PlayerEntersDrivesVehicleDestroyedUnderHimAndLeavesIt()
 	{
-		Character ch = StartMatch(AIGameMode.BaseBuilding, "FirstIsland", 8, 8).ch;
-		Vehicle veh = SpawnJeep(false);
+		Character ch = StartMatch(AIGameMode.TankAttack, "TankLand").ch;
+		Vehicle veh = MapVehicle(false);
 		VehiclePhysics phy = veh.GetComponent<VehiclePhysics>();
 
 		Press(KeyCode.Tab);
@@ -33,10 +31,11 @@ public class VehicleTests : GameTest
 		Assert.Equal(1f, phy.controlHorizontal);
 		Assert.True(veh.wheels[0].collider.motorTorque > 0f);
 
-		// The zone hurts the seated player: the vehicle takes the hits.
+		// Bazooka hits on the seated player: the tank, which shrugs off the zone, takes them.
 		float health = ch.health;
-		for (int i = 0; i < 20 && !veh.isDestroyed(); i++)
-			ch.applyDamage_offline(null, 100f, ItemType.Zone, ch.transform.position);
+		ch.applyDamage_offline(null, 100f, ItemType.Zone, ch.transform.position);
+		for (int i = 0; i < 50 && !veh.isDestroyed(); i++)
+			ch.applyDamage_offline(null, 100f, ItemType.WP_Bazooka, ch.transform.position);
 		Assert.True(veh.isDestroyed());
 		Assert.Equal(health, ch.health);
 
@@ -56,12 +55,13 @@ public class VehicleTests : GameTest
 	[Fact]
 	public void AiVehicleDrivesByItsBehaviourIsRefusedToThePlayerAndDiesToHisExplosion()
 	{
-		Character ch = StartMatch(AIGameMode.BaseBuilding, "FirstIsland", 8, 8).ch;
-		Vehicle veh = SpawnJeep(true);
+		Character ch = StartMatch(AIGameMode.TankAttack, "TankLand").ch;
+		Vehicle veh = MapVehicle(true);
 		Frames(2);
 		Character crew = veh.owner;
-		Assert.Equal(AITeam.Reds, crew.team);
-		Assert.Equal(1f, veh.GetComponent<VehiclePhysics>().controlVertical);
+		Assert.Equal(AITeam.Blues, crew.team);
+		// The Blues' tank turns toward the player, who stands on its left.
+		Assert.Equal(-1f, veh.GetComponent<VehiclePhysics>().controlHorizontal);
 
 		Press(KeyCode.Tab);
 		Assert.Null(ch.currentVehicle);
