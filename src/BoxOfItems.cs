@@ -22,6 +22,22 @@ public class BoxOfItems : MonoBehaviour, Interactionable, IUITrader
 		boxes.Add(this);
 		if (System_Interaction.singleton != null)
 			System_Interaction.singleton.RegisterInteraction(this);
+		// Offline an air drop holds a random gun of the round and ten clips of its ammo, as the
+		// free gun comes; online the server's contents arrive through setContents.
+		if (cameFromAirDrop && NetGame.state == NetGameState.Offline)
+		{
+			Weapon gun = WeaponManager.Singleton.getWeaponDefForId(WeaponManager.Singleton.getRandomGunId());
+			addSlot(gun.itemType, gun.maxClip);
+			addSlot(gun.ammoType, gun.maxClip * 10);
+		}
+	}
+
+	void addSlot(ItemType t, int count)
+	{
+		InventorySlot s = new InventorySlot();
+		s.type = t;
+		s.count = count;
+		items.Add(s);
 	}
 
 	void OnDestroy()
@@ -118,10 +134,7 @@ public class BoxOfItems : MonoBehaviour, Interactionable, IUITrader
 			NetGame.Singleton.onLocalPlayerTryAddItemToChest(this, t, count);
 			return true;
 		}
-		InventorySlot s = new InventorySlot();
-		s.type = t;
-		s.count = count;
-		items.Add(s);
+		addSlot(t, count);
 		return true;
 	}
 }

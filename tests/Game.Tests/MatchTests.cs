@@ -327,8 +327,16 @@ public class MatchTests : GameTest
 
 		pc.transform.position = box.transform.position;
 		Press(KeyCode.Tab);
-		Assert.True(System_UIItems.singleton.ui_trade.isVisible);
-		Assert.Equal("Air Drop", System_UIItems.singleton.ui_trade.txt_traderName.text);
+		UI_Trading trade = System_UIItems.singleton.ui_trade;
+		Assert.True(trade.isVisible);
+		Assert.Equal("Air Drop", trade.txt_traderName.text);
+
+		// It holds a gun of the round and its ammo; the gun taken goes to the first weapon slot.
+		UI_ItemBox[] loot = trade.contentTrader.GetComponentsInChildren<UI_ItemBox>();
+		Assert.Equal(2, loot.Length);
+		Assert.Equal(WeaponManager.Singleton.getAmmoTypeForItemType(loot[0].itemType), loot[1].itemType);
+		loot[0].GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(loot[0].itemType, System_Inventory.singleton.getInventorySlotOfSlotType(SlotType.Weapon1).type);
 
 		pc = StartMatch(AIGameMode.ParachutesAttack, "FirstIsland", 0);
 		Assert.Single(Character.chars);
