@@ -182,6 +182,11 @@ public class MatchJobsTests : GameTest
 		Frames(2);
 		Assert.False(summary.isVisible);
 		Assert.True(SpectatorCamera.isSpectatorModeActive());
+		// The HUD hides what a spectator has no use for, such as his health and the shoot button.
+		UI_HUD hud = System_HUD.singleton.uiHud;
+		Assert.False(hud.hp.gameObject.activeInHierarchy);
+		Assert.False(hud.transform.Find("ButtonShoot").gameObject.activeInHierarchy);
+		Assert.True(hud.transform.Find("ButtonPauseMenu").gameObject.activeInHierarchy);
 		Vector3 from = Camera.main.transform.position;
 		Input.SetKey(KeyCode.W, true);
 		Frames(10);
