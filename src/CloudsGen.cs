@@ -145,6 +145,9 @@ public class CloudsGen : MonoBehaviour, IListener_Settings
 				cloud.transform.position += windDirection * 1.5f * Time.deltaTime;
 		}
 
+		// With every cloud gone out of range, the next one spawns freely around the camera again.
+		isAnyActiveCloud = clouds.Exists(c => c.active);
+
 		// make sure their replacements are within range too
 		for(int i = clouds.Count -1; i >= 0; i--)
 		{
@@ -244,7 +247,6 @@ public class CloudsGen : MonoBehaviour, IListener_Settings
 				angle.y = UnityEngine.Random.RandomRange(0, 360);
 				cloud.transform.eulerAngles = angle;
 
-				// Stays true until the pool is rebuilt, even if every cloud is later disabled.
 				isAnyActiveCloud = true;
 			}
 		}
