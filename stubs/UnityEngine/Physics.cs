@@ -1,8 +1,9 @@
 // Stand-in for Unity's physics (Physics, LayerMask, Rigidbody, colliders, joints, WheelCollider,
-// CharacterController): plain geometry, no forces. Rays and overlaps test the colliders of active
-// objects (box, sphere and controller as their shapes, mesh colliders by their bounds) and give the
-// nearest hit; controllers and free bodies stand on the ground below them; bodies otherwise hold
-// their values.
+// CharacterController): plain geometry and plain motion. Rays and overlaps test the colliders of
+// active objects (box, sphere and controller as their shapes, mesh colliders by their bounds) and
+// give the nearest hit; controllers stand on the ground below them and fall with nothing below; free
+// bodies move by their velocity, fall with gravity onto the ground below, and are driven, braked and
+// turned by their wheels on the ground. No collision response between bodies; joints hold values.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -98,14 +99,35 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
+		// The engine's colliders but wheels, and the count of their changes: gathered again only when
+		// its components have changed (they are added at the end of its list and leave it at the end
+		// of a frame).
+		static List<Collider> s_All = new List<Collider>();
+		static int s_Count = -1;
+		static Component s_Last;
+		internal static int s_Version;
+
+		internal static List<Collider> AllColliders()
+		{
+			List<Component> all = Engine.Components;
+			Component last = all.Count > 0 ? all[all.Count - 1] : null;
+			if (all.Count != s_Count || !ReferenceEquals(last, s_Last))
+			{
+				s_All = all.OfType<Collider>().Where(c => !(c is WheelCollider)).ToList();
+				s_Count = all.Count;
+				s_Last = last;
+				s_Version++;
+			}
+			return s_All;
+		}
+
 		// The colliders of active objects on the mask's layers, less those under skip (a mover's own).
 		static List<Collider> Colliders(int layerMask, Transform skip)
 		{
 			List<Collider> found = new List<Collider>();
-			foreach (Component comp in Engine.Components)
+			foreach (Collider c in AllColliders())
 			{
-				Collider c = comp as Collider;
-				if (c == null || c.m_Destroyed || !c.enabled || c is WheelCollider || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0)
+				if (c.m_Destroyed || !c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0)
 					continue;
 				if (skip != null && Under(c.transform, skip))
 					continue;
@@ -258,7 +280,7 @@ namespace UnityEngine
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
-		// No simulation: a force changes the velocity by what one physics step would give it.
+		// A force changes the velocity by what one physics step gives it.
 		Vector3 Change(Vector3 force, ForceMode mode)
 		{
 			switch (mode)
@@ -269,14 +291,39 @@ namespace UnityEngine
 			}
 		}
 		// Unity's default contact offset: a body this far into the ground still stands on it.
-		const float ContactOffset = 0.01f;
+		internal const float ContactOffset = 0.01f;
+		// Unity's default gravity, straight down.
+		internal const float Gravity = 9.81f;
+		int m_NothingBelow = -1;
+		Vector3 m_Left;
 
-		// No fall either: a free body (not kinematic, not part of another object) rests on the ground
-		// below it, its lowest collider on the top of what it stands on.
+		// A free body (not kinematic, not part of another object that has a collider or a body)
+		// moves each physics step: its wheels on the ground drive it, gravity pulls it down, drag
+		// slows it, it moves by its velocity and turns by its angular velocity. It comes to rest
+		// with its lowest collider on the top of the ground below it; with nothing below it keeps
+		// falling. Bodies pass through each other.
 		void FixedUpdate()
 		{
-			if (isKinematic || transform.parent != null)
+			if (isKinematic || PartOfAnother())
 				return;
+			float dt = Time.fixedDeltaTime;
+			WheelCollider[] wheels = GetComponentsInChildren<WheelCollider>();
+			float turn = 0f;
+			int rolling = 0;
+			foreach (WheelCollider w in wheels)
+			{
+				if (w.enabled)
+					w.Drive(this, wheels.Length, dt, ref turn, ref rolling);
+			}
+			if (rolling > 0)
+				angularVelocity.y = turn / rolling;
+			velocity += Vector3.down * Gravity * dt;
+			velocity *= 1f / (1f + drag * dt);
+			angularVelocity *= 1f / (1f + angularDrag * dt);
+			if ((constraints & RigidbodyConstraints.FreezeRotationX) != 0) angularVelocity.x = 0f;
+			if ((constraints & RigidbodyConstraints.FreezeRotationY) != 0) angularVelocity.y = 0f;
+			if ((constraints & RigidbodyConstraints.FreezeRotationZ) != 0) angularVelocity.z = 0f;
+
 			Vector3 p = transform.position;
 			float bottom = p.y;
 			foreach (Collider c in GetComponentsInChildren<Collider>())
@@ -284,9 +331,30 @@ namespace UnityEngine
 				if (c.enabled && !(c is WheelCollider))
 					bottom = Mathf.Min(bottom, c.bounds.min.y);
 			}
-			float ground = Physics.GroundBelow(new Vector3(p.x, bottom, p.z), p.y - bottom + ContactOffset, transform);
-			if (ground != float.NegativeInfinity && ground != bottom)
-				transform.position = new Vector3(p.x, p.y + ground - bottom, p.z);
+			Vector3 next = p + velocity * dt;
+			// Where nothing was below the body at the last step, it has only moved on since and no
+			// collider has come, nothing is looked for again.
+			Physics.AllColliders();
+			float ground = m_NothingBelow == Physics.s_Version && p == m_Left ? float.NegativeInfinity : Physics.GroundBelow(new Vector3(next.x, bottom, next.z), p.y - bottom + ContactOffset, transform);
+			m_NothingBelow = ground == float.NegativeInfinity ? Physics.s_Version : -1;
+			if (next.y - (p.y - bottom) <= ground)
+			{
+				next.y = ground + p.y - bottom;
+				velocity.y = Mathf.Max(velocity.y, 0f);
+			}
+			transform.position = m_Left = next;
+			if (angularVelocity != Vector3.zero)
+				transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * Mathf.Rad2Deg * dt, angularVelocity.normalized) * transform.rotation;
+		}
+
+		bool PartOfAnother()
+		{
+			for (Transform t = transform.parent; t != null; t = t.parent)
+			{
+				if (t.gameObject.m_Components.Exists(c => c is Collider || c is Rigidbody))
+					return true;
+			}
+			return false;
 		}
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change(force, mode); }
@@ -453,7 +521,11 @@ namespace UnityEngine
 		public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { extremumSlip = 0.4f, extremumValue = 1f, asymptoteSlip = 0.8f, asymptoteValue = 0.5f, stiffness = 1f };
 		public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1f, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1f };
 
-		public float rpm { get { return 0f; } }
+		bool m_OnGround;
+		float m_Rpm;
+		float m_SidewaysSlip;
+
+		public float rpm { get { return m_Rpm; } }
 
 		public void GetWorldPose(out Vector3 pos, out Quaternion quat)
 		{
@@ -462,8 +534,47 @@ namespace UnityEngine
 		}
 		public bool GetGroundHit(out WheelHit hit)
 		{
-			hit = new WheelHit();
-			return false;
+			hit = new WheelHit { sidewaysSlip = m_SidewaysSlip };
+			return m_OnGround;
+		}
+
+		// One physics step of the wheel under its body (one of count wheels). On the ground (within
+		// radius and suspension below its centre) the motor pushes the body along the wheel's
+		// heading and the brake holds it back, each by torque / radius up to the grip of the
+		// wheel's share of the weight (a wheel without a radius grips fully); the sideways grip
+		// takes out the body's slide across the wheel. A wheel ahead of or behind the body's centre
+		// of mass adds the turn that its steer angle gives at the speed it rolls.
+		internal void Drive(Rigidbody body, int count, float dt, ref float turn, ref int rolling)
+		{
+			Vector3 c = transform.TransformPoint(center);
+			m_OnGround = c.y - Physics.GroundBelow(c, radius + Rigidbody.ContactOffset, body.transform) <= radius + suspensionDistance + Rigidbody.ContactOffset;
+			m_Rpm = m_SidewaysSlip = 0f;
+			if (!m_OnGround)
+				return;
+			Vector3 heading = transform.rotation * Quaternion.Euler(0f, steerAngle, 0f) * Vector3.forward;
+			heading.y = 0f;
+			heading.Normalize();
+			Vector3 side = Vector3.Cross(Vector3.up, heading);
+			float grip = body.mass * Rigidbody.Gravity / count;
+			float hold = grip * forwardFriction.extremumValue * forwardFriction.stiffness;
+			float speed = Vector3.Dot(body.velocity, heading) + Force(motorTorque, hold) / body.mass * dt;
+			speed -= Mathf.Sign(speed) * Mathf.Min(Mathf.Abs(speed), Force(brakeTorque, hold) / body.mass * dt);
+			m_SidewaysSlip = Vector3.Dot(body.velocity, side);
+			float slide = Mathf.Sign(m_SidewaysSlip) * Mathf.Min(Mathf.Abs(m_SidewaysSlip) / count, grip * sidewaysFriction.extremumValue * sidewaysFriction.stiffness / body.mass * dt);
+			body.velocity += heading * (speed - Vector3.Dot(body.velocity, heading)) - side * slide;
+			m_Rpm = radius > 0f ? speed * 60f / (2f * Mathf.PI * radius) : 0f;
+			float ahead = body.transform.InverseTransformPoint(c).z - body.centerOfMass.z;
+			if (Mathf.Abs(ahead) > 0.001f)
+			{
+				turn += speed * Mathf.Tan(steerAngle * Mathf.Deg2Rad) / ahead;
+				rolling++;
+			}
+		}
+
+		// The push of a torque through the wheel's radius, up to the grip.
+		float Force(float torque, float grip)
+		{
+			return torque == 0f ? 0f : Mathf.Sign(torque) * Mathf.Min(Mathf.Abs(torque) / radius, grip);
 		}
 	}
 
@@ -549,17 +660,15 @@ namespace UnityEngine
 			return true;
 		}
 
-		// Nothing blocks but the ground: the top of the collider below the controller, or the plane
-		// y = 0 where there is none. A downward move stops on it, a step up to stepOffset is
-		// climbed, and the controller is grounded when it ends on it.
+		// Nothing blocks but the ground: the top of the collider below the controller. A downward
+		// move stops on it, a step up to stepOffset is climbed, and the controller is grounded when
+		// it ends on it; with nothing below, the move goes on down.
 		public CollisionFlags Move(Vector3 motion)
 		{
 			Vector3 p = transform.position;
 			Vector3 next = p + motion;
 			float foot = (center.y - height * 0.5f) * transform.lossyScale.y - SkinWidth;
 			float ground = Physics.GroundBelow(new Vector3(next.x, p.y + foot, next.z), stepOffset, transform);
-			if (ground == float.NegativeInfinity)
-				ground = p.y + foot >= 0f ? 0f : float.NegativeInfinity;
 			m_Grounded = false;
 			if (motion.y <= 0f && next.y + foot <= ground)
 			{

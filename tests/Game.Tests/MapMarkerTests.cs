@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -68,7 +69,7 @@ public class MapMarkerTests : GameTest
 	}
 
 	[Fact]
-	public void DropOutBoardsTilesFallUntilTheRoundEnds()
+	public void DropOutBoardsTilesFallWithThePlayerOnHisUntilTheRoundEnds()
 	{
 		LoadMatch(AIGameMode.DropOutGame, "Dropout", 0, 0);
 		DeclineFreeGun();
@@ -87,9 +88,20 @@ public class MapMarkerTests : GameTest
 		Assert.Equal(15 * 2.3f, maxX - minX, 3);
 		Assert.Equal(0f, minX + maxX, 3);
 
+		// The player stands on his tile until it falls: it leaves the board and he falls with it.
+		Transform player = PlayerCharacter.Singleton.transform;
+		TileThink his = board.Cast<Transform>().OrderBy(t => new Vector3(t.position.x - player.position.x, 0f, t.position.z - player.position.z).sqrMagnitude).First().GetComponent<TileThink>();
+		Assert.InRange(player.position.y, 0f, 1f);
+		int frames = 0;
+		for (; frames < 170 && TileThink.activeTiles.Contains(his); frames++)
+			Frames(1, 0.5f);
+		Frames(2, 0.5f);
+		Assert.True(his.transform.position.y < -1f, his.transform.position.ToString());
+		Assert.True(player.position.y < -1f, player.position.ToString());
+
 		// Every tile falls within 84 s; the next round would load 10 s after the summary.
-		Frames(176, 0.5f);
+		Frames(174 - frames, 0.5f);
 		Assert.True(TileThink.getRemainingTiles() <= 1);
-		Assert.Equal("ROUND FINISHED - YOU WON!", SummaryTitle());
+		Assert.Equal("ROUND FINISHED - YOU LOST!", SummaryTitle());
 	}
 }

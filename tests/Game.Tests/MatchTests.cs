@@ -322,7 +322,9 @@ public class MatchTests : GameTest
 		Frames(20, 1f);
 		AirDropBox box = Find<AirDropBox>();
 		Assert.Equal(plane.target.x, box.transform.position.x, 1);
-		Frames(2);
+		// Its drag holds it to a few metres a second on the way down from the plane's height.
+		for (int i = 0; i < 100 && box.chute.transform.parent != null; i++)
+			Frames(1, 0.4f);
 		Assert.True(box.chute.transform.parent == null);
 
 		pc.transform.position = box.transform.position;

@@ -46,7 +46,9 @@ public class PhysicsWorldTests : GameTest
 		}
 		Assert.False(bot.isAlive());
 		Assert.Equal(1, pc.ch.kills);
-		// Its gun drops from its eyes and rests on Tabs1's ground at 0.
+		// Its gun drops from its eyes and falls to rest on Tabs1's ground at 0 (a second later the
+		// rested pickup loses its collider).
+		Frames(10);
 		ItemPickup gun = Object.FindObjectsOfType<ItemPickup>().OrderBy(i => Vector3.Distance(i.transform.position, bot.transform.position)).First();
 		Assert.Equal(botGun, gun.itemType);
 		Assert.Equal(0f, gun.GetComponent<Collider>().bounds.min.y, 3);
