@@ -105,6 +105,22 @@ public abstract class GameTest : IDisposable
 		Frames(1);
 	}
 
+	// The seated player holds W for a second, then the turn key too for half a second: how far the
+	// vehicle went forward in the first (x) and how far it turned in the second (y, degrees, right
+	// positive). The keys stay held.
+	protected static Vector2 DriveAndTurn(Vehicle veh, KeyCode turn)
+	{
+		Vector3 start = veh.transform.position;
+		Vector3 forward = veh.transform.forward;
+		Input.SetKey(KeyCode.W, true);
+		Frames(20);
+		float ahead = Vector3.Dot(veh.transform.position - start, forward);
+		float yaw = veh.transform.eulerAngles.y;
+		Input.SetKey(turn, true);
+		Frames(10);
+		return new Vector2(ahead, Mathf.DeltaAngle(yaw, veh.transform.eulerAngles.y));
+	}
+
 	// The mouse turns the view up (positive) or down (negative).
 	protected static void Look(float mouseY)
 	{

@@ -8,8 +8,8 @@ using Xunit;
 /// </summary>
 public class MatchDataTests : GameTest
 {
-	// The menu's Play panel set to a mode, on the mode's first map.
-	static void PlayFromMenu(AIGameMode mode)
+	// The menu's Play panel set to a mode, on the mode's first map or the one given.
+	static void PlayFromMenu(AIGameMode mode, int map = 0)
 	{
 		LoadScene("MainMenu");
 		Content_Play play = Resources.FindObjectsOfTypeAll<Content_Play>()[0];
@@ -17,6 +17,7 @@ public class MatchDataTests : GameTest
 		play.dropdownGamemode.value = (int)mode;
 		play.RefreshTeams();
 		play.RefreshMap();
+		play.dropdownMap.value = map;
 		UnityEngine.Random.InitState(7);
 		play.Play();
 		Frames(3);
@@ -58,6 +59,28 @@ public class MatchDataTests : GameTest
 		Assert.True(PlayerCharacter.Singleton.ch.isAlive());
 		DeclineFreeGun();
 		Frames(600);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
+	public void OnTankLandThePlayerWalksToHisTankAndDrivesItForwardAndTurnsIt()
+	{
+		PlayFromMenu(AIGameMode.TankAttack, 2);
+		Assert.Equal("TankLand", Scene_Play.requestedMapName);
+		DeclineFreeGun();
+		Character ch = PlayerCharacter.Singleton.ch;
+		Vehicle tank = Vehicle.allVehs.Single(v => v.vehAI == null);
+
+		Input.SetKey(KeyCode.W, true);
+		for (int i = 0; i < 100 && Vector3.Distance(ch.transform.position, tank.transform.position) > 2.5f; i++)
+			Frames(1);
+		Input.SetKey(KeyCode.W, false);
+		Press(KeyCode.Tab);
+		Assert.Same(tank, ch.currentVehicle);
+
+		// W drives it forward, A then turns it left as it rolls.
+		Vector2 drive = DriveAndTurn(tank, KeyCode.A);
+		Assert.True(drive.x > 2f && drive.y < -10f, drive.ToString());
 		AssertNoScriptExceptions();
 	}
 

@@ -26,12 +26,12 @@ public class VehicleTests : GameTest
 		Press(KeyCode.Tab);
 		Assert.Same(veh, ch.currentVehicle);
 
-		Input.SetKey(KeyCode.W, true);
-		Input.SetKey(KeyCode.D, true);
-		Frames(3);
+		// W drives it forward, D then turns it right as it rolls.
+		Vector2 drive = DriveAndTurn(veh, KeyCode.D);
 		Assert.Equal(1f, phy.controlVertical);
 		Assert.Equal(1f, phy.controlHorizontal);
 		Assert.True(veh.wheels[0].collider.motorTorque > 0f);
+		Assert.True(drive.x > 2f && drive.y > 10f, drive.ToString());
 
 		// The zone hurts the seated player: the vehicle takes the hits.
 		float health = ch.health;
@@ -65,6 +65,9 @@ public class VehicleTests : GameTest
 
 		Press(KeyCode.Tab);
 		Assert.Null(ch.currentVehicle);
+		Vector3 start = veh.transform.position;
+		Frames(10);
+		Assert.True(Vector3.Dot(veh.transform.position - start, veh.transform.forward) > 0.5f, veh.transform.position.ToString());
 
 		// Far from the other bots, so only the vehicle is in the blast.
 		veh.transform.position = new Vector3(1000f, 0f, 1000f);
