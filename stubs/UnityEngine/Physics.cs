@@ -3,10 +3,13 @@
 // active objects (box, sphere and controller as their shapes, mesh colliders by their bounds) and
 // give the nearest hit; controllers stand on the ground below them and fall with nothing below; free
 // bodies move by their velocity, fall with gravity onto the ground below, and are driven, braked and
-// turned by their wheels on the ground. No collision response between bodies; joints hold values.
+// turned by their wheels on the ground. Trigger colliders are not hit or stood on: a controller that
+// moves into one sends OnTriggerEnter to both objects. No collision response between bodies; joints
+// hold values.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -122,12 +125,12 @@ namespace UnityEngine
 		}
 
 		// The colliders of active objects on the mask's layers, less those under skip (a mover's own).
-		static List<Collider> Colliders(int layerMask, Transform skip)
+		internal static List<Collider> Colliders(int layerMask, Transform skip, bool triggers = false)
 		{
 			List<Collider> found = new List<Collider>();
 			foreach (Collider c in AllColliders())
 			{
-				if (c.m_Destroyed || !c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0)
+				if (c.m_Destroyed || !c.enabled || c.isTrigger != triggers || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0)
 					continue;
 				if (skip != null && Under(c.transform, skip))
 					continue;
@@ -365,6 +368,7 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
+		public bool isTrigger;
 
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
@@ -677,7 +681,35 @@ namespace UnityEngine
 			}
 			transform.position = next;
 			m_Velocity = Time.deltaTime > 0f ? (next - p) / Time.deltaTime : Vector3.zero;
+			EnterTriggers();
 			return m_Grounded ? CollisionFlags.Below : CollisionFlags.None;
+		}
+
+		// The triggers that the capsule's box overlaps now and did not at the last move are entered.
+		List<Collider> m_Triggers = new List<Collider>();
+		void EnterTriggers()
+		{
+			Vector3 s = transform.lossyScale;
+			Vector3 half = new Vector3(radius * Mathf.Abs(s.x), height * 0.5f * Mathf.Abs(s.y), radius * Mathf.Abs(s.z));
+			List<Collider> now = Physics.Colliders(Physics.AllLayers, transform, true).FindAll(t => t.Overlaps(transform.TransformPoint(center), half, transform.rotation));
+			foreach (Collider t in now)
+			{
+				if (m_Triggers.Contains(t))
+					continue;
+				SendTriggerEnter(gameObject, t);
+				SendTriggerEnter(t.gameObject, this);
+			}
+			m_Triggers = now;
+		}
+
+		static void SendTriggerEnter(GameObject go, Collider other)
+		{
+			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+			{
+				MethodInfo m = Engine.FindMethod(mb.GetType(), "OnTriggerEnter", 1);
+				if (m != null)
+					Engine.Call(mb, m, new object[] { other });
+			}
 		}
 	}
 

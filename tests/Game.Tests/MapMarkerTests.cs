@@ -61,16 +61,20 @@ public class MapMarkerTests : GameTest
 		UI_HUD hud = System_HUD.singleton.uiHud;
 		Assert.Contains("0/3 FLAGS", hud.txt_playerCountTitle.text);
 
-		// The flags lie in a row on the player's right, toward the Blues' base.
-		Input.SetKey(KeyCode.D, true);
-		for (int i = 0; i < 600 && FlagOneTimeCapture.getTriggeredCount() < 1; i++)
-			Frames(1, 0.1f);
-		Assert.Contains("1/3 FLAGS", hud.txt_playerCountTitle.text);
-		for (int i = 0; i < 600 && !FlagOneTimeCapture.areAllTriggered(); i++)
-			Frames(1, 0.1f);
-		Input.SetKey(KeyCode.D, false);
+		// The flags lie in a row toward the Blues' base, whose tank would stop a walk along all of it:
+		// the player is brought 12 m short of each flag in turn and walks to it.
+		int taken = 0;
+		foreach (FlagOneTimeCapture flag in FlagOneTimeCapture.all.OrderBy(f => f.transform.position.x).ToList())
+		{
+			pc.transform.position = flag.transform.position + Vector3.left * 12f;
+			Input.SetKey(KeyCode.D, true);
+			for (int i = 0; i < 50 && FlagOneTimeCapture.getTriggeredCount() == taken; i++)
+				Frames(1, 0.1f);
+			Input.SetKey(KeyCode.D, false);
+			Assert.Contains(++taken + "/3 FLAGS", hud.txt_playerCountTitle.text);
+		}
 		Assert.Contains("3/3 FLAGS", hud.txt_playerCountTitle.text);
-		Frames(70);
+		Frames(170); // no round ends in its first 5 s
 		Assert.StartsWith("ROUND FINISHED", SummaryTitle());
 		AssertNoScriptExceptions();
 	}
@@ -81,19 +85,23 @@ public class MapMarkerTests : GameTest
 		LoadMatch(AIGameMode.DefendBeach, "UgandaBeach", 0, 1);
 		PlayerCharacter pc = PlayerCharacter.Singleton;
 		Assert.Equal(AITeam.Reds, pc.ch.team);
-		// The map's bunkers, which the player enters as the engine tells him.
-		List<Collider> bunkers = TriggerTargetZone.all.Select(t => t.GetComponent<Collider>()).ToList();
+		// The map's bunkers, which the player walks into: the engine tells him of each one.
+		List<Transform> bunkers = TriggerTargetZone.all.Select(t => t.transform).ToList();
 		DeclineFreeGun();
 		Frames(110);
+		Vector3 start = pc.transform.position;
 
-		pc.OnTriggerEnter(bunkers[0]);
-		pc.OnTriggerEnter(bunkers[0]);
-		pc.OnTriggerEnter(bunkers[1]);
+		foreach (Transform bunker in new[] { bunkers[0], null, bunkers[0], bunkers[1] })
+		{
+			pc.transform.position = bunker != null ? bunker.position : start;
+			Frames(2);
+		}
 		Assert.Contains("2/3 BUNKERS", System_HUD.singleton.uiHud.txt_playerCountTitle.text);
 		Frames(70);
 		Assert.False(System_GameSummary.singleton.ui_gameSummary.isVisible);
 
-		pc.OnTriggerEnter(bunkers[2]);
+		pc.transform.position = bunkers[2].position;
+		Frames(2);
 		Assert.Contains("3/3 BUNKERS", System_HUD.singleton.uiHud.txt_playerCountTitle.text);
 		Frames(70);
 		Assert.Equal("ROUND FINISHED - ATTACKERS WON", SummaryTitle());

@@ -347,18 +347,18 @@ public class MatchTests : GameTest
 	{
 		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 2);
 		GameZone zone = System_GameZone.gameZone;
-		Frames(10, 1f);
+		Frames(40, 0.25f);
 		Assert.InRange(zone.radius, 270f, 290f);
 
 		Assert.Equal(100, pc.ch.health);
 		pc.transform.position = zone.transform.position + Vector3.right * 400f;
-		Frames(25, 1f);
+		Frames(100, 0.25f);
 		Assert.InRange(pc.ch.health, 60, 80);
 
 		AssertNoScriptExceptions();
 	}
 
-	[Fact(Skip = "Needs issue 21: a character controller with nothing below it falls")]
+	[Fact]
 	public void P13_DropoutHasNoZoneAndThePlayerWhoWalksOffTheBoardIsHitByItsKillPlaneAndDies()
 	{
 		PlayerCharacter pc = StartMatch(AIGameMode.DropOutGame, "Dropout");

@@ -65,9 +65,12 @@ public class VehicleTests : GameTest
 
 		Press(KeyCode.Tab);
 		Assert.Null(ch.currentVehicle);
+		// 40 m off, it closes in: it drives ahead and turns left toward the player as it rolls.
+		veh.transform.position = ch.transform.position + Vector3.right * 40f;
 		Vector3 start = veh.transform.position;
 		Frames(10);
-		Assert.True(Vector3.Dot(veh.transform.position - start, veh.transform.forward) > 0.5f, veh.transform.position.ToString());
+		Assert.True(Vector3.Dot(veh.transform.position - start, Vector3.forward) > 0.5f, veh.transform.position.ToString());
+		Assert.InRange(veh.transform.eulerAngles.y, 180f, 359f);
 
 		// Far from the other bots, so only the vehicle is in the blast.
 		veh.transform.position = new Vector3(1000f, 0f, 1000f);
