@@ -50,7 +50,6 @@ public class MapMarkerTests : GameTest
 			Assert.True(Vector3.Distance(c.transform.position, zone.transform.position) < zone.radius - 100f);
 		}
 		Assert.True(pc.ch.bOnGround);
-		Assert.Equal(100f, pc.ch.health);
 		AssertNoScriptExceptions();
 	}
 

@@ -60,7 +60,7 @@ public class PhysicsWorldTests : GameTest
 		Character bot = Character.chars.First(c => c.myAI != null);
 		bot.myAI.setPosition(pc.transform.position - pc.transform.forward * 4f);
 		// It raises its gun once it sees the player, then turns the gun's muzzle on him and fires.
-		Frames(160);
+		Frames(40);
 		Assert.True(pc.ch.health < 100f);
 		AssertNoScriptExceptions();
 	}
