@@ -72,7 +72,6 @@ public class MapMarkerTests : GameTest
 			Input.SetKey(KeyCode.D, false);
 			Assert.Contains(++taken + "/3 FLAGS", hud.txt_playerCountTitle.text);
 		}
-		Assert.Contains("3/3 FLAGS", hud.txt_playerCountTitle.text);
 		Frames(170); // no round ends in its first 5 s
 		Assert.StartsWith("ROUND FINISHED", SummaryTitle());
 		AssertNoScriptExceptions();
