@@ -177,13 +177,13 @@ namespace UnityEngine
 		}
 
 		// The top on the mask's layers nearest to p in height within maxDistance, below or above
-		// it; where no collider is under p, the plane y = 0.
+		// it; where no collider lies above or under p, the plane y = 0.
 		internal static bool GroundNear(Vector3 p, float maxDistance, int layerMask, Transform skip, out float y)
 		{
 			List<RaycastHit> hits = Hits(new Ray(new Vector3(p.x, p.y + Mathf.Min(maxDistance, 100000f), p.z), Vector3.down), Mathf.Infinity, layerMask, skip);
 			y = 0f;
 			if (hits.Count == 0)
-				return Mathf.Abs(p.y) <= maxDistance;
+				return Mathf.Abs(p.y) <= maxDistance && Hits(new Ray(new Vector3(p.x, 100000f, p.z), Vector3.down), Mathf.Infinity, layerMask, skip).Count == 0;
 			float best = Mathf.Infinity;
 			foreach (RaycastHit h in hits)
 			{

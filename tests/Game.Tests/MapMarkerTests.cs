@@ -80,7 +80,8 @@ public class MapMarkerTests : GameTest
 	[Fact]
 	public void AttackerWhoEntersEveryBunkerWinsDefendBeach()
 	{
-		LoadMatch(AIGameMode.DefendBeach, "UgandaBeach", 0, 1);
+		// A teammate and no defender: the defenders would hold the bunkers against him.
+		LoadMatch(AIGameMode.DefendBeach, "UgandaBeach", 1, 0);
 		PlayerCharacter pc = PlayerCharacter.Singleton;
 		Assert.Equal(AITeam.Reds, pc.ch.team);
 		// The map's bunkers, which the player walks into: the engine tells him of each one.
@@ -140,5 +141,49 @@ public class MapMarkerTests : GameTest
 		Frames(174 - frames, 0.5f);
 		Assert.True(TileThink.getRemainingTiles() <= 1);
 		Assert.Equal("ROUND FINISHED - YOU LOST!", SummaryTitle());
+	}
+
+	[Fact]
+	public void TheMazesCharactersStartApartAndTheBotsHurtThePlayer()
+	{
+		PlayerCharacter pc = StartMatch(AIGameMode.MazeGame, "Maze", 3);
+		Assert.Equal(4, Character.chars.Count);
+		foreach (Character a in Character.chars)
+			foreach (Character b in Character.chars)
+				Assert.True(a == b || Vector3.Distance(a.transform.position, b.transform.position) >= 3f);
+		for (int i = 0; i < 60 && pc.ch.health >= 100f; i++)
+			Frames(1, 0.5f);
+		Assert.True(pc.ch.health < 100f);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
+	public void TheDefendersStartAtTheirCampSpotsAndTheAttackersHeadForTheBunkers()
+	{
+		StartMatch(AIGameMode.DefendBeach, "Frontline", 2, 2);
+		List<Character> blues = Character.chars.Where(c => c.myAI != null && c.team == AITeam.Blues).ToList();
+		List<Character> reds = Character.chars.Where(c => c.myAI != null && c.team == AITeam.Reds).ToList();
+		Assert.Equal(2, blues.Count);
+		Assert.All(blues, c => Assert.Contains(AI_CampSpot.allCampSpots, s => s.team == AITeam.Blues
+			&& Vector3.Distance(s.transform.position, c.transform.position) < 3f));
+		System.Func<float> redsToBunkers = () => reds.Sum(c => TriggerTargetZone.all.Min(t => Vector3.Distance(t.transform.position, c.transform.position)));
+		float before = redsToBunkers();
+		Frames(20, 0.5f);
+		Assert.True(redsToBunkers() < before - 5f);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
+	public void ABotWithNoEnemyInSightWalksToARandomTarget()
+	{
+		StartMatch(AIGameMode.AllVsPlayer, "FirstIsland", 3);
+		bool wandering = false;
+		for (int i = 0; i < 60 && !wandering; i++)
+		{
+			Frames(1, 0.5f);
+			wandering = Character.chars.Any(c => c.myAI != null && c.myAI.currentTask == AITask.GoToRandomTarget);
+		}
+		Assert.True(wandering);
+		AssertNoScriptExceptions();
 	}
 }

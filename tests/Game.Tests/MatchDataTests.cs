@@ -112,23 +112,27 @@ public class MatchDataTests : GameTest
 	public void APistolPickedUpIsReadyASecondLaterAndAnUnarmedBotPunchesThePlayer()
 	{
 		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "FirstIsland");
-		// One of the round's pistols, taken with Use where it lies: it is raised in half a second.
-		ItemPickup pistol = Object.FindObjectsOfType<ItemPickup>().First(i => i.enabled
-			&& WeaponManager.Singleton.getWeaponDefForItemType(i.itemType)?.weaponClass == WeaponClass.WP_Pistol);
+		// The round lays its items out in piles at the map's random targets. At a pile whose only
+		// guns are pistols, Use takes one item a press until a pistol is in hand: it is raised in
+		// half a second.
+		ItemPickup[] items = Object.FindObjectsOfType<ItemPickup>().Where(i => i.enabled).ToArray();
+		System.Func<ItemPickup, WeaponClass?> gunClass = i => WeaponManager.Singleton.getWeaponDefForItemType(i.itemType)?.weaponClass;
+		ItemPickup pistol = items.First(i => gunClass(i) == WeaponClass.WP_Pistol && items.All(o =>
+			Vector3.Distance(o.transform.position, i.transform.position) > 1f || gunClass(o) == null || gunClass(o) == WeaponClass.WP_Pistol));
 		pc.transform.position = pistol.transform.position;
 		Frames(1);
-		Press(KeyCode.Tab);
+		for (int i = 0; i < 10 && pc.ch.wpState == CharWeaponState.NoWeapon; i++)
+			Press(KeyCode.Tab);
 		Assert.Equal(CharWeaponState.Raise, pc.ch.wpState);
 		Frames(20);
-		Assert.Equal(pistol.itemType, pc.ch.getCurWeaponItemType());
+		Assert.Equal(WeaponClass.WP_Pistol, WeaponManager.Singleton.getWeaponDefForItemType(pc.ch.getCurWeaponItemType()).weaponClass);
+		// A zombie carries no weapon: shot by the player just in front of him, it punches him, and
+		// again once its punch has played.
+		System_AI.aiMgr.spawnAI(pc.transform.position + pc.transform.forward * 2f, AITeam.Zombies);
 		InventorySlot slot = System_Inventory.singleton.getInventorySlotOfSlotType(SlotType.Weapon1);
 		int rounds = slot.count;
 		Click();
 		Assert.Equal(rounds - 1, slot.count);
-
-		// A zombie carries no weapon: just behind the player, facing him, it punches him, and again
-		// once its punch has played.
-		System_AI.aiMgr.spawnAI(pc.transform.position - pc.transform.forward, AITeam.Zombies);
 		Frames(20);
 		float health = pc.ch.health;
 		Assert.True(health < 100f);

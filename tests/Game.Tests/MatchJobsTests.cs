@@ -281,6 +281,10 @@ public class MatchJobsTests : GameTest
 		Frames(1);
 		Assert.Equal("38%", hud.hp.text);
 
+		Blast(bot.ch, Me);
+		Assert.Equal("ALIVE 1\tTOTAL 2", hud.txt_playerCountTitle.text);
+		Assert.Contains(Me.getNickName().ToUpper() + " killed " + bot.ch.getNickName().ToUpper() + " with", FeedLines()[0]);
+
 		Input.SetKey(KeyCode.W, true);
 		Input.SetKey(KeyCode.LeftShift, true);
 		Frames(40);
@@ -288,10 +292,6 @@ public class MatchJobsTests : GameTest
 		Input.SetKey(KeyCode.LeftShift, false);
 		Frames(1);
 		Assert.NotEqual("100%", hud.stamina.text);
-
-		Blast(bot.ch, Me);
-		Assert.Equal("ALIVE 1\tTOTAL 2", hud.txt_playerCountTitle.text);
-		Assert.Contains(Me.getNickName().ToUpper() + " killed " + bot.ch.getNickName().ToUpper() + " with", FeedLines()[0]);
 		AssertNoScriptExceptions();
 	}
 

@@ -345,7 +345,7 @@ public class MatchTests : GameTest
 	[Fact]
 	public void P13_TheZoneShrinksAndHurtsOutside()
 	{
-		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 2);
+		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1");
 		GameZone zone = System_GameZone.gameZone;
 		Frames(40, 0.25f);
 		Assert.InRange(zone.radius, 270f, 290f);

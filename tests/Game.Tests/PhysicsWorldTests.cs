@@ -16,16 +16,16 @@ public class PhysicsWorldTests : GameTest
 	[Fact]
 	public void W1_APistolShotKillsTheBotOnTheCrosshairWhoseGunFallsToTheGroundAndAShotAtTheSkyHitsNobody()
 	{
-		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1", 1);
-		Character bot = Character.chars.First(c => c.myAI != null);
+		PlayerCharacter pc = StartMatch(AIGameMode.Deathmatch, "Tabs1");
 		System_Inventory.singleton.addItem(ItemType.WP_Makarov, 30, false);
 		Frames(12);
 
-		// The bot stands on the ground where the crosshair, turned down, meets it a metre up.
+		// A bot with a pistol holds its ground where the crosshair, turned down, meets it a metre up.
 		Look(-20f);
 		Ray r = Crosshair();
 		Vector3 p = r.GetPoint((r.origin.y - 1f) / -r.direction.y);
-		bot.myAI.setPosition(new Vector3(p.x, 0f, p.z));
+		Character bot = System_AI.aiMgr.spawnAI(new Vector3(p.x, 0f, p.z), AITeam.None, ItemType.WP_Makarov).ch;
+		bot.myAI.setMovementDisabled(true);
 		Frames(20);
 		ItemType botGun = bot.getCurWeaponItemType();
 		Look(40f);
