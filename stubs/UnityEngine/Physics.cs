@@ -180,10 +180,10 @@ namespace UnityEngine
 		// it; where no collider lies above or under p, the plane y = 0.
 		internal static bool GroundNear(Vector3 p, float maxDistance, int layerMask, Transform skip, out float y)
 		{
-			List<RaycastHit> hits = Hits(new Ray(new Vector3(p.x, p.y + Mathf.Min(maxDistance, 100000f), p.z), Vector3.down), Mathf.Infinity, layerMask, skip);
+			List<RaycastHit> hits = Hits(new Ray(new Vector3(p.x, 100000f, p.z), Vector3.down), Mathf.Infinity, layerMask, skip);
 			y = 0f;
 			if (hits.Count == 0)
-				return Mathf.Abs(p.y) <= maxDistance && Hits(new Ray(new Vector3(p.x, 100000f, p.z), Vector3.down), Mathf.Infinity, layerMask, skip).Count == 0;
+				return Mathf.Abs(p.y) <= maxDistance;
 			float best = Mathf.Infinity;
 			foreach (RaycastHit h in hits)
 			{
