@@ -101,6 +101,9 @@ public class GameMode_BR : GameMode_Base {
 			if (aiGameMode == AIGameMode.DropOutGame) {
 				return;
 			}
+			if (System_AirDrop.airDropMgr == null) {
+				return;
+			}
 			System_AirDrop.airDropMgr.doAirDrop(dropPos, 0, 0, AirDropMode.Items, 1);
 			if (CurrentProjectType.type == ProjectType.UgandanKnucklesBattleRoyale) {
 				System_HUD.singleton.TriggerFastNotifcation("Airdrop is on de wae!");
@@ -284,6 +287,7 @@ public class GameMode_BR : GameMode_Base {
 		Singleton = this;
 		GameMode_Base.Singleton = this;
 		elapsedGameTime = 0;
+		winningTeam = AITeam.None;
 	}
 
 	void OnDestroy() {
@@ -551,14 +555,12 @@ public class GameMode_BR : GameMode_Base {
 		if (extraTimeOfFightForParas > 180) {
 			doNextParasAttack();
 			extraTimeOfFightForParas = 0;
-			// doNextParasAttack already increases the wave counter and sets the rest time, so
-			// these lines add a second increment and replace its rest time with 15.
-			arenaWaveCounter++;
+			// doNextParasAttack already increases the wave counter; the line below replaces its
+			// rest time with 15.
 			arenaRestTimeLeft = 15;
 		} else if (countAlivesExceptPlayerAndQueen() < 2) {
 			doNextParasAttack();
 			extraTimeOfFightForParas = 0;
-			arenaWaveCounter++;
 			arenaRestTimeLeft = 15;
 		}
 	}

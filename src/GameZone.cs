@@ -19,8 +19,8 @@ public class GameZone : MonoBehaviour
         if (Scene_Play.requestedMapName == "WorldTest")
         {
             SetPos(new Vector3(970, 0, 534));
-            SetRadius(GameMode_BR.ZONE_START_RADIUS_OPENWORLD);            
             zoneHeight = 800;
+            SetRadius(GameMode_BR.ZONE_START_RADIUS_OPENWORLD);            
         }
         else
         {
