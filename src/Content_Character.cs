@@ -206,8 +206,8 @@ public class Content_Character : IContent
                                 // the picker changes it.
                                 if(System_SimplyData.GetInt("addon_" + i) == selectedClothItem.clothId)
                                 {
-                                    var cId = System_SimplyData.GetInt("addon_color_" + i);
-                                    charAddons.setAddon(i, g, System_Main.ClothColorIdToColor(cId));
+                                    selectedClothColorId = System_SimplyData.GetInt("addon_color_" + i);
+                                    charAddons.setAddon(i, g, System_Main.ClothColorIdToColor(selectedClothColorId));
                                 }
                                 else
                                 {
@@ -265,8 +265,8 @@ public class Content_Character : IContent
                     // gets a random preview colour, as is done for addons.
                     if(System_SimplyData.GetInt("cloth_shirt") == selectedClothItem.clothId)
                     {
-                        var cId = System_SimplyData.GetInt("cloth_shirt_colorId");
-                        charClothes.setShirtColor(System_Main.ClothColorIdToColor(cId));
+                        selectedClothColorId = System_SimplyData.GetInt("cloth_shirt_colorId");
+                        charClothes.setShirtColor(System_Main.ClothColorIdToColor(selectedClothColorId));
                     }
                     else
                     {
@@ -282,8 +282,8 @@ public class Content_Character : IContent
                     
                     if(System_SimplyData.GetInt("cloth_shoes") == selectedClothItem.clothId)
                     {
-                        var cId = System_SimplyData.GetInt("cloth_shoes_colorId");
-                        charClothes.setShoesColor(System_Main.ClothColorIdToColor(cId));
+                        selectedClothColorId = System_SimplyData.GetInt("cloth_shoes_colorId");
+                        charClothes.setShoesColor(System_Main.ClothColorIdToColor(selectedClothColorId));
                     }
                     else
                     {
@@ -299,8 +299,8 @@ public class Content_Character : IContent
                     
                     if(System_SimplyData.GetInt("cloth_legs") == selectedClothItem.clothId)
                     {
-                        var cId = System_SimplyData.GetInt("cloth_legs_colorId");
-                        charClothes.setLegsColor(System_Main.ClothColorIdToColor(cId));
+                        selectedClothColorId = System_SimplyData.GetInt("cloth_legs_colorId");
+                        charClothes.setLegsColor(System_Main.ClothColorIdToColor(selectedClothColorId));
                     }
                     else
                     {
@@ -729,13 +729,13 @@ public class Content_Character : IContent
                 }
             }
                 
-            BlockyCharacter charFullChar = goChar.GetComponent<BlockyCharacter>();
+            BlockyCharacter charFullChar = goChar != null ? goChar.GetComponent<BlockyCharacter>() : null;
             if(charFullChar != null)
             {
                 charFullChar.setModelAndSkinColorFromPrefs();
             }
              
-            CharacterFullBodySkins charSkins = goChar.GetComponent<CharacterFullBodySkins>();
+            CharacterFullBodySkins charSkins = goChar != null ? goChar.GetComponent<CharacterFullBodySkins>() : null;
             if(charSkins != null)
             {
                 charSkins.SetSkin(System_SimplyData.GetInt("skin_id"));
@@ -750,7 +750,7 @@ public class Content_Character : IContent
             }
             else
             {
-                CharacterAddons charAddons = goChar.GetComponent<CharacterAddons>();
+                CharacterAddons charAddons = goChar != null ? goChar.GetComponent<CharacterAddons>() : null;
                 if(charAddons != null)
                 {
                    charAddons.setupPlayerAddons();
@@ -770,7 +770,7 @@ public class Content_Character : IContent
             // with the fixed ids -6 to -12. For example, three categories get -50, -51 and -52.
             var clothId = -50;//presentation addons
 
-            CharacterAddons charAddonies = goChar.GetComponent<CharacterAddons>();
+            CharacterAddons charAddonies = goChar != null ? goChar.GetComponent<CharacterAddons>() : null;
             if(charAddonies != null)
             {
                 for(var i = 0; i < charAddonies.cats.Length; i++)

@@ -309,7 +309,7 @@ public class Content_Play : IContent {
         }
 
 
-        if (dropdownTeam.options.Count > 0)
+        if (dropdownTeam.gameObject.active)
             Scene_Play.prefs_singleplayer_gamemode_team_id = (int)dropdownTeam.value;
         else
             Scene_Play.prefs_singleplayer_gamemode_team_id = 0;

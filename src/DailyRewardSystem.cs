@@ -41,6 +41,7 @@ public class DailyRewardSystem : MonoBehaviour {
 
         foreach (DailyRewardItem Item in DailyRewards)
         {
+            Item.GetComponent<CanvasGroup>().alpha = 1f;
 
             // Earlier days in the cycle show as claimed.
             if (Item.day < DayNextRewardWilBeAssignedTo)
@@ -51,7 +52,7 @@ public class DailyRewardSystem : MonoBehaviour {
             {
                 // Claimed today already, so the next day's item is dimmed and not claimable until
                 // tomorrow.
-                if (System_Main.GetLastRewardMonthDay() == DateTime.Now.Day)
+                if (System_Main.GetLastRewardMonthDay() == DateTime.Today.Subtract(DateTime.MinValue).Days)
                 {
                     Item.Checkmark.SetActive(false);
                     Item.GetComponent<CanvasGroup>().alpha = 0.6f;
@@ -73,9 +74,9 @@ public class DailyRewardSystem : MonoBehaviour {
             Item.TxtDay.text = "DAY " + Item.day.ToString();
         }
 
-        // Compares only the day of month, so a claim exactly one month later on the same date
-        // reads as already claimed.
-        if (System_Main.GetLastRewardMonthDay() == DateTime.Now.Day)
+        // Compares the whole date as a day count, so a claim one month later on the same day of
+        // the month is not read as already claimed.
+        if (System_Main.GetLastRewardMonthDay() == DateTime.Today.Subtract(DateTime.MinValue).Days)
         {
             ClaimRwrd.interactable = false;
             foreach (GameObject gameObj in ElementsToShowBeforeClaimed)
@@ -135,7 +136,7 @@ public class DailyRewardSystem : MonoBehaviour {
                 System_Gold.GiveGold(GoldForDailyReward, 1f);
 				System_UINotification.SafeShow("You have received your DAILY REWARD, come back tomorrow to grab a more valuable one!");
                 System_Main.SetRewardDayNum();
-                System_Main.SetRewardMonthDay(DateTime.Now.Day);
+                System_Main.SetRewardMonthDay(DateTime.Today.Subtract(DateTime.MinValue).Days);
                 // Refresh so the checkmark and claimed state show at once.
                 ProcessDailyRewards();
                 break;

@@ -13,11 +13,6 @@ public class Dialog_Rate : MonoBehaviour
 
 	public void DecideToShowRaitingWindow()
 	{
-
-		// Opens the window every time, before the release and version checks; the later call only
-		// opens it again.
-		ShowRatingWindow();
-	
 		if (!UI_MainMenu.bIsReleased)
 		{
 			return;

@@ -267,9 +267,19 @@ public class MainMenuTests : GameTest, IListener_MainMenu
 		Menu.LikeUS();
 		Assert.Equal(2, log.Count(l => l.StartsWith("Application.OpenURL: ")));
 
+		// The rating window opens now and then for a version not rated yet, never for a rated one.
 		Dialog_Rate rate = Get<Dialog_Rate>();
+		UnityEngine.Random.InitState(7);
+		int opened = 0;
+		for (int i = 0; i < 200; i++, rate.HideRatingWindow())
+		{
+			rate.DecideToShowRaitingWindow();
+			opened += rate.Window_GameRating.activeSelf ? 1 : 0;
+		}
+		Assert.InRange(opened, 1, 30);
+		PlayerPrefs.SetString("rated_ver", Application.version);
 		rate.DecideToShowRaitingWindow();
-		Assert.True(rate.Window_GameRating.activeSelf);
+		Assert.False(rate.Window_GameRating.activeSelf);
 
 		Menu.DoAction("show_settings");
 		System_Settings.singleton.ui_settings.ShowDialog_Credits();
@@ -288,7 +298,7 @@ public class MainMenuTests : GameTest, IListener_MainMenu
 	{
 		LoadScene("MainMenu");
 		Dialog_Rate rate = Get<Dialog_Rate>();
-		rate.DecideToShowRaitingWindow();
+		rate.ShowRatingWindow();
 		rate.Rating_OnPointerDownOnStar(3);
 		Color lit = new Color(1f, 185f / 255f, 0f), faded = new Color(122f / 255f, 106f / 255f, 65f / 255f);
 		Assert.Equal(new[] { lit, lit, lit, faded, faded }, rate.RatingStars.Select(s => s.color));

@@ -176,6 +176,8 @@ public class MatchJobsTests : GameTest
 		Assert.Equal("You were killed!", summary.txt_title.text);
 		Assert.Equal("2/2", summary.txt_rank.text);
 		Assert.Equal(1, System_Main.GetStat(StatCode.Deaths));
+		summary.Show(1, 2, 1, "Winner!", "Last one standing");
+		Assert.Equal("Last one standing", summary.txt_subtitle.text);
 
 		summary.DoAction("spectacor");
 		Frames(2);
