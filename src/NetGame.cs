@@ -1245,7 +1245,7 @@ public class NetGame
 
     /// <summary>
     /// Reads the event list that trails every game-state packet: a byte count, then (only if the
-    /// count is non-zero) a signed 16-bit start index, then the events in order. Event i has index
+    /// count is non-zero) an unsigned 16-bit start index, then the events in order. Event i has index
     /// start + i, so a start of 40 with 3 events covers 40, 41 and 42.
     /// </summary>
     private void parsePendingServerEvents(System.IO.BinaryReader br)
@@ -1256,9 +1256,9 @@ public class NetGame
             return;
         }
 
-        // Read as a signed 16-bit value, while the client acks with an unsigned 16-bit cast of
+        // Read as an unsigned 16-bit value, as the client acks with an unsigned 16-bit cast of
         // lastAckedServerEvent.
-        int serverStartIndex = br.ReadInt16();          // start index
+        int serverStartIndex = br.ReadUInt16();         // start index
 
         // Each event always reads its whole payload, even when it was applied before. Only the
         // effect is gated by the index check. Skipping the reads would leave the reader partway

@@ -18,6 +18,8 @@ public class GameServer
 	public int MaxPlayers;
 	/// <summary>Port 0 takes a free port; Port holds the real one after Start.</summary>
 	public int Port;
+	/// <summary>The index of each session's first server event: 1, or higher for a session that has run long.</summary>
+	public int FirstServerEvent = 1;
 
 	const int TimeoutMs = 10000;
 
@@ -123,7 +125,7 @@ public class GameServer
 					return;
 				}
 
-				c = new RemoteClient { endPoint = from, seed = seed, id = nextClientId++, name = name };
+				c = new RemoteClient { endPoint = from, seed = seed, id = nextClientId++, name = name, nextServerEvent = FirstServerEvent };
 				clients.Add(c);
 			}
 

@@ -87,6 +87,18 @@ public class MultiplayerTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void ServerEventsPastIndex32767AreApplied()
+	{
+		town.FirstServerEvent = 32768; // as if the session had run long
+		Raw bob = new Raw(town.Port);
+		bob.Connect("Bob");
+		bob.State();
+		OpenServerList()[0].OnClick();
+		Until(() => NetGame.state == NetGameState.Playing && NetGame.Singleton.netPlayers.Count == 1, bob);
+		Until(() => NetGame.Singleton.netPlayers[0].playerName == "Bob", bob);
+	}
+
+	[Fact]
 	public void ADroppedItemAndADeadPlayersLootReachTheOtherClient()
 	{
 		Raw bob = new Raw(town.Port);
