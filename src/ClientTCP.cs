@@ -155,8 +155,9 @@ public class ClientTCP
 		else if (st == NetState.Connecting)
 		{
 			// Poll waits 1 microsecond, so this barely blocks the frame. The socket becoming
-			// writable means the connect finished, either way.
-			bool writeB = s.Poll(1, SelectMode.SelectWrite);
+			// writable, or in error (some systems show a failed connect only so), means the
+			// connect finished, either way.
+			bool writeB = s.Poll(1, SelectMode.SelectWrite) || s.Poll(1, SelectMode.SelectError);
 
 			if (writeB == true)
 			{
