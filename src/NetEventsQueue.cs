@@ -87,17 +87,18 @@ public class NetEventsQueue
     /// Layout: count (byte), then the first event's index (short), then type (byte) and raw payload
     /// for each event. Later indexes are not sent; the reader gets them by counting up from the
     /// first. Payloads have no length prefix, so the reader must know each type's size from the
-    /// type alone.
+    /// type alone. At most 255 events go at a time; the rest follow once these are acked.
     /// </summary>
     public void writeTo(BinaryWriter bw)
     {
-        bw.Write((byte)pending.Count);
+        int count = Math.Min(pending.Count, 255);
+        bw.Write((byte)count);
 
-        if (pending.Count > 0)
+        if (count > 0)
         {
             bw.Write((short)pending[0].eventIndex);
 
-            for (int i = 0; i < pending.Count; i++)
+            for (int i = 0; i < count; i++)
             {
                 NetEventData n = pending[i];
                 Core.DebugLog("NetEventsQueue::writeTo: writing C2S event " + n.eventIndex + "! Last acked C2S " + lastAckedIndex + " ");

@@ -779,7 +779,7 @@ public class NetGame
 
         for (int i = 0; i < totalSyncedByMeServer; i++)
         {
-            int spawnedNetPhysID = br.ReadInt16();
+            int spawnedNetPhysID = br.ReadUInt16();
             
             NetPhysObj foundNetObj = this.findNetPhysObj(spawnedNetPhysID);
             
@@ -807,7 +807,7 @@ public class NetGame
         {
             // Each server-simulated entry is a 2-byte ID plus 12 half floats: position, Euler
             // angles, velocity and angular velocity. That is 26 bytes per entry.
-            int spawnedNetPhysID = br.ReadInt16();
+            int spawnedNetPhysID = br.ReadUInt16();
             float x = BinaryUtils.readHalf(br);
             float y = BinaryUtils.readHalf(br);
             float z = BinaryUtils.readHalf(br);
