@@ -929,7 +929,7 @@ public class BuildSystem : MonoBehaviour {
         Buildable component = go.GetComponent<Buildable> ();
         if (component != null) {
             Buildable buildable = this.findBuildableDefForType (component.type);
-            return buildable.gameObject;
+            return (!(buildable == null)) ? buildable.gameObject : null;
         }
         return null;
     }

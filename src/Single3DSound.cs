@@ -25,7 +25,7 @@ public class Single3DSound : MonoBehaviour
 
     private void Update()
     {
-        if (source != null && source.time >= clip.length)
+        if (source != null && !source.isPlaying)
         {
             Destroy(gameObject);
         }

@@ -400,6 +400,7 @@ public class VehicleManager : MonoBehaviour
 
         //reset cache
         tag_wheels.Clear();
+        wheel_dummy = null;
         RecursiveSetup(model.transform);
         SetupWheels();
 

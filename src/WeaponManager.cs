@@ -557,8 +557,7 @@ public class WeaponManager : MonoBehaviour
 
     internal void doRocketAttack(Ray r, Character character, bool bImmediateExplode)
     {
-        // Rockets come from the pool, so every runtime field is reset here. The last line sets
-        // bImmediateExplode back to false, overriding the argument.
+        // Rockets come from the pool, so every runtime field is reset here.
         GameObject spawned = SimplePool.Spawn(pfb_rocket_full, r.origin, Quaternion.LookRotation(r.direction));
         Rocket rf = spawned.GetComponent<Rocket>();
         rf.bImmediateExplode = bImmediateExplode;
@@ -569,7 +568,6 @@ public class WeaponManager : MonoBehaviour
         rf.myFX.active = true;
         rf.elapsedTime = 0;
         rf.dieTime = 0;
-        rf.bImmediateExplode = false;
     }
 
     internal ItemType getItemTypeForWeaponIndex(int w)

@@ -140,4 +140,13 @@ public class MatchDataTests : GameTest
 		Assert.True(pc.ch.health < health);
 		AssertNoScriptExceptions();
 	}
+
+	[Fact]
+	public void RestoringTheColourOfAPlacedDoorWithoutABuildMenuPrefabLeavesItAsItIs()
+	{
+		StartMatch(AIGameMode.BaseBuilding, "FirstIsland");
+		GameObject door = Object.Instantiate(BuildSystem.Singleton.prefab_door);
+		BuildSystem.Singleton.restoreObjectColor(door);
+		Assert.Null(BuildSystem.Singleton.findPrefabFor(door));
+	}
 }

@@ -471,4 +471,28 @@ public class MatchJobsTests : GameTest
 		Assert.NotNull(System_Settings.singleton);
 		AssertNoScriptExceptions();
 	}
+
+	[Fact]
+	public void ARocketFiredTooCloseExplodesWhereItStarts()
+	{
+		StartMatch();
+		Vector3 start = Me.transform.position + Vector3.up * 50f;
+		WeaponManager.Singleton.doRocketAttack(new Ray(start, Vector3.up), Me, true);
+		Frames(1);
+		Rocket rocket = Object.FindObjectsOfType<Rocket>().Single();
+		Assert.Equal(start, rocket.transform.position);
+		Assert.True(rocket.dieTime > 0f);
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
+	public void ASingle3DSoundIsGoneOnceItsClipHasPlayed()
+	{
+		Single3DSound sound = new GameObject("shot").AddComponent<Single3DSound>();
+		sound.clip = AudioClip.Create("shot", 44100, 1, 44100, false);
+		Frames(10);
+		Assert.NotNull(sound);
+		Frames(15);
+		Assert.True(sound == null);
+	}
 }
