@@ -19,9 +19,8 @@ public class Rocket : MonoBehaviour
 
 	private void doExplosion(Vector3 hitPoint)
 	{
-		// Uses the shared static ray, which still holds this rocket's direction from Update. That
-		// places the effect 0.1 back along the flight path.
-		WeaponManager.Singleton.doFX_Explosion(hitPoint-r.direction*0.1f, Vector3.up);
+		// Places the effect 0.1 back along the flight path.
+		WeaponManager.Singleton.doFX_Explosion(hitPoint-transform.forward*0.1f, Vector3.up);
 		transform.position=hitPoint;
 		WeaponManager.Singleton.doExplosion_Interaction(hitPoint, owner, true, false);
 		// The second explosion interaction runs when this 0.2 s countdown ends in Update.

@@ -42,7 +42,10 @@ public class Skidtrail : MonoBehaviour
 				return;
 			}
 			
-			StartCoroutine(StartSkidTrail());
+			if(!this.skidding)
+			{
+				StartCoroutine(StartSkidTrail());
+			}
 			this.isSkiding = true;
 		}
 		else

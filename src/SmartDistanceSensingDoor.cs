@@ -45,7 +45,7 @@ public class SmartDistanceSensingDoor : MonoBehaviour
             traveled += w;
             if (traveled > moveDistance)
             {
-                w = traveled - moveDistance;
+                w -= traveled - moveDistance;
                 state = DoorState.Open;
                 traveled = 0;
                 
@@ -58,7 +58,7 @@ public class SmartDistanceSensingDoor : MonoBehaviour
             traveled += w;
             if (traveled > moveDistance)
             {
-                w = traveled - moveDistance;
+                w -= traveled - moveDistance;
                 state = DoorState.Closed;
                 traveled = 0;
             }

@@ -62,7 +62,7 @@ public class VehiclePhysics : MonoBehaviour
         if (handlingData == null) return;
 
         chain_left = transform.FindDeepChild("left_chain");
-        chain_right = transform.FindDeepChild("right_chai");
+        chain_right = transform.FindDeepChild("right_chain");
 
         // Tank mode hangs on this exact handling name; any other spelling gets normal wheel
         // visuals.
