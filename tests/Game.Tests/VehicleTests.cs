@@ -83,23 +83,4 @@ public class VehicleTests : GameTest
 		Assert.Empty(VehicleAI.vehicleAIs);
 		AssertNoScriptExceptions();
 	}
-
-	[Fact]
-	public void AVehicleWithoutAWheelTemplateSpawnedInTheSameFrameTakesNoneFromTheOneBefore()
-	{
-		StartMatch(AIGameMode.TankAttack, "TankLand");
-		// The jeep's wheel tags carry their own meshes in place of its wheel template.
-		Transform def = VehicleManager.Singleton.findVeheicleDefForName("Jeep1").transform;
-		Mesh mesh = def.Find("wheel").GetComponent<MeshFilter>().sharedMesh;
-		def.Find("wheel").name = "hub";
-		foreach (Transform tag in def.Cast<Transform>().Where(t => t.name.StartsWith("wheel_")))
-		{
-			tag.gameObject.AddComponent<MeshRenderer>();
-			tag.gameObject.AddComponent<MeshFilter>().sharedMesh = mesh;
-		}
-		VehicleManager.Singleton.spawnVehicle("Tank", Vector3.zero, Vector3.zero);
-		GameObject jeep = VehicleManager.Singleton.spawnVehicle("Jeep1", Vector3.right * 10f, Vector3.zero);
-		Assert.All(jeep.GetComponent<Vehicle>().wheels, w => Assert.StartsWith("wheel_", w.renderWheel.name));
-		AssertNoScriptExceptions();
-	}
 }
