@@ -341,6 +341,8 @@ public class CharacterAI : MonoBehaviour
     bool goToRandomCampSpot() {
 
         
+        // A spot claimed before is freed, whatever comes next.
+        clearPrevTarget();
         //if has leaders - go follow leader
         if(myLeader != null) {
             currentTask = AITask.FollowTheLeader;
@@ -1420,10 +1422,10 @@ public class CharacterAI : MonoBehaviour
     /// </summary>
     float getSmoothScale(float delta) {
         float cutoff = 8f;
-        if (delta > cutoff) return 1f;
+        if (delta > cutoff || delta < 0f) return 1f;
 
         float v = delta / cutoff;
-        v = Mathf.Clamp01(1f - v);
+        v = Mathf.Clamp01(v);
         return v;
     }
 
@@ -1522,7 +1524,7 @@ public class CharacterAI : MonoBehaviour
         var rt = System_GameZone.getRandomTargetWithinZone(1f);
 
         if (rt != null) {
-            target_campSpot = null;
+            clearPrevTarget();
             target_goalPoint = null;
 
             currentTask = AITask.GoToRandomTarget;
@@ -1551,7 +1553,12 @@ public class CharacterAI : MonoBehaviour
             return true;
         }
 
+        // The hits come in no order: the nearest one is the first blocker.
         var rh = hits[0];
+        for (int i = 1; i < hitsCount; i++) {
+            if (hits[i].distance < rh.distance)
+                rh = hits[i];
+        }
         if (rh.collider.gameObject == och.gameObject) {
             return true;
         }
@@ -1722,7 +1729,7 @@ public class CharacterAI : MonoBehaviour
 
         // The cheap cone test runs first. Rays are then cast nearest first, and the first visible
         // candidate becomes the enemy.
-        System.Array.Sort(cands, CL);
+        System.Array.Sort(cands, 0, c, System.Collections.Generic.Comparer<EnemyCandidate>.Create(CL));
 
         int checksCount  = 0;
         for(int i = 0; i < c; i++) {

@@ -805,6 +805,11 @@ public class CharacterAnimator : MonoBehaviour
 			state = selectAnimState();
             torsoState = selectTorsoAnimState();
 		}
+		else
+		{
+			// The selectors reset the speed; without them it is reset here before the factor below.
+			an.speed = 1.0f;
+		}
 		
 		// Runs even with auto-animate off so states set from outside still reach the animator.
 		setStateVars(state);
@@ -846,8 +851,8 @@ public class CharacterAnimator : MonoBehaviour
 			}
 		}
 		
-		// Applied last so the game-speed factor scales whatever speed the selectors set this
-		// frame.
+		// Applied last so the game-speed factor scales whatever speed the selectors (or the reset
+		// above) set this frame.
 		an.speed *= System_Main.gameSpeed; //fun stuff
 	}
 

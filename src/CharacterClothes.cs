@@ -64,6 +64,9 @@ public class CharacterClothes : MonoBehaviour
 		}
 		
 		
+		// Without such a material there is nothing to tint.
+		if(tabsBodyMaterial == null)
+			return;
 		tabsBodyMaterial.color = c;
 	
 			for(int a = 0; a < transform.childCount; a++)

@@ -111,6 +111,12 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
 
     void OnDestroy()
     {
+        // The systems outlive the player: it leaves their handlers, and its camera target goes too.
+        if (System_Upgrades.singleton != null)
+            System_Upgrades.singleton.eventHandlers.RemoveHandler(this);
+        if (System_UIItems.singleton != null && System_UIItems.singleton.ui_extras != null)
+            System_UIItems.singleton.ui_extras.eventHandlers.RemoveHandler(this);
+        Destroy(camTarget);
     }
 
     public bool repairLastUsedVehicle()

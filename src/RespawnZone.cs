@@ -34,7 +34,7 @@ public class RespawnZone : MonoBehaviour
 		// 100 keeps points within 50 of the centre.
 		Vector3 rv=Random.insideUnitSphere*0.5f;
 		Vector3 sz=new Vector3(rv.x*s.x,rv.y*s.y,rv.z*s.z);
-		sz.y=Singleton.transform.position.y+s.y*2;
+		sz.y=s.y*2;
 		return Singleton.transform.position+sz;
 	}
 

@@ -134,6 +134,10 @@ public class SpawnPoint : MonoBehaviour
             if (objs[targ] == null)
             {
                 objs.RemoveAt(targ);
+                if (winner > targ)
+                {
+                    winner--;
+                }
                 i--;
                 continue;
             }
@@ -146,6 +150,10 @@ public class SpawnPoint : MonoBehaviour
                     winner = targ;
                 }
             }
+        }
+        if (objs.Count == 0)
+        {
+            return Vector3.zero;
         }
         return objs[winner].transform.position;
     }

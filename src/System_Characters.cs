@@ -8,6 +8,8 @@ public class System_Characters : ISystem, IListener_Inventory
     public static SystemGroup __group = SystemGroup.Game;
 
     public static System_Characters singleton = null;
+    // The variant scene that Load chose, so Unload removes it too.
+    string variantSceneName;
     /// <summary>
     /// Index into mySlots, or -1 meaning fists (no weapon held).
     /// </summary>
@@ -84,20 +86,21 @@ public class System_Characters : ISystem, IListener_Inventory
         Core.LoadScene("Additive_CharactersSystem", LoadSceneMode.Additive);
                     if (CurrentProjectType.type == ProjectType.SurvivalBattleRoyale)
                     {
-                        Core.LoadScene("Additive_CharactersSystem_SBR", LoadSceneMode.Additive);
+                        variantSceneName = "Additive_CharactersSystem_SBR";
                     }
                     else if (CurrentProjectType.type == ProjectType.TABSBattleRoyale)
                     {
-                        Core.LoadScene("Additive_CharactersSystem_TABS", LoadSceneMode.Additive);
+                        variantSceneName = "Additive_CharactersSystem_TABS";
                     }
                     else if (CurrentProjectType.type == ProjectType.BlockyBattleRoyale)
                 {
-                    Core.LoadScene("Additive_CharactersSystem_Blocky", LoadSceneMode.Additive);
+                    variantSceneName = "Additive_CharactersSystem_Blocky";
                 }
                 else
                     {
-                        Core.LoadScene("Additive_CharactersSystem_UK", LoadSceneMode.Additive);
+                        variantSceneName = "Additive_CharactersSystem_UK";
                     }
+        Core.LoadScene(variantSceneName, LoadSceneMode.Additive);
 
         
 
@@ -129,8 +132,8 @@ public class System_Characters : ISystem, IListener_Inventory
     public override void Unload()
     {
         base.Unload();
-        // Only the shared scene is unloaded here; the variant scene loaded in Load is not named.
         Core.UnloadScene("Additive_CharactersSystem");
+        Core.UnloadScene(variantSceneName);
         singleton = null;
         if (System_Inventory.eventHandlers != null)
         {

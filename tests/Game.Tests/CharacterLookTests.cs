@@ -72,6 +72,20 @@ public class CharacterLookTests : GameTest
 		}
 	}
 
+	[Fact]
+	public void TheGaragesCharacterAnimatesAtTheGameSpeed()
+	{
+		LoadScene("MainMenu", 5);
+		Animator an = GameObject.Find("PresentationCharacter").GetComponent<Animator>();
+		System_Main.SetGameSpeed(0.5f);
+		Frames(5);
+		Assert.Equal(0.5f, an.speed);
+		System_Main.SetGameSpeed(1f);
+		Frames(1);
+		Assert.Equal(1f, an.speed);
+		AssertNoScriptExceptions();
+	}
+
 	static ClothViewItem Item(Content_Character content, string cat, int id)
 	{
 		return content.clothViewContentTransf.GetComponentsInChildren<ClothViewItem>().First(i => i.cat == cat && i.clothId == id);

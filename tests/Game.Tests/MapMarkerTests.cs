@@ -186,4 +186,25 @@ public class MapMarkerTests : GameTest
 		Assert.True(wandering);
 		AssertNoScriptExceptions();
 	}
+
+	[Fact]
+	public void TheRespawnZonesPointsLieJustAboveItOnAMapAboveSeaLevel()
+	{
+		LoadMatch(AIGameMode.Deathmatch, "UK_Dust", 0, 0);
+		// The zone lies on the map's ground at 28; its points are 2 above it.
+		Assert.Equal(30f, RespawnZone.getRandomSpawnPoint_Any().y, 3);
+	}
+
+	[Fact]
+	public void ADefenderSentOffItsCampSpotFreesIt()
+	{
+		StartMatch(AIGameMode.DefendBeach, "Frontline", 0, 2);
+		CharacterAI ai = Character.chars.First(c => c.myAI != null).myAI;
+		Assert.Same(ai, ai.target_campSpot.owner);
+		ai.setMovementDisabled(false);
+		Frames(2);
+		Assert.Equal(AITask.GoToCampSpot, ai.currentTask);
+		Assert.All(AI_CampSpot.allCampSpots, s => Assert.True(s.owner == null || s.owner.target_campSpot == s));
+		AssertNoScriptExceptions();
+	}
 }

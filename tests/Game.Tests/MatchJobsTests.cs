@@ -471,4 +471,31 @@ public class MatchJobsTests : GameTest
 		Assert.NotNull(System_Settings.singleton);
 		AssertNoScriptExceptions();
 	}
+
+	[Fact]
+	public void ABotWhoseNearerFoesDieTakesThePlayerAtItsNextLook()
+	{
+		StartMatch();
+		CharacterAI bot = Bot(12f);
+		bot.setMovementDisabled(true);
+		// Holding its ground, it turns to where it last saw a foe: at first the world's origin.
+		Vector3 ahead = -bot.transform.position;
+		ahead.y = 0f;
+		ahead.Normalize();
+		Vector3 side = Vector3.Cross(Vector3.up, ahead);
+		PlayerCharacter.Singleton.transform.position = bot.transform.position + ahead * 12f;
+		// Four bots stand nearer to it, off its line to the player; they die once it has seen them all.
+		CharacterAI[] foes = new[] { -4f, -2f, 2f, 4f }.Select(x => System_AI.aiMgr.spawnAI(bot.transform.position + ahead * 4f + side * x, AITeam.None)).ToArray();
+		Frames(1);
+		foreach (CharacterAI foe in foes)
+			foe.setMovementDisabled(true);
+		for (int i = 0; i < 20 && bot.enemy == null; i++)
+			Frames(1);
+		Assert.Contains(bot.enemy, foes.Select(f => f.ch));
+		foreach (CharacterAI foe in foes)
+			foe.ch.applyDamage_offline(null, 1000f, ItemType.Zone, foe.transform.position);
+		Frames(24);
+		Assert.Same(Me, bot.enemy);
+		AssertNoScriptExceptions();
+	}
 }
