@@ -61,10 +61,14 @@ public class Module_FastTimer : ISystem
 
 	public override void OnUpdate()
 	{
-		// Walks backwards so RemoveAt(i) of a finished one-shot timer does not skip the next one.
-		for (int i = timers.Count -1; i >= 0 ; i --)
+		// Walks a copy backwards, so a callback that deletes a timer moves no other one out of its
+		// turn; a timer deleted earlier in this walk is skipped.
+		FastTimer[] current = timers.ToArray();
+		for (int i = current.Length -1; i >= 0 ; i --)
 		{
-			FastTimer timer = timers[i];
+			FastTimer timer = current[i];
+			if (!timers.Contains(timer))
+				continue;
 			timer.left -= Time.deltaTime;
 			// Fires at most once per frame. Overshoot is dropped on reset, so a repeating timer
 			// drifts later by up to one frame per cycle. An interval of zero or less fires every
@@ -76,7 +80,7 @@ public class Module_FastTimer : ISystem
 				{
 					timer.left = timer.intervalSecs;
 				}else{
-					timers.RemoveAt(i);
+					timers.Remove(timer);
 				}
 			}
 		}

@@ -129,13 +129,13 @@ public class System_InputController : ISystem, IActionInputListener, IListener_S
 
 
 		}
-		// Sprint is turned off while moving backwards. MoveY is registered before Sprint, so its
-		// value is already updated for this frame.
+		// Sprint is turned off while moving backwards, and not turned on behind a menu. MoveY is
+		// registered before Sprint, so its value is already updated for this frame.
 		if(actionInputType == TypeActionInput.Hold) {
 			if(actionName.CompareTo("Sprint")==0) {
 				if(actionMoveY.value < 0.0f) {
 					PlayerCharacter.Singleton.inp.bSprint = false;
-				} else {
+				} else if(!isAnyGUIBlockingInput()) {
 					PlayerCharacter.Singleton.inp.bSprint = true;
 				}
 			}

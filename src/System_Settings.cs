@@ -12,7 +12,7 @@ public class System_Settings : ISystem
     public UI_Settings ui_settings;
 
     /// <summary>
-    /// Static so listeners can register before the system loads; Load and Unload clear it.
+    /// Static so listeners can register before the system loads; Unload clears it.
     /// </summary>
     public static EventHandlers<IListener_Settings> eventHandlers = new EventHandlers<IListener_Settings>();
 
@@ -182,9 +182,6 @@ public class System_Settings : ISystem
         base.Load();
 
         singleton = this;
-
-        // Handlers registered before this load are dropped.
-        eventHandlers.Clear();
 
         Core.LoadScene("Additive_Settings", UnityEngine.SceneManagement.LoadSceneMode.Additive);
     }

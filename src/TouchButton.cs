@@ -36,9 +36,10 @@ public class TouchButton : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,I
 	}
 
 	/// <summary>
-	/// Disabling mid-press gets no pointer-up event, so the slot is zeroed here.
+	/// Disabling mid-press gets no pointer-up event, so the press ends and the slot is zeroed here.
 	/// </summary>
 	void OnDisable() {
+		isDown = false;
 		System_InputAction.UpdateCustomInput(keyInputCode, 0);
 	}
 

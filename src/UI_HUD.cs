@@ -94,17 +94,16 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
     //UnityEvent handler events
     public void onTestInput1(string str)
     {
-        // float.Parse throws on empty or non-numeric text, so these handlers expect a parsed
-        // number from the field.
-        testInput1 = float.Parse(str);
+        // Empty or non-numeric text gives 0.
+        float.TryParse(str, out testInput1);
     }
     public void onTestInput2(string str)
     {
-        testInput2 = float.Parse(str);
+        float.TryParse(str, out testInput2);
     }
     public void onTestInput3(string str)
     {
-        testInput3 = float.Parse(str);
+        float.TryParse(str, out testInput3);
     }
 
     public bool isVisible
@@ -637,8 +636,7 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
     private void Update()
     {
 
-        // The FOV code needs the main camera. It also reads PlayerCharacter.Singleton.ch without a
-        // null check, so a player character must exist while a camera does.
+        // The FOV code needs the main camera, and below the chat delay the player character.
         if (Camera.main == null)
             return;
 
@@ -647,6 +645,9 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
         {
             this.timeUntilNextSay -= Time.deltaTime;
         }
+
+        if (PlayerCharacter.Singleton == null)
+            return;
 
         float currentFov = Camera.main.fieldOfView;
 

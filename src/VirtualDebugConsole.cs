@@ -50,7 +50,7 @@ public class VirtualDebugConsole : MonoBehaviour
     {
         if (type == LogType.Error)
         {
-            var go = Instantiate(prefab_virtualDebug) as GameObject;
+            var go = Instantiate(prefab_virtualDebug2) as GameObject;
             VirtualDebugConsoleItem itemDept = go.GetComponent<VirtualDebugConsoleItem>();
             go.SetActive(true);
             itemDept.txt.text = logString;
@@ -143,6 +143,11 @@ public class VirtualDebugConsole : MonoBehaviour
         Hide2();
         // Registered in Awake so messages logged during other scripts' Start are caught.
         Application.RegisterLogCallback(HandleLog);
+    }
+
+    void OnDestroy()
+    {
+        Application.RegisterLogCallback(null);
     }
 
     // Use this for initialization

@@ -48,4 +48,24 @@ public class InputTests : GameTest
 		Assert.True(player.ch.bCrouch);
 		AssertNoScriptExceptions();
 	}
+
+	[Fact]
+	public void I3_AShootButtonHeldThroughDeathStopsFiringAfterRespawn()
+	{
+		PlayerCharacter player = StartMatch(AIGameMode.DefendBeach, "Frontline", 1, 1);
+		TouchButton shoot = System_HUD.singleton.uiHud.transform.Find("ButtonShoot").GetComponent<TouchButton>();
+		shoot.OnPointerDown(new PointerEventData(null));
+		Frames(1);
+		// Death hides the button as he spectates, so no pointer-up reaches it; respawn shows it.
+		for (int i = 0; i < 2; i++)
+			player.ch.applyDamage_offline(null, 200f, ItemType.Zone, player.transform.position);
+		Frames(1);
+		Assert.False(shoot.gameObject.activeInHierarchy);
+		for (int i = 0; i < 400 && !player.ch.isAlive(); i++)
+			Frames(1);
+		Assert.True(shoot.gameObject.activeInHierarchy);
+		Frames(2);
+		Assert.False(player.inp.bAttack);
+		AssertNoScriptExceptions();
+	}
 }

@@ -440,6 +440,21 @@ public class MatchJobsTests : GameTest
 	}
 
 	[Fact]
+	public void D1_TheDebugConsoleGoneWithItsSystemTakesNoMoreLog()
+	{
+		StartMatch();
+		Core.LoadSystem(typeof(System_VirtualDebugConsole));
+		Frames(2);
+		Debug.Log("match");
+		// Back in the menu the match's systems are unloaded.
+		LoadScene("MainMenu");
+		Debug.Log("menu");
+		Assert.Null(Find<VirtualDebugConsole>());
+		Assert.DoesNotContain("logString=menu", File.ReadAllText(Path.Combine(Application.persistentDataPath, "log.txt")));
+		AssertNoScriptExceptions();
+	}
+
+	[Fact]
 	public void D2_DebugTextOverlayShowsTheLinesOfEachFlush()
 	{
 		StartMatch();
