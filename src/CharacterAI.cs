@@ -742,6 +742,7 @@ public class CharacterAI : MonoBehaviour
         if (enemy != null) {
             // The camp route is abandoned only when the enemy is under 10 m away and closer than
             // the target.
+            lastDistToTarget = Vector3.Distance(transform.position, target_campSpot.transform.position);
             if (lastDistToEnemy < 10f && lastDistToTarget > lastDistToEnemy) {
                 Debug.Log("" + gameObject.name + " decided to abandon campspot route and chase enemy!");
                 currentTask = AITask.ChaseAndAttackEnemy;

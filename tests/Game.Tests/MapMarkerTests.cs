@@ -207,4 +207,19 @@ public class MapMarkerTests : GameTest
 		Assert.All(AI_CampSpot.allCampSpots, s => Assert.True(s.owner == null || s.owner.target_campSpot == s));
 		AssertNoScriptExceptions();
 	}
+
+	[Fact]
+	public void ADefenderOnItsWayToACampSpotChasesAnEnemyNearerThanTheSpot()
+	{
+		StartMatch(AIGameMode.DefendBeach, "Frontline", 0, 2);
+		CharacterAI ai = Character.chars.First(c => c.myAI != null).myAI;
+		ai.setMovementDisabled(false);
+		Frames(1);
+		Assert.True(Vector3.Distance(ai.transform.position, ai.target_campSpot.transform.position) > 6f);
+		PlayerCharacter.Singleton.transform.position = ai.transform.position + ai.transform.forward * 5f;
+		for (int i = 0; i < 40 && ai.currentTask == AITask.GoToCampSpot; i++)
+			Frames(1);
+		Assert.Equal(AITask.ChaseAndAttackEnemy, ai.currentTask);
+		AssertNoScriptExceptions();
+	}
 }
