@@ -187,21 +187,21 @@ public class Character: MonoBehaviour
 		}
 
 		// need to set angles
-		Vector3 l = usingTurret.getFacinggDir();
+		Vector3 gunDir = usingTurret.getFacinggDir();
 
 		// Yaw from the gun's facing direction; the camera yaw is offset by 180 degrees from it.
-		float tmpY	=  Mathf.Atan2( l.x, l.z ) * Mathf.Rad2Deg;
-		float tmpX	=  Mathf.Acos( l.y  ) * Mathf.Rad2Deg;
+		float yaw	=  Mathf.Atan2( gunDir.x, gunDir.z ) * Mathf.Rad2Deg;
+		float angleFromUp	=  Mathf.Acos( gunDir.y  ) * Mathf.Rad2Deg;
 
 		if ( this.myPC != null )
 		{
-			myPC.setCamYaw( tmpY + 180 );
+			myPC.setCamYaw( yaw + 180 );
 		}
 	}
 
-	internal void setAngles(Vector3 neu)
+	internal void setAngles(Vector3 eulerAngles)
 	{
-		this.transform.eulerAngles = neu;
+		this.transform.eulerAngles = eulerAngles;
 	}
 
 
@@ -242,11 +242,11 @@ public class Character: MonoBehaviour
 		// This branch replaces the blue chosen by the else branch above.
 		if ( team == AITeam.None )
 		{
-			int[] manns = new int[] {	3, 4, 5, 6, 7, 10, 8, 9, 11, 12, 15  };
-			int rnd = UnityEngine.Random.RandomRange( 0, manns.Length );
-			int selected = manns[ rnd ];
+			int[] skinColorIds = new int[] {	3, 4, 5, 6, 7, 10, 8, 9, 11, 12, 15  };
+			int randomIndex = UnityEngine.Random.RandomRange( 0, skinColorIds.Length );
+			int skinColorId = skinColorIds[ randomIndex ];
 			
-			c = System_Main.SkinColorIdToColor( selected );
+			c = System_Main.SkinColorIdToColor( skinColorId );
 		}
 
 		////////// for webgl  or post character or in other mode
@@ -286,11 +286,11 @@ public class Character: MonoBehaviour
 				CurrentProjectType.type == ProjectType.TABSBattleRoyale 
 			)
 			{
-				CharacterClothes c2 = this.GetComponent<CharacterClothes>();
-				if ( c2 != null )
+				CharacterClothes clothes = this.GetComponent<CharacterClothes>();
+				if ( clothes != null )
 				{
-					c2.setFromPrefs();
-					c2.setTabsBodyColor(  c ); // set team color
+					clothes.setFromPrefs();
+					clothes.setTabsBodyColor(  c ); // set team color
 				}
 				
 				////// set player skin color
@@ -321,11 +321,11 @@ public class Character: MonoBehaviour
 		
 		Color c = System_Main.SkinColorIdToColor( skinId );
 		
-		CharacterClothes c2 = this.GetComponent<CharacterClothes>();
-			if ( c2 != null )
+		CharacterClothes clothes = this.GetComponent<CharacterClothes>();
+			if ( clothes != null )
 			{
-				c2.setFromPrefs();
-				c2.setTabsBodyColor(  c );
+				clothes.setFromPrefs();
+				clothes.setTabsBodyColor(  c );
 			}
 
 	}
@@ -403,13 +403,13 @@ public class Character: MonoBehaviour
 	internal void doForcedRayGroundCheck()
 	{
 		
-		float xt = 0.1f;
+		float rayStartHeight = 0.1f;
 		
-		Ray r = new Ray( this.transform.position + Vector3.up * xt, -Vector3.up );
+		Ray r = new Ray( this.transform.position + Vector3.up * rayStartHeight, -Vector3.up );
 				
-		float dt = 0.25f;
+		float rayLength = 0.25f;
 		
-		if ( Physics.Raycast( r, dt, 1 ) )
+		if ( Physics.Raycast( r, rayLength, 1 ) )
 		{
 			this.bOnGround = true;
 		}
@@ -548,9 +548,7 @@ public class Character: MonoBehaviour
 
 			vd.y = 0.0f;
 
-			var d = vd;
-			
-			float mag = d.sqrMagnitude;
+			float mag = vd.sqrMagnitude;
 			
 			if ( minD  > mag )
 			{
@@ -808,8 +806,7 @@ public class Character: MonoBehaviour
 						) 
 					)
 					{
-						Vector3 result = navMeshHit.position;
-						this.transform.position = result;
+						this.transform.position = navMeshHit.position;
 					}
 				}
 			}
@@ -987,10 +984,10 @@ public class Character: MonoBehaviour
 			a.enabled = true;
 			
 
-			foreach ( var zz in this.GetComponentsInChildren<SkinnedMeshRenderer>() )
+			foreach ( var skinnedMesh in this.GetComponentsInChildren<SkinnedMeshRenderer>() )
 			{
-				zz.updateWhenOffscreen = false;
-				zz.updateWhenOffscreen = true;
+				skinnedMesh.updateWhenOffscreen = false;
+				skinnedMesh.updateWhenOffscreen = true;
 			}
 		}
 
@@ -1035,12 +1032,12 @@ public class Character: MonoBehaviour
 			{
 				if ( CurrentProjectType.type == ProjectType.BlockyBattleRoyale )
 				{
-					var mAndC = this.GetComponent<BlockyCharacter>();
+					var blockyChar = this.GetComponent<BlockyCharacter>();
 					
 					
-					if ( mAndC != null )
+					if ( blockyChar != null )
 					{
-						mAndC.SetRandomModel();
+						blockyChar.SetRandomModel();
 					}
 				}
 			}
@@ -1101,7 +1098,7 @@ public class Character: MonoBehaviour
 		GameMode_Base.Singleton.refreshPlayerCounts();
 	}
 
-	internal void applyRagdollForce( Vector3 fb )
+	internal void applyRagdollForce( Vector3 force )
 	{
 		if ( this.ragdollBodies == null )
 		{
@@ -1122,7 +1119,7 @@ public class Character: MonoBehaviour
 				continue;
 			}
 			
-			rb.AddForce( fb );
+			rb.AddForce( force );
 		}
 	}
 
@@ -1181,8 +1178,8 @@ public class Character: MonoBehaviour
 	/// </summary>
 	private void doMeleeDamage()
 	{
-		float maxMeleeAttackDist = 100;
-		Character badGuy = null;
+		float nearestDist = 100;
+		Character target = null;
 
 		for ( int i = 0; i < Character.chars.Count; i++ )
 		{
@@ -1193,40 +1190,40 @@ public class Character: MonoBehaviour
 				continue;
 			}
 			
-			Vector3 dd = ch.getEyes() - this.getEyes();
+			Vector3 toTarget = ch.getEyes() - this.getEyes();
 			
-			if ( Mathf.Abs( dd.y ) > 2.0f )
+			if ( Mathf.Abs( toTarget.y ) > 2.0f )
 			{
 				continue;
 			}
 			
-			dd.y = 0;
+			toTarget.y = 0;
 			
-			// dd is not normalised, so this is distance times the cosine. Example: at 2.0 units a
+			// toTarget is not normalised, so this is distance times the cosine. Example: at 2.0 units a
 			// target must lie within about 72 degrees of forward.
-			float angle = Vector3.Dot( dd, this.transform.forward );
+			float forwardDot = Vector3.Dot( toTarget, this.transform.forward );
 			
-			float real = dd.magnitude;
+			float dist = toTarget.magnitude;
 					
-			if ( real > 2.5f )
+			if ( dist > 2.5f )
 			{
 				continue;
 			}
 			
-			if ( real > 0.8f && angle < 0.6f )
+			if ( dist > 0.8f && forwardDot < 0.6f )
 			{
 				continue;
 			}
 			
-			if ( real < maxMeleeAttackDist )
+			if ( dist < nearestDist )
 			{
-				badGuy = ch;
+				target = ch;
 				
-				maxMeleeAttackDist = real;
+				nearestDist = dist;
 			}
 		}
 
-		if ( badGuy != null )
+		if ( target != null )
 		{
 			int meleeDamageToGive;
 			
@@ -1255,7 +1252,7 @@ public class Character: MonoBehaviour
 			if ( NetGame.state == NetGameState.Offline )
 			{
 				if ( 
-					badGuy.applyDamage_offline(
+					target.applyDamage_offline(
 						this,
 						meleeDamageToGive,
 						ItemType.Fists,
@@ -1281,7 +1278,7 @@ public class Character: MonoBehaviour
 				{
 					NetGame.Singleton.onCharacterHitCharacter(
 						this,
-						badGuy,
+						target,
 						meleeDamageToGive
 					);	
 				}
@@ -1317,11 +1314,9 @@ public class Character: MonoBehaviour
 				return false;
 			}
 			
-			var vl = this.myAI.agent.velocity;
-
-			float f = vl.sqrMagnitude;
+			float sqrSpeed = this.myAI.agent.velocity.sqrMagnitude;
 			
-			if ( f < 0.0010f )
+			if ( sqrSpeed < 0.0010f )
 			{
 				return false;
 			}
@@ -1345,9 +1340,9 @@ public class Character: MonoBehaviour
 			return false;
 		}
 
-		float f0 = this.controller.velocity.sqrMagnitude;
+		float controllerSqrSpeed = this.controller.velocity.sqrMagnitude;
 		
-		if ( f0 < 0.0010f )
+		if ( controllerSqrSpeed < 0.0010f )
 		{
 			return false;
 		}
@@ -1560,11 +1555,11 @@ public class Character: MonoBehaviour
 		{
 			if ( CurrentProjectType.type == ProjectType.BlockyBattleRoyale )
 			{
-				var mAndC = this.GetComponent<BlockyCharacter>();
+				var blockyChar = this.GetComponent<BlockyCharacter>();
 				
-				if ( mAndC != null )
+				if ( blockyChar != null )
 				{
-					mAndC.setModelAndSkinColorFromPrefs();
+					blockyChar.setModelAndSkinColorFromPrefs();
 				}
 			}
 		}
