@@ -1466,9 +1466,9 @@ public class Character: MonoBehaviour
 
 				Collider[] cols = rb.gameObject.GetComponents<Collider>();
 				
-				foreach ( Collider cc in cols )
+				foreach ( Collider col in cols )
 				{
-					cc.enabled = true;
+					col.enabled = true;
 				}
 			}
 		}
@@ -1511,8 +1511,8 @@ public class Character: MonoBehaviour
 	/// swapped to the translucent zone shader or back to the lit one.
 	/// </summary>
 	public void SetTransparencyMode(bool state) {
-		Shader mattranspsh = Shader.Find("NB/Zone");
-		Shader openglsh = Shader.Find("MatCap/Vertex/Textured Lit");
+		Shader zoneShader = Shader.Find("NB/Zone");
+		Shader litShader = Shader.Find("MatCap/Vertex/Textured Lit");
 		
 		if ( null == this.transform.FindDeepChild( "bb_male_Spine" )  ) {
 		CharacterFullBodySkins skin = this.GetComponent<CharacterFullBodySkins>();
@@ -1527,12 +1527,12 @@ public class Character: MonoBehaviour
 					Material mat = mats [mati];
 					if (mat.name.StartsWith ("KnucklesMat")) {
 						if (state) {
-							mat.shader = mattranspsh;
+							mat.shader = zoneShader;
 							Color c = Color.white;
 							c.a = 0xA3 / 255.0f;
 							mat.SetColor ("_Col", c);
 						} else {
-							mat.shader = openglsh;
+							mat.shader = litShader;
 							mat.color = Color.white;
 						}
 					}
@@ -1628,14 +1628,14 @@ public class Character: MonoBehaviour
 			{
 				Material[] mats = rend.materials;
 				for (int mati=0;mati<mats.Length;mati++) {
-					Material cake = mats[mati];
-					if (cake.name.StartsWith("KnucklesMat") ) {
+					Material mat = mats[mati];
+					if (mat.name.StartsWith("KnucklesMat") ) {
 						// Each matching material is copied before its texture changes, so the
 						// shared original stays untouched.
-						cake = Material.Instantiate(cake);
+						mat = Material.Instantiate(mat);
 
 
-						AITeam ateam;
+						AITeam textureTeam;
 						
 						
 						// In the maze and drop-out modes the player always uses the red texture
@@ -1646,25 +1646,25 @@ public class Character: MonoBehaviour
 						{
 							if ( this.team == AITeam.Zombies )
 							{
-								ateam = AITeam.Zombies;
+								textureTeam = AITeam.Zombies;
 							}
 							else if ( this.myPC != null )
 							{
-								ateam = AITeam.Reds;
+								textureTeam = AITeam.Reds;
 							}
 							else
 							{
-								ateam = AITeam.Blues;
+								textureTeam = AITeam.Blues;
 							}
 						}
 						else
 						{
-							ateam = this.team;
+							textureTeam = this.team;
 						}
 						
-						cake.mainTexture = skin.pickTextureForTeam(ateam);
+						mat.mainTexture = skin.pickTextureForTeam(textureTeam);
 					}
-					mats[mati] = cake;
+					mats[mati] = mat;
 				}
 				rend.materials = mats;
 			}
@@ -1693,10 +1693,10 @@ public class Character: MonoBehaviour
 	}
 	
 	internal void startCustomAnim(
-		int v
+		int animIndex
 	)
 	{
-		this.customAnimIndex = v;
+		this.customAnimIndex = animIndex;
 	}
 
 	internal void stopCustomAnim()
@@ -1710,39 +1710,39 @@ public class Character: MonoBehaviour
 	/// </summary>
 	internal void stopFlyingMode()
 	{
-		const float vv = 0.5f;
-		if ( this.remainingFlyingModeTime > vv )
+		const float endingTime = 0.5f;
+		if ( this.remainingFlyingModeTime > endingTime )
 		{
-			this.remainingFlyingModeTime = vv;
+			this.remainingFlyingModeTime = endingTime;
 		}
 	}
 
 	
 	internal void stopInvisibleMode()
 	{
-		float s 		= 0.5f;
-		if ( this.remainingInvisibleModeTime > s )
+		float endingTime 		= 0.5f;
+		if ( this.remainingInvisibleModeTime > endingTime )
 		{
-			this.remainingInvisibleModeTime 	= s;
+			this.remainingInvisibleModeTime 	= endingTime;
 		}
 	}
 	
 	internal void stopJumpMode()
 	{
-		float s 		= 0.5f;
-		if ( this.remainingSuperJumpModeTime > s )
+		float endingTime 		= 0.5f;
+		if ( this.remainingSuperJumpModeTime > endingTime )
 		{
-			this.remainingSuperJumpModeTime 	= s;
+			this.remainingSuperJumpModeTime 	= endingTime;
 		}
 	}
 	
 	internal void stopSpeedMode()
 	{
-		float xs 					= 0.5f;
+		float endingTime 					= 0.5f;
 		
-		if ( this.remainingSuperSpeedModeTime > xs )
+		if ( this.remainingSuperSpeedModeTime > endingTime )
 		{
-			this.remainingSuperSpeedModeTime 	= xs;
+			this.remainingSuperSpeedModeTime 	= endingTime;
 		}
 		
 	}
@@ -2100,7 +2100,7 @@ public class Character: MonoBehaviour
 		// muzzles...
 		Ray camRay;
 		{
-			Ray r = getMuzzleRay(this.curWeaponMuzzle);
+			Ray muzzleRay = getMuzzleRay(this.curWeaponMuzzle);
 			
 			// The local player aims from the screen centre, while everyone else aims along the
 			// muzzle, so player shots land on the crosshair.
@@ -2110,7 +2110,7 @@ public class Character: MonoBehaviour
 			}
 			else
 			{
-				camRay = r;
+				camRay = muzzleRay;
 			}
 
 			if ( curWeapon.ammoType == ItemType.Ammo_Rocket )
@@ -2119,33 +2119,33 @@ public class Character: MonoBehaviour
 				
 				// The rocket starts 0.2 behind the muzzle and is steered toward the point hit by
 				// the camera ray. If nothing is hit, it steers toward a point 100 along that ray.
-				rocketRay.origin = r.origin - r.direction * 0.2f;
+				rocketRay.origin = muzzleRay.origin - muzzleRay.direction * 0.2f;
 				
 				RaycastHit hit;
 				
 				int maskInt = LayerMask.GetMask( shootableMaskStr );
 				
-				bool bRes = Physics.Raycast( camRay, out hit, 9999, maskInt );
+				bool bCamRayHit = Physics.Raycast( camRay, out hit, 9999, maskInt );
 				
 				Vector3 bulletTarget = camRay.origin + camRay.direction * 100;
 				
-				if ( bRes )
+				if ( bCamRayHit )
 				{
-					Vector3 t =  hit.point - rocketRay.origin;
+					Vector3 toAimPoint =  hit.point - rocketRay.origin;
 					
-					rocketRay.direction =  t.normalized;
+					rocketRay.direction =  toAimPoint.normalized;
 				}
 				else
 				{
-					Vector3 t =  bulletTarget - rocketRay.origin;
+					Vector3 toAimPoint =  bulletTarget - rocketRay.origin;
 					
-					rocketRay.direction = t.normalized;
+					rocketRay.direction = toAimPoint.normalized;
 				}
 
 				bool bTooClose;
 				
 
-				if ( bRes is false )
+				if ( bCamRayHit is false )
 				{
 					bTooClose = false;
 				}
@@ -2171,7 +2171,7 @@ public class Character: MonoBehaviour
 			{
 				Ray flameRay = camRay;
 				
-				camRay = r;
+				camRay = muzzleRay;
 				
 				if ( this.myPC != null )
 				{
@@ -2200,23 +2200,23 @@ public class Character: MonoBehaviour
 			}
 			else
 			{
-				int piwlts = 1;
+				int pelletCount = 1;
 				
 				if ( curWeapon.itemType == ItemType.WP_Shotgun )
 				{
 					// The shotgun fires 12 independent pellet rays and turret1 fires 2; each
 					// applies the full weapon damage.
-					piwlts = 12;
+					pelletCount = 12;
 				}
 				
 				if ( curWeapon.itemType == ItemType.WP_Turret1 )
 				{
-					piwlts = 2;
+					pelletCount = 2;
 				}
 				
-				for ( int pew = 0; pew < piwlts; pew++ )
+				for ( int pellet = 0; pellet < pelletCount; pellet++ )
 				{
-					int damageApplicated  = curWeapon.damage;
+					int damage  = curWeapon.damage;
 					
 					if ( myAI != null )
 					{
@@ -2227,16 +2227,16 @@ public class Character: MonoBehaviour
 								// Bot snipers deal half damage in the sniper mode and a quarter
 								// elsewhere, never less than 1. Example: 75 becomes 37 or 18 with
 								// integer division.
-								damageApplicated  /= 2;
+								damage  /= 2;
 							}
 							else
 							{
-								damageApplicated  /= 4;
+								damage  /= 4;
 							}
 							
-							if ( damageApplicated <= 0 )
+							if ( damage <= 0 )
 							{
-								damageApplicated = 1;
+								damage = 1;
 							}
 						}
 					}
@@ -2244,13 +2244,13 @@ public class Character: MonoBehaviour
 										
 					RaycastHit hit;
 										
-					Ray r_mod;
+					Ray pelletRay;
 					
 					if ( curWeapon.itemType == ItemType.WP_Shotgun )
 					{
-						r_mod = new Ray();
-						r_mod.origin = camRay.origin;
-						r_mod.direction = camRay.direction;
+						pelletRay = new Ray();
+						pelletRay.origin = camRay.origin;
+						pelletRay.direction = camRay.direction;
 											
 						Vector3 moveRight = Vector3.Cross( 
 							Vector3.up,  
@@ -2268,15 +2268,15 @@ public class Character: MonoBehaviour
 						// The spread offsets the unnormalised direction by up to 0.12 on each
 						// axis, which is roughly ±7 degrees. Turret1 uses 0.025, roughly ±1.4
 						// degrees.
-						r_mod.direction += moveRight * UnityEngine.Random.RandomRange( -range, +range );
-						r_mod.direction += moveUp * UnityEngine.Random.RandomRange( -range, +range );
+						pelletRay.direction += moveRight * UnityEngine.Random.RandomRange( -range, +range );
+						pelletRay.direction += moveUp * UnityEngine.Random.RandomRange( -range, +range );
 					}
 					else if ( curWeapon.itemType == ItemType.WP_Turret1 )
 					{
-						r_mod = new Ray();
+						pelletRay = new Ray();
 						
-						r_mod.origin = camRay.origin;
-						r_mod.direction = camRay.direction;
+						pelletRay.origin = camRay.origin;
+						pelletRay.direction = camRay.direction;
 											
 						Vector3 moveRight = Vector3.Cross( 
 							Vector3.up,  
@@ -2291,29 +2291,29 @@ public class Character: MonoBehaviour
 					
 						float range = 0.025f;
 											
-						r_mod.direction += moveRight * UnityEngine.Random.RandomRange( -range, +range );
-						r_mod.direction += moveUp * UnityEngine.Random.RandomRange( -range, +range );
+						pelletRay.direction += moveRight * UnityEngine.Random.RandomRange( -range, +range );
+						pelletRay.direction += moveUp * UnityEngine.Random.RandomRange( -range, +range );
 					}
 					else
 					{
-						r_mod = camRay;
+						pelletRay = camRay;
 					}
 					
-					float maxCi = 0;
+					float maxFxDistSq = 0;
 
-					// maxCi is a squared distance. Hit effects show within about 141 units of the
+					// maxFxDistSq is a squared distance. Hit effects show within about 141 units of the
 					// camera for the local player and about 45 for others.
 					if ( bLocalPlayer )
 					{
-						maxCi = 20000;
+						maxFxDistSq = 20000;
 					}
 					else
 					{
-						maxCi = 2000;
+						maxFxDistSq = 2000;
 					}
 					
-					bool bRes = Physics.Raycast( r_mod, out hit, 9999, shootableMaskInteger );
-					if ( bRes == true )
+					bool bHit = Physics.Raycast( pelletRay, out hit, 9999, shootableMaskInteger );
+					if ( bHit == true )
 					{
 						// vehicle hit
 						if (hit.collider.gameObject.layer == 15 )
@@ -2324,17 +2324,17 @@ public class Character: MonoBehaviour
 							{
 								if ( NetGame.state == NetGameState.Offline )
                                 {
-                                    veh.applyDamage_offline( this, damageApplicated, getCurWeaponItemType() );
+                                    veh.applyDamage_offline( this, damage, getCurWeaponItemType() );
                                 }
                                 else
                                 {
-                                    NetGame.OnLocalPlayerHitVehicle( veh, damageApplicated, getCurWeaponItemType() );
+                                    NetGame.OnLocalPlayerHitVehicle( veh, damage, getCurWeaponItemType() );
                                 }
 
 							}
 
 							
-							if ( getCamDistToPointSQUARED( hit.point ) < maxCi )
+							if ( getCamDistToPointSQUARED( hit.point ) < maxFxDistSq )
 							{
 								WeaponManager.Singleton.doFX_BulletHit( hit.point, hit.normal, false );
 							}
@@ -2372,7 +2372,7 @@ public class Character: MonoBehaviour
 														Mathf.Abs( ( hit.point - ch_anim.bone_head.transform.position ).y  ) < 0.3f
 													)
 													{
-														damageApplicated = 0;
+														damage = 0;
 														
 														ch_anim.helmetHp -= 10;
 														
@@ -2385,11 +2385,11 @@ public class Character: MonoBehaviour
 																// The player's broken helmet is removed through the
 																// inventory, while other characters lose theirs
 																// directly.
-																var iv = System_Inventory.singleton.getInventorySlotOfSlotType( SlotType.Head );
+																var helmetSlot = System_Inventory.singleton.getInventorySlotOfSlotType( SlotType.Head );
 																
-																if ( iv != null )
+																if ( helmetSlot != null )
 																{
-																	System_Inventory.singleton.deleteIventorySlot( iv );
+																	System_Inventory.singleton.deleteIventorySlot( helmetSlot );
 																	
 																	System_HUD.singleton.TriggerFastNotifcation
 																	(
@@ -2422,7 +2422,7 @@ public class Character: MonoBehaviour
 									// A helmet-blocked hit still calls the damage code with 0, so
 									// the target still reacts and can still be flagged as
 									// attacked.
-									if ( ch.applyDamage_offline( this, damageApplicated,  getCurWeaponItemType(),  hit.point ) )
+									if ( ch.applyDamage_offline( this, damage,  getCurWeaponItemType(),  hit.point ) )
 									{
 										this.addKill();
 									}
@@ -2432,13 +2432,13 @@ public class Character: MonoBehaviour
 									NetGame.Singleton.onCharacterHitCharacter(
 										this,
 										ch,
-										damageApplicated
+										damage
 									);
 								}
 								
 								
 								// In network games blood always shows, regardless of distance.
-								if ( getCamDistToPointSQUARED( hit.point ) < maxCi || NetGame.state != NetGameState.Offline )
+								if ( getCamDistToPointSQUARED( hit.point ) < maxFxDistSq || NetGame.state != NetGameState.Offline )
 								{
 									WeaponManager.Singleton.stream_blood.StreamParticleAt( hit.point, Quaternion.LookRotation( hit.normal )  );
 								}
@@ -2446,7 +2446,7 @@ public class Character: MonoBehaviour
 						}
 						else if ( hit.collider.gameObject.layer == BuildSystem.layer_buildable )
 						{
-							if ( getCamDistToPointSQUARED( hit.point ) < maxCi )
+							if ( getCamDistToPointSQUARED( hit.point ) < maxFxDistSq )
 							{
 								WeaponManager.Singleton.doFX_BulletHit( hit.point, hit.normal, false );
 							}
@@ -2468,7 +2468,7 @@ public class Character: MonoBehaviour
 						}
 						else
 						{
-							if ( getCamDistToPointSQUARED( hit.point ) < maxCi )
+							if ( getCamDistToPointSQUARED( hit.point ) < maxFxDistSq )
 							{
 								WeaponManager.Singleton.doFX_BulletHit( hit.point, hit.normal, false );
 							}
@@ -2501,7 +2501,7 @@ public class Character: MonoBehaviour
 		}
 
 		// This records the press that fired, for the semi-auto check above.
-		lastAttackChangeCount = (int)this.attackChangeCounter;
+		lastAttackChangeCount = this.attackChangeCounter;
 
 		if ( this.myPC != null )
 		{		
@@ -2556,21 +2556,21 @@ public class Character: MonoBehaviour
 	/// </summary>
 	void doFlamerRay(
 		Vector3 origin,
-		Vector3 d
+		Vector3 direction
 	)
 	{
-		int perOneDamage = 2;
+		int damagePerRay = 2;
 		
 		Ray r;
-		r = new Ray( origin, d.normalized );
+		r = new Ray( origin, direction.normalized );
 		RaycastHit hit;
 	
 		int maskInt = LayerMask.GetMask( shootableMaskStr );
 		const float flamerRayDistance = 14f;
 		
-		bool bRes = Physics.Raycast( r, out hit, flamerRayDistance, maskInt );
+		bool bHit = Physics.Raycast( r, out hit, flamerRayDistance, maskInt );
 			
-		if ( ! bRes )
+		if ( ! bHit )
 		{
 			return;
 		}
@@ -2596,15 +2596,15 @@ public class Character: MonoBehaviour
 				// flamer keeps extending the burn.
 				ch.burningDamage_timeLeft ++;
 				
-				float minTim = 2f;
-				if ( ch.burningDamage_timeLeft < minTim )
+				float minBurnTime = 2f;
+				if ( ch.burningDamage_timeLeft < minBurnTime )
 				{
-					ch.burningDamage_timeLeft = minTim;
+					ch.burningDamage_timeLeft = minBurnTime;
 				}
 				
 				ch.allocBurningFire();
 				
-				if ( ch.applyDamage_offline( this, perOneDamage, getCurWeaponItemType(), this.transform.position ) )
+				if ( ch.applyDamage_offline( this, damagePerRay, getCurWeaponItemType(), this.transform.position ) )
 				{
 					if ( this.myPC != null )
 					{
