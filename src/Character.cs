@@ -148,7 +148,7 @@ public class Character: MonoBehaviour
 	
 	private float timeUntilDebugTextUpdate = 0.0f;
 	
-	private float remainingRefreshIntervalInWebGame = 10f;
+	private float timeSinceNetTextRefresh = 10f;
 	
 	private float deltaUseSpeed = 0.1f;
 	private float deltaRealVerl = 0.0001f;
@@ -2734,7 +2734,7 @@ public class Character: MonoBehaviour
 	/// redirect, the skipped-shot roll, follower and low-ammo scaling, and then subtraction.
 	/// </summary>
 	public bool applyDamage_offline(
-		Character oh,
+		Character attacker,
 		float dmg,
 		ItemType atkWpn,
 		Vector3 hitPoint
@@ -2755,7 +2755,7 @@ public class Character: MonoBehaviour
 		
 		// Self-damage is ignored here, so zone and fall damage must pass a null attacker rather
 		// than this.
-		if ( this == oh )
+		if ( this == attacker )
 		{
 			return false;
 		}
@@ -2772,10 +2772,10 @@ public class Character: MonoBehaviour
 
 		if ( this.myAI != null )
 		{
-			if ( oh != null )
+			if ( attacker != null )
 			{
 				// A follower never takes damage from its own leader.
-				if ( this.myAI.myLeader == oh )
+				if ( this.myAI.myLeader == attacker )
 				{
 					return false;
 				}
@@ -2865,9 +2865,9 @@ public class Character: MonoBehaviour
 		// The player never takes damage from their own follower.
 		if(
 			this.myPC != null &&
-			oh != null &&
-			oh.myAI != null &&
-			oh.myAI.myLeader == this
+			attacker != null &&
+			attacker.myAI != null &&
+			attacker.myAI.myLeader == this
 		)
 		{
 			return false;
@@ -2891,8 +2891,8 @@ public class Character: MonoBehaviour
 		}
 			
 		if ( 
-			oh != null &&
-			oh.team == this.team
+			attacker != null &&
+			attacker.team == this.team
 		)
 		{
 			// Zombies never hurt other zombies, in any mode and with any weapon, including the
@@ -2917,8 +2917,8 @@ public class Character: MonoBehaviour
 			)
 			{
 				if ( 
-					oh != null &&
-					oh.team == this.team
+					attacker != null &&
+					attacker.team == this.team
 				)
 				{
 					return false;
@@ -2928,8 +2928,8 @@ public class Character: MonoBehaviour
 			if ( GameMode_Base.isZombieGame() )
 			{
 				if (
-					oh != null &&
-					oh.team == this.team
+					attacker != null &&
+					attacker.team == this.team
 				)
 				{
 					return false;
@@ -2941,9 +2941,9 @@ public class Character: MonoBehaviour
 				// In the maze mode, the attacking bot's own targeting rule decides whether the hit
 				// counts at all.
 				if (
-						oh != null &&
-						oh.myAI != null &&
-						oh.myAI.shouldAttackOther( this ) == false
+						attacker != null &&
+						attacker.myAI != null &&
+						attacker.myAI.shouldAttackOther( this ) == false
 					)
 					{
 						return false;
@@ -2953,8 +2953,8 @@ public class Character: MonoBehaviour
 			if ( GameMode_Base.aiGameMode == AIGameMode.DropOutGame )
 			{
 				if ( 
-						oh != null &&
-						oh.team == this.team
+						attacker != null &&
+						attacker.team == this.team
 					)
 					{
 						return false;
@@ -2972,12 +2972,12 @@ public class Character: MonoBehaviour
 			// bots don't hurt each other, except queens
 			if (
 				this.myAI != null &&
-				oh != null &&
-				oh.myAI != null
+				attacker != null &&
+				attacker.myAI != null
 				&&
 				!this.isQueen()
 				&&
-				!oh.isQueen()
+				!attacker.isQueen()
 				)
 				{
 					return false;
@@ -2998,14 +2998,14 @@ public class Character: MonoBehaviour
 		{
 			// While seated, the vehicle absorbs the full hit and the character loses no health.
 			// The method returns false, so no kill is credited even if the vehicle is destroyed.
-			this.currentVehicle.applyDamage_offline( oh, dmg, atkWpn );
+			this.currentVehicle.applyDamage_offline( attacker, dmg, atkWpn );
 			
 			// the vehicle takes the damage instead
 			return false;
 		}
 
 		// The hit reaction plays before the skipped-shot roll, so a skipped shot still animates.
-		this.ca.onDamageTaken( oh, dmg, atkWpn );
+		this.ca.onDamageTaken( attacker, dmg, atkWpn );
 
 
 		if ( this.myPC != null )
@@ -3024,9 +3024,9 @@ public class Character: MonoBehaviour
 		{
 			if ( this.myAI.myLeader != null )
 			{
-				if ( oh != null )
+				if ( attacker != null )
 				{
-					if ( oh.isZombie() )
+					if ( attacker.isZombie() )
 					{
 						// zombies do reduced damage to the player's followers
 						dmg /= 10;
@@ -3054,9 +3054,9 @@ public class Character: MonoBehaviour
 			}
 		}
 
-		if ( oh != null )
+		if ( attacker != null )
 		{
-			if ( oh.myPC != null )
+			if ( attacker.myPC != null )
 			{
 				if ( atkWpn != ItemType.WP_Bazooka )
 				{
@@ -3074,7 +3074,7 @@ public class Character: MonoBehaviour
 		
 		if ( this.myAI != null )
 		{
-			this.myAI.onDamageTakenFrom( oh, dmg, atkWpn  );
+			this.myAI.onDamageTakenFrom( attacker, dmg, atkWpn  );
 		}
 		
 		// Resetting this timer delays the player's health regeneration by 3 seconds after every
@@ -3087,9 +3087,9 @@ public class Character: MonoBehaviour
 			System_Main.IncreaseStat( StatCode.TotalDamageTaken, (int)dmg );
 		}
 		
-		if ( oh != null )
+		if ( attacker != null )
 		{
-			if ( oh.myPC != null )
+			if ( attacker.myPC != null )
 			{
 				System_Main.IncreaseStat( StatCode.TotalDamageInflicted, (int)dmg );
 			}
@@ -3099,9 +3099,9 @@ public class Character: MonoBehaviour
 		
 		if ( bLocalPlayer )
 		{
-			if ( oh != null )
+			if ( attacker != null )
 			{
-				System_Characters.Trigger_OnLocalPlayerDamage( oh.transform.position, DamageSource.Character );
+				System_Characters.Trigger_OnLocalPlayerDamage( attacker.transform.position, DamageSource.Character );
 			}
 			else
 			{
@@ -3128,9 +3128,9 @@ public class Character: MonoBehaviour
 						System_Main.IncreaseStat( StatCode.ZombifiedTimes, 1 );
 					}
 				
-					if ( oh != null )
+					if ( attacker != null )
 					{
-						if ( oh.myPC != null )
+						if ( attacker.myPC != null )
 						{
 							System_Main.IncreaseStat( StatCode.InfectedOtherTimes, 1 );
 						}
@@ -3200,7 +3200,7 @@ public class Character: MonoBehaviour
 
 			if ( this.myAI != null )
 			{
-				this.myAI.onCharacterDeath( oh );
+				this.myAI.onCharacterDeath( attacker );
 			}
 			
 			if ( ! this.bLocalPlayer )
@@ -3211,10 +3211,10 @@ public class Character: MonoBehaviour
 					
 					// A defeated queen is removed after 15 seconds and is dropped from her
 					// leader's followers.
-					float flowerGraveTimeout = 15f;
+					float corpseTimeout = 15f;
 					RemoveAfterTime raf = this.gameObject.AddComponent<RemoveAfterTime>();
 					
-					raf.timeout = flowerGraveTimeout;
+					raf.timeout = corpseTimeout;
 					
 					
 					if ( this.myAI != null )
@@ -3232,38 +3232,37 @@ public class Character: MonoBehaviour
 						)
 				{
 					// short timeout
-					float flowerGraveTimeout = 10;
+					float corpseTimeout = 10;
 					RemoveAfterTime raf = this.gameObject.AddComponent<RemoveAfterTime>();
 					
-					raf.timeout = flowerGraveTimeout;
+					raf.timeout = corpseTimeout;
 				}
 				else
 				{
-					float flowerGraveTimeout = 60;
+					float corpseTimeout = 60;
 					CharacterHideAftertime cha = this.gameObject.AddComponent<CharacterHideAftertime>();
 					
-					cha.timeout = flowerGraveTimeout;
+					cha.timeout = corpseTimeout;
 				}
 				
 			}
 
 			if ( NetGame.state == NetGameState.Offline )
 			{
-				// killer holds this character's name and victim holds the attacker's name, or
-				// "Zone" when there is no attacker. The values are passed on in that order.
-				string killer = this.getNickName();
+				// The attacker's name is "Zone" when there is no attacker.
+				string victimName = this.getNickName();
 
-				string victim;
-				if ( oh != null )
+				string attackerName;
+				if ( attacker != null )
 				{
-					victim = oh.getNickName();
+					attackerName = attacker.getNickName();
 				}
 				else
 				{
-					victim = "Zone";
+					attackerName = "Zone";
 				}
 
-				System_Characters.Trigger_OnPlayerDeath( killer, victim, atkWpn);
+				System_Characters.Trigger_OnPlayerDeath( victimName, attackerName, atkWpn);
 			}
 
 			// Player counts are refreshed before the player's own death handling, so the HUD
@@ -3286,10 +3285,10 @@ public class Character: MonoBehaviour
 	}
 
 	private void forceTeamChange(
-		AITeam nt
+		AITeam newTeam
 	)
 	{
-		this.team = nt;
+		this.team = newTeam;
 		
 		if ( this.myAI != null )
 		{
@@ -3359,14 +3358,14 @@ public class Character: MonoBehaviour
 		
 		if ( NetGame.state != NetGameState.Offline )
 		{
-			this.remainingRefreshIntervalInWebGame += Time.deltaTime;
+			this.timeSinceNetTextRefresh += Time.deltaTime;
 			
-			const float wDuraction = 0.5f;
+			const float refreshInterval = 0.5f;
 			
-			if ( this.remainingRefreshIntervalInWebGame > wDuraction )
+			if ( this.timeSinceNetTextRefresh > refreshInterval )
 			{
 				bNeedRefreshText = true;
-				this.remainingRefreshIntervalInWebGame = 0;
+				this.timeSinceNetTextRefresh = 0;
 			}
 		}
 			
@@ -3376,13 +3375,13 @@ public class Character: MonoBehaviour
 
 			// The cast truncates toward zero, so the HUD shows 4 for 4.9 seconds and drops to 0
 			// during the last second.
-			int arc = (int)this.remainingInvisibleModeTime;
+			int wholeSecondsLeft = (int)this.remainingInvisibleModeTime;
 			
-			if ( arc != this.lastRemainingInvisibleModeTime )
+			if ( wholeSecondsLeft != this.lastRemainingInvisibleModeTime )
 			{
 				bNeedRefreshText = true;
 				
-				this.lastRemainingInvisibleModeTime = arc;
+				this.lastRemainingInvisibleModeTime = wholeSecondsLeft;
 			}
 			
 			
@@ -3402,13 +3401,13 @@ public class Character: MonoBehaviour
 			this.remainingSuperJumpModeTime -= Time.deltaTime;
 
 			
-			int arc = (int)this.remainingSuperJumpModeTime;
+			int wholeSecondsLeft = (int)this.remainingSuperJumpModeTime;
 			
-			if ( arc != this.lastRemainingSuperJumpModeTime )
+			if ( wholeSecondsLeft != this.lastRemainingSuperJumpModeTime )
 			{
 				bNeedRefreshText = true;
 			
-				this.lastRemainingSuperJumpModeTime = arc;
+				this.lastRemainingSuperJumpModeTime = wholeSecondsLeft;
 			}
 			
 			
@@ -3426,13 +3425,13 @@ public class Character: MonoBehaviour
 			this.remainingSuperSpeedModeTime -= Time.deltaTime;
 			
 			
-			int arc = (int)this.remainingSuperSpeedModeTime;
+			int wholeSecondsLeft = (int)this.remainingSuperSpeedModeTime;
 			
-			if ( arc != this.lastRemainingSuperSpeedModeTime )
+			if ( wholeSecondsLeft != this.lastRemainingSuperSpeedModeTime )
 			{
 				bNeedRefreshText = true;
 				
-				this.lastRemainingSuperSpeedModeTime = arc;
+				this.lastRemainingSuperSpeedModeTime = wholeSecondsLeft;
 			}
 			
 			
@@ -3450,13 +3449,13 @@ public class Character: MonoBehaviour
 			this.remainingFlyingModeTime -= Time.deltaTime;
 
 			
-			int arc = (int)this.remainingFlyingModeTime;
+			int wholeSecondsLeft = (int)this.remainingFlyingModeTime;
 			
-			if ( arc != this.lastRemainingFlyModeTime )
+			if ( wholeSecondsLeft != this.lastRemainingFlyModeTime )
 			{
 				bNeedRefreshText = true;
 				
-				this.lastRemainingFlyModeTime = arc;
+				this.lastRemainingFlyModeTime = wholeSecondsLeft;
 			}
 			
 			if ( this.remainingFlyingModeTime <= 0  )
@@ -3679,16 +3678,16 @@ public class Character: MonoBehaviour
 						
 						if ( this.timeSinceLastZoneDamage > 0.5f )
 						{
-							int damg = 1;
+							int zoneDamage = 1;
 							
 							// Zombie bots take 10 per tick outside the zone, while everyone else
 							// takes 1.
 							if ( this.myAI != null && this.team == AITeam.Zombies )
 							{
-								damg = 10;
+								zoneDamage = 10;
 							}
 							
-							this.applyDamage_offline( null, damg, ItemType.Zone, this.transform.position );
+							this.applyDamage_offline( null, zoneDamage, ItemType.Zone, this.transform.position );
 
 							this.timeSinceLastZoneDamage = 0;
 						}
@@ -3701,9 +3700,9 @@ public class Character: MonoBehaviour
 					GameMode_Base.aiGameMode == AIGameMode.DropOutGame
 				)
 				{
-					Vector3 cp = this.transform.position;
+					Vector3 pos = this.transform.position;
 
-					if ( cp.y < -10 )
+					if ( pos.y < -10 )
 					{
 						this.applyDamage_offline( null, 50, ItemType.Zone, this.transform.position );
 					}
@@ -3836,14 +3835,14 @@ public class Character: MonoBehaviour
 				return;
 			}
 			
-			string nn = this.getNickName();
+			string nickName = this.getNickName();
 			
-			if ( nn == null )
+			if ( nickName == null )
 			{
-				nn = string.Empty;
+				nickName = string.Empty;
 			}
 
-			this.debug_tm.text = nn;
+			this.debug_tm.text = nickName;
 		}
 	}
 	
