@@ -150,8 +150,8 @@ public class Character: MonoBehaviour
 	
 	private float timeSinceNetTextRefresh = 10f;
 	
-	private float deltaUseSpeed = 0.1f;
-	private float deltaRealVerl = 0.0001f;
+	private float minWalkSpeed = 0.1f;
+	private float minMovedSqrDist = 0.0001f;
 	
 	private float timeUntilNextWalkEvent = 0;
 
@@ -3952,13 +3952,13 @@ public class Character: MonoBehaviour
 			}
 
 			this.transform.position = this.usingTurret.getGunnerPosition();
-			Vector3 l = this.usingTurret.getFacinggDir();
+			Vector3 gunDir = this.usingTurret.getFacinggDir();
 			
-			l.y = 0;
+			gunDir.y = 0;
 			
-			l.Normalize();
+			gunDir.Normalize();
 			
-			this.transform.forward = l;
+			this.transform.forward = gunDir;
 
 
 			// is player
@@ -3975,15 +3975,15 @@ public class Character: MonoBehaviour
 			}
 			else if ( this.myNetPlayer != null )
 			{
-				const float spd = 45;
+				const float turnSpeed = 45;
 				
 				// A network peer's turret turns toward the received angles at no more than 45
 				// degrees per second. Example: at 60 fps that is 0.75 degrees per frame.
-				float wmul = spd * Time.deltaTime;
+				float maxTurn = turnSpeed * Time.deltaTime;
 				
-				usingTurret.moveYawTo  ( myNetPlayer.tgYaw - 90, wmul );
+				usingTurret.moveYawTo  ( myNetPlayer.tgYaw - 90, maxTurn );
 				
-				usingTurret.movePitchTo  (-myNetPlayer.tgPitch, wmul );
+				usingTurret.movePitchTo  (-myNetPlayer.tgPitch, maxTurn );
 				
 			}
 			
@@ -4162,26 +4162,26 @@ public class Character: MonoBehaviour
 			
 			if ( bInWater )
 			{
-				float backToPostionFactor = -1.2f;
+				float swimDepth = -1.2f;
 				
 				
 				// Between 0.8 and 1.2 below the water level, a swimmer is pushed down toward 1.2
 				// below. Example: at 1.0 below, y gets (-1.2 + 1.0) * 15 = -3.
-				if (  this.distToWater > backToPostionFactor )
+				if (  this.distToWater > swimDepth )
 				{
-					float tankMinHeight    =   backToPostionFactor   -   this.distToWater;
-					this.moveDirection.y += tankMinHeight * 15;
+					float depthError    =   swimDepth   -   this.distToWater;
+					this.moveDirection.y += depthError * 15;
 				}
 			}
 			
-			float tankHardcodedMaxHeight = 200;
+			float maxFlyHeight = 200;
 
 			// Height is hard-capped at 200 while flying or swimming.
-			if ( this.transform.position.y > tankHardcodedMaxHeight )
+			if ( this.transform.position.y > maxFlyHeight )
 			{
-				Vector3 np = this.transform.position;
-				np.y = tankHardcodedMaxHeight;
-				this.transform.position = np;
+				Vector3 clampedPos = this.transform.position;
+				clampedPos.y = maxFlyHeight;
+				this.transform.position = clampedPos;
 			}
 		}
 		else if ( this.controller.isGrounded )
@@ -4279,9 +4279,9 @@ public class Character: MonoBehaviour
 			{
 				// The first fraction uses the base maximum, so it can exceed 1 once upgrades raise
 				// the real maximum.
-				float uxc = this.curSprintTime / this.maxSprintTime;
-				float uxc1 = this.curSprintTime / this.maxSprintTimeWithUpgrades;
-				System_HUD.singleton.UpdateStaminaBar( uxc,  uxc1 );
+				float baseStaminaFrac = this.curSprintTime / this.maxSprintTime;
+				float upgradedStaminaFrac = this.curSprintTime / this.maxSprintTimeWithUpgrades;
+				System_HUD.singleton.UpdateStaminaBar( baseStaminaFrac,  upgradedStaminaFrac );
 			}
 			
 			this.moveDirectionXZ *= speed;
@@ -4454,7 +4454,7 @@ public class Character: MonoBehaviour
 		
 		if ( ! bSkipMove )
 		{
-		Vector3 nextPos = this.transform.position;
+		Vector3 prevPos = this.transform.position;
 
 		this.controller.Move(
 			this.moveDirection * Time.deltaTime
@@ -4469,7 +4469,7 @@ public class Character: MonoBehaviour
 
 		// This is the displacement the controller actually achieved, reversed. It separates real
 		// movement from blocked input.
-		Vector3 pushedAtDir = nextPos - this.transform.position;
+		Vector3 pushedAtDir = prevPos - this.transform.position;
 		
 		
 		this.recalcEyes();
@@ -4483,12 +4483,12 @@ public class Character: MonoBehaviour
 			// speed and actual movement.
 			if ( timeUntilNextWalkEvent <= 0 )
 			{
-				if ( Mathf.Abs( speed ) > deltaUseSpeed )
+				if ( Mathf.Abs( speed ) > minWalkSpeed )
 				{
-					float mvSpd = pushedAtDir.sqrMagnitude;
+					float movedSqrDist = pushedAtDir.sqrMagnitude;
 					
 					
-					if ( mvSpd > deltaRealVerl )// "really moved"
+					if ( movedSqrDist > minMovedSqrDist )// "really moved"
 					{
 						System_AI.aiMgr.OnCharacterWalking( 
 							this,
@@ -4506,12 +4506,12 @@ public class Character: MonoBehaviour
 				timeUntilNextWalkEvent -= Time.deltaTime;
 			}
 			
-			if ( Mathf.Abs( speed ) > deltaUseSpeed )
+			if ( Mathf.Abs( speed ) > minWalkSpeed )
 			{
-				float mvSpd = pushedAtDir.sqrMagnitude;
+				float movedSqrDist = pushedAtDir.sqrMagnitude;
 					
 					
-				if ( mvSpd > deltaRealVerl )// "really moved"
+				if ( movedSqrDist > minMovedSqrDist )// "really moved"
 				{
 					this.chrAudio.OnPlayerWalking(
 						this.bLocalPlayer,
