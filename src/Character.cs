@@ -2029,9 +2029,7 @@ public class Character: MonoBehaviour
 	{
 		Vector3 dir = Camera.main.transform.position - p;
 				
-		float mag = dir.sqrMagnitude;
-		
-		return mag;
+		return dir.sqrMagnitude;
 	}
 	
 
@@ -4617,11 +4615,9 @@ public class Character: MonoBehaviour
 	/// </summary>
 	int getHealthPercentage()
 	{
-		float fr =    this.health  / (float)this.maxHealth;
+		float fraction =    this.health  / this.maxHealth;
 		
-		int in1 = (int)(fr * 100);
-		
-		return in1;
+		return (int)(fraction * 100);
 	}
 
 	bool isSuperSpeed()
@@ -4697,27 +4693,27 @@ public class Character: MonoBehaviour
 	/// Invisibility replaces any remaining time, while the other enable methods add to it.
 	/// </summary>
 	internal void enableInvisibleMode(
-		float v
+		float seconds
 	)
 	{
-		remainingInvisibleModeTime = v;
+		remainingInvisibleModeTime = seconds;
 			
 		AIManager.onCharacterBecameInvisible( this );
 	}
 
 	internal void enableSuperSpeedMode(
-		float v
+		float seconds
 	)
 	{
 		// Stacking is additive. Example: 10 seconds left plus 15 gives 25.
-		this.remainingSuperSpeedModeTime += v;
+		this.remainingSuperSpeedModeTime += seconds;
 	}
 
 	internal void enableSuperJumpMode(
-		float v
+		float seconds
 	)
 	{
-		this.remainingSuperJumpModeTime += v;
+		this.remainingSuperJumpModeTime += seconds;
 	}
 
 	public bool isSuperJump()
@@ -4731,38 +4727,38 @@ public class Character: MonoBehaviour
 	}
 
 	internal void enableFlyingMode(
-		float v
+		float seconds
 	)
 	{
-		this.remainingFlyingModeTime += v;
+		this.remainingFlyingModeTime += seconds;
 	}
 	
-	private Vector3 pa;
+	private Vector3 lastAppliedAngles;
 	
 	/// <summary>
 	/// Skips rotation updates below 0.1 degrees of yaw change for the local player and below 1
 	/// degree for others, which avoids rewriting the transform every frame.
 	/// </summary>
-	private void setAnglesFast(Vector3 na)
+	private void setAnglesFast(Vector3 newAngles)
 	{
 		
 		if ( this.bLocalPlayer )
 		{
-			if ( Mathf.Abs( na.y - pa.y ) < 0.1f )
+			if ( Mathf.Abs( newAngles.y - lastAppliedAngles.y ) < 0.1f )
 			{
 				return;
 			}
 		}
 		else
 		{
-			if ( Mathf.Abs( na.y - pa.y ) < 1 )
+			if ( Mathf.Abs( newAngles.y - lastAppliedAngles.y ) < 1 )
 			{
 				return;
 			}
 		}
 
-		this.transform.eulerAngles = na;
-		pa = na;
+		this.transform.eulerAngles = newAngles;
+		lastAppliedAngles = newAngles;
 	}
 	
 	/// <summary>
@@ -4905,10 +4901,10 @@ public class Character: MonoBehaviour
 			}
 			else
 			{
-				sideFr = (float)health /( float ) this.maxHealth;
+				sideFr = health / this.maxHealth;
 				
 				
-				mainFr = (float)health / (float)this.maxHealthIncludingUpgrades;
+				mainFr = health / this.maxHealthIncludingUpgrades;
 			}
 			
 			
@@ -5034,11 +5030,11 @@ public class Character: MonoBehaviour
 		
 		var slotType = System_Characters.getActiveSlotType();
 
-		var ivac0 = System_Inventory.singleton.getInventorySlotOfSlotType(
+		var activeSlot = System_Inventory.singleton.getInventorySlotOfSlotType(
 			slotType
 		);
 		
-		if ( ivac0 == null )
+		if ( activeSlot == null )
 		{
 			return;
 		}
@@ -5049,8 +5045,8 @@ public class Character: MonoBehaviour
 
 		
 		
-		int maxYouCanLoadInClip = this.curWeapon.maxClip - ivac0.count;
-		Core.DebugLog( "ReloadfillClip: MaxClip is "+ this.curWeapon.maxClip+", cur is "+ivac0.count + ", so i need to get " +  maxYouCanLoadInClip + " bullets" );
+		int maxYouCanLoadInClip = this.curWeapon.maxClip - activeSlot.count;
+		Core.DebugLog( "ReloadfillClip: MaxClip is "+ this.curWeapon.maxClip+", cur is "+activeSlot.count + ", so i need to get " +  maxYouCanLoadInClip + " bullets" );
 		
 		int howMuchYouCanActuallyLoad;
 		
@@ -5077,7 +5073,7 @@ public class Character: MonoBehaviour
 			return;
 		}
 
-		ivac0.count += howMuchYouCanActuallyLoad;
+		activeSlot.count += howMuchYouCanActuallyLoad;
 		
 		System_Characters.Trigger_OnLocalPlayerChangedActiveWeapon( slotType );
 		
@@ -5155,58 +5151,58 @@ public class Character: MonoBehaviour
 
 		if ( boneRight == null )
 		{
-			string bgfi = "MyGunBoneFixDummy";
+			string dummyName = "MyGunBoneFixDummy";
 			
 			// weapon fix
-			boneRight = this.transform.FindDeepChild( bgfi );
+			boneRight = this.transform.FindDeepChild( dummyName );
 
 			if ( boneRight == null )
 			{
-				Transform chnd0 = this.transform.FindDeepChild( "Hand_R" );
+				Transform handBone = this.transform.FindDeepChild( "Hand_R" );
 				
-				if ( chnd0 != null )
+				if ( handBone != null )
 				{
-					GameObject iadmy = new GameObject( bgfi );
+					GameObject dummy = new GameObject( dummyName );
 					// make dummy
-					iadmy.transform.SetParent( chnd0 );
+					dummy.transform.SetParent( handBone );
 								
-					iadmy.transform.localPosition = new Vector3( 0.164f, 0.007f ,0.011f );
-					iadmy.transform.localEulerAngles = new Vector3( 87.337f, 217.902f, 136.632f );
-					iadmy.transform.localScale = Vector3.one * 0.04f;
+					dummy.transform.localPosition = new Vector3( 0.164f, 0.007f ,0.011f );
+					dummy.transform.localEulerAngles = new Vector3( 87.337f, 217.902f, 136.632f );
+					dummy.transform.localScale = Vector3.one * 0.04f;
 
-					boneRight = iadmy.transform;
+					boneRight = dummy.transform;
 				}
 				else
 				{
-					chnd0 = this.transform.FindDeepChild( "Chr_RightHand" );
-					if ( chnd0 != null )
+					handBone = this.transform.FindDeepChild( "Chr_RightHand" );
+					if ( handBone != null )
 					{
-						GameObject iadmy = new GameObject( bgfi );
+						GameObject dummy = new GameObject( dummyName );
 						// make dummy
-						iadmy.transform.SetParent( chnd0 );
+						dummy.transform.SetParent( handBone );
 							
-						iadmy.transform.localPosition = Vector3.zero;
-						iadmy.transform.localEulerAngles = new Vector3( 0, 0, 90 );
-						iadmy.transform.localScale = Vector3.one * 0.01f;
+						dummy.transform.localPosition = Vector3.zero;
+						dummy.transform.localEulerAngles = new Vector3( 0, 0, 90 );
+						dummy.transform.localScale = Vector3.one * 0.01f;
 							
 						
-						boneRight = iadmy.transform;
+						boneRight = dummy.transform;
 					}
 					else
 					{
-						chnd0 = this.transform.FindDeepChild( "Hand_Right_jnt" );
-						if ( chnd0 != null )
+						handBone = this.transform.FindDeepChild( "Hand_Right_jnt" );
+						if ( handBone != null )
 						{
-							GameObject iadmy = new GameObject( bgfi );
+							GameObject dummy = new GameObject( dummyName );
 						// make dummy
-							iadmy.transform.SetParent( chnd0 );
+							dummy.transform.SetParent( handBone );
 							
-							iadmy.transform.localPosition = Vector3.zero;
-							iadmy.transform.localEulerAngles = new Vector3( 0, 0, 180 );
-							iadmy.transform.localScale = Vector3.one * 2.0f;
+							dummy.transform.localPosition = Vector3.zero;
+							dummy.transform.localEulerAngles = new Vector3( 0, 0, 180 );
+							dummy.transform.localScale = Vector3.one * 2.0f;
 							
 						
-							boneRight = iadmy.transform;
+							boneRight = dummy.transform;
 						}
 					}
 				}
@@ -5312,11 +5308,11 @@ public class Character: MonoBehaviour
 	}
 
 	/// <summary>
-	/// Swaps in p immediately with no animation and leaves the character idle. A null p leaves the
+	/// Swaps in weapon immediately with no animation and leaves the character idle. A null weapon leaves the
 	/// character idle with no weapon.
 	/// </summary>
 	public void setWeaponNow(
-		Weapon p
+		Weapon weapon
 	)
 	{
 		if ( this.usingTurret != null )
@@ -5329,7 +5325,7 @@ public class Character: MonoBehaviour
 			Destroy( curWeapon.gameObject );
 		}
 
-		curWeapon = p;				
+		curWeapon = weapon;				
 
 		if ( curWeapon != null )
 		{
@@ -5574,19 +5570,19 @@ public class Character: MonoBehaviour
 	/// <summary>
 	/// overrides any anim
 	/// </summary>
-	/// <param name="an"></param>
+	/// <param name="state"></param>
 	public void setAnimation(
-		CharacterState an
+		CharacterState state
 	)
 	{
-		this.ca.setAnimation( an, false );
+		this.ca.setAnimation( state, false );
 	}
 
 	public void setTorsoAnimation(
-		CharacterTorsoState an 
+		CharacterTorsoState state 
 	)
 	{
-		this.ca.setTorsoAnimation( an  );
+		this.ca.setTorsoAnimation( state  );
 	}
 
 	/// <summary>
