@@ -4382,19 +4382,19 @@ public class Character: MonoBehaviour
 
 			Vector3 paraMove = this.transform.forward * this.inp.forwardMove * openChuteMoveScale;
 			
-			float gravity;
+			float chuteGravity;
 			
 			// Holding forward makes the chute glide at 0.1 gravity; with no forward input it drops
 			// at 1.5.
 			if ( paraMove.sqrMagnitude > 0 )
 			{
 				// moving: glide
-				gravity = 0.1f;
+				chuteGravity = 0.1f;
 			}
 			else
 			{
 				// not moving: fall like a parachute should
-				gravity = 1.5f;
+				chuteGravity = 1.5f;
 			}
 			
 			// Horizontal velocity eases toward the target at a rate of about deltaTime per frame,
@@ -4404,17 +4404,17 @@ public class Character: MonoBehaviour
 			this.moveDirection.z = Mathf.Lerp( this.moveDirection.z, paraMove.z, 1 * Time.deltaTime );
 
 			// gravity
-			this.moveDirection.y -=  gravity * Time.deltaTime;
+			this.moveDirection.y -=  chuteGravity * Time.deltaTime;
 			
 			
 			if ( this.parachute != null )
 			{
 				// tilt the canopy between straight up and against the movement
-				Vector3 velocity = -this.moveDirection;
+				Vector3 oppositeMotion = -this.moveDirection;
 				Vector3 desireDirection = Vector3.up;
 				// The canopy tilts halfway between straight up and the direction opposite the
 				// motion.
-				Vector3 chuteUp = ( desireDirection + velocity.normalized ).normalized;
+				Vector3 chuteUp = ( desireDirection + oppositeMotion.normalized ).normalized;
 
 				parachute.transform.up = chuteUp;
 			}
@@ -5005,7 +5005,7 @@ public class Character: MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called 0.5 seconds... rather, 1 second after startReload. Moves ammo from the inventory into
+	/// Called 1 second after startReload. Moves ammo from the inventory into
 	/// the active slot's clip. Example: clip 30 with 12 loaded needs 18; with only 10 owned, 10 are
 	/// loaded.
 	/// </summary>
@@ -5713,10 +5713,7 @@ public class Character: MonoBehaviour
 		
 		// The character is placed at the seat's exit point, because the vehicle may have moved
 		// since boarding.
-		Vector3 t = this.currentVehicle.GetNearVehiclePositionForSeat( this.currentVehicleSeat );
-		
-		
-		this.transform.position = t;
+		this.transform.position = this.currentVehicle.GetNearVehiclePositionForSeat( this.currentVehicleSeat );
 		
 		this.currentVehicle = null;
 		
