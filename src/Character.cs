@@ -148,10 +148,10 @@ public class Character: MonoBehaviour
 	
 	private float timeUntilDebugTextUpdate = 0.0f;
 	
-	private float remainingRefreshIntervalInWebGame = 10f;
+	private float timeSinceNetTextRefresh = 10f;
 	
-	private float deltaUseSpeed = 0.1f;
-	private float deltaRealVerl = 0.0001f;
+	private float minWalkSpeed = 0.1f;
+	private float minMovedSqrDist = 0.0001f;
 	
 	private float timeUntilNextWalkEvent = 0;
 
@@ -187,21 +187,21 @@ public class Character: MonoBehaviour
 		}
 
 		// need to set angles
-		Vector3 l = usingTurret.getFacinggDir();
+		Vector3 gunDir = usingTurret.getFacinggDir();
 
 		// Yaw from the gun's facing direction; the camera yaw is offset by 180 degrees from it.
-		float tmpY	=  Mathf.Atan2( l.x, l.z ) * Mathf.Rad2Deg;
-		float tmpX	=  Mathf.Acos( l.y  ) * Mathf.Rad2Deg;
+		float yaw	=  Mathf.Atan2( gunDir.x, gunDir.z ) * Mathf.Rad2Deg;
+		float angleFromUp	=  Mathf.Acos( gunDir.y  ) * Mathf.Rad2Deg;
 
 		if ( this.myPC != null )
 		{
-			myPC.setCamYaw( tmpY + 180 );
+			myPC.setCamYaw( yaw + 180 );
 		}
 	}
 
-	internal void setAngles(Vector3 neu)
+	internal void setAngles(Vector3 eulerAngles)
 	{
-		this.transform.eulerAngles = neu;
+		this.transform.eulerAngles = eulerAngles;
 	}
 
 
@@ -242,11 +242,11 @@ public class Character: MonoBehaviour
 		// This branch replaces the blue chosen by the else branch above.
 		if ( team == AITeam.None )
 		{
-			int[] manns = new int[] {	3, 4, 5, 6, 7, 10, 8, 9, 11, 12, 15  };
-			int rnd = UnityEngine.Random.RandomRange( 0, manns.Length );
-			int selected = manns[ rnd ];
+			int[] skinColorIds = new int[] {	3, 4, 5, 6, 7, 10, 8, 9, 11, 12, 15  };
+			int randomIndex = UnityEngine.Random.RandomRange( 0, skinColorIds.Length );
+			int skinColorId = skinColorIds[ randomIndex ];
 			
-			c = System_Main.SkinColorIdToColor( selected );
+			c = System_Main.SkinColorIdToColor( skinColorId );
 		}
 
 		////////// for webgl  or post character or in other mode
@@ -286,11 +286,11 @@ public class Character: MonoBehaviour
 				CurrentProjectType.type == ProjectType.TABSBattleRoyale 
 			)
 			{
-				CharacterClothes c2 = this.GetComponent<CharacterClothes>();
-				if ( c2 != null )
+				CharacterClothes clothes = this.GetComponent<CharacterClothes>();
+				if ( clothes != null )
 				{
-					c2.setFromPrefs();
-					c2.setTabsBodyColor(  c ); // set team color
+					clothes.setFromPrefs();
+					clothes.setTabsBodyColor(  c ); // set team color
 				}
 				
 				////// set player skin color
@@ -321,11 +321,11 @@ public class Character: MonoBehaviour
 		
 		Color c = System_Main.SkinColorIdToColor( skinId );
 		
-		CharacterClothes c2 = this.GetComponent<CharacterClothes>();
-			if ( c2 != null )
+		CharacterClothes clothes = this.GetComponent<CharacterClothes>();
+			if ( clothes != null )
 			{
-				c2.setFromPrefs();
-				c2.setTabsBodyColor(  c );
+				clothes.setFromPrefs();
+				clothes.setTabsBodyColor(  c );
 			}
 
 	}
@@ -403,13 +403,13 @@ public class Character: MonoBehaviour
 	internal void doForcedRayGroundCheck()
 	{
 		
-		float xt = 0.1f;
+		float rayStartHeight = 0.1f;
 		
-		Ray r = new Ray( this.transform.position + Vector3.up * xt, -Vector3.up );
+		Ray r = new Ray( this.transform.position + Vector3.up * rayStartHeight, -Vector3.up );
 				
-		float dt = 0.25f;
+		float rayLength = 0.25f;
 		
-		if ( Physics.Raycast( r, dt, 1 ) )
+		if ( Physics.Raycast( r, rayLength, 1 ) )
 		{
 			this.bOnGround = true;
 		}
@@ -548,9 +548,7 @@ public class Character: MonoBehaviour
 
 			vd.y = 0.0f;
 
-			var d = vd;
-			
-			float mag = d.sqrMagnitude;
+			float mag = vd.sqrMagnitude;
 			
 			if ( minD  > mag )
 			{
@@ -808,8 +806,7 @@ public class Character: MonoBehaviour
 						) 
 					)
 					{
-						Vector3 result = navMeshHit.position;
-						this.transform.position = result;
+						this.transform.position = navMeshHit.position;
 					}
 				}
 			}
@@ -987,10 +984,10 @@ public class Character: MonoBehaviour
 			a.enabled = true;
 			
 
-			foreach ( var zz in this.GetComponentsInChildren<SkinnedMeshRenderer>() )
+			foreach ( var skinnedMesh in this.GetComponentsInChildren<SkinnedMeshRenderer>() )
 			{
-				zz.updateWhenOffscreen = false;
-				zz.updateWhenOffscreen = true;
+				skinnedMesh.updateWhenOffscreen = false;
+				skinnedMesh.updateWhenOffscreen = true;
 			}
 		}
 
@@ -1035,12 +1032,12 @@ public class Character: MonoBehaviour
 			{
 				if ( CurrentProjectType.type == ProjectType.BlockyBattleRoyale )
 				{
-					var mAndC = this.GetComponent<BlockyCharacter>();
+					var blockyChar = this.GetComponent<BlockyCharacter>();
 					
 					
-					if ( mAndC != null )
+					if ( blockyChar != null )
 					{
-						mAndC.SetRandomModel();
+						blockyChar.SetRandomModel();
 					}
 				}
 			}
@@ -1101,7 +1098,7 @@ public class Character: MonoBehaviour
 		GameMode_Base.Singleton.refreshPlayerCounts();
 	}
 
-	internal void applyRagdollForce( Vector3 fb )
+	internal void applyRagdollForce( Vector3 force )
 	{
 		if ( this.ragdollBodies == null )
 		{
@@ -1122,7 +1119,7 @@ public class Character: MonoBehaviour
 				continue;
 			}
 			
-			rb.AddForce( fb );
+			rb.AddForce( force );
 		}
 	}
 
@@ -1181,8 +1178,8 @@ public class Character: MonoBehaviour
 	/// </summary>
 	private void doMeleeDamage()
 	{
-		float maxMeleeAttackDist = 100;
-		Character badGuy = null;
+		float nearestDist = 100;
+		Character target = null;
 
 		for ( int i = 0; i < Character.chars.Count; i++ )
 		{
@@ -1193,40 +1190,40 @@ public class Character: MonoBehaviour
 				continue;
 			}
 			
-			Vector3 dd = ch.getEyes() - this.getEyes();
+			Vector3 toTarget = ch.getEyes() - this.getEyes();
 			
-			if ( Mathf.Abs( dd.y ) > 2.0f )
+			if ( Mathf.Abs( toTarget.y ) > 2.0f )
 			{
 				continue;
 			}
 			
-			dd.y = 0;
+			toTarget.y = 0;
 			
-			// dd is not normalised, so this is distance times the cosine. Example: at 2.0 units a
+			// toTarget is not normalised, so this is distance times the cosine. Example: at 2.0 units a
 			// target must lie within about 72 degrees of forward.
-			float angle = Vector3.Dot( dd, this.transform.forward );
+			float forwardDot = Vector3.Dot( toTarget, this.transform.forward );
 			
-			float real = dd.magnitude;
+			float dist = toTarget.magnitude;
 					
-			if ( real > 2.5f )
+			if ( dist > 2.5f )
 			{
 				continue;
 			}
 			
-			if ( real > 0.8f && angle < 0.6f )
+			if ( dist > 0.8f && forwardDot < 0.6f )
 			{
 				continue;
 			}
 			
-			if ( real < maxMeleeAttackDist )
+			if ( dist < nearestDist )
 			{
-				badGuy = ch;
+				target = ch;
 				
-				maxMeleeAttackDist = real;
+				nearestDist = dist;
 			}
 		}
 
-		if ( badGuy != null )
+		if ( target != null )
 		{
 			int meleeDamageToGive;
 			
@@ -1255,7 +1252,7 @@ public class Character: MonoBehaviour
 			if ( NetGame.state == NetGameState.Offline )
 			{
 				if ( 
-					badGuy.applyDamage_offline(
+					target.applyDamage_offline(
 						this,
 						meleeDamageToGive,
 						ItemType.Fists,
@@ -1281,7 +1278,7 @@ public class Character: MonoBehaviour
 				{
 					NetGame.Singleton.onCharacterHitCharacter(
 						this,
-						badGuy,
+						target,
 						meleeDamageToGive
 					);	
 				}
@@ -1317,11 +1314,9 @@ public class Character: MonoBehaviour
 				return false;
 			}
 			
-			var vl = this.myAI.agent.velocity;
-
-			float f = vl.sqrMagnitude;
+			float sqrSpeed = this.myAI.agent.velocity.sqrMagnitude;
 			
-			if ( f < 0.0010f )
+			if ( sqrSpeed < 0.0010f )
 			{
 				return false;
 			}
@@ -1345,9 +1340,9 @@ public class Character: MonoBehaviour
 			return false;
 		}
 
-		float f0 = this.controller.velocity.sqrMagnitude;
+		float controllerSqrSpeed = this.controller.velocity.sqrMagnitude;
 		
-		if ( f0 < 0.0010f )
+		if ( controllerSqrSpeed < 0.0010f )
 		{
 			return false;
 		}
@@ -1471,9 +1466,9 @@ public class Character: MonoBehaviour
 
 				Collider[] cols = rb.gameObject.GetComponents<Collider>();
 				
-				foreach ( Collider cc in cols )
+				foreach ( Collider col in cols )
 				{
-					cc.enabled = true;
+					col.enabled = true;
 				}
 			}
 		}
@@ -1516,8 +1511,8 @@ public class Character: MonoBehaviour
 	/// swapped to the translucent zone shader or back to the lit one.
 	/// </summary>
 	public void SetTransparencyMode(bool state) {
-		Shader mattranspsh = Shader.Find("NB/Zone");
-		Shader openglsh = Shader.Find("MatCap/Vertex/Textured Lit");
+		Shader zoneShader = Shader.Find("NB/Zone");
+		Shader litShader = Shader.Find("MatCap/Vertex/Textured Lit");
 		
 		if ( null == this.transform.FindDeepChild( "bb_male_Spine" )  ) {
 		CharacterFullBodySkins skin = this.GetComponent<CharacterFullBodySkins>();
@@ -1532,12 +1527,12 @@ public class Character: MonoBehaviour
 					Material mat = mats [mati];
 					if (mat.name.StartsWith ("KnucklesMat")) {
 						if (state) {
-							mat.shader = mattranspsh;
+							mat.shader = zoneShader;
 							Color c = Color.white;
 							c.a = 0xA3 / 255.0f;
 							mat.SetColor ("_Col", c);
 						} else {
-							mat.shader = openglsh;
+							mat.shader = litShader;
 							mat.color = Color.white;
 						}
 					}
@@ -1560,11 +1555,11 @@ public class Character: MonoBehaviour
 		{
 			if ( CurrentProjectType.type == ProjectType.BlockyBattleRoyale )
 			{
-				var mAndC = this.GetComponent<BlockyCharacter>();
+				var blockyChar = this.GetComponent<BlockyCharacter>();
 				
-				if ( mAndC != null )
+				if ( blockyChar != null )
 				{
-					mAndC.setModelAndSkinColorFromPrefs();
+					blockyChar.setModelAndSkinColorFromPrefs();
 				}
 			}
 		}
@@ -1633,14 +1628,14 @@ public class Character: MonoBehaviour
 			{
 				Material[] mats = rend.materials;
 				for (int mati=0;mati<mats.Length;mati++) {
-					Material cake = mats[mati];
-					if (cake.name.StartsWith("KnucklesMat") ) {
+					Material mat = mats[mati];
+					if (mat.name.StartsWith("KnucklesMat") ) {
 						// Each matching material is copied before its texture changes, so the
 						// shared original stays untouched.
-						cake = Material.Instantiate(cake);
+						mat = Material.Instantiate(mat);
 
 
-						AITeam ateam;
+						AITeam textureTeam;
 						
 						
 						// In the maze and drop-out modes the player always uses the red texture
@@ -1651,25 +1646,25 @@ public class Character: MonoBehaviour
 						{
 							if ( this.team == AITeam.Zombies )
 							{
-								ateam = AITeam.Zombies;
+								textureTeam = AITeam.Zombies;
 							}
 							else if ( this.myPC != null )
 							{
-								ateam = AITeam.Reds;
+								textureTeam = AITeam.Reds;
 							}
 							else
 							{
-								ateam = AITeam.Blues;
+								textureTeam = AITeam.Blues;
 							}
 						}
 						else
 						{
-							ateam = this.team;
+							textureTeam = this.team;
 						}
 						
-						cake.mainTexture = skin.pickTextureForTeam(ateam);
+						mat.mainTexture = skin.pickTextureForTeam(textureTeam);
 					}
-					mats[mati] = cake;
+					mats[mati] = mat;
 				}
 				rend.materials = mats;
 			}
@@ -1698,10 +1693,10 @@ public class Character: MonoBehaviour
 	}
 	
 	internal void startCustomAnim(
-		int v
+		int animIndex
 	)
 	{
-		this.customAnimIndex = v;
+		this.customAnimIndex = animIndex;
 	}
 
 	internal void stopCustomAnim()
@@ -1715,39 +1710,39 @@ public class Character: MonoBehaviour
 	/// </summary>
 	internal void stopFlyingMode()
 	{
-		const float vv = 0.5f;
-		if ( this.remainingFlyingModeTime > vv )
+		const float endingTime = 0.5f;
+		if ( this.remainingFlyingModeTime > endingTime )
 		{
-			this.remainingFlyingModeTime = vv;
+			this.remainingFlyingModeTime = endingTime;
 		}
 	}
 
 	
 	internal void stopInvisibleMode()
 	{
-		float s 		= 0.5f;
-		if ( this.remainingInvisibleModeTime > s )
+		float endingTime 		= 0.5f;
+		if ( this.remainingInvisibleModeTime > endingTime )
 		{
-			this.remainingInvisibleModeTime 	= s;
+			this.remainingInvisibleModeTime 	= endingTime;
 		}
 	}
 	
 	internal void stopJumpMode()
 	{
-		float s 		= 0.5f;
-		if ( this.remainingSuperJumpModeTime > s )
+		float endingTime 		= 0.5f;
+		if ( this.remainingSuperJumpModeTime > endingTime )
 		{
-			this.remainingSuperJumpModeTime 	= s;
+			this.remainingSuperJumpModeTime 	= endingTime;
 		}
 	}
 	
 	internal void stopSpeedMode()
 	{
-		float xs 					= 0.5f;
+		float endingTime 					= 0.5f;
 		
-		if ( this.remainingSuperSpeedModeTime > xs )
+		if ( this.remainingSuperSpeedModeTime > endingTime )
 		{
-			this.remainingSuperSpeedModeTime 	= xs;
+			this.remainingSuperSpeedModeTime 	= endingTime;
 		}
 		
 	}
@@ -2034,9 +2029,7 @@ public class Character: MonoBehaviour
 	{
 		Vector3 dir = Camera.main.transform.position - p;
 				
-		float mag = dir.sqrMagnitude;
-		
-		return mag;
+		return dir.sqrMagnitude;
 	}
 	
 
@@ -2105,7 +2098,7 @@ public class Character: MonoBehaviour
 		// muzzles...
 		Ray camRay;
 		{
-			Ray r = getMuzzleRay(this.curWeaponMuzzle);
+			Ray muzzleRay = getMuzzleRay(this.curWeaponMuzzle);
 			
 			// The local player aims from the screen centre, while everyone else aims along the
 			// muzzle, so player shots land on the crosshair.
@@ -2115,7 +2108,7 @@ public class Character: MonoBehaviour
 			}
 			else
 			{
-				camRay = r;
+				camRay = muzzleRay;
 			}
 
 			if ( curWeapon.ammoType == ItemType.Ammo_Rocket )
@@ -2124,33 +2117,33 @@ public class Character: MonoBehaviour
 				
 				// The rocket starts 0.2 behind the muzzle and is steered toward the point hit by
 				// the camera ray. If nothing is hit, it steers toward a point 100 along that ray.
-				rocketRay.origin = r.origin - r.direction * 0.2f;
+				rocketRay.origin = muzzleRay.origin - muzzleRay.direction * 0.2f;
 				
 				RaycastHit hit;
 				
 				int maskInt = LayerMask.GetMask( shootableMaskStr );
 				
-				bool bRes = Physics.Raycast( camRay, out hit, 9999, maskInt );
+				bool bCamRayHit = Physics.Raycast( camRay, out hit, 9999, maskInt );
 				
 				Vector3 bulletTarget = camRay.origin + camRay.direction * 100;
 				
-				if ( bRes )
+				if ( bCamRayHit )
 				{
-					Vector3 t =  hit.point - rocketRay.origin;
+					Vector3 toAimPoint =  hit.point - rocketRay.origin;
 					
-					rocketRay.direction =  t.normalized;
+					rocketRay.direction =  toAimPoint.normalized;
 				}
 				else
 				{
-					Vector3 t =  bulletTarget - rocketRay.origin;
+					Vector3 toAimPoint =  bulletTarget - rocketRay.origin;
 					
-					rocketRay.direction = t.normalized;
+					rocketRay.direction = toAimPoint.normalized;
 				}
 
 				bool bTooClose;
 				
 
-				if ( bRes is false )
+				if ( bCamRayHit is false )
 				{
 					bTooClose = false;
 				}
@@ -2176,7 +2169,7 @@ public class Character: MonoBehaviour
 			{
 				Ray flameRay = camRay;
 				
-				camRay = r;
+				camRay = muzzleRay;
 				
 				if ( this.myPC != null )
 				{
@@ -2205,23 +2198,23 @@ public class Character: MonoBehaviour
 			}
 			else
 			{
-				int piwlts = 1;
+				int pelletCount = 1;
 				
 				if ( curWeapon.itemType == ItemType.WP_Shotgun )
 				{
 					// The shotgun fires 12 independent pellet rays and turret1 fires 2; each
 					// applies the full weapon damage.
-					piwlts = 12;
+					pelletCount = 12;
 				}
 				
 				if ( curWeapon.itemType == ItemType.WP_Turret1 )
 				{
-					piwlts = 2;
+					pelletCount = 2;
 				}
 				
-				for ( int pew = 0; pew < piwlts; pew++ )
+				for ( int pellet = 0; pellet < pelletCount; pellet++ )
 				{
-					int damageApplicated  = curWeapon.damage;
+					int damage  = curWeapon.damage;
 					
 					if ( myAI != null )
 					{
@@ -2232,16 +2225,16 @@ public class Character: MonoBehaviour
 								// Bot snipers deal half damage in the sniper mode and a quarter
 								// elsewhere, never less than 1. Example: 75 becomes 37 or 18 with
 								// integer division.
-								damageApplicated  /= 2;
+								damage  /= 2;
 							}
 							else
 							{
-								damageApplicated  /= 4;
+								damage  /= 4;
 							}
 							
-							if ( damageApplicated <= 0 )
+							if ( damage <= 0 )
 							{
-								damageApplicated = 1;
+								damage = 1;
 							}
 						}
 					}
@@ -2249,13 +2242,13 @@ public class Character: MonoBehaviour
 										
 					RaycastHit hit;
 										
-					Ray r_mod;
+					Ray pelletRay;
 					
 					if ( curWeapon.itemType == ItemType.WP_Shotgun )
 					{
-						r_mod = new Ray();
-						r_mod.origin = camRay.origin;
-						r_mod.direction = camRay.direction;
+						pelletRay = new Ray();
+						pelletRay.origin = camRay.origin;
+						pelletRay.direction = camRay.direction;
 											
 						Vector3 moveRight = Vector3.Cross( 
 							Vector3.up,  
@@ -2273,15 +2266,15 @@ public class Character: MonoBehaviour
 						// The spread offsets the unnormalised direction by up to 0.12 on each
 						// axis, which is roughly ±7 degrees. Turret1 uses 0.025, roughly ±1.4
 						// degrees.
-						r_mod.direction += moveRight * UnityEngine.Random.RandomRange( -range, +range );
-						r_mod.direction += moveUp * UnityEngine.Random.RandomRange( -range, +range );
+						pelletRay.direction += moveRight * UnityEngine.Random.RandomRange( -range, +range );
+						pelletRay.direction += moveUp * UnityEngine.Random.RandomRange( -range, +range );
 					}
 					else if ( curWeapon.itemType == ItemType.WP_Turret1 )
 					{
-						r_mod = new Ray();
+						pelletRay = new Ray();
 						
-						r_mod.origin = camRay.origin;
-						r_mod.direction = camRay.direction;
+						pelletRay.origin = camRay.origin;
+						pelletRay.direction = camRay.direction;
 											
 						Vector3 moveRight = Vector3.Cross( 
 							Vector3.up,  
@@ -2296,29 +2289,29 @@ public class Character: MonoBehaviour
 					
 						float range = 0.025f;
 											
-						r_mod.direction += moveRight * UnityEngine.Random.RandomRange( -range, +range );
-						r_mod.direction += moveUp * UnityEngine.Random.RandomRange( -range, +range );
+						pelletRay.direction += moveRight * UnityEngine.Random.RandomRange( -range, +range );
+						pelletRay.direction += moveUp * UnityEngine.Random.RandomRange( -range, +range );
 					}
 					else
 					{
-						r_mod = camRay;
+						pelletRay = camRay;
 					}
 					
-					float maxCi = 0;
+					float maxFxDistSq = 0;
 
-					// maxCi is a squared distance. Hit effects show within about 141 units of the
+					// maxFxDistSq is a squared distance. Hit effects show within about 141 units of the
 					// camera for the local player and about 45 for others.
 					if ( bLocalPlayer )
 					{
-						maxCi = 20000;
+						maxFxDistSq = 20000;
 					}
 					else
 					{
-						maxCi = 2000;
+						maxFxDistSq = 2000;
 					}
 					
-					bool bRes = Physics.Raycast( r_mod, out hit, 9999, shootableMaskInteger );
-					if ( bRes == true )
+					bool bHit = Physics.Raycast( pelletRay, out hit, 9999, shootableMaskInteger );
+					if ( bHit == true )
 					{
 						// vehicle hit
 						if (hit.collider.gameObject.layer == 15 )
@@ -2329,17 +2322,17 @@ public class Character: MonoBehaviour
 							{
 								if ( NetGame.state == NetGameState.Offline )
                                 {
-                                    veh.applyDamage_offline( this, damageApplicated, getCurWeaponItemType() );
+                                    veh.applyDamage_offline( this, damage, getCurWeaponItemType() );
                                 }
                                 else
                                 {
-                                    NetGame.OnLocalPlayerHitVehicle( veh, damageApplicated, getCurWeaponItemType() );
+                                    NetGame.OnLocalPlayerHitVehicle( veh, damage, getCurWeaponItemType() );
                                 }
 
 							}
 
 							
-							if ( getCamDistToPointSQUARED( hit.point ) < maxCi )
+							if ( getCamDistToPointSQUARED( hit.point ) < maxFxDistSq )
 							{
 								WeaponManager.Singleton.doFX_BulletHit( hit.point, hit.normal, false );
 							}
@@ -2377,7 +2370,7 @@ public class Character: MonoBehaviour
 														Mathf.Abs( ( hit.point - ch_anim.bone_head.transform.position ).y  ) < 0.3f
 													)
 													{
-														damageApplicated = 0;
+														damage = 0;
 														
 														ch_anim.helmetHp -= 10;
 														
@@ -2390,11 +2383,11 @@ public class Character: MonoBehaviour
 																// The player's broken helmet is removed through the
 																// inventory, while other characters lose theirs
 																// directly.
-																var iv = System_Inventory.singleton.getInventorySlotOfSlotType( SlotType.Head );
+																var helmetSlot = System_Inventory.singleton.getInventorySlotOfSlotType( SlotType.Head );
 																
-																if ( iv != null )
+																if ( helmetSlot != null )
 																{
-																	System_Inventory.singleton.deleteIventorySlot( iv );
+																	System_Inventory.singleton.deleteIventorySlot( helmetSlot );
 																	
 																	System_HUD.singleton.TriggerFastNotifcation
 																	(
@@ -2427,7 +2420,7 @@ public class Character: MonoBehaviour
 									// A helmet-blocked hit still calls the damage code with 0, so
 									// the target still reacts and can still be flagged as
 									// attacked.
-									if ( ch.applyDamage_offline( this, damageApplicated,  getCurWeaponItemType(),  hit.point ) )
+									if ( ch.applyDamage_offline( this, damage,  getCurWeaponItemType(),  hit.point ) )
 									{
 										this.addKill();
 									}
@@ -2437,13 +2430,13 @@ public class Character: MonoBehaviour
 									NetGame.Singleton.onCharacterHitCharacter(
 										this,
 										ch,
-										damageApplicated
+										damage
 									);
 								}
 								
 								
 								// In network games blood always shows, regardless of distance.
-								if ( getCamDistToPointSQUARED( hit.point ) < maxCi || NetGame.state != NetGameState.Offline )
+								if ( getCamDistToPointSQUARED( hit.point ) < maxFxDistSq || NetGame.state != NetGameState.Offline )
 								{
 									WeaponManager.Singleton.stream_blood.StreamParticleAt( hit.point, Quaternion.LookRotation( hit.normal )  );
 								}
@@ -2451,7 +2444,7 @@ public class Character: MonoBehaviour
 						}
 						else if ( hit.collider.gameObject.layer == BuildSystem.layer_buildable )
 						{
-							if ( getCamDistToPointSQUARED( hit.point ) < maxCi )
+							if ( getCamDistToPointSQUARED( hit.point ) < maxFxDistSq )
 							{
 								WeaponManager.Singleton.doFX_BulletHit( hit.point, hit.normal, false );
 							}
@@ -2473,7 +2466,7 @@ public class Character: MonoBehaviour
 						}
 						else
 						{
-							if ( getCamDistToPointSQUARED( hit.point ) < maxCi )
+							if ( getCamDistToPointSQUARED( hit.point ) < maxFxDistSq )
 							{
 								WeaponManager.Singleton.doFX_BulletHit( hit.point, hit.normal, false );
 							}
@@ -2506,7 +2499,7 @@ public class Character: MonoBehaviour
 		}
 
 		// This records the press that fired, for the semi-auto check above.
-		lastAttackChangeCount = (int)this.attackChangeCounter;
+		lastAttackChangeCount = this.attackChangeCounter;
 
 		if ( this.myPC != null )
 		{		
@@ -2561,21 +2554,21 @@ public class Character: MonoBehaviour
 	/// </summary>
 	void doFlamerRay(
 		Vector3 origin,
-		Vector3 d
+		Vector3 direction
 	)
 	{
-		int perOneDamage = 2;
+		int damagePerRay = 2;
 		
 		Ray r;
-		r = new Ray( origin, d.normalized );
+		r = new Ray( origin, direction.normalized );
 		RaycastHit hit;
 	
 		int maskInt = LayerMask.GetMask( shootableMaskStr );
 		const float flamerRayDistance = 14f;
 		
-		bool bRes = Physics.Raycast( r, out hit, flamerRayDistance, maskInt );
+		bool bHit = Physics.Raycast( r, out hit, flamerRayDistance, maskInt );
 			
-		if ( ! bRes )
+		if ( ! bHit )
 		{
 			return;
 		}
@@ -2601,15 +2594,15 @@ public class Character: MonoBehaviour
 				// flamer keeps extending the burn.
 				ch.burningDamage_timeLeft ++;
 				
-				float minTim = 2f;
-				if ( ch.burningDamage_timeLeft < minTim )
+				float minBurnTime = 2f;
+				if ( ch.burningDamage_timeLeft < minBurnTime )
 				{
-					ch.burningDamage_timeLeft = minTim;
+					ch.burningDamage_timeLeft = minBurnTime;
 				}
 				
 				ch.allocBurningFire();
 				
-				if ( ch.applyDamage_offline( this, perOneDamage, getCurWeaponItemType(), this.transform.position ) )
+				if ( ch.applyDamage_offline( this, damagePerRay, getCurWeaponItemType(), this.transform.position ) )
 				{
 					if ( this.myPC != null )
 					{
@@ -2739,7 +2732,7 @@ public class Character: MonoBehaviour
 	/// redirect, the skipped-shot roll, follower and low-ammo scaling, and then subtraction.
 	/// </summary>
 	public bool applyDamage_offline(
-		Character oh,
+		Character attacker,
 		float dmg,
 		ItemType atkWpn,
 		Vector3 hitPoint
@@ -2760,7 +2753,7 @@ public class Character: MonoBehaviour
 		
 		// Self-damage is ignored here, so zone and fall damage must pass a null attacker rather
 		// than this.
-		if ( this == oh )
+		if ( this == attacker )
 		{
 			return false;
 		}
@@ -2777,10 +2770,10 @@ public class Character: MonoBehaviour
 
 		if ( this.myAI != null )
 		{
-			if ( oh != null )
+			if ( attacker != null )
 			{
 				// A follower never takes damage from its own leader.
-				if ( this.myAI.myLeader == oh )
+				if ( this.myAI.myLeader == attacker )
 				{
 					return false;
 				}
@@ -2870,9 +2863,9 @@ public class Character: MonoBehaviour
 		// The player never takes damage from their own follower.
 		if(
 			this.myPC != null &&
-			oh != null &&
-			oh.myAI != null &&
-			oh.myAI.myLeader == this
+			attacker != null &&
+			attacker.myAI != null &&
+			attacker.myAI.myLeader == this
 		)
 		{
 			return false;
@@ -2896,8 +2889,8 @@ public class Character: MonoBehaviour
 		}
 			
 		if ( 
-			oh != null &&
-			oh.team == this.team
+			attacker != null &&
+			attacker.team == this.team
 		)
 		{
 			// Zombies never hurt other zombies, in any mode and with any weapon, including the
@@ -2922,8 +2915,8 @@ public class Character: MonoBehaviour
 			)
 			{
 				if ( 
-					oh != null &&
-					oh.team == this.team
+					attacker != null &&
+					attacker.team == this.team
 				)
 				{
 					return false;
@@ -2933,8 +2926,8 @@ public class Character: MonoBehaviour
 			if ( GameMode_Base.isZombieGame() )
 			{
 				if (
-					oh != null &&
-					oh.team == this.team
+					attacker != null &&
+					attacker.team == this.team
 				)
 				{
 					return false;
@@ -2946,9 +2939,9 @@ public class Character: MonoBehaviour
 				// In the maze mode, the attacking bot's own targeting rule decides whether the hit
 				// counts at all.
 				if (
-						oh != null &&
-						oh.myAI != null &&
-						oh.myAI.shouldAttackOther( this ) == false
+						attacker != null &&
+						attacker.myAI != null &&
+						attacker.myAI.shouldAttackOther( this ) == false
 					)
 					{
 						return false;
@@ -2958,8 +2951,8 @@ public class Character: MonoBehaviour
 			if ( GameMode_Base.aiGameMode == AIGameMode.DropOutGame )
 			{
 				if ( 
-						oh != null &&
-						oh.team == this.team
+						attacker != null &&
+						attacker.team == this.team
 					)
 					{
 						return false;
@@ -2977,12 +2970,12 @@ public class Character: MonoBehaviour
 			// bots don't hurt each other, except queens
 			if (
 				this.myAI != null &&
-				oh != null &&
-				oh.myAI != null
+				attacker != null &&
+				attacker.myAI != null
 				&&
 				!this.isQueen()
 				&&
-				!oh.isQueen()
+				!attacker.isQueen()
 				)
 				{
 					return false;
@@ -3003,14 +2996,14 @@ public class Character: MonoBehaviour
 		{
 			// While seated, the vehicle absorbs the full hit and the character loses no health.
 			// The method returns false, so no kill is credited even if the vehicle is destroyed.
-			this.currentVehicle.applyDamage_offline( oh, dmg, atkWpn );
+			this.currentVehicle.applyDamage_offline( attacker, dmg, atkWpn );
 			
 			// the vehicle takes the damage instead
 			return false;
 		}
 
 		// The hit reaction plays before the skipped-shot roll, so a skipped shot still animates.
-		this.ca.onDamageTaken( oh, dmg, atkWpn );
+		this.ca.onDamageTaken( attacker, dmg, atkWpn );
 
 
 		if ( this.myPC != null )
@@ -3029,9 +3022,9 @@ public class Character: MonoBehaviour
 		{
 			if ( this.myAI.myLeader != null )
 			{
-				if ( oh != null )
+				if ( attacker != null )
 				{
-					if ( oh.isZombie() )
+					if ( attacker.isZombie() )
 					{
 						// zombies do reduced damage to the player's followers
 						dmg /= 10;
@@ -3059,9 +3052,9 @@ public class Character: MonoBehaviour
 			}
 		}
 
-		if ( oh != null )
+		if ( attacker != null )
 		{
-			if ( oh.myPC != null )
+			if ( attacker.myPC != null )
 			{
 				if ( atkWpn != ItemType.WP_Bazooka )
 				{
@@ -3079,7 +3072,7 @@ public class Character: MonoBehaviour
 		
 		if ( this.myAI != null )
 		{
-			this.myAI.onDamageTakenFrom( oh, dmg, atkWpn  );
+			this.myAI.onDamageTakenFrom( attacker, dmg, atkWpn  );
 		}
 		
 		// Resetting this timer delays the player's health regeneration by 3 seconds after every
@@ -3092,9 +3085,9 @@ public class Character: MonoBehaviour
 			System_Main.IncreaseStat( StatCode.TotalDamageTaken, (int)dmg );
 		}
 		
-		if ( oh != null )
+		if ( attacker != null )
 		{
-			if ( oh.myPC != null )
+			if ( attacker.myPC != null )
 			{
 				System_Main.IncreaseStat( StatCode.TotalDamageInflicted, (int)dmg );
 			}
@@ -3104,9 +3097,9 @@ public class Character: MonoBehaviour
 		
 		if ( bLocalPlayer )
 		{
-			if ( oh != null )
+			if ( attacker != null )
 			{
-				System_Characters.Trigger_OnLocalPlayerDamage( oh.transform.position, DamageSource.Character );
+				System_Characters.Trigger_OnLocalPlayerDamage( attacker.transform.position, DamageSource.Character );
 			}
 			else
 			{
@@ -3133,9 +3126,9 @@ public class Character: MonoBehaviour
 						System_Main.IncreaseStat( StatCode.ZombifiedTimes, 1 );
 					}
 				
-					if ( oh != null )
+					if ( attacker != null )
 					{
-						if ( oh.myPC != null )
+						if ( attacker.myPC != null )
 						{
 							System_Main.IncreaseStat( StatCode.InfectedOtherTimes, 1 );
 						}
@@ -3205,7 +3198,7 @@ public class Character: MonoBehaviour
 
 			if ( this.myAI != null )
 			{
-				this.myAI.onCharacterDeath( oh );
+				this.myAI.onCharacterDeath( attacker );
 			}
 			
 			if ( ! this.bLocalPlayer )
@@ -3216,10 +3209,10 @@ public class Character: MonoBehaviour
 					
 					// A defeated queen is removed after 15 seconds and is dropped from her
 					// leader's followers.
-					float flowerGraveTimeout = 15f;
+					float corpseTimeout = 15f;
 					RemoveAfterTime raf = this.gameObject.AddComponent<RemoveAfterTime>();
 					
-					raf.timeout = flowerGraveTimeout;
+					raf.timeout = corpseTimeout;
 					
 					
 					if ( this.myAI != null )
@@ -3237,38 +3230,37 @@ public class Character: MonoBehaviour
 						)
 				{
 					// short timeout
-					float flowerGraveTimeout = 10;
+					float corpseTimeout = 10;
 					RemoveAfterTime raf = this.gameObject.AddComponent<RemoveAfterTime>();
 					
-					raf.timeout = flowerGraveTimeout;
+					raf.timeout = corpseTimeout;
 				}
 				else
 				{
-					float flowerGraveTimeout = 60;
+					float corpseTimeout = 60;
 					CharacterHideAftertime cha = this.gameObject.AddComponent<CharacterHideAftertime>();
 					
-					cha.timeout = flowerGraveTimeout;
+					cha.timeout = corpseTimeout;
 				}
 				
 			}
 
 			if ( NetGame.state == NetGameState.Offline )
 			{
-				// killer holds this character's name and victim holds the attacker's name, or
-				// "Zone" when there is no attacker. The values are passed on in that order.
-				string killer = this.getNickName();
+				// The attacker's name is "Zone" when there is no attacker.
+				string victimName = this.getNickName();
 
-				string victim;
-				if ( oh != null )
+				string attackerName;
+				if ( attacker != null )
 				{
-					victim = oh.getNickName();
+					attackerName = attacker.getNickName();
 				}
 				else
 				{
-					victim = "Zone";
+					attackerName = "Zone";
 				}
 
-				System_Characters.Trigger_OnPlayerDeath( killer, victim, atkWpn);
+				System_Characters.Trigger_OnPlayerDeath( victimName, attackerName, atkWpn);
 			}
 
 			// Player counts are refreshed before the player's own death handling, so the HUD
@@ -3291,10 +3283,10 @@ public class Character: MonoBehaviour
 	}
 
 	private void forceTeamChange(
-		AITeam nt
+		AITeam newTeam
 	)
 	{
-		this.team = nt;
+		this.team = newTeam;
 		
 		if ( this.myAI != null )
 		{
@@ -3364,14 +3356,14 @@ public class Character: MonoBehaviour
 		
 		if ( NetGame.state != NetGameState.Offline )
 		{
-			this.remainingRefreshIntervalInWebGame += Time.deltaTime;
+			this.timeSinceNetTextRefresh += Time.deltaTime;
 			
-			const float wDuraction = 0.5f;
+			const float refreshInterval = 0.5f;
 			
-			if ( this.remainingRefreshIntervalInWebGame > wDuraction )
+			if ( this.timeSinceNetTextRefresh > refreshInterval )
 			{
 				bNeedRefreshText = true;
-				this.remainingRefreshIntervalInWebGame = 0;
+				this.timeSinceNetTextRefresh = 0;
 			}
 		}
 			
@@ -3381,13 +3373,13 @@ public class Character: MonoBehaviour
 
 			// The cast truncates toward zero, so the HUD shows 4 for 4.9 seconds and drops to 0
 			// during the last second.
-			int arc = (int)this.remainingInvisibleModeTime;
+			int wholeSecondsLeft = (int)this.remainingInvisibleModeTime;
 			
-			if ( arc != this.lastRemainingInvisibleModeTime )
+			if ( wholeSecondsLeft != this.lastRemainingInvisibleModeTime )
 			{
 				bNeedRefreshText = true;
 				
-				this.lastRemainingInvisibleModeTime = arc;
+				this.lastRemainingInvisibleModeTime = wholeSecondsLeft;
 			}
 			
 			
@@ -3407,13 +3399,13 @@ public class Character: MonoBehaviour
 			this.remainingSuperJumpModeTime -= Time.deltaTime;
 
 			
-			int arc = (int)this.remainingSuperJumpModeTime;
+			int wholeSecondsLeft = (int)this.remainingSuperJumpModeTime;
 			
-			if ( arc != this.lastRemainingSuperJumpModeTime )
+			if ( wholeSecondsLeft != this.lastRemainingSuperJumpModeTime )
 			{
 				bNeedRefreshText = true;
 			
-				this.lastRemainingSuperJumpModeTime = arc;
+				this.lastRemainingSuperJumpModeTime = wholeSecondsLeft;
 			}
 			
 			
@@ -3431,13 +3423,13 @@ public class Character: MonoBehaviour
 			this.remainingSuperSpeedModeTime -= Time.deltaTime;
 			
 			
-			int arc = (int)this.remainingSuperSpeedModeTime;
+			int wholeSecondsLeft = (int)this.remainingSuperSpeedModeTime;
 			
-			if ( arc != this.lastRemainingSuperSpeedModeTime )
+			if ( wholeSecondsLeft != this.lastRemainingSuperSpeedModeTime )
 			{
 				bNeedRefreshText = true;
 				
-				this.lastRemainingSuperSpeedModeTime = arc;
+				this.lastRemainingSuperSpeedModeTime = wholeSecondsLeft;
 			}
 			
 			
@@ -3455,13 +3447,13 @@ public class Character: MonoBehaviour
 			this.remainingFlyingModeTime -= Time.deltaTime;
 
 			
-			int arc = (int)this.remainingFlyingModeTime;
+			int wholeSecondsLeft = (int)this.remainingFlyingModeTime;
 			
-			if ( arc != this.lastRemainingFlyModeTime )
+			if ( wholeSecondsLeft != this.lastRemainingFlyModeTime )
 			{
 				bNeedRefreshText = true;
 				
-				this.lastRemainingFlyModeTime = arc;
+				this.lastRemainingFlyModeTime = wholeSecondsLeft;
 			}
 			
 			if ( this.remainingFlyingModeTime <= 0  )
@@ -3684,16 +3676,16 @@ public class Character: MonoBehaviour
 						
 						if ( this.timeSinceLastZoneDamage > 0.5f )
 						{
-							int damg = 1;
+							int zoneDamage = 1;
 							
 							// Zombie bots take 10 per tick outside the zone, while everyone else
 							// takes 1.
 							if ( this.myAI != null && this.team == AITeam.Zombies )
 							{
-								damg = 10;
+								zoneDamage = 10;
 							}
 							
-							this.applyDamage_offline( null, damg, ItemType.Zone, this.transform.position );
+							this.applyDamage_offline( null, zoneDamage, ItemType.Zone, this.transform.position );
 
 							this.timeSinceLastZoneDamage = 0;
 						}
@@ -3706,9 +3698,9 @@ public class Character: MonoBehaviour
 					GameMode_Base.aiGameMode == AIGameMode.DropOutGame
 				)
 				{
-					Vector3 cp = this.transform.position;
+					Vector3 pos = this.transform.position;
 
-					if ( cp.y < -10 )
+					if ( pos.y < -10 )
 					{
 						this.applyDamage_offline( null, 50, ItemType.Zone, this.transform.position );
 					}
@@ -3841,14 +3833,14 @@ public class Character: MonoBehaviour
 				return;
 			}
 			
-			string nn = this.getNickName();
+			string nickName = this.getNickName();
 			
-			if ( nn == null )
+			if ( nickName == null )
 			{
-				nn = string.Empty;
+				nickName = string.Empty;
 			}
 
-			this.debug_tm.text = nn;
+			this.debug_tm.text = nickName;
 		}
 	}
 	
@@ -3958,13 +3950,13 @@ public class Character: MonoBehaviour
 			}
 
 			this.transform.position = this.usingTurret.getGunnerPosition();
-			Vector3 l = this.usingTurret.getFacinggDir();
+			Vector3 gunDir = this.usingTurret.getFacinggDir();
 			
-			l.y = 0;
+			gunDir.y = 0;
 			
-			l.Normalize();
+			gunDir.Normalize();
 			
-			this.transform.forward = l;
+			this.transform.forward = gunDir;
 
 
 			// is player
@@ -3981,15 +3973,15 @@ public class Character: MonoBehaviour
 			}
 			else if ( this.myNetPlayer != null )
 			{
-				const float spd = 45;
+				const float turnSpeed = 45;
 				
 				// A network peer's turret turns toward the received angles at no more than 45
 				// degrees per second. Example: at 60 fps that is 0.75 degrees per frame.
-				float wmul = spd * Time.deltaTime;
+				float maxTurn = turnSpeed * Time.deltaTime;
 				
-				usingTurret.moveYawTo  ( myNetPlayer.tgYaw - 90, wmul );
+				usingTurret.moveYawTo  ( myNetPlayer.tgYaw - 90, maxTurn );
 				
-				usingTurret.movePitchTo  (-myNetPlayer.tgPitch, wmul );
+				usingTurret.movePitchTo  (-myNetPlayer.tgPitch, maxTurn );
 				
 			}
 			
@@ -4168,26 +4160,26 @@ public class Character: MonoBehaviour
 			
 			if ( bInWater )
 			{
-				float backToPostionFactor = -1.2f;
+				float swimDepth = -1.2f;
 				
 				
 				// Between 0.8 and 1.2 below the water level, a swimmer is pushed down toward 1.2
 				// below. Example: at 1.0 below, y gets (-1.2 + 1.0) * 15 = -3.
-				if (  this.distToWater > backToPostionFactor )
+				if (  this.distToWater > swimDepth )
 				{
-					float tankMinHeight    =   backToPostionFactor   -   this.distToWater;
-					this.moveDirection.y += tankMinHeight * 15;
+					float depthError    =   swimDepth   -   this.distToWater;
+					this.moveDirection.y += depthError * 15;
 				}
 			}
 			
-			float tankHardcodedMaxHeight = 200;
+			float maxFlyHeight = 200;
 
 			// Height is hard-capped at 200 while flying or swimming.
-			if ( this.transform.position.y > tankHardcodedMaxHeight )
+			if ( this.transform.position.y > maxFlyHeight )
 			{
-				Vector3 np = this.transform.position;
-				np.y = tankHardcodedMaxHeight;
-				this.transform.position = np;
+				Vector3 clampedPos = this.transform.position;
+				clampedPos.y = maxFlyHeight;
+				this.transform.position = clampedPos;
 			}
 		}
 		else if ( this.controller.isGrounded )
@@ -4285,9 +4277,9 @@ public class Character: MonoBehaviour
 			{
 				// The first fraction uses the base maximum, so it can exceed 1 once upgrades raise
 				// the real maximum.
-				float uxc = this.curSprintTime / this.maxSprintTime;
-				float uxc1 = this.curSprintTime / this.maxSprintTimeWithUpgrades;
-				System_HUD.singleton.UpdateStaminaBar( uxc,  uxc1 );
+				float baseStaminaFrac = this.curSprintTime / this.maxSprintTime;
+				float upgradedStaminaFrac = this.curSprintTime / this.maxSprintTimeWithUpgrades;
+				System_HUD.singleton.UpdateStaminaBar( baseStaminaFrac,  upgradedStaminaFrac );
 			}
 			
 			this.moveDirectionXZ *= speed;
@@ -4390,19 +4382,19 @@ public class Character: MonoBehaviour
 
 			Vector3 paraMove = this.transform.forward * this.inp.forwardMove * openChuteMoveScale;
 			
-			float gravity;
+			float chuteGravity;
 			
 			// Holding forward makes the chute glide at 0.1 gravity; with no forward input it drops
 			// at 1.5.
 			if ( paraMove.sqrMagnitude > 0 )
 			{
 				// moving: glide
-				gravity = 0.1f;
+				chuteGravity = 0.1f;
 			}
 			else
 			{
 				// not moving: fall like a parachute should
-				gravity = 1.5f;
+				chuteGravity = 1.5f;
 			}
 			
 			// Horizontal velocity eases toward the target at a rate of about deltaTime per frame,
@@ -4412,17 +4404,17 @@ public class Character: MonoBehaviour
 			this.moveDirection.z = Mathf.Lerp( this.moveDirection.z, paraMove.z, 1 * Time.deltaTime );
 
 			// gravity
-			this.moveDirection.y -=  gravity * Time.deltaTime;
+			this.moveDirection.y -=  chuteGravity * Time.deltaTime;
 			
 			
 			if ( this.parachute != null )
 			{
 				// tilt the canopy between straight up and against the movement
-				Vector3 velocity = -this.moveDirection;
+				Vector3 oppositeMotion = -this.moveDirection;
 				Vector3 desireDirection = Vector3.up;
 				// The canopy tilts halfway between straight up and the direction opposite the
 				// motion.
-				Vector3 chuteUp = ( desireDirection + velocity.normalized ).normalized;
+				Vector3 chuteUp = ( desireDirection + oppositeMotion.normalized ).normalized;
 
 				parachute.transform.up = chuteUp;
 			}
@@ -4460,7 +4452,7 @@ public class Character: MonoBehaviour
 		
 		if ( ! bSkipMove )
 		{
-		Vector3 nextPos = this.transform.position;
+		Vector3 prevPos = this.transform.position;
 
 		this.controller.Move(
 			this.moveDirection * Time.deltaTime
@@ -4475,7 +4467,7 @@ public class Character: MonoBehaviour
 
 		// This is the displacement the controller actually achieved, reversed. It separates real
 		// movement from blocked input.
-		Vector3 pushedAtDir = nextPos - this.transform.position;
+		Vector3 pushedAtDir = prevPos - this.transform.position;
 		
 		
 		this.recalcEyes();
@@ -4489,12 +4481,12 @@ public class Character: MonoBehaviour
 			// speed and actual movement.
 			if ( timeUntilNextWalkEvent <= 0 )
 			{
-				if ( Mathf.Abs( speed ) > deltaUseSpeed )
+				if ( Mathf.Abs( speed ) > minWalkSpeed )
 				{
-					float mvSpd = pushedAtDir.sqrMagnitude;
+					float movedSqrDist = pushedAtDir.sqrMagnitude;
 					
 					
-					if ( mvSpd > deltaRealVerl )// "really moved"
+					if ( movedSqrDist > minMovedSqrDist )// "really moved"
 					{
 						System_AI.aiMgr.OnCharacterWalking( 
 							this,
@@ -4512,12 +4504,12 @@ public class Character: MonoBehaviour
 				timeUntilNextWalkEvent -= Time.deltaTime;
 			}
 			
-			if ( Mathf.Abs( speed ) > deltaUseSpeed )
+			if ( Mathf.Abs( speed ) > minWalkSpeed )
 			{
-				float mvSpd = pushedAtDir.sqrMagnitude;
+				float movedSqrDist = pushedAtDir.sqrMagnitude;
 					
 					
-				if ( mvSpd > deltaRealVerl )// "really moved"
+				if ( movedSqrDist > minMovedSqrDist )// "really moved"
 				{
 					this.chrAudio.OnPlayerWalking(
 						this.bLocalPlayer,
@@ -4623,11 +4615,9 @@ public class Character: MonoBehaviour
 	/// </summary>
 	int getHealthPercentage()
 	{
-		float fr =    this.health  / (float)this.maxHealth;
+		float fraction =    this.health  / this.maxHealth;
 		
-		int in1 = (int)(fr * 100);
-		
-		return in1;
+		return (int)(fraction * 100);
 	}
 
 	bool isSuperSpeed()
@@ -4703,27 +4693,27 @@ public class Character: MonoBehaviour
 	/// Invisibility replaces any remaining time, while the other enable methods add to it.
 	/// </summary>
 	internal void enableInvisibleMode(
-		float v
+		float seconds
 	)
 	{
-		remainingInvisibleModeTime = v;
+		remainingInvisibleModeTime = seconds;
 			
 		AIManager.onCharacterBecameInvisible( this );
 	}
 
 	internal void enableSuperSpeedMode(
-		float v
+		float seconds
 	)
 	{
 		// Stacking is additive. Example: 10 seconds left plus 15 gives 25.
-		this.remainingSuperSpeedModeTime += v;
+		this.remainingSuperSpeedModeTime += seconds;
 	}
 
 	internal void enableSuperJumpMode(
-		float v
+		float seconds
 	)
 	{
-		this.remainingSuperJumpModeTime += v;
+		this.remainingSuperJumpModeTime += seconds;
 	}
 
 	public bool isSuperJump()
@@ -4737,38 +4727,38 @@ public class Character: MonoBehaviour
 	}
 
 	internal void enableFlyingMode(
-		float v
+		float seconds
 	)
 	{
-		this.remainingFlyingModeTime += v;
+		this.remainingFlyingModeTime += seconds;
 	}
 	
-	private Vector3 pa;
+	private Vector3 lastAppliedAngles;
 	
 	/// <summary>
 	/// Skips rotation updates below 0.1 degrees of yaw change for the local player and below 1
 	/// degree for others, which avoids rewriting the transform every frame.
 	/// </summary>
-	private void setAnglesFast(Vector3 na)
+	private void setAnglesFast(Vector3 newAngles)
 	{
 		
 		if ( this.bLocalPlayer )
 		{
-			if ( Mathf.Abs( na.y - pa.y ) < 0.1f )
+			if ( Mathf.Abs( newAngles.y - lastAppliedAngles.y ) < 0.1f )
 			{
 				return;
 			}
 		}
 		else
 		{
-			if ( Mathf.Abs( na.y - pa.y ) < 1 )
+			if ( Mathf.Abs( newAngles.y - lastAppliedAngles.y ) < 1 )
 			{
 				return;
 			}
 		}
 
-		this.transform.eulerAngles = na;
-		pa = na;
+		this.transform.eulerAngles = newAngles;
+		lastAppliedAngles = newAngles;
 	}
 	
 	/// <summary>
@@ -4911,10 +4901,10 @@ public class Character: MonoBehaviour
 			}
 			else
 			{
-				sideFr = (float)health /( float ) this.maxHealth;
+				sideFr = health / this.maxHealth;
 				
 				
-				mainFr = (float)health / (float)this.maxHealthIncludingUpgrades;
+				mainFr = health / this.maxHealthIncludingUpgrades;
 			}
 			
 			
@@ -5015,7 +5005,7 @@ public class Character: MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called 0.5 seconds... rather, 1 second after startReload. Moves ammo from the inventory into
+	/// Called 1 second after startReload. Moves ammo from the inventory into
 	/// the active slot's clip. Example: clip 30 with 12 loaded needs 18; with only 10 owned, 10 are
 	/// loaded.
 	/// </summary>
@@ -5040,11 +5030,11 @@ public class Character: MonoBehaviour
 		
 		var slotType = System_Characters.getActiveSlotType();
 
-		var ivac0 = System_Inventory.singleton.getInventorySlotOfSlotType(
+		var activeSlot = System_Inventory.singleton.getInventorySlotOfSlotType(
 			slotType
 		);
 		
-		if ( ivac0 == null )
+		if ( activeSlot == null )
 		{
 			return;
 		}
@@ -5055,8 +5045,8 @@ public class Character: MonoBehaviour
 
 		
 		
-		int maxYouCanLoadInClip = this.curWeapon.maxClip - ivac0.count;
-		Core.DebugLog( "ReloadfillClip: MaxClip is "+ this.curWeapon.maxClip+", cur is "+ivac0.count + ", so i need to get " +  maxYouCanLoadInClip + " bullets" );
+		int maxYouCanLoadInClip = this.curWeapon.maxClip - activeSlot.count;
+		Core.DebugLog( "ReloadfillClip: MaxClip is "+ this.curWeapon.maxClip+", cur is "+activeSlot.count + ", so i need to get " +  maxYouCanLoadInClip + " bullets" );
 		
 		int howMuchYouCanActuallyLoad;
 		
@@ -5083,7 +5073,7 @@ public class Character: MonoBehaviour
 			return;
 		}
 
-		ivac0.count += howMuchYouCanActuallyLoad;
+		activeSlot.count += howMuchYouCanActuallyLoad;
 		
 		System_Characters.Trigger_OnLocalPlayerChangedActiveWeapon( slotType );
 		
@@ -5161,58 +5151,58 @@ public class Character: MonoBehaviour
 
 		if ( boneRight == null )
 		{
-			string bgfi = "MyGunBoneFixDummy";
+			string dummyName = "MyGunBoneFixDummy";
 			
 			// weapon fix
-			boneRight = this.transform.FindDeepChild( bgfi );
+			boneRight = this.transform.FindDeepChild( dummyName );
 
 			if ( boneRight == null )
 			{
-				Transform chnd0 = this.transform.FindDeepChild( "Hand_R" );
+				Transform handBone = this.transform.FindDeepChild( "Hand_R" );
 				
-				if ( chnd0 != null )
+				if ( handBone != null )
 				{
-					GameObject iadmy = new GameObject( bgfi );
+					GameObject dummy = new GameObject( dummyName );
 					// make dummy
-					iadmy.transform.SetParent( chnd0 );
+					dummy.transform.SetParent( handBone );
 								
-					iadmy.transform.localPosition = new Vector3( 0.164f, 0.007f ,0.011f );
-					iadmy.transform.localEulerAngles = new Vector3( 87.337f, 217.902f, 136.632f );
-					iadmy.transform.localScale = Vector3.one * 0.04f;
+					dummy.transform.localPosition = new Vector3( 0.164f, 0.007f ,0.011f );
+					dummy.transform.localEulerAngles = new Vector3( 87.337f, 217.902f, 136.632f );
+					dummy.transform.localScale = Vector3.one * 0.04f;
 
-					boneRight = iadmy.transform;
+					boneRight = dummy.transform;
 				}
 				else
 				{
-					chnd0 = this.transform.FindDeepChild( "Chr_RightHand" );
-					if ( chnd0 != null )
+					handBone = this.transform.FindDeepChild( "Chr_RightHand" );
+					if ( handBone != null )
 					{
-						GameObject iadmy = new GameObject( bgfi );
+						GameObject dummy = new GameObject( dummyName );
 						// make dummy
-						iadmy.transform.SetParent( chnd0 );
+						dummy.transform.SetParent( handBone );
 							
-						iadmy.transform.localPosition = Vector3.zero;
-						iadmy.transform.localEulerAngles = new Vector3( 0, 0, 90 );
-						iadmy.transform.localScale = Vector3.one * 0.01f;
+						dummy.transform.localPosition = Vector3.zero;
+						dummy.transform.localEulerAngles = new Vector3( 0, 0, 90 );
+						dummy.transform.localScale = Vector3.one * 0.01f;
 							
 						
-						boneRight = iadmy.transform;
+						boneRight = dummy.transform;
 					}
 					else
 					{
-						chnd0 = this.transform.FindDeepChild( "Hand_Right_jnt" );
-						if ( chnd0 != null )
+						handBone = this.transform.FindDeepChild( "Hand_Right_jnt" );
+						if ( handBone != null )
 						{
-							GameObject iadmy = new GameObject( bgfi );
+							GameObject dummy = new GameObject( dummyName );
 						// make dummy
-							iadmy.transform.SetParent( chnd0 );
+							dummy.transform.SetParent( handBone );
 							
-							iadmy.transform.localPosition = Vector3.zero;
-							iadmy.transform.localEulerAngles = new Vector3( 0, 0, 180 );
-							iadmy.transform.localScale = Vector3.one * 2.0f;
+							dummy.transform.localPosition = Vector3.zero;
+							dummy.transform.localEulerAngles = new Vector3( 0, 0, 180 );
+							dummy.transform.localScale = Vector3.one * 2.0f;
 							
 						
-							boneRight = iadmy.transform;
+							boneRight = dummy.transform;
 						}
 					}
 				}
@@ -5318,11 +5308,11 @@ public class Character: MonoBehaviour
 	}
 
 	/// <summary>
-	/// Swaps in p immediately with no animation and leaves the character idle. A null p leaves the
+	/// Swaps in weapon immediately with no animation and leaves the character idle. A null weapon leaves the
 	/// character idle with no weapon.
 	/// </summary>
 	public void setWeaponNow(
-		Weapon p
+		Weapon weapon
 	)
 	{
 		if ( this.usingTurret != null )
@@ -5335,7 +5325,7 @@ public class Character: MonoBehaviour
 			Destroy( curWeapon.gameObject );
 		}
 
-		curWeapon = p;				
+		curWeapon = weapon;				
 
 		if ( curWeapon != null )
 		{
@@ -5580,19 +5570,19 @@ public class Character: MonoBehaviour
 	/// <summary>
 	/// overrides any anim
 	/// </summary>
-	/// <param name="an"></param>
+	/// <param name="state"></param>
 	public void setAnimation(
-		CharacterState an
+		CharacterState state
 	)
 	{
-		this.ca.setAnimation( an, false );
+		this.ca.setAnimation( state, false );
 	}
 
 	public void setTorsoAnimation(
-		CharacterTorsoState an 
+		CharacterTorsoState state 
 	)
 	{
-		this.ca.setTorsoAnimation( an  );
+		this.ca.setTorsoAnimation( state  );
 	}
 
 	/// <summary>
@@ -5723,10 +5713,7 @@ public class Character: MonoBehaviour
 		
 		// The character is placed at the seat's exit point, because the vehicle may have moved
 		// since boarding.
-		Vector3 t = this.currentVehicle.GetNearVehiclePositionForSeat( this.currentVehicleSeat );
-		
-		
-		this.transform.position = t;
+		this.transform.position = this.currentVehicle.GetNearVehiclePositionForSeat( this.currentVehicleSeat );
 		
 		this.currentVehicle = null;
 		
