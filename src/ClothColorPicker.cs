@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 public class ClothColorPicker : MonoBehaviour {
 	private static int scale = 1;
 	public Texture2D tex;
-	private bool Allow;
+	private bool allowPicking;
 	public Content_Character content_characters;
 	/// <summary>
 	/// 16 pixel texture split into a 4 by 4 grid, so each cell is dsize = 4 pixels, one cell per
@@ -21,12 +21,12 @@ public class ClothColorPicker : MonoBehaviour {
 
 	public void OnTap()
 	{
-		Allow = true;
+		allowPicking = true;
 	}
 
 	public void OnUntap()
 	{
-		Allow = false;
+		allowPicking = false;
 	}
 
 	void Awake()
@@ -41,14 +41,14 @@ public class ClothColorPicker : MonoBehaviour {
 		{
 			for (int j = 0;j < size;j++)
 			{
-				int ii = i / dsize;
-				int iii = j / dsize;
+				int cellRow = i / dsize;
+				int cellColumn = j / dsize;
 				// Row-major cell index, e.g. pixel row 9, column 2 gives cell 2*4+0 = 8, drawn
 				// with table entry 15-8 = 7, so the table appears reversed.
-				int colorId = ii * count + iii;
-				float colr = (float)System_Main.clothColorId [System_Main.clothColorNum-1 - colorId].r;
-				float colg = (float)System_Main.clothColorId [System_Main.clothColorNum-1 - colorId].g;
-				float colb = (float)System_Main.clothColorId [System_Main.clothColorNum-1 - colorId].b;
+				int colorId = cellRow * count + cellColumn;
+				float colr = System_Main.clothColorId [System_Main.clothColorNum-1 - colorId].r;
+				float colg = System_Main.clothColorId [System_Main.clothColorNum-1 - colorId].g;
+				float colb = System_Main.clothColorId [System_Main.clothColorNum-1 - colorId].b;
 				// Colours are brightened by 1.5 for display only; values can exceed 1.
 				tex.SetPixel (j, i, new Color (1.5f*(colr/255f), 1.5f*(colg/255f), 1.5f*(colb/255f)));
 			}
@@ -61,7 +61,7 @@ public class ClothColorPicker : MonoBehaviour {
 
 	public void Update()
 	{
-		if (Allow == false)
+		if (allowPicking == false)
 			return;
 		// Converts the pointer to a 0..1 offset within the rect, measured from the transform
 		// position, with y flipped downward; leaving the rect stops picking until the next tap.
@@ -74,24 +74,24 @@ public class ClothColorPicker : MonoBehaviour {
 		dy = -dy;
 		if (dx < 0 || dx > 1)
 		{
-			Allow = false;
+			allowPicking = false;
 			return;
 		}
 		if (dy < 0 || dy > 1)
 		{
-			Allow = false;
+			allowPicking = false;
 			return;
 		}
 		float x = tex.width * dx;
 		float y = tex.height * dy;
 		// Flips back so the row matches the texture rows written in Awake; the same reversed
 		// mapping gives the cloth id.
-		float yy = tex.height - y;
-		float ii = yy / dsize;
-		float iii = x / dsize;
-		int iiii = (int)iii;
-		int iiiii = (int)ii;
-		int colorId = iiiii * count + iiii;
+		float texY = tex.height - y;
+		float cellRowF = texY / dsize;
+		float cellColumnF = x / dsize;
+		int cellColumn = (int)cellColumnF;
+		int cellRow = (int)cellRowF;
+		int colorId = cellRow * count + cellColumn;
 		content_characters.OnCharacterColorPickerChangedColor (System_Main.clothColorNum-1 - colorId);
 	}
 }
