@@ -38,7 +38,7 @@ public class GarageController : MonoBehaviour
 
         // The original scale is captured before the character is reparented, and scaled up from
         // this value later.
-        var b = presentationChr.transform.localScale;
+        var originalScale = presentationChr.transform.localScale;
 
         // disable player items
 
@@ -79,11 +79,11 @@ public class GarageController : MonoBehaviour
         {
             // The display scale depends on the project type: 2.9 times the original here, 1.5
             // times otherwise.
-            presentationChr.transform.localScale = b * 2.9f;
+            presentationChr.transform.localScale = originalScale * 2.9f;
         }
         else
         {
-            presentationChr.transform.localScale = b * 1.5f;
+            presentationChr.transform.localScale = originalScale * 1.5f;
         }
 
         presentationChr.transform.rotation = Quaternion.Euler(new Vector3(0, 180, 0));
