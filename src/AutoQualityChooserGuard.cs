@@ -43,6 +43,6 @@ public class AutoQualityChooserGuard : MonoBehaviour, IListener_Settings
 		}
 		int graphicsQuality = System_Settings.singleton.GetGraphicsQuality();
 		this.autoQualityChsr.SetActive(false);
-		QualitySettings.SetQualityLevel(((int)QualitySettings.names.Length - (graphicsQuality + 1)));
+		QualitySettings.SetQualityLevel((QualitySettings.names.Length - (graphicsQuality + 1)));
 	}
 }

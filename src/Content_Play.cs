@@ -34,10 +34,10 @@ public class Content_Play : IContent {
     /// gives each slider the range 1..63.
     /// </summary>
     void UpdateTotalPlayers(int min, int max) {
-        sliderTeamACount.minValue = (float)min;
+        sliderTeamACount.minValue = min;
         sliderTeamACount.maxValue = max - min;
 
-        sliderTeamBCount.minValue = (float)min;
+        sliderTeamBCount.minValue = min;
         sliderTeamBCount.maxValue = max - min;
 
         curMinPlayersInTeam = min;
@@ -310,15 +310,15 @@ public class Content_Play : IContent {
 
 
         if (dropdownTeam.gameObject.active)
-            Scene_Play.prefs_singleplayer_gamemode_team_id = (int)dropdownTeam.value;
+            Scene_Play.prefs_singleplayer_gamemode_team_id = dropdownTeam.value;
         else
             Scene_Play.prefs_singleplayer_gamemode_team_id = 0;
 
-        Scene_Play.prefs_singleplayer_gamemode_allow_bazookas = (int)dropdownBazookas.value;
-        Scene_Play.prefs_singleplayer_gamemode_allow_flamers = (int)dropdownFlamers.value;
+        Scene_Play.prefs_singleplayer_gamemode_allow_bazookas = dropdownBazookas.value;
+        Scene_Play.prefs_singleplayer_gamemode_allow_flamers = dropdownFlamers.value;
 
         // Stores difficulty as 1..3 rather than the 0-based dropdown index.
-        Scene_Play.prefs_singleplayer_difficulity = (int)dropdownDiffLvl.value + 1;
+        Scene_Play.prefs_singleplayer_difficulity = dropdownDiffLvl.value + 1;
 
         Scene_Play.prefs_singleplayer_bRandomGame = false;
         System_LoadScreen.singleton.ShowLoadScreen();

@@ -39,10 +39,10 @@ public class Dialog_PlayPrefs : MonoBehaviour
 	public void UpdateOpponents(float frac)
 	{
 		// Maps 0..1 to 1..64 by truncation, so only frac of exactly 1 shows 64.
-		txt_opponents.text=(( int)(minOpponents+(frac*(float)(maxOpponents-minOpponents)))).ToString();
+		txt_opponents.text=(( int)(minOpponents+(frac*(maxOpponents-minOpponents)))).ToString();
 	}
 
-	public void	OnDropdownGameModeChanged(int val)
+	public void	OnDropdownGameModeChanged(int modeIndex)
 	{
 		txt_titleTeam.gameObject.SetActive(false);
 		dropdownTeam.gameObject.SetActive(false);
@@ -54,20 +54,20 @@ public class Dialog_PlayPrefs : MonoBehaviour
 		dropdownTeam.ClearOptions();
 
 		// Maze, dropout and tank modes return early with the team picker already hidden.
-		if (val==6) {//maze
+		if (modeIndex==6) {//maze
 
 			return;
 		}
-		if (val==7) {//dropout
+		if (modeIndex==7) {//dropout
 
 			return;
 		}
-		if (val==8) {//tank attack
+		if (modeIndex==8) {//tank attack
 
 			return;
 		}
 		
-		if (val==2)//tdm
+		if (modeIndex==2)//tdm
 		{
 			dropdownTeam.ClearOptions();
 			
@@ -79,7 +79,7 @@ public class Dialog_PlayPrefs : MonoBehaviour
 
 		// Also true for 5 and 9 and up. Mode 5 is overwritten just below; 9 and up get the
 		// survivor/zombie options.
-		if (val>2)//3=zombie1vsall,4=zombietdm
+		if (modeIndex>2)//3=zombie1vsall,4=zombietdm
 		{
 			dropdownTeam.ClearOptions();
 			
@@ -89,7 +89,7 @@ public class Dialog_PlayPrefs : MonoBehaviour
 			bTeamSelectionNeeded=true;
 		}
 
-		if (val == 5) {//defendbeach
+		if (modeIndex == 5) {//defendbeach
 			dropdownTeam.ClearOptions();
 			options.Clear();
 			options.Add("ATTACKERS");
@@ -118,51 +118,51 @@ public class Dialog_PlayPrefs : MonoBehaviour
 	public void Play()
 	{
 
-		int val = dropdownGamemode.value;
+		int modeIndex = dropdownGamemode.value;
 
-		if (val == 0) {
+		if (modeIndex == 0) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.Deathmatch;
 		}
-		if (val == 1) {
+		if (modeIndex == 1) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.AllVsPlayer;
 		}
-		if (val == 2) {
+		if (modeIndex == 2) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.TeamDeathMatch;
 		}
-		if (val == 3) {
+		if (modeIndex == 3) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.Zombie1vsAll;
 		}
-		if (val == 4) {
+		if (modeIndex == 4) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.ZombieTDM;
 		}
-		if (val == 5) {
+		if (modeIndex == 5) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.DefendBeach;
 		}
-		if (val == 6) {
+		if (modeIndex == 6) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.MazeGame;
 
 		}
-		if (val == 7) {
+		if (modeIndex == 7) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.DropOutGame;
 
 		}
-		if (val == 8) {
+		if (modeIndex == 8) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.TankAttack;
 
 		}
-		if (val == 9) {
+		if (modeIndex == 9) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.Arena;
 
 		}
-		if (val == 10) {
+		if (modeIndex == 10) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.ParachutesAttack;
 
 		}
-		if (val == 11) {
+		if (modeIndex == 11) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.SnipersAllVsPlayer;
 
 		}
-		if (val == 12) {
+		if (modeIndex == 12) {
 			Scene_Play.prefs_singleplayer_gamemode_id=AIGameMode.BaseBuilding;
 
 		}
