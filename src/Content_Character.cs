@@ -61,24 +61,24 @@ public class Content_Character : IContent
 
     public ClothViewItem AddClothViewItem(string name, int clothId, string cat)
     {
-        var prefabGO = Instantiate(prefab_clothItem);
+        var itemGO = Instantiate(prefab_clothItem);
         
         // Passing false keeps the prefab's local layout values instead of preserving its world
         // position under the scroll content.
-        prefabGO.transform.SetParent(clothViewContentTransf.transform, false);
-        prefabGO.transform.localScale = Vector3.one;
-        prefabGO.active = true;
+        itemGO.transform.SetParent(clothViewContentTransf.transform, false);
+        itemGO.transform.localScale = Vector3.one;
+        itemGO.active = true;
 
-        ClothViewItem prefab = prefabGO.GetComponent<ClothViewItem>();
+        ClothViewItem clothItem = itemGO.GetComponent<ClothViewItem>();
         
-        prefab.txt_title.text = name;
-        prefab.txt_title.text = prefab.txt_title.text.ToUpper();
-        prefab.clothId = clothId;
-        prefab.cat = cat;
+        clothItem.txt_title.text = name;
+        clothItem.txt_title.text = clothItem.txt_title.text.ToUpper();
+        clothItem.clothId = clothId;
+        clothItem.cat = cat;
 
-        clothItems.Add(prefab);
+        clothItems.Add(clothItem);
 
-        return prefab;
+        return clothItem;
     }
 
     private void Awake()
@@ -170,8 +170,8 @@ public class Content_Character : IContent
         {
             selectedClothItem = item;
             
-            CharacterFullBodySkins charSkinssss = goChar.GetComponent<CharacterFullBodySkins>();
-            charSkinssss.SetSkin(item.clothId);
+            CharacterFullBodySkins charSkins = goChar.GetComponent<CharacterFullBodySkins>();
+            charSkins.SetSkin(item.clothId);
             
             UpdateClothViewColors();
             return;
@@ -230,9 +230,9 @@ public class Content_Character : IContent
         {
             selectedClothItem = item;
             
-            BlockyCharacter blockyCharString = goChar.GetComponent<BlockyCharacter>();
-            if(blockyCharString != null)
-            blockyCharString.SetSkinColor(System_Main.SkinColorIdToColor(item.clothId));
+            BlockyCharacter blockyChar = goChar.GetComponent<BlockyCharacter>();
+            if(blockyChar != null)
+            blockyChar.SetSkinColor(System_Main.SkinColorIdToColor(item.clothId));
             
             selectedClothColorId = item.clothId;
             
@@ -775,9 +775,7 @@ public class Content_Character : IContent
             {
                 for(var i = 0; i < charAddonies.cats.Length; i++)
                 {
-                    var str = charAddonies.cats[i].name;
-
-                    AddClothViewItem(str, clothId, "addon_" + i);
+                    AddClothViewItem(charAddonies.cats[i].name, clothId, "addon_" + i);
                     clothId--;
                 }
             }
@@ -796,10 +794,10 @@ public class Content_Character : IContent
             var goChar = GameObject.Find("PresentationCharacter");
             if(goChar != null)
             {
-                BlockyCharacter charStringMan = goChar.GetComponent<BlockyCharacter>();
-                if(charStringMan != null)
+                BlockyCharacter blockyCharacter = goChar.GetComponent<BlockyCharacter>();
+                if(blockyCharacter != null)
                 {
-                    charStringMan.setModelAndSkinColorFromPrefs();
+                    blockyCharacter.setModelAndSkinColorFromPrefs();
                 }
             
                 CharacterAddons charAddons = goChar.GetComponent<CharacterAddons>();
@@ -984,8 +982,8 @@ public class Content_Character : IContent
                         {
                             var cloth = charClothes.shirts[c];
                 
-                            ClothViewItem prefab = AddClothViewItem(cloth.name, cloth.varID, "shirts");
-                            prefab.variat = cloth;
+                            ClothViewItem clothItem = AddClothViewItem(cloth.name, cloth.varID, "shirts");
+                            clothItem.variat = cloth;
                 
                             UpdateClothViewColors();
                         }
@@ -1013,8 +1011,8 @@ public class Content_Character : IContent
                         {
                             var cloth = charClothes.shoes[c];
                 
-                            ClothViewItem prefab = AddClothViewItem(cloth.name, cloth.varID, "shoes");
-                            prefab.variat = cloth;
+                            ClothViewItem clothItem = AddClothViewItem(cloth.name, cloth.varID, "shoes");
+                            clothItem.variat = cloth;
                 
                             UpdateClothViewColors();
                         }
@@ -1043,8 +1041,8 @@ public class Content_Character : IContent
                         {
                             var cloth = charClothes.legs[c];
                 
-                            ClothViewItem prefab = AddClothViewItem(cloth.name, cloth.varID, "legs");
-                            prefab.variat = cloth;
+                            ClothViewItem clothItem = AddClothViewItem(cloth.name, cloth.varID, "legs");
+                            clothItem.variat = cloth;
                 
                             UpdateClothViewColors();
                         }
@@ -1073,8 +1071,8 @@ public class Content_Character : IContent
                         {
                             var cloth = charClothes.pants[c];
                 
-                            ClothViewItem prefab = AddClothViewItem(cloth.name, cloth.varID, "pants");
-                            prefab.variat = cloth;
+                            ClothViewItem clothItem = AddClothViewItem(cloth.name, cloth.varID, "pants");
+                            clothItem.variat = cloth;
                 
                             UpdateClothViewColors();
                         }
