@@ -39,17 +39,17 @@ public class Content_Stats : IContent {
     /// afterwards.
     /// </summary>
     public void AddTabItem(string key, StatCode keyCode) {
-        var obj = GameObject.Instantiate(prefab_tabItem).GetComponent<UIStatItem>();
+        var statItem = GameObject.Instantiate(prefab_tabItem).GetComponent<UIStatItem>();
 
-        obj.gameObject.SetActive(true);
-        obj.transform.SetParent(contentTransform, false);
+        statItem.gameObject.SetActive(true);
+        statItem.transform.SetParent(contentTransform, false);
 
-        obj.keyCode = keyCode;
-        obj.key.text = key;
-        obj.value.text = System_Main.GetStat(keyCode).ToString();
-        obj.transform.localScale = Vector3.one;
+        statItem.keyCode = keyCode;
+        statItem.key.text = key;
+        statItem.value.text = System_Main.GetStat(keyCode).ToString();
+        statItem.transform.localScale = Vector3.one;
 
-        uiStatsList.Add(obj);
+        uiStatsList.Add(statItem);
     }
     public void Refresh() {
         foreach (var item in uiStatsList) {
