@@ -66,7 +66,7 @@ public class Content_JoinGame : IContent, IListener_Multiplayer {
     /// </summary>
     public ServerInfo chooseBestServer(ServerInfo[] servers) {
         int bestPlayers = 0;
-        ServerInfo retVal = new ServerInfo();
+        ServerInfo bestServer = new ServerInfo();
 
         for (int i = 0; i < servers.Length; i++) {
             var item = servers[i];
@@ -82,11 +82,11 @@ public class Content_JoinGame : IContent, IListener_Multiplayer {
             if (item.players >= bestPlayers) {
                 bestPlayers = item.players;
 
-                retVal = item;
+                bestServer = item;
             }
         }
 
-        return retVal;
+        return bestServer;
     }
 
 
@@ -117,26 +117,26 @@ public class Content_JoinGame : IContent, IListener_Multiplayer {
         }
         // An extra row is always added first, with its join button hidden and no server info set.
         // Server rows follow it.
-        var btn = UnityEngine.Object.Instantiate(prefab_ServerListItem) as GameObject;
+        var headerGO = UnityEngine.Object.Instantiate(prefab_ServerListItem) as GameObject;
         // Changing the parent keeps the world transform, so the scale is reset to one afterwards.
-        btn.transform.parent = serverListContent.transform;
-        btn.transform.localScale = Vector3.one;
-        btn.active = true;
+        headerGO.transform.parent = serverListContent.transform;
+        headerGO.transform.localScale = Vector3.one;
+        headerGO.active = true;
 
-        var item_btn = btn.GetComponent<UI_ServerItem>();
-        item_btn.joinBtn.gameObject.SetActive(false);
+        var headerItem = headerGO.GetComponent<UI_ServerItem>();
+        headerItem.joinBtn.gameObject.SetActive(false);
 
-        serverListItems.Add(item_btn);
+        serverListItems.Add(headerItem);
 
         for (int i = 0; i < servers.Length; i++) {
             var serv = servers[i];
 
-            var listOBJ = UnityEngine.Object.Instantiate(prefab_ServerListItem) as GameObject;
-            listOBJ.transform.parent = serverListContent.transform;
-            listOBJ.transform.localScale = Vector3.one;
-            listOBJ.active = true;
+            var rowGO = UnityEngine.Object.Instantiate(prefab_ServerListItem) as GameObject;
+            rowGO.transform.parent = serverListContent.transform;
+            rowGO.transform.localScale = Vector3.one;
+            rowGO.active = true;
 
-            var item = listOBJ.GetComponent<UI_ServerItem>();
+            var item = rowGO.GetComponent<UI_ServerItem>();
             item.UpdateInfo(serv);
 
             serverListItems.Add(item);
