@@ -20,10 +20,10 @@ public class Dialog_Rate : MonoBehaviour
 
 		String LastRatedVersion=PlayerPrefs.GetString("rated_ver");
 		String CurrentVersion=Application.version;
-		bool bShouldRateMatchingVersions=(LastRatedVersion!=CurrentVersion);
+		bool bVersionNotRatedYet=(LastRatedVersion!=CurrentVersion);
 		
 		// About a 4% chance, and only if this version has not been rated.
-		if ( bShouldRateMatchingVersions && (UnityEngine.Random.Range(0, 100) < 4) )
+		if ( bVersionNotRatedYet && (UnityEngine.Random.Range(0, 100) < 4) )
 		{
 			ShowRatingWindow();
 		}
