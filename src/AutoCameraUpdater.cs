@@ -27,7 +27,7 @@ public class AutoCameraUpdater : MonoBehaviour, IListener_Settings
     public static float zFarReadOnly = 0.0f;
     public static float getCameraFarClip()
     {
-        float zFarNew = maxZFar;
+        float zFarMax = maxZFar;
         if (System_Settings.singleton == null)
         {
             // Fixed 500 when settings are not loaded.
@@ -37,14 +37,14 @@ public class AutoCameraUpdater : MonoBehaviour, IListener_Settings
         // Tank attack and the WorldTest map halve the far-plane maximum to 512.
         if (Application.loadedLevelName == "Play" && Scene_Play.prefs_singleplayer_gamemode_id == AIGameMode.TankAttack)
         {
-            zFarNew *= 0.5f;
+            zFarMax *= 0.5f;
         }
         if (Scene_Play.requestedMapName == "WorldTest")
         {
-            zFarNew *= 0.5f;
+            zFarMax *= 0.5f;
         }
         // Linear from 16 to the maximum by draw distance, e.g. 0.3 gives 16 + 1008 × 0.3 = 318.4.
-        return minZFar + (zFarNew - minZFar) * (System_Settings.singleton.GetDrawDistance());
+        return minZFar + (zFarMax - minZFar) * (System_Settings.singleton.GetDrawDistance());
     }
     void UpdateCamera()
     {
