@@ -200,17 +200,17 @@ public class UI_GameSummary : MonoBehaviour, IFastTimerListener
         // nickname also gets header colours.
         if (nickname == "NICKNAME")
         {
-            goListItem.GetComponent<Image>().color = new Color((float)255 / (float)255, (float)47 / (float)255, (float)0 / (float)255);
-            item.kills.GetComponent<Text>().color = new Color((float)255 / (float)255, (float)255 / (float)255, (float)255 / (float)255);
-            item.rank.GetComponent<Text>().color = new Color((float)255 / (float)255, (float)255 / (float)255, (float)255 / (float)255);
-            item.nickname.GetComponent<Text>().color = new Color((float)255 / (float)255, (float)255 / (float)255, (float)255 / (float)255);
+            goListItem.GetComponent<Image>().color = new Color((float)255 / 255, (float)47 / 255, (float)0 / 255);
+            item.kills.GetComponent<Text>().color = new Color((float)255 / 255, (float)255 / 255, (float)255 / 255);
+            item.rank.GetComponent<Text>().color = new Color((float)255 / 255, (float)255 / 255, (float)255 / 255);
+            item.nickname.GetComponent<Text>().color = new Color((float)255 / 255, (float)255 / 255, (float)255 / 255);
         }
 
         if (isLocalPlayer)
         {
-            item.kills.GetComponent<Text>().color = new Color((float)255 / (float)255, (float)255 / (float)255, (float)255 / (float)255);
-            item.rank.GetComponent<Text>().color = new Color((float)255 / (float)255, (float)255 / (float)255, (float)255 / (float)255);
-            item.nickname.GetComponent<Text>().color = new Color((float)255 / (float)255, (float)255 / (float)255, (float)255 / (float)255);
+            item.kills.GetComponent<Text>().color = new Color((float)255 / 255, (float)255 / 255, (float)255 / 255);
+            item.rank.GetComponent<Text>().color = new Color((float)255 / 255, (float)255 / 255, (float)255 / 255);
+            item.nickname.GetComponent<Text>().color = new Color((float)255 / 255, (float)255 / 255, (float)255 / 255);
         }
 
         playerListItems.Add(item);
