@@ -14,7 +14,7 @@ public class Input_Screen : MonoBehaviour {
 	private Vector2 rFingerInput;
 	private Vector2 lFingerInput;
 	private	Vector2 fullScreenFingerInput;
-	private Vector2 mDiff = Vector2.zero;
+	private Vector2 lFingerDrag = Vector2.zero;
 	/// <summary>
 	/// Drag distance in pixels at which the fixed left input reaches full length 1.
 	/// </summary>
@@ -112,16 +112,16 @@ public class Input_Screen : MonoBehaviour {
 						fullScreenFingerInput = (t.deltaPosition);
 					}
 					if (lFingerID == t.fingerId) {
-						mDiff = t.position - lFingerCenter;
+						lFingerDrag = t.position - lFingerCenter;
 						// Scales drag distance to 0..100 against moveStickDiff; with 100 px, a 50
 						// px drag gives 50 and a 250 px drag is capped at 100.
-						float diffMagnitude = mDiff.magnitude * 100f / moveStickDiff;
+						float diffMagnitude = lFingerDrag.magnitude * 100f / moveStickDiff;
 						if (diffMagnitude > 100) {
 							diffMagnitude = 100;
 						}
 
 						// Direction times 0..1, so a 50 px drag to the right gives (0.5, 0).
-						lFingerFixedInput = (mDiff.normalized * diffMagnitude / 100f);
+						lFingerFixedInput = (lFingerDrag.normalized * diffMagnitude / 100f);
 						lFingerInput = (t.deltaPosition);
 						//MOVE INPUT LEFT SCREEN
 					}
