@@ -5,10 +5,10 @@ using UnityEngine;
 public static class ListExtra
 {
     /// <summary>
-    /// Shrinks by removing from the end, or grows by appending copies of c; equal size leaves the
+    /// Shrinks by removing from the end, or grows by appending copies of fillValue; equal size leaves the
     /// list unchanged.
     /// </summary>
-    public static void Resize<T>(this List<T> list, int sz, T c)
+    public static void Resize<T>(this List<T> list, int sz, T fillValue)
     {
         int cur = list.Count;
         if (sz < cur)
@@ -17,7 +17,7 @@ public static class ListExtra
         {
             if (sz > list.Capacity)//this bit is purely an optimisation, to avoid multiple automatic capacity changes.
                 list.Capacity = sz;
-            list.AddRange(Enumerable.Repeat(c, sz - cur));
+            list.AddRange(Enumerable.Repeat(fillValue, sz - cur));
         }
     }
 
