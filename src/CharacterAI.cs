@@ -62,7 +62,7 @@ public class CharacterAI : MonoBehaviour
     /// Sort order for enemy candidates: nearest first by straight-line distance, with null slots
     /// sorted to the end so filled entries come first.
     /// </summary>
-    static int CL(EnemyCandidate x, EnemyCandidate y) {
+    static int compareByDistance(EnemyCandidate x, EnemyCandidate y) {
         if (x == null) {
             if (y == null) return 0;
             else return +1;
@@ -479,17 +479,17 @@ public class CharacterAI : MonoBehaviour
         return ch.isQueen();
     }
 
-    public void spawnDroppedGoldbar(float remoeveTime) {
+    public void spawnDroppedGoldbar(float removeTime) {
         Vector3 spawnPos = ch.getEyes() + Vector3.up * 0.25f + 0.25f * UnityEngine.Random.insideUnitSphere;
-        ItemManager.Singleton.instantiateItemPickupAndSetupPhysics(ItemType.GoldBar, spawnPos, 1, ItemPickup.getAndIncreaseNetItemCounter(), remoeveTime);
+        ItemManager.Singleton.instantiateItemPickupAndSetupPhysics(ItemType.GoldBar, spawnPos, 1, ItemPickup.getAndIncreaseNetItemCounter(), removeTime);
     }
 
-    public void spawnDroppedWood(float remoeveTime) {
+    public void spawnDroppedWood(float removeTime) {
         Vector3 spawnPos = ch.getEyes() + Vector3.up * 0.25f + 0.25f * UnityEngine.Random.insideUnitSphere;
-        ItemManager.Singleton.instantiateItemPickupAndSetupPhysics(ItemType.Plank, spawnPos, 1, ItemPickup.getAndIncreaseNetItemCounter(), remoeveTime);
+        ItemManager.Singleton.instantiateItemPickupAndSetupPhysics(ItemType.Plank, spawnPos, 1, ItemPickup.getAndIncreaseNetItemCounter(), removeTime);
     }
 
-    public void spawnRandomMedkitOrBandage(float remoeveTime) {
+    public void spawnRandomMedkitOrBandage(float removeTime) {
 
         var rnd = UnityEngine.Random.RandomRange(0, 10);
 
@@ -504,7 +504,7 @@ public class CharacterAI : MonoBehaviour
         }
 
         Vector3 spawnPos = ch.getEyes() + Vector3.up * 0.25f + 0.25f * UnityEngine.Random.insideUnitSphere;
-        ItemManager.Singleton.instantiateItemPickupAndSetupPhysics(t, spawnPos, UnityEngine.Random.Range(1, 3), ItemPickup.getAndIncreaseNetItemCounter(), remoeveTime);
+        ItemManager.Singleton.instantiateItemPickupAndSetupPhysics(t, spawnPos, UnityEngine.Random.Range(1, 3), ItemPickup.getAndIncreaseNetItemCounter(), removeTime);
     }
 
     public void onCharacterDeath(Character killer) {
@@ -583,22 +583,22 @@ public class CharacterAI : MonoBehaviour
             }
 
             if((!WeaponManager.Singleton.isOnlyBazookaGame() && !WeaponManager.Singleton.isOnlyFlamerGame()) || isQueen()) {
-            int rnd;
+            int chance;
 
             if (GameMode_Base.aiGameMode == AIGameMode.TankAttack)
-                rnd = 20;
+                chance = 20;
             else if (GameMode_Base.aiGameMode == AIGameMode.Arena)
-                rnd = 95;
+                chance = 95;
             else
-                rnd = 75;
+                chance = 75;
 
             if (isQueen()) {
                 // For the queen every chance reaches at least 100, so ammo always drops.
-                rnd = rnd * 5;
+                chance = chance * 5;
             }
 
-            int rr = UnityEngine.Random.RandomRange(0, 100);
-            if (rr < rnd) {
+            int roll = UnityEngine.Random.RandomRange(0, 100);
+            if (roll < chance) {
                 Vector3 spawnPos = ch.getEyes() + Vector3.up * 0.25f + 0.25f * UnityEngine.Random.insideUnitSphere;
                 // 75 to 150 rounds, in steps of 25.
                 ItemManager.Singleton.instantiateItemPickupAndSetupPhysics(ItemType.Ammo_9mm, spawnPos, UnityEngine.Random.Range(3, 7) * 25, ItemPickup.getAndIncreaseNetItemCounter(), dropTime);
@@ -623,30 +623,30 @@ public class CharacterAI : MonoBehaviour
                     { //spawn meds according to player's current health
                         // Chance of a med drop rises as the player's health falls: 25%, then 50%
                         // below 50, then 75% below 25.
-                        int rnd = 25; //spawn with 25% chance if player health is at least 50
+                        int chance = 25; //spawn with 25% chance if player health is at least 50
 
 
 
                         if (PlayerCharacter.Singleton.ch.health < 25f)
-                            rnd = 75;
+                            chance = 75;
                         else if (PlayerCharacter.Singleton.ch.health < 50f)
-                            rnd = 50;
+                            chance = 50;
 
-                        int rr = UnityEngine.Random.RandomRange(0, 100);
-                        if (rr < rnd) {
+                        int roll = UnityEngine.Random.RandomRange(0, 100);
+                        if (roll < chance) {
                             spawnRandomMedkitOrBandage(dropTime);
                         }
                     }
                 }
 
                 {
-                    int rnd;
+                    int chance;
                     if (GameMode_Base.aiGameMode == AIGameMode.TankAttack || GameMode_Base.aiGameMode == AIGameMode.Arena || GameMode_Base.aiGameMode == AIGameMode.DefendBeach)
-                        rnd = 40;
+                        chance = 40;
                     else
-                        rnd = 75;
-                    int rr = UnityEngine.Random.RandomRange(0, 100);
-                    if (rr < rnd) {
+                        chance = 75;
+                    int roll = UnityEngine.Random.RandomRange(0, 100);
+                    if (roll < chance) {
                         spawnDroppedGoldbar(dropTime);
                     }
                 }
@@ -680,21 +680,21 @@ public class CharacterAI : MonoBehaviour
         // 24% chance of bonus drops. The count is w to 3w-1, for example 1-2 normally and 3-8 for
         // the queen.
         if (Random.RandomRange(0, 100) > 75) {
-            int c = UnityEngine.Random.Range(w, 3 * w);
-            for (int i = 0; i < c; i++) {
-                int t = UnityEngine.Random.RandomRange(0, 4);
+            int dropCount = UnityEngine.Random.Range(w, 3 * w);
+            for (int i = 0; i < dropCount; i++) {
+                int dropKind = UnityEngine.Random.RandomRange(0, 4);
 
-                if (t == 0) {
+                if (dropKind == 0) {
                     Vector3 spawnPos = ch.getEyes() + Vector3.up * 0.25f + 0.25f * UnityEngine.Random.insideUnitSphere;
                     // 60 to 120 rounds, in steps of 30.
                     ItemManager.Singleton.instantiateItemPickupAndSetupPhysics(ItemType.Ammo_9mm, spawnPos, UnityEngine.Random.Range(2, 5) * 30, ItemPickup.getAndIncreaseNetItemCounter(), dropTime);
-                } else if (t == 1) {
+                } else if (dropKind == 1) {
                     Vector3 spawnPos = ch.getEyes() + Vector3.up * 0.25f + 0.25f * UnityEngine.Random.insideUnitSphere;
                     ItemManager.Singleton.instantiateItemPickupAndSetupPhysics(ItemType.Bandage, spawnPos, 1, ItemPickup.getAndIncreaseNetItemCounter(), dropTime);
-                } else if (t == 2) {
+                } else if (dropKind == 2) {
                     Vector3 spawnPos = ch.getEyes() + Vector3.up * 0.25f + 0.25f * UnityEngine.Random.insideUnitSphere;
                     ItemManager.Singleton.instantiateItemPickupAndSetupPhysics(ItemType.FirstAidKit, spawnPos, 1, ItemPickup.getAndIncreaseNetItemCounter(), dropTime);
-                } else if (t == 3) {
+                } else if (dropKind == 3) {
                     Vector3 spawnPos = ch.getEyes() + Vector3.up * 0.25f + 0.25f * UnityEngine.Random.insideUnitSphere;
                     ItemManager.Singleton.instantiateItemPickupAndSetupPhysics(ItemType.Pills, spawnPos, 1, ItemPickup.getAndIncreaseNetItemCounter(), dropTime);
                 }
@@ -754,13 +754,13 @@ public class CharacterAI : MonoBehaviour
 
         agent.SetDestination(target_campSpot.transform.position);
 
-        if (hasReachedTarget2()) {
+        if (hasReachedDestination()) {
             currentTask = AITask.HoldPositionForever;
         }
         
     }
 
-    bool hasReachedTarget2() {
+    bool hasReachedDestination() {
         if (!agent.pathPending) {
             if (agent.remainingDistance <= agent.stoppingDistance) {
                 // Reached means no path is pending, the agent is within stopping distance, and it
@@ -929,14 +929,14 @@ public class CharacterAI : MonoBehaviour
     }
 
     void updateLookInterval() {
-        float i;
+        float interval;
         // The base look interval is 0.4 s once no enemy has been seen for over 2 s, otherwise
         // LOOK_REFRESH_INTERVAL. Farther LODs multiply it, so with a 1 s base a far AI looks only
         // every 10 s.
         if (timeSinceSeenEnemy > 2f)
-            i = 0.4f;
+            interval = 0.4f;
         else
-            i = LOOK_REFRESH_INTERVAL;
+            interval = LOOK_REFRESH_INTERVAL;
 
         if (Camera.main == null)
             return;
@@ -955,18 +955,18 @@ public class CharacterAI : MonoBehaviour
             lookLOD = 0;
         } else if (d < LOD01_SQR_DIST) {
             lookLOD = 1;
-            i *= 4;
+            interval *= 4;
         } else if (d < LOD02_SQR_DIST) {
             lookLOD = 2;
-            i *= 7;
+            interval *= 7;
         } else {
             lookLOD = 3;
-            i *= 10;
+            interval *= 10;
         }
 
         // Vision, the weapon check and the zombie team filter all run only when the look timer
         // fires, not every frame.
-        if (elapsedLook > i) {
+        if (elapsedLook > interval) {
 
             elapsedLook = 0f;
 
@@ -1261,17 +1261,14 @@ public class CharacterAI : MonoBehaviour
 
 
         ci.bAim = true;
-        float dangle = aimTowards(lastSeenEnemyPos, aimAngleChangeSpeed);
+        float aimError = aimTowards(lastSeenEnemyPos, aimAngleChangeSpeed);
 
         target_dummy.transform.position = lastSeenEnemyPos;
 
-        Vector3 v1 = ch.getEyes();
-        Vector3 v2 = lastSeenEnemyPos;
-
-        Vector3 dv2 = v1 - v2;
+        Vector3 dv2 = ch.getEyes() - lastSeenEnemyPos;
         lastDistToEnemy = dv2.magnitude;
 
-        if (dangle < 25 || lastDistToEnemy < 2) {
+        if (aimError < 25 || lastDistToEnemy < 2) {
             // Fires only within 0.05 s of the last sighting. Without a gun, it attacks only within
             // 5 m.
             if(timeSinceSeenEnemy < howLongShootAfterSeen) {
@@ -1357,18 +1354,18 @@ public class CharacterAI : MonoBehaviour
 
             Vector3 dv = myLeader.transform.position - transform.position;
 
-            float rr = dv.sqrMagnitude;
+            float leaderSqrDist = dv.sqrMagnitude;
 
             // 20 m squared. A follower chases only if its leader is within 20 m, or the enemy is
             // within 20 m of the leader.
             const float BERSERK_LEADER_RADIUS_SQUARED_DIST = 20 * 20;
 
 
-            if(rr > BERSERK_LEADER_RADIUS_SQUARED_DIST) { //leader is more than 20 meters away
+            if(leaderSqrDist > BERSERK_LEADER_RADIUS_SQUARED_DIST) { //leader is more than 20 meters away
                 Vector3 dv2 = myLeader.transform.position - lastSeenEnemyPos;
-                float rr2 = dv2.sqrMagnitude;
+                float leaderToEnemySqrDist = dv2.sqrMagnitude;
 
-                if (rr2 > BERSERK_LEADER_RADIUS_SQUARED_DIST) {
+                if (leaderToEnemySqrDist > BERSERK_LEADER_RADIUS_SQUARED_DIST) {
                     //do not move towards enemy!
                     return false;
                 }
@@ -1453,18 +1450,18 @@ public class CharacterAI : MonoBehaviour
 
         // Yaw follows Unity's convention: 0 along +z, measured toward +x. Pitch comes from
         // acos(y): 0 is straight up, 90 is level, 180 is straight down.
-        float moveYawDiff = Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg;
-        float movePitchDiff = Mathf.Acos(forward.y) * Mathf.Rad2Deg;
+        float curYaw = Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg;
+        float curPitch = Mathf.Acos(forward.y) * Mathf.Rad2Deg;
 
         Vector3 d = lastSeenEnemyPos - p0;
         d.Normalize();
 
-        float moveTargetYaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
-        float moveTargetPitch = Mathf.Acos(d.y) * Mathf.Rad2Deg;
+        float targetYaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
+        float targetPitch = Mathf.Acos(d.y) * Mathf.Rad2Deg;
 
 
-        yawDelta = moveTargetYaw - moveYawDiff;
-        pitchDelta = moveTargetPitch - movePitchDiff;
+        yawDelta = targetYaw - curYaw;
+        pitchDelta = targetPitch - curPitch;
 
 
 
@@ -1592,19 +1589,19 @@ public class CharacterAI : MonoBehaviour
 
         //find where is here angle and distance
 
-        Vector3 vt;
+        Vector3 aimPoint;
 
         if (och.currentVehicle != null) {
             // For a character in a vehicle, the aim point is 0.8 units above the vehicle's origin
             // instead of the eyes.
-            vt = och.currentVehicle.transform.position + Vector3.up * 0.8f;
+            aimPoint = och.currentVehicle.transform.position + Vector3.up * 0.8f;
         } else {
-            vt = och.getEyes();
+            aimPoint = och.getEyes();
         }
 
         // These fields are shared with canSee_Ray, which reads direction and distance from them.
         // updateLook restores them per candidate before each ray.
-        lastSeeDelta = vt - ch.getEyes();
+        lastSeeDelta = aimPoint - ch.getEyes();
 
         lastSeeDir = lastSeeDelta.normalized;
         lastSeeDist = lastSeeDelta.magnitude;
@@ -1701,7 +1698,7 @@ public class CharacterAI : MonoBehaviour
 
     void updateLook(int lookLOD) {
         float minSeeDist = AutoCameraUpdater.zFarReadOnly;
-        Character woo = null;
+        Character seenEnemy = null;
 
         int c = 0;
         for (int i = 0; i < Character.chars.Count; i++) {
@@ -1730,7 +1727,7 @@ public class CharacterAI : MonoBehaviour
 
         // The cheap cone test runs first. Rays are then cast nearest first, and the first visible
         // candidate becomes the enemy.
-        System.Array.Sort(cands, 0, c, System.Collections.Generic.Comparer<EnemyCandidate>.Create(CL));
+        System.Array.Sort(cands, 0, c, System.Collections.Generic.Comparer<EnemyCandidate>.Create(compareByDistance));
 
         int checksCount  = 0;
         for(int i = 0; i < c; i++) {
@@ -1745,22 +1742,22 @@ public class CharacterAI : MonoBehaviour
 
             if (canSee_Ray(cands[i].ch)) {
                 minSeeDist = cands[i].lastSeeDist;
-                woo = cands[i].ch;
+                seenEnemy = cands[i].ch;
                 break;
             }
         }
 
         // In DropOutGame, enemies seen beyond 20 m are ignored.
         if (GameMode_Base.aiGameMode == AIGameMode.DropOutGame && minSeeDist > 20f) {
-            woo = null;
+            seenEnemy = null;
         }
 
-        if (woo != null) {
-            enemy = woo;
+        if (seenEnemy != null) {
+            enemy = seenEnemy;
 
             timeSinceSeenEnemy = 0f;
 
-            lastSeenEnemyPos = woo.getEyes();
+            lastSeenEnemyPos = seenEnemy.getEyes();
         } else {
             // Not seeing anyone increases timeSinceSeenEnemy only by one frame's time per look,
             // not by the whole look interval.
@@ -1796,24 +1793,24 @@ public class CharacterAI : MonoBehaviour
             myLeader.myPC.refreshQueenHealth();
     }
 
-    internal void onDamageTakenFrom(Character oh, float dmg, ItemType atkWpn) {
+    internal void onDamageTakenFrom(Character attacker, float dmg, ItemType atkWpn) {
 
         if (currentTask == AITask.GoToCampSpot)
             return;
         if (currentTask == AITask.HoldPositionForever)
             return;
 
-        if (oh == null)
+        if (attacker == null)
             return;
 
         notifyLeaderAboutHealthChange();
 
-        if(enemy == null || enemy == oh) {
+        if(enemy == null || enemy == attacker) {
 
-            if(oh.myPC != null && oh != myLeader) {
-                enemy = oh;
+            if(attacker.myPC != null && attacker != myLeader) {
+                enemy = attacker;
                 timeSinceSeenEnemy = 0f;
-                lastSeenEnemyPos = oh.getEyes();
+                lastSeenEnemyPos = attacker.getEyes();
 
                 startInspectEnemyPos();
 
