@@ -40,8 +40,8 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
     public float crouchFocusOfsDelta = 1.05f;
     Weapon viewWeapon = null;
     float timeSinceAttackReleased = 1000f;
-    float smootherInputX;
-    float smootherInputY;
+    float lookInputX;
+    float lookInputY;
     Vector3 halves = new Vector3(0.5f, 0.5f);
 
     public float upgrade_health;
@@ -614,8 +614,8 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
             return;
 
         // find closest enemy that player is aiming towards        
-        float picker = -1f;
-        Character hitPlayer = null;
+        float bestDot = -1f;
+        Character bestTarget = null;
 
         Camera cam = Camera.main;
         foreach (Character c in Character.chars)// even clients HAVE chars
@@ -636,10 +636,10 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
 
             Vector3 ofs = c.getEyes() - cam.transform.position;
             Vector3 dir = ofs.normalized;
-            float dif = Vector3.Dot(dir, cam.transform.forward);
+            float dot = Vector3.Dot(dir, cam.transform.forward);
             // The raycast runs only for a candidate that beats the current best, which keeps the
             // number of physics queries down.
-            if (dif > picker)
+            if (dot > bestDot)
             {
                 Ray r = new Ray(cam.transform.position, dir);
 
@@ -650,16 +650,16 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
 
                 if (hit == false)
                 {
-                    picker = dif;
-                    hitPlayer = c;
+                    bestDot = dot;
+                    bestTarget = c;
                 }
             }
         }
 
-        if (hitPlayer != null && picker > 0.8f)
+        if (bestTarget != null && bestDot > 0.8f)
         {
             float defaultSlerpSpeed = 100f;
-            aimTowards(hitPlayer.getEyes(), defaultSlerpSpeed);
+            aimTowards(bestTarget.getEyes(), defaultSlerpSpeed);
         }
     }
 
@@ -695,13 +695,13 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
         float spd = speed * Time.deltaTime;
 
         // adjust multiplier
-        float m1 = calcMult(diffCamX);
-        float m2 = calcMult(diffCamY);
+        float yawMult = calcMult(diffCamX);
+        float pitchMult = calcMult(diffCamY);
 
         // rotate
-        camYaw = Mathf.MoveTowardsAngle(camYaw, camYaw + diffCamX, spd * m1);
+        camYaw = Mathf.MoveTowardsAngle(camYaw, camYaw + diffCamX, spd * yawMult);
 
-        camPitch = Mathf.MoveTowardsAngle(camPitch, camPitch + diffCamY, spd * m2);
+        camPitch = Mathf.MoveTowardsAngle(camPitch, camPitch + diffCamY, spd * pitchMult);
 
         // Folds the pitch back into the range -180 to 180 after MoveTowardsAngle. Update clamps it
         // to ±88 on the next frame.
@@ -722,9 +722,7 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
     {
         a = Mathf.Abs(a);
         if (a > 15) return 1f;// 15 degree off - multiplier is 100%
-        float m1 = a / 15f; // if player is looking in different way - rotate faster
-
-        return m1;
+        return a / 15f; // if player is looking in different way - rotate faster
     }
 
     /// <summary>
@@ -734,16 +732,16 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
     internal void sendAllItemsDropToServer()
     {
         // NOTE: we don't remove items
-        List<InventorySlot> l = System_Inventory.singleton.slots;
-        ItemOnList[] o = new ItemOnList[l.Count];
-        for (int i = 0; i < o.Length; ++i)
+        List<InventorySlot> slots = System_Inventory.singleton.slots;
+        ItemOnList[] items = new ItemOnList[slots.Count];
+        for (int i = 0; i < items.Length; ++i)
         {
-            o[i].count = l[i].count;
-            o[i].type = l[i].type;
+            items[i].count = slots[i].count;
+            items[i].type = slots[i].type;
         }
 
         if (NetGame.Singleton != null)// notify server
-            NetGame.Singleton.onLocalPlayerDeathDropItems(o);
+            NetGame.Singleton.onLocalPlayerDeathDropItems(items);
     }
 
     /// <summary>
@@ -809,14 +807,14 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
     /// </summary>
     internal void onActiveItemChange(ItemType activeItemType)
     {
-        int wi = WeaponManager.Singleton.getIndexForitemType(activeItemType);
-        if (wi == -1 && activeItemType != ItemType.None)
+        int weaponId = WeaponManager.Singleton.getIndexForitemType(activeItemType);
+        if (weaponId == -1 && activeItemType != ItemType.None)
         {
             Core.DebugLog("onActiveItemChange: item " + activeItemType + " has no sccritped weapon?");
         }
 
         // Nothing is done if the requested weapon is already held.
-        if (wi == ch.getCurWeaponID())
+        if (weaponId == ch.getCurWeaponID())
         {
             // nothing changed
             return;
@@ -824,7 +822,7 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
 
         if (ch.nextWeapon == null)
         {
-            Weapon nextWeapon = WeaponManager.Singleton.instanceWeaponForId(wi);
+            Weapon nextWeapon = WeaponManager.Singleton.instanceWeaponForId(weaponId);
             ch.setNextWeapon(nextWeapon);
         }
         else
@@ -839,8 +837,8 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
 
             // change
             Destroy(ch.nextWeapon.gameObject);
-            Weapon ww = WeaponManager.Singleton.instanceWeaponForId(wi);
-            ch.setNextWeapon(ww);
+            Weapon nextWeapon = WeaponManager.Singleton.instanceWeaponForId(weaponId);
+            ch.setNextWeapon(nextWeapon);
         }
     }
 
@@ -996,13 +994,13 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
 
         if (System_InputController.lookX == null)
         {
-            smootherInputX = 0;
-            smootherInputY = 0;
+            lookInputX = 0;
+            lookInputY = 0;
         }
         else
         {
-            smootherInputX = System_InputController.lookX.value;
-            smootherInputY = -System_InputController.lookY.value;
+            lookInputX = System_InputController.lookX.value;
+            lookInputY = -System_InputController.lookY.value;
         }
 
         float camSpeedMultiplier;
@@ -1011,8 +1009,8 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
         else if (inp.bAim) camSpeedMultiplier = 0.5f; // slower in aim-mode
         else camSpeedMultiplier = 1f;
 
-        camYaw += smootherInputX * camSpeedMultiplier;
-        camPitch += smootherInputY * camSpeedMultiplier;
+        camYaw += lookInputX * camSpeedMultiplier;
+        camPitch += lookInputY * camSpeedMultiplier;
         // Pitch is kept between -88 and 88 degrees so the orbit camera never reaches a pole.
         if (camPitch > maxPitch)
         {
@@ -1044,8 +1042,8 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
         float axisLim = 0.01f;// not actually button press but any input
         if (Mathf.Abs(actionMoveX) > axisLim) afkTime = 0f;
         if (Mathf.Abs(actionMoveY) > axisLim) afkTime = 0f;
-        if (Mathf.Abs(smootherInputX) > axisLim) afkTime = 0f;
-        if (Mathf.Abs(smootherInputY) > axisLim) afkTime = 0f;
+        if (Mathf.Abs(lookInputX) > axisLim) afkTime = 0f;
+        if (Mathf.Abs(lookInputY) > axisLim) afkTime = 0f;
 
         bool bInputStrafe = isStrafeMode();
 
@@ -1778,8 +1776,8 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
     {
         if (Singleton != null)
         {
-            CharacterPushing cr = Singleton.GetComponent<CharacterPushing>();
-            if (cr == null)
+            CharacterPushing pushing = Singleton.GetComponent<CharacterPushing>();
+            if (pushing == null)
             {
                 Singleton.gameObject.AddComponent<CharacterPushing>();
             }
