@@ -321,11 +321,7 @@ public class CharacterAnimator : MonoBehaviour
 		{
 			// Custom anims map by enum offset: customAnimIndex 1 gives state 14, so the
 			// CharacterState order must stay aligned with this base.
-			int id = 13;
-		
-			int inde = id+ch.customAnimIndex;
-			CharacterState c = (CharacterState)inde;
-			return c;
+			return CharacterState.CustomAnimStart + ch.customAnimIndex;
 		}
 	
 		//thos will override legs-animations
@@ -595,27 +591,27 @@ public class CharacterAnimator : MonoBehaviour
 		{
 			// Head yaw relative to the camera, with 180 shifted to map the range to about
 			// -180..180; 200 becomes -160.
-			float a = ci.yaw - (ci.camYaw-180);
+			float headYaw = ci.yaw - (ci.camYaw-180);
 			
-			if (a > 180)
+			if (headYaw > 180)
 			{
-				a -= 360;
+				headYaw -= 360;
 			}
 			
 			// Clamped to 45 degrees either way and turned at 180 degrees per second so the head
 			// cannot snap or over-rotate.
 			float max = 45;
-			if (a > max)
+			if (headYaw > max)
 			{
-				a = max;
+				headYaw = max;
 			}
-			else if (a < -max)
+			else if (headYaw < -max)
 			{
-				a = -max;
+				headYaw = -max;
 			}
 			
 			float maxSpeed = 180;
-			curHeadYaw = Mathf.MoveTowardsAngle (curHeadYaw, a, Time.deltaTime * maxSpeed);
+			curHeadYaw = Mathf.MoveTowardsAngle (curHeadYaw, headYaw, Time.deltaTime * maxSpeed);
 			
 			// Only Knubles rigs actually turn the neck; other rigs still track curHeadYaw.
 			if (bKnubles)
@@ -756,16 +752,16 @@ public class CharacterAnimator : MonoBehaviour
 	}
 	
 	//======
-	public void setAnimation(CharacterState ant, bool bNoLerp = false)
+	public void setAnimation(CharacterState newState, bool bNoLerp = false)
 	{
-		state = ant;
+		state = newState;
 
 		if (bNoLerp)
 		{
-			string newStateName = findStateNameForAnim (ant);
+			string newStateName = findStateNameForAnim (newState);
 			if (newStateName.Length == 0)
 			{
-				Core.DebugLog("State not found for anim " + ant.ToString());
+				Core.DebugLog("State not found for anim " + newState.ToString());
 			}
 			else
 			{
@@ -775,9 +771,9 @@ public class CharacterAnimator : MonoBehaviour
 	}
 
 	//======
-	public void setTorsoAnimation(CharacterTorsoState an)
+	public void setTorsoAnimation(CharacterTorsoState newState)
 	{
-		torsoState = an;
+		torsoState = newState;
 	}
 
 	CharacterState prev_characterState = CharacterState.MaxCharacterStates;
