@@ -54,7 +54,7 @@ public class CharacterClothes : MonoBehaviour
 						if(m.name.Contains("TabsBody"))
 						{
 							// Tinting the copy leaves the shared material asset unchanged.
-							tabsBodyMaterial = (Material)Instantiate(m);
+							tabsBodyMaterial = Instantiate(m);
 							break;
 						}
 						
@@ -175,9 +175,9 @@ public class CharacterClothes : MonoBehaviour
         setShoes(getRandomShoesIndex());
         setShirt(getRandomShirtIndex());
         setLegs(getRandomLegsIndex());
-        setShirtColor(System_Main.ClothColorIdToColor(getRa16()));
-        setLegsColor(System_Main.ClothColorIdToColor(getRa16()));
-        setShoesColor(System_Main.ClothColorIdToColor(getRa16()));
+        setShirtColor(System_Main.ClothColorIdToColor(getRandomColorId()));
+        setLegsColor(System_Main.ClothColorIdToColor(getRandomColorId()));
+        setShoesColor(System_Main.ClothColorIdToColor(getRandomColorId()));
 
 
     }
@@ -185,7 +185,7 @@ public class CharacterClothes : MonoBehaviour
     /// <summary>
     /// The int overload excludes the maximum, so this yields 0 to 15.
     /// </summary>
-    int getRa16() { return Random.RandomRange(0, 16); }
+    int getRandomColorId() { return Random.RandomRange(0, 16); }
 
     public void setShoes(int idx)
     {
@@ -208,15 +208,15 @@ public class CharacterClothes : MonoBehaviour
     }
     /// <summary>
     /// Starts at a random offset and wraps once round the list, taking the first shirt that
-    /// supports colours. With 4 shirts and rr = 6 it checks 2, 3, 0, 1. If none qualify, or the
+    /// supports colours. With 4 shirts and startAt = 6 it checks 2, 3, 0, 1. If none qualify, or the
     /// list is empty, nothing changes.
     /// </summary>
     public void setShirtSupportingColors()
     {
-        int rr = Random.RandomRange(0, 1000);
+        int startAt = Random.RandomRange(0, 1000);
         for (int a = 0; a < shirts.Count; a++)
         {
-            var idx = (a + rr) % shirts.Count;
+            var idx = (a + startAt) % shirts.Count;
             if (shirts[idx].supportColors)
             {
 
@@ -228,11 +228,11 @@ public class CharacterClothes : MonoBehaviour
     public void setLegsSupportingColors()
     {
        
-        int rr = Random.RandomRange(0, 1000);
+        int startAt = Random.RandomRange(0, 1000);
         for (int a = 0; a < legs.Count; a++)
         {
            
-            var idx = (a + rr) % legs.Count;
+            var idx = (a + startAt) % legs.Count;
             if (legs[idx].supportColors)
             {
 
@@ -443,11 +443,11 @@ public class CharacterClothes : MonoBehaviour
     public void SetEyesColor(Color color)
     {
         MaterialPropertyBlock block = new MaterialPropertyBlock();
-        Transform eye = transform.FindDeepChild("Eye_R");
+        Transform rightEye = transform.FindDeepChild("Eye_R");
 
-        if (eye != null)
+        if (rightEye != null)
         {
-            MeshRenderer eye_renderer = eye.GetComponent<MeshRenderer>();
+            MeshRenderer eye_renderer = rightEye.GetComponent<MeshRenderer>();
 
             if (eye_renderer != null)
             {
@@ -458,11 +458,11 @@ public class CharacterClothes : MonoBehaviour
             }
         }
 
-        Transform eye_1 = transform.FindDeepChild("Eye_L");
+        Transform leftEye = transform.FindDeepChild("Eye_L");
 
-        if (eye_1 != null)
+        if (leftEye != null)
         {
-            MeshRenderer eye_renderer = eye_1.GetComponent<MeshRenderer>();
+            MeshRenderer eye_renderer = leftEye.GetComponent<MeshRenderer>();
 
             if (eye_renderer != null)
             {
@@ -481,18 +481,18 @@ public class CharacterClothes : MonoBehaviour
     public void SetSkinColor(Color color)
     {
 
-        CharacterClothes skin_mapping_script = GetComponent<CharacterClothes>();
+        CharacterClothes clothes = GetComponent<CharacterClothes>();
 
-        if (skin_mapping_script == null)
+        if (clothes == null)
             return;
         
         setTabsBodyColor(color);
 
         MaterialPropertyBlock block = new MaterialPropertyBlock();
 
-        for (int i = 0; i < skin_mapping_script.headmeshes.Length; i++)
+        for (int i = 0; i < clothes.headmeshes.Length; i++)
         {
-            CharacterHeadMesh hv = (skin_mapping_script.headmeshes[i]);
+            CharacterHeadMesh hv = (clothes.headmeshes[i]);
 
             SkinnedMeshRenderer skin_renderer_high = hv.highPoly.GetComponent<SkinnedMeshRenderer>();
             skin_renderer_high.GetPropertyBlock(block);
@@ -504,25 +504,25 @@ public class CharacterClothes : MonoBehaviour
             skin_renderer_low.SetPropertyBlock(block);
         }
 
-        for (int i = 0; i < skin_mapping_script.torsomeshes.Length; i++)
+        for (int i = 0; i < clothes.torsomeshes.Length; i++)
         {
-            SkinnedMeshRenderer skin_renderer_high = skin_mapping_script.torsomeshes[i].highPoly.GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer skin_renderer_high = clothes.torsomeshes[i].highPoly.GetComponent<SkinnedMeshRenderer>();
             skin_renderer_high.GetPropertyBlock(block);
             block.SetColor("_SkinColor", color);
             skin_renderer_high.SetPropertyBlock(block);
-            SkinnedMeshRenderer skin_renderer_low = skin_mapping_script.torsomeshes[i].lowPoly.GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer skin_renderer_low = clothes.torsomeshes[i].lowPoly.GetComponent<SkinnedMeshRenderer>();
             skin_renderer_low.GetPropertyBlock(block);
             block.SetColor("_SkinColor", color);
             skin_renderer_low.SetPropertyBlock(block);
         }
 
-        for (int i = 0; i < skin_mapping_script.legsmeshes.Length; i++)
+        for (int i = 0; i < clothes.legsmeshes.Length; i++)
         {
-            SkinnedMeshRenderer skin_renderer_high = skin_mapping_script.legsmeshes[i].highPoly.GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer skin_renderer_high = clothes.legsmeshes[i].highPoly.GetComponent<SkinnedMeshRenderer>();
             skin_renderer_high.GetPropertyBlock(block);
             block.SetColor("_SkinColor", color);
             skin_renderer_high.SetPropertyBlock(block);
-            SkinnedMeshRenderer skin_renderer_low = skin_mapping_script.legsmeshes[i].lowPoly.GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer skin_renderer_low = clothes.legsmeshes[i].lowPoly.GetComponent<SkinnedMeshRenderer>();
             skin_renderer_low.GetPropertyBlock(block);
             block.SetColor("_SkinColor", color);
             skin_renderer_low.SetPropertyBlock(block);
@@ -549,15 +549,15 @@ public class CharacterClothes : MonoBehaviour
 
         Texture skin_map = CharactersManager.instance.skinTextures[desired_id];
 
-        CharacterClothes skin_mapping_script = GetComponent<CharacterClothes>();
+        CharacterClothes clothes = GetComponent<CharacterClothes>();
 
-        if (skin_mapping_script == null)
+        if (clothes == null)
             return;
 
         MaterialPropertyBlock block = new MaterialPropertyBlock();
-        for (int i = 0; i < skin_mapping_script.headmeshes.Length; i++)
+        for (int i = 0; i < clothes.headmeshes.Length; i++)
         {
-            CharacterHeadMesh hv = (skin_mapping_script.headmeshes[i]);
+            CharacterHeadMesh hv = (clothes.headmeshes[i]);
 
             SkinnedMeshRenderer skin_renderer_high = hv.highPoly.GetComponent<SkinnedMeshRenderer>();
             skin_renderer_high.GetPropertyBlock(block);
@@ -569,25 +569,25 @@ public class CharacterClothes : MonoBehaviour
             skin_renderer_low.SetPropertyBlock(block);
         }
 
-        for (int i = 0; i < skin_mapping_script.torsomeshes.Length; i++)
+        for (int i = 0; i < clothes.torsomeshes.Length; i++)
         {
-            SkinnedMeshRenderer skin_renderer_high = skin_mapping_script.torsomeshes[i].highPoly.GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer skin_renderer_high = clothes.torsomeshes[i].highPoly.GetComponent<SkinnedMeshRenderer>();
             skin_renderer_high.GetPropertyBlock(block);
             block.SetTexture("_SkinTex", skin_map);
             skin_renderer_high.SetPropertyBlock(block);
-            SkinnedMeshRenderer skin_renderer_low = skin_mapping_script.torsomeshes[i].lowPoly.GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer skin_renderer_low = clothes.torsomeshes[i].lowPoly.GetComponent<SkinnedMeshRenderer>();
             skin_renderer_low.GetPropertyBlock(block);
             block.SetTexture("_SkinTex", skin_map);
             skin_renderer_low.SetPropertyBlock(block);
         }
 
-        for (int i = 0; i < skin_mapping_script.legsmeshes.Length; i++)
+        for (int i = 0; i < clothes.legsmeshes.Length; i++)
         {
-            SkinnedMeshRenderer skin_renderer_high = skin_mapping_script.legsmeshes[i].highPoly.GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer skin_renderer_high = clothes.legsmeshes[i].highPoly.GetComponent<SkinnedMeshRenderer>();
             skin_renderer_high.GetPropertyBlock(block);
             block.SetTexture("_SkinTex", skin_map);
             skin_renderer_high.SetPropertyBlock(block);
-            SkinnedMeshRenderer skin_renderer_low = skin_mapping_script.legsmeshes[i].lowPoly.GetComponent<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer skin_renderer_low = clothes.legsmeshes[i].lowPoly.GetComponent<SkinnedMeshRenderer>();
             skin_renderer_low.GetPropertyBlock(block);
             block.SetTexture("_SkinTex", skin_map);
             skin_renderer_low.SetPropertyBlock(block);
@@ -600,7 +600,7 @@ public class CharacterClothes : MonoBehaviour
     /// </summary>
     void doLODUpdate()
     {
-        Camera mainCamera = Camera.main as Camera;
+        Camera mainCamera = Camera.main;
         Vector3 diff = mainCamera.transform.position - transform.position;
         float diffLength = diff.magnitude;
         float lodLimit = 10f;
