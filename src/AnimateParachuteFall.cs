@@ -16,10 +16,10 @@ public class AnimateParachuteFall : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		Vector3 vector3 = base.transform.position;
-		vector3.y = vector3.y - (Time.deltaTime * 5f);
-		base.transform.position = vector3;
-		if (vector3.y < -100f)
+		Vector3 pos = base.transform.position;
+		pos.y = pos.y - (Time.deltaTime * 5f);
+		base.transform.position = pos;
+		if (pos.y < -100f)
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		}

@@ -7,15 +7,15 @@ public class WaySignScript : MonoBehaviour
         // The sign is hidden and made non-solid in every variant but the one named here.
         if (CurrentProjectType.type != ProjectType.UgandanKnucklesBattleRoyale)
         {
-            MeshRenderer component = base.GetComponent<MeshRenderer>();
-            if (component != null)
+            MeshRenderer rend = base.GetComponent<MeshRenderer>();
+            if (rend != null)
             {
-                component.enabled = false;
+                rend.enabled = false;
             }
-            Collider component2 = base.GetComponent<Collider>();
-            if (component2 != null)
+            Collider col = base.GetComponent<Collider>();
+            if (col != null)
             {
-                component2.enabled = false;
+                col.enabled = false;
             }
         }
     }
