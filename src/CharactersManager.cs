@@ -36,7 +36,7 @@ public class CharactersManager : MonoBehaviour
 			return null;
 		}
 
-		return (GameObject)Instantiate((Object)pfb_chute);
+		return Instantiate(pfb_chute);
 	}
 
 	public GameObject spawnCharacter(CharacterType chType, Vector3 p, bool bLocalPlayer = true, bool bAddChute = false)
@@ -70,7 +70,7 @@ public class CharactersManager : MonoBehaviour
 		// it; at scale 0.5 the helper is 2 and the height becomes 3.3.
 		float scaleHelper = 1f / scale;
 
-		GameObject go = (GameObject)Instantiate((Object)characterPfb);
+		GameObject go = Instantiate(characterPfb);
 		go.layer = LayerMask.NameToLayer("Character");
 		go.transform.position = p;
 		go.active = true;

@@ -27,8 +27,7 @@ public class SpawnPoint : MonoBehaviour
         NavMeshHit hit;
         if (NavMesh.SamplePosition(transform.position, out hit, 10000, -1))
         {
-            Vector3 cVec = hit.position;
-            transform.position = cVec;
+            transform.position = hit.position;
         }
     }
 
@@ -86,14 +85,14 @@ public class SpawnPoint : MonoBehaviour
 
         // A random start plus a wrapping scan picks a random active point and skips inactive ones.
         // With 4 points and start 2, it checks 2, 3, 0, 1.
-        int cstart = UnityEngine.Random.RandomRange(0,objs.Count);
+        int startAt = UnityEngine.Random.RandomRange(0,objs.Count);
         if (objs.Count == 0)
         {
             return Vector3.zero;
         }
         for (int i = 0; i < objs.Count; i++)
         {
-            int targ = (i + cstart) % objs.Count;
+            int targ = (i + startAt) % objs.Count;
             if (objs[targ].gameObject.active)
             {
                 return objs[targ].transform.position;
@@ -119,7 +118,7 @@ public class SpawnPoint : MonoBehaviour
             Debug.Log("Failed to find spawn for " + spawnTeam);
             return Vector3.zero;
         }
-        int cstart = UnityEngine.Random.RandomRange(0, objs.Count);
+        int startAt = UnityEngine.Random.RandomRange(0, objs.Count);
         if (objs.Count == 0)
         {
             return Vector3.zero;
@@ -129,7 +128,7 @@ public class SpawnPoint : MonoBehaviour
         float nearest = float.MaxValue;
         for (int i = 0; i < objs.Count; i++)
         {
-            int targ = (i + cstart) % objs.Count;
+            int targ = (i + startAt) % objs.Count;
 
             if (objs[targ] == null)
             {
@@ -197,7 +196,6 @@ public class SpawnPoint : MonoBehaviour
         {
             return null;
         }
-        int cvalue = UnityEngine.Random.RandomRange(0,objs.Count);
-        return objs[cvalue];
+        return objs[UnityEngine.Random.RandomRange(0,objs.Count)];
     }
 }
