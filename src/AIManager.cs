@@ -524,9 +524,9 @@ public class AIManager : MonoBehaviour
             Vector3 p = System_GameZone.getRandomPointWithinZone(1);
             if (System_GameZone.gameZone != null)
             {
-                Vector3 dirToPlayerSphere_y0 = System_GameZone.gameZone.transform.position - p;
-                dirToPlayerSphere_y0.y = 0;
-                float distMag = dirToPlayerSphere_y0.magnitude;
+                Vector3 toZoneCentre = System_GameZone.gameZone.transform.position - p;
+                toZoneCentre.y = 0;
+                float distMag = toZoneCentre.magnitude;
                 // Points beyond the zone radius or the safe camp radius, measured flat on x and z,
                 // are rejected.
                 if (distMag > System_GameZone.gameZone.radius || distMag > System_GameZone.gameZone.safeCampSpotRadius)

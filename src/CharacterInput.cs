@@ -23,10 +23,10 @@ public class CharacterInput : MonoBehaviour
 	{
 		//and finally, convert to yaw(angle to rotate around y-axis), and setup sidemove/forwardmove
 		float angle = Mathf.Atan2(dir.x, dir.z ) * Mathf.Rad2Deg;
-        float aa = angle - yaw;
+        float relAngle = angle - yaw;
 		// Both values are negated, so a direction equal to yaw gives forwardMove -1 and sideMove
 		// 0.
-		forwardMove = -Mathf.Cos((aa) * Mathf.Deg2Rad);
-		sideMove = -Mathf.Sin((aa) * Mathf.Deg2Rad); 
+		forwardMove = -Mathf.Cos((relAngle) * Mathf.Deg2Rad);
+		sideMove = -Mathf.Sin((relAngle) * Mathf.Deg2Rad); 
 	}
 }

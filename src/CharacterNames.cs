@@ -22,8 +22,8 @@ public static class CharacterNames
 	public static string getRandomWord()
 	{
 		// Values 51 to 99 pick a last name, 0 to 50 a first name, so first names win slightly.
-		int i = UnityEngine.Random.RandomRange(0, 100);
-		if (i > 50)
+		int roll = UnityEngine.Random.RandomRange(0, 100);
+		if (roll > 50)
 		{
 			return getRandomString(lastNames);
 		}

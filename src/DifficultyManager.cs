@@ -23,9 +23,9 @@ public class DifficultyManager
 	public static bool shouldSkipThisPlayerShot()
 	{
 		// Range is 0..100 inclusive across 101 values, so 20 gives about 19.8%.
-		int res = UnityEngine.Random.Range (0, 101);
+		int roll = UnityEngine.Random.Range (0, 101);
 			
-		if (res < getChanceToSkipPlayerHit()) {
+		if (roll < getChanceToSkipPlayerHit()) {
 			return true;
 		} else {
 			return false;

@@ -33,9 +33,9 @@ public class RespawnZone : MonoBehaviour
 		// The XZ offset lies inside an ellipse of half the zone's scale. For example, a scale of
 		// 100 keeps points within 50 of the centre.
 		Vector3 rv=Random.insideUnitSphere*0.5f;
-		Vector3 sz=new Vector3(rv.x*s.x,rv.y*s.y,rv.z*s.z);
-		sz.y=s.y*2;
-		return Singleton.transform.position+sz;
+		Vector3 offset=new Vector3(rv.x*s.x,rv.y*s.y,rv.z*s.z);
+		offset.y=s.y*2;
+		return Singleton.transform.position+offset;
 	}
 
 	/// <summary>

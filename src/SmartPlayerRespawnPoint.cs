@@ -53,9 +53,9 @@ public class SmartPlayerRespawnPoint : MonoBehaviour
             return;
         }
         // This is a full 3D distance, so height counts. 15 units compares against 225.
-        Vector3 re = this.transform.position - PlayerCharacter.Singleton.transform.position;
-        float sc = re.sqrMagnitude;
-        if (sc > requiredDistanceToPlayer * requiredDistanceToPlayer)
+        Vector3 toPlayer = this.transform.position - PlayerCharacter.Singleton.transform.position;
+        float sqrDist = toPlayer.sqrMagnitude;
+        if (sqrDist > requiredDistanceToPlayer * requiredDistanceToPlayer)
         {
             return;
         }

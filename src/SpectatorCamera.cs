@@ -86,8 +86,8 @@ public class SpectatorCamera : MonoBehaviour
         Dir.Normalize();
         float spec_speed = 10;
         // At 10 units per second and 60 frames per second this moves about 0.17 units per frame.
-        float spec_speed2 = Time.deltaTime * spec_speed;
-        Dir = Dir * spec_speed2;
+        float moveDist = Time.deltaTime * spec_speed;
+        Dir = Dir * moveDist;
 
         cc.Move(Dir);
     }

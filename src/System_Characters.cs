@@ -385,8 +385,8 @@ public class System_Characters : ISystem, IListener_Inventory
         myNewSlots[1] = System_Inventory.singleton.getInventorySlotOfSlotType(SlotType.Weapon2);
         myNewSlots[2] = System_Inventory.singleton.getInventorySlotOfSlotType(SlotType.Weapon3);
 
-        int hasAmmo = 0;
-        int wIndex = 0;
+        int loadedWeaponCount = 0;
+        int weaponIndex = 0;
         SlotType resultType = SlotType.Any;
         InventorySlot resultSlot = null;
         // Counts slots that hold an item with a nonzero count.
@@ -403,18 +403,18 @@ public class System_Characters : ISystem, IListener_Inventory
             }
 
             resultSlot = s;
-            hasAmmo++;
-            wIndex = i;
+            loadedWeaponCount++;
+            weaponIndex = i;
             resultType = s.slotType;
         }
 
         // Auto-selects only when exactly one such weapon exists; with two or more the current
         // selection stays.
-        if (hasAmmo == 1)
+        if (loadedWeaponCount == 1)
         {
             if (resultSlot != null)
             {
-                activeItem = wIndex;
+                activeItem = weaponIndex;
                 activeItemSlot = resultType;
                 onActiveItemChange();
             }
