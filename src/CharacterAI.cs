@@ -1700,7 +1700,7 @@ public class CharacterAI : MonoBehaviour
         float minSeeDist = AutoCameraUpdater.zFarReadOnly;
         Character seenEnemy = null;
 
-        int c = 0;
+        int candCount = 0;
         for (int i = 0; i < Character.chars.Count; i++) {
             Character och = Character.chars[i];
 
@@ -1713,24 +1713,24 @@ public class CharacterAI : MonoBehaviour
             if (canSee_noRay(och)) {
                 // At most 64 candidates are kept. More visible characters are ignored for this
                 // look.
-                if (c < cands.Length) {
-                    if (cands[c] == null)
-                        cands[c] = new EnemyCandidate();
-                    cands[c].ch = och;
-                    cands[c].lastSeeDist = lastSeeDist;
-                    cands[c].lastSeeDelta = lastSeeDelta;
-                    cands[c].lastSeeDir = lastSeeDir;
-                    c++;
+                if (candCount < cands.Length) {
+                    if (cands[candCount] == null)
+                        cands[candCount] = new EnemyCandidate();
+                    cands[candCount].ch = och;
+                    cands[candCount].lastSeeDist = lastSeeDist;
+                    cands[candCount].lastSeeDelta = lastSeeDelta;
+                    cands[candCount].lastSeeDir = lastSeeDir;
+                    candCount++;
                 }
             }
         }
 
         // The cheap cone test runs first. Rays are then cast nearest first, and the first visible
         // candidate becomes the enemy.
-        System.Array.Sort(cands, 0, c, System.Collections.Generic.Comparer<EnemyCandidate>.Create(compareByDistance));
+        System.Array.Sort(cands, 0, candCount, System.Collections.Generic.Comparer<EnemyCandidate>.Create(compareByDistance));
 
         int checksCount  = 0;
-        for(int i = 0; i < c; i++) {
+        for(int i = 0; i < candCount; i++) {
             if (cands[i] == null)
                 continue;
 
