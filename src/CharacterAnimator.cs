@@ -412,9 +412,9 @@ public class CharacterAnimator : MonoBehaviour
 			return;
 		}
 		
-		float p2 = 0;
+		float spineTwist = 0;
 		
-		float p = ci.pitch * pitchDelta;
+		float spinePitch = ci.pitch * pitchDelta;
 		
 		//stick the body under the parachute.
 		if (ch.parachute != null && bone_hips)
@@ -451,7 +451,7 @@ public class CharacterAnimator : MonoBehaviour
 		}
 		
 		
-		float pOff = 0;
+		float pitchOffset = 0;
 		
 		//Okay, so set rotation just here in the last minute, cause apparently arm/head has to be rotated also,
 		//to make it look normal in relation to body front rotation.
@@ -463,54 +463,54 @@ public class CharacterAnimator : MonoBehaviour
 		{
 			if (ch.bCrouch)
 			{
-				p2 = 5;
+				spineTwist = 5;
 			}
 			else
 			{
-				p2 = -25;
+				spineTwist = -25;
 			}
 		}
 		if (torsoState.IsName("MeleePunchMirrored"))
 		{
 			if (ch.bCrouch)
 			{
-				p2 = 40;
+				spineTwist = 40;
 			}
 			else
 			{
-				p2 = 25;
+				spineTwist = 25;
 			}
 		}
 		if (torsoState.IsName("RifleAim"))
 		{
 			// Per-pose offsets keep the aim lined up with the crosshair; each pose has its own
-			// twist p2 and pitch offset pOff.
+			// spineTwist and pitchOffset.
 			if (ch.bCrouch)
 			{
 				if (legState.IsName("CrouchStrafeLeft"))
 				{
-					p2 = -20;
-					pOff = -5;
+					spineTwist = -20;
+					pitchOffset = -5;
 				}
 				else if (legState.IsName("CrouchStrafeRight"))
 				{
-					p2 = -20;
+					spineTwist = -20;
 				}
 				else if (legState.IsName("Crouch_Walk_Forward"))
 				{
-					p2 = -5;
-					pOff = -10;
+					spineTwist = -5;
+					pitchOffset = -10;
 				}
 				else
 				{
-					p2 = 5;
-					pOff = -20;
+					spineTwist = 5;
+					pitchOffset = -20;
 				}
 			}
 			else
 			{
-				p2 = -25;
-				pOff = -5;
+				spineTwist = -25;
+				pitchOffset = -5;
 			}
 		}
 		if (torsoState.IsName("PistolAim"))
@@ -519,27 +519,27 @@ public class CharacterAnimator : MonoBehaviour
 			{
 				if (legState.IsName("CrouchStrafeLeft"))
 				{
-					p2 = -20;
+					spineTwist = -20;
 				}
 				else if (legState.IsName("CrouchStrafeRight"))
 				{
-					p2 = -25;
-					pOff = 5;
+					spineTwist = -25;
+					pitchOffset = 5;
 				}
 				else if (legState.IsName("Crouch_Walk_Forward"))
 				{
-					p2 = -5;
-					pOff = -5;
+					spineTwist = -5;
+					pitchOffset = -5;
 				}
 				else
 				{
-					pOff = -15;
+					pitchOffset = -15;
 				}
 			}
 			else
 			{
-				pOff = -5;
-				p2 = -25;
+				pitchOffset = -5;
+				spineTwist = -25;
 			}
 		}
 		
@@ -547,13 +547,13 @@ public class CharacterAnimator : MonoBehaviour
 		// adjusted live.
 		if (useTuning)
 		{
-			p += pitchOff;
-			p2 = yaw2;
+			spinePitch += pitchOff;
+			spineTwist = yaw2;
 		}
 		else
 		{
-			p += pOff;
-			p2 = p2;
+			spinePitch += pitchOffset;
+			spineTwist = spineTwist;
 		}
 		
 		// Each rig has different bone axes, so the same pitch and twist go on different rotation
@@ -562,15 +562,15 @@ public class CharacterAnimator : MonoBehaviour
 		{
 			if (bBlocky)
 			{
-				bone_spine.transform.Rotate(-p, p2,  0);
+				bone_spine.transform.Rotate(-spinePitch, spineTwist,  0);
 			}
 			else if (bKnubles)
 			{
-				bone_spine.transform.Rotate(p2, p, 0);
+				bone_spine.transform.Rotate(spineTwist, spinePitch, 0);
 			}
 			else //queen
 			{
-				bone_spine.transform.Rotate(0, p2, p);
+				bone_spine.transform.Rotate(0, spineTwist, spinePitch);
 			}
 		}
 		
@@ -579,11 +579,11 @@ public class CharacterAnimator : MonoBehaviour
 		{
 			if (bQueen)
 			{
-				bone_spine1.transform.Rotate(p, -p2,  0);
+				bone_spine1.transform.Rotate(spinePitch, -spineTwist,  0);
 			}
 			else
 			{
-				bone_spine1.transform.Rotate(0, p2, p);
+				bone_spine1.transform.Rotate(0, spineTwist, spinePitch);
 			}
 		}
 		
