@@ -686,22 +686,22 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
         float dCamPitch = Mathf.Acos(dir.y) * Mathf.Rad2Deg;
 
         // calculate diff
-        float diffCamX = dCamYaw - curCamYaw;
-        // diffCamY is added to camPitch straight away; because both angles share the same measure,
+        float diffCamYaw = dCamYaw - curCamYaw;
+        // diffCamPitch is added to camPitch straight away; because both angles share the same measure,
         // a target above the view gives a negative delta, which raises the camera.
-        float diffCamY = dCamPitch - curCamPitch;
+        float diffCamPitch = dCamPitch - curCamPitch;
 
         // how much we can move in one sec
         float spd = speed * Time.deltaTime;
 
         // adjust multiplier
-        float yawMult = calcMult(diffCamX);
-        float pitchMult = calcMult(diffCamY);
+        float yawMult = calcMult(diffCamYaw);
+        float pitchMult = calcMult(diffCamPitch);
 
         // rotate
-        camYaw = Mathf.MoveTowardsAngle(camYaw, camYaw + diffCamX, spd * yawMult);
+        camYaw = Mathf.MoveTowardsAngle(camYaw, camYaw + diffCamYaw, spd * yawMult);
 
-        camPitch = Mathf.MoveTowardsAngle(camPitch, camPitch + diffCamY, spd * pitchMult);
+        camPitch = Mathf.MoveTowardsAngle(camPitch, camPitch + diffCamPitch, spd * pitchMult);
 
         // Folds the pitch back into the range -180 to 180 after MoveTowardsAngle. Update clamps it
         // to ±88 on the next frame.
@@ -710,7 +710,7 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
         else if (camPitch < -180f)
             camPitch = camPitch + 360f;
 
-        return Mathf.Abs(diffCamX) + Mathf.Abs(diffCamY);
+        return Mathf.Abs(diffCamYaw) + Mathf.Abs(diffCamPitch);
     }
 
     /// <summary>
