@@ -31,11 +31,11 @@ public class CharacterFullBodySkins : MonoBehaviour
 	/// </summary>
 	public void SetSkin( int id )
 	{
-		CharacterFullBodySkins compScript=GetComponent<CharacterFullBodySkins>();
+		CharacterFullBodySkins skins=GetComponent<CharacterFullBodySkins>();
 
-		if (compScript!=null)
+		if (skins!=null)
 		{
-			Texture ourTexture= compScript.PickTextureById(id);
+			Texture ourTexture= skins.PickTextureById(id);
 
 			if (ourTexture!=null)
 			{
@@ -62,9 +62,9 @@ public class CharacterFullBodySkins : MonoBehaviour
 	/// </summary>
 	public int GetSkinId()
 	{
-		CharacterFullBodySkins compScript=GetComponent<CharacterFullBodySkins>();
+		CharacterFullBodySkins skins=GetComponent<CharacterFullBodySkins>();
 		
-		if (compScript!=null)
+		if (skins!=null)
 		{
 			
 			Transform bodyTransform=this.gameObject.transform.Find("ugandanv2body");
