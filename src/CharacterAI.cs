@@ -47,7 +47,7 @@ public class CharacterAI : MonoBehaviour
     bool bOnGround = true;
 
 
-    Ray ra = new Ray();
+    Ray seeRay = new Ray();
     public static RaycastHit[] hits = new RaycastHit[32];
 
 
@@ -1541,12 +1541,12 @@ public class CharacterAI : MonoBehaviour
     bool canSee_Ray(Character och) {
         if (och == null) return false;
 
-        ra.origin = ch.getEyes();
-        ra.direction = lastSeeDir;
+        seeRay.origin = ch.getEyes();
+        seeRay.direction = lastSeeDir;
 
         // Uses the shared static hit buffer, up to 32 hits, limited to the distance to the target.
         // No hit means a clear line of sight.
-        int hitsCount = Physics.RaycastNonAlloc(ra, hits, lastSeeDist, AIManager.aiCanSeeMask);
+        int hitsCount = Physics.RaycastNonAlloc(seeRay, hits, lastSeeDist, AIManager.aiCanSeeMask);
         if (hitsCount == 0) {
             return true;
         }
