@@ -71,7 +71,7 @@ public class CharacterAddons : MonoBehaviour
         return idx != 0 && go != null && go.GetComponentInChildren<Renderer>() != null;
     }
 
-    public int getCurrentAd(int cat)
+    public int getCurrentAddon(int cat)
     {
         if (cat >= current.Length)
             return 0;

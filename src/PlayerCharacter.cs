@@ -424,7 +424,7 @@ public class PlayerCharacter : PlayerCharacterBase, IListener_Extras, IListener_
             // (0.86, 2.05, -0.35).
             if (addons != null)
             {
-                hatIndex = addons.getCurrentAd(0);
+                hatIndex = addons.getCurrentAddon(0);
 
                 if (hatIndex == 1)
                 {
