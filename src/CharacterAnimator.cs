@@ -321,11 +321,7 @@ public class CharacterAnimator : MonoBehaviour
 		{
 			// Custom anims map by enum offset: customAnimIndex 1 gives state 14, so the
 			// CharacterState order must stay aligned with this base.
-			int id = 13;
-		
-			int inde = id+ch.customAnimIndex;
-			CharacterState c = (CharacterState)inde;
-			return c;
+			return CharacterState.CustomAnimStart + ch.customAnimIndex;
 		}
 	
 		//thos will override legs-animations
@@ -416,9 +412,9 @@ public class CharacterAnimator : MonoBehaviour
 			return;
 		}
 		
-		float p2 = 0;
+		float spineTwist = 0;
 		
-		float p = ci.pitch * pitchDelta;
+		float spinePitch = ci.pitch * pitchDelta;
 		
 		//stick the body under the parachute.
 		if (ch.parachute != null && bone_hips)
@@ -455,7 +451,7 @@ public class CharacterAnimator : MonoBehaviour
 		}
 		
 		
-		float pOff = 0;
+		float pitchOffset = 0;
 		
 		//Okay, so set rotation just here in the last minute, cause apparently arm/head has to be rotated also,
 		//to make it look normal in relation to body front rotation.
@@ -467,54 +463,54 @@ public class CharacterAnimator : MonoBehaviour
 		{
 			if (ch.bCrouch)
 			{
-				p2 = 5;
+				spineTwist = 5;
 			}
 			else
 			{
-				p2 = -25;
+				spineTwist = -25;
 			}
 		}
 		if (torsoState.IsName("MeleePunchMirrored"))
 		{
 			if (ch.bCrouch)
 			{
-				p2 = 40;
+				spineTwist = 40;
 			}
 			else
 			{
-				p2 = 25;
+				spineTwist = 25;
 			}
 		}
 		if (torsoState.IsName("RifleAim"))
 		{
 			// Per-pose offsets keep the aim lined up with the crosshair; each pose has its own
-			// twist p2 and pitch offset pOff.
+			// spineTwist and pitchOffset.
 			if (ch.bCrouch)
 			{
 				if (legState.IsName("CrouchStrafeLeft"))
 				{
-					p2 = -20;
-					pOff = -5;
+					spineTwist = -20;
+					pitchOffset = -5;
 				}
 				else if (legState.IsName("CrouchStrafeRight"))
 				{
-					p2 = -20;
+					spineTwist = -20;
 				}
 				else if (legState.IsName("Crouch_Walk_Forward"))
 				{
-					p2 = -5;
-					pOff = -10;
+					spineTwist = -5;
+					pitchOffset = -10;
 				}
 				else
 				{
-					p2 = 5;
-					pOff = -20;
+					spineTwist = 5;
+					pitchOffset = -20;
 				}
 			}
 			else
 			{
-				p2 = -25;
-				pOff = -5;
+				spineTwist = -25;
+				pitchOffset = -5;
 			}
 		}
 		if (torsoState.IsName("PistolAim"))
@@ -523,27 +519,27 @@ public class CharacterAnimator : MonoBehaviour
 			{
 				if (legState.IsName("CrouchStrafeLeft"))
 				{
-					p2 = -20;
+					spineTwist = -20;
 				}
 				else if (legState.IsName("CrouchStrafeRight"))
 				{
-					p2 = -25;
-					pOff = 5;
+					spineTwist = -25;
+					pitchOffset = 5;
 				}
 				else if (legState.IsName("Crouch_Walk_Forward"))
 				{
-					p2 = -5;
-					pOff = -5;
+					spineTwist = -5;
+					pitchOffset = -5;
 				}
 				else
 				{
-					pOff = -15;
+					pitchOffset = -15;
 				}
 			}
 			else
 			{
-				pOff = -5;
-				p2 = -25;
+				pitchOffset = -5;
+				spineTwist = -25;
 			}
 		}
 		
@@ -551,13 +547,13 @@ public class CharacterAnimator : MonoBehaviour
 		// adjusted live.
 		if (useTuning)
 		{
-			p += pitchOff;
-			p2 = yaw2;
+			spinePitch += pitchOff;
+			spineTwist = yaw2;
 		}
 		else
 		{
-			p += pOff;
-			p2 = p2;
+			spinePitch += pitchOffset;
+			spineTwist = spineTwist;
 		}
 		
 		// Each rig has different bone axes, so the same pitch and twist go on different rotation
@@ -566,15 +562,15 @@ public class CharacterAnimator : MonoBehaviour
 		{
 			if (bBlocky)
 			{
-				bone_spine.transform.Rotate(-p, p2,  0);
+				bone_spine.transform.Rotate(-spinePitch, spineTwist,  0);
 			}
 			else if (bKnubles)
 			{
-				bone_spine.transform.Rotate(p2, p, 0);
+				bone_spine.transform.Rotate(spineTwist, spinePitch, 0);
 			}
 			else //queen
 			{
-				bone_spine.transform.Rotate(0, p2, p);
+				bone_spine.transform.Rotate(0, spineTwist, spinePitch);
 			}
 		}
 		
@@ -583,11 +579,11 @@ public class CharacterAnimator : MonoBehaviour
 		{
 			if (bQueen)
 			{
-				bone_spine1.transform.Rotate(p, -p2,  0);
+				bone_spine1.transform.Rotate(spinePitch, -spineTwist,  0);
 			}
 			else
 			{
-				bone_spine1.transform.Rotate(0, p2, p);
+				bone_spine1.transform.Rotate(0, spineTwist, spinePitch);
 			}
 		}
 		
@@ -595,27 +591,27 @@ public class CharacterAnimator : MonoBehaviour
 		{
 			// Head yaw relative to the camera, with 180 shifted to map the range to about
 			// -180..180; 200 becomes -160.
-			float a = ci.yaw - (ci.camYaw-180);
+			float headYaw = ci.yaw - (ci.camYaw-180);
 			
-			if (a > 180)
+			if (headYaw > 180)
 			{
-				a -= 360;
+				headYaw -= 360;
 			}
 			
 			// Clamped to 45 degrees either way and turned at 180 degrees per second so the head
 			// cannot snap or over-rotate.
 			float max = 45;
-			if (a > max)
+			if (headYaw > max)
 			{
-				a = max;
+				headYaw = max;
 			}
-			else if (a < -max)
+			else if (headYaw < -max)
 			{
-				a = -max;
+				headYaw = -max;
 			}
 			
 			float maxSpeed = 180;
-			curHeadYaw = Mathf.MoveTowardsAngle (curHeadYaw, a, Time.deltaTime * maxSpeed);
+			curHeadYaw = Mathf.MoveTowardsAngle (curHeadYaw, headYaw, Time.deltaTime * maxSpeed);
 			
 			// Only Knubles rigs actually turn the neck; other rigs still track curHeadYaw.
 			if (bKnubles)
@@ -756,16 +752,16 @@ public class CharacterAnimator : MonoBehaviour
 	}
 	
 	//======
-	public void setAnimation(CharacterState ant, bool bNoLerp = false)
+	public void setAnimation(CharacterState newState, bool bNoLerp = false)
 	{
-		state = ant;
+		state = newState;
 
 		if (bNoLerp)
 		{
-			string newStateName = findStateNameForAnim (ant);
+			string newStateName = findStateNameForAnim (newState);
 			if (newStateName.Length == 0)
 			{
-				Core.DebugLog("State not found for anim " + ant.ToString());
+				Core.DebugLog("State not found for anim " + newState.ToString());
 			}
 			else
 			{
@@ -775,9 +771,9 @@ public class CharacterAnimator : MonoBehaviour
 	}
 
 	//======
-	public void setTorsoAnimation(CharacterTorsoState an)
+	public void setTorsoAnimation(CharacterTorsoState newState)
 	{
-		torsoState = an;
+		torsoState = newState;
 	}
 
 	CharacterState prev_characterState = CharacterState.MaxCharacterStates;
