@@ -12,11 +12,11 @@ using UnityEngine.Advertisements;
 /// </summary>
 public struct FastColor
 {
-    public FastColor(byte a, byte a2, byte a3)
+    public FastColor(byte red, byte green, byte blue)
     {
-        r = a;
-        g = a2;
-        b = a3;
+        r = red;
+        g = green;
+        b = blue;
     }
 
     public byte r;
