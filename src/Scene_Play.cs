@@ -31,19 +31,19 @@ public class Scene_Play : MonoBehaviour
 		Scene_Play.prefs_singleplayer_gamemode_allow_bazookas = Random.RandomRange(0, 3);
 		Scene_Play.prefs_singleplayer_gamemode_allow_flamers = Random.RandomRange(0, 3);
 
-		var l = System_Maps.getMapSceneNamesForGameMode(Scene_Play.prefs_singleplayer_gamemode_id);
-		// The mode must have at least one map, since l[ri] is read with ri 0 when the list is
+		var mapNames = System_Maps.getMapSceneNamesForGameMode(Scene_Play.prefs_singleplayer_gamemode_id);
+		// The mode must have at least one map, since mapNames[mapIndex] is read with mapIndex 0 when the list is
 		// empty.
-		int ri = Random.RandomRange(0, l.Count);
+		int mapIndex = Random.RandomRange(0, mapNames.Count);
 
-		var v = System_Maps.getPlayerTeamsForGameMode(Scene_Play.prefs_singleplayer_gamemode_id);
+		var playerTeams = System_Maps.getPlayerTeamsForGameMode(Scene_Play.prefs_singleplayer_gamemode_id);
 		// With no player teams defined for the mode, team 0 is used.
-		if (v.Count == 0)
+		if (playerTeams.Count == 0)
 			Scene_Play.prefs_singleplayer_gamemode_team_id = 0;
 		else
-			Scene_Play.prefs_singleplayer_gamemode_team_id = Random.RandomRange(0, v.Count);
+			Scene_Play.prefs_singleplayer_gamemode_team_id = Random.RandomRange(0, playerTeams.Count);
 
-		Scene_Play.requestedMapName = l[ri];
+		Scene_Play.requestedMapName = mapNames[mapIndex];
 		Scene_Play.prefs_singleplayer_bRandomGame = true;
 	}
 	
