@@ -179,10 +179,9 @@ public class System_InputAction : ISystem {
 			if(!action.GetActive()) 
 				continue;
 
-			float fvalue = 0.0f;
-			int allBindsDown = 0;
-			float oldvalue = action.value;
-			int downCount = action.downCount;
+			float pressedValueSum = 0.0f;
+			int pressedBindCount = 0;
+			int prevDownCount = action.downCount;
 
 			for(int b = 0; b < action.binds.Count; b++)
 			{
@@ -212,8 +211,8 @@ public class System_InputAction : ISystem {
 							action.downCount = action.binds.Count;
 					}
 
-					fvalue += bind.value;
-					allBindsDown += 1;
+					pressedValueSum += bind.value;
+					pressedBindCount += 1;
 				}
 				else
 				{
@@ -234,7 +233,7 @@ public class System_InputAction : ISystem {
 			
 			// Uses the count captured before the bind loop, so OnUp fires only on the frame the
 			// action goes from pressed to released.
-			if(downCount > 0 && action.downCount <= 0)
+			if(prevDownCount > 0 && action.downCount <= 0)
 			{
 				action.downCount = 0;
 				action.value = 0;
@@ -244,9 +243,9 @@ public class System_InputAction : ISystem {
 			{
 				// Averages only the pressed binds. W (1) plus a touch axis at 0.5 gives 0.75. A
 				// (-1) and D (+1) held together give 0.
-				action.value = fvalue / allBindsDown;
+				action.value = pressedValueSum / pressedBindCount;
 
-				if(downCount <= 0)
+				if(prevDownCount <= 0)
 					TriggerInputAction(TypeActionInput.OnDown, action.name, action.value);
 				TriggerInputAction(TypeActionInput.Hold, action.name, action.value);
 			}
