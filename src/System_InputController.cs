@@ -290,11 +290,11 @@ public class System_InputController : ISystem, IActionInputListener, IListener_S
 		// MoveY being registered first.
 		UpdateControllMode();
 		
-		InputAction action = System_InputAction.singleton.RegisterAction("Fire");
+		InputAction actionFire = System_InputAction.singleton.RegisterAction("Fire");
 		if(!Core.IsMobile()) {
-			System_InputAction.singleton.AddBind(action, "key", "Mouse0",InputType.UnityKey,1.0f);
+			System_InputAction.singleton.AddBind(actionFire, "key", "Mouse0",InputType.UnityKey,1.0f);
 		}
-		System_InputAction.singleton.AddBind(action, "touch_button", "Touch_buttonShoot",InputType.CustomInput,1.0f);
+		System_InputAction.singleton.AddBind(actionFire, "touch_button", "Touch_buttonShoot",InputType.CustomInput,1.0f);
 
 
 
@@ -368,17 +368,17 @@ public class System_InputController : ISystem, IActionInputListener, IListener_S
 		System_InputAction.singleton.AddBind(actionInteract, "touch_button", "Touch_buttonUse",InputType.CustomInput, 1.0f);
 
 		//building buttons
-		InputAction actionNBQ = System_InputAction.singleton.RegisterAction("NextBuildable");
-		System_InputAction.singleton.AddBind(actionNBQ, "key", "RightArrow",InputType.UnityKey, 1.0f);
-		System_InputAction.singleton.AddBind(actionNBQ, "touch_button", "Touch_NextBuildable",InputType.CustomInput, 1.0f);
+		InputAction actionNextBuildable = System_InputAction.singleton.RegisterAction("NextBuildable");
+		System_InputAction.singleton.AddBind(actionNextBuildable, "key", "RightArrow",InputType.UnityKey, 1.0f);
+		System_InputAction.singleton.AddBind(actionNextBuildable, "touch_button", "Touch_NextBuildable",InputType.CustomInput, 1.0f);
 
-		InputAction actionBackBQ = System_InputAction.singleton.RegisterAction("BackBuildable");
-		System_InputAction.singleton.AddBind(actionBackBQ, "key", "LeftArrow",InputType.UnityKey, 1.0f);
-		System_InputAction.singleton.AddBind(actionBackBQ, "touch_button", "Touch_BackBuildable",InputType.CustomInput, 1.0f);
+		InputAction actionBackBuildable = System_InputAction.singleton.RegisterAction("BackBuildable");
+		System_InputAction.singleton.AddBind(actionBackBuildable, "key", "LeftArrow",InputType.UnityKey, 1.0f);
+		System_InputAction.singleton.AddBind(actionBackBuildable, "touch_button", "Touch_BackBuildable",InputType.CustomInput, 1.0f);
 
-		InputAction actionRotBQ = System_InputAction.singleton.RegisterAction("RotateBuildable");
-		System_InputAction.singleton.AddBind(actionRotBQ, "key", "R",InputType.UnityKey, 1.0f);
-		System_InputAction.singleton.AddBind(actionRotBQ, "touch_button", "Touch_RotateBuildable",InputType.CustomInput, 1.0f);
+		InputAction actionRotateBuildable = System_InputAction.singleton.RegisterAction("RotateBuildable");
+		System_InputAction.singleton.AddBind(actionRotateBuildable, "key", "R",InputType.UnityKey, 1.0f);
+		System_InputAction.singleton.AddBind(actionRotateBuildable, "touch_button", "Touch_RotateBuildable",InputType.CustomInput, 1.0f);
 
 		InputAction actionAnims = System_InputAction.singleton.RegisterAction("OpenAnims");
 		System_InputAction.singleton.AddBind(actionAnims, "key", "K",InputType.UnityKey, 1.0f);
