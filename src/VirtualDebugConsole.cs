@@ -40,7 +40,7 @@ public class VirtualDebugConsole : MonoBehaviour
     bool showing = false;
     bool showing2 = false;
 
-    string dfileText = string.Empty;
+    string logFileText = string.Empty;
 
     /// <summary>
     /// Errors go to the second list. Warnings are dropped. Every other type opens the first window,
@@ -51,11 +51,11 @@ public class VirtualDebugConsole : MonoBehaviour
         if (type == LogType.Error)
         {
             var go = Instantiate(prefab_virtualDebug2) as GameObject;
-            VirtualDebugConsoleItem itemDept = go.GetComponent<VirtualDebugConsoleItem>();
+            VirtualDebugConsoleItem item = go.GetComponent<VirtualDebugConsoleItem>();
             go.SetActive(true);
-            itemDept.txt.text = logString;
-            itemDept.gameObject.transform.SetParent(content2);
-            itemDept.transform.localScale = Vector3.one;
+            item.txt.text = logString;
+            item.gameObject.transform.SetParent(content2);
+            item.transform.localScale = Vector3.one;
         }
         else
         {
@@ -71,46 +71,46 @@ public class VirtualDebugConsole : MonoBehaviour
                 // the session and each write costs more.
                 string logFilePath = $"{Application.persistentDataPath}/{"log.txt"}";
 
-                dfileText += "Type:" + type + "\n";
-                dfileText += "Stack=" + stackTrace + "\n";
-                dfileText += "logString=" + logString + "\n\n";
+                logFileText += "Type:" + type + "\n";
+                logFileText += "Stack=" + stackTrace + "\n";
+                logFileText += "logString=" + logString + "\n\n";
 
-                // Because dfileText starts empty per instance, the file only holds messages since
+                // Because logFileText starts empty per instance, the file only holds messages since
                 // this console woke.
-                System.IO.File.WriteAllText(logFilePath, dfileText);
+                System.IO.File.WriteAllText(logFilePath, logFileText);
 
                 var go = Instantiate(prefab_virtualDebug) as GameObject;
-                VirtualDebugConsoleItem itemDept = go.GetComponent<VirtualDebugConsoleItem>();
+                VirtualDebugConsoleItem item = go.GetComponent<VirtualDebugConsoleItem>();
                 go.SetActive(true);
-                itemDept.txt.text = type + ": " + logString + "\nStack=" + stackTrace;
+                item.txt.text = type + ": " + logString + "\nStack=" + stackTrace;
                 // Parented after creation, so the scale is reset to one to undo any parent
                 // scaling.
-                itemDept.gameObject.transform.SetParent(content);
-                itemDept.transform.localScale = Vector3.one;
+                item.gameObject.transform.SetParent(content);
+                item.transform.localScale = Vector3.one;
             }
         }
     }
 
     public void togleshow()
     {
-        togle(!showing);
+        SetShown(!showing);
     }
 
     public void togleshow2()
     {
-        togle2(!showing2);
+        SetShown2(!showing2);
     }
 
-    void togle(bool st)
+    void SetShown(bool state)
     {
-        showing = st;
-        window.gameObject.SetActive(st);
+        showing = state;
+        window.gameObject.SetActive(state);
     }
 
-    void togle2(bool st)
+    void SetShown2(bool state)
     {
-        showing2 = st;
-        window2.gameObject.SetActive(st);
+        showing2 = state;
+        window2.gameObject.SetActive(state);
     }
 
     void Show()
