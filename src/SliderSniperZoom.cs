@@ -5,35 +5,33 @@ public class SliderSniperZoom : MonoBehaviour
 {
     public static int currentFOV;
     public Text txt;
-    private Slider sl;
+    private Slider slider;
 
     private void Start()
     {
-        sl = GetComponent<Slider>();
+        slider = GetComponent<Slider>();
         // A floor of 3 keeps the divisor in onValueChanged above zero.
-        sl.minValue = 3;
+        slider.minValue = 3;
         onValueChanged();
     }
 
     public void onValueChanged()
     {
         // The value is truncated to an int and shared statically.
-        currentFOV = (int)sl.value;
+        currentFOV = (int)slider.value;
 
         if (txt != null)
         {
-            float cmax = sl.maxValue;
             // Magnification is the slider maximum over the current value. For example, a maximum
             // of 30 at value 10 shows "3.0x".
-            float m = cmax / currentFOV;
-            txt.text = string.Empty + m.ToString("0.0") + "x";
+            float magnification = slider.maxValue / currentFOV;
+            txt.text = string.Empty + magnification.ToString("0.0") + "x";
         }
     }
 
-    private void deltaValue(float f)
+    private void deltaValue(float delta)
     {
-        float cc = sl.value + f;
-        sl.value = cc;
+        slider.value += delta;
     }
 
     private void Update()
