@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class TextRotation : MonoBehaviour
 {
-	private Vector3 eu;
+	private Vector3 eulerAngles;
 
 	private void Start()
 	{
@@ -14,7 +14,7 @@ public class TextRotation : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		this.eu.y = Camera.main.transform.eulerAngles.y;
-		base.transform.eulerAngles = this.eu;
+		this.eulerAngles.y = Camera.main.transform.eulerAngles.y;
+		base.transform.eulerAngles = this.eulerAngles;
 	}
 }
