@@ -870,19 +870,19 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
         float cameraAngle = eulerAngle.y * Mathf.Rad2Deg; // Convert the camera's euler angle from radians to degrees                                                          
         float finalAngle = cameraAngle - directionAngle; //This is the angle between      
         //This part is used to place the UI onto the edge of the damage screen.
-        float posX = Screen.width / 2; //This will be on the horizontal center of the screen.
-        float posY = 100f; //This will be the radius of the circle (a pixel based radius), since were using circle positions.
-        float disToCenterPos = Screen.height / 2; //This will be on the vertical center of the screen.
+        float centerX = Screen.width / 2; //This will be on the horizontal center of the screen.
+        float radius = 100f; //This will be the radius of the circle (a pixel based radius), since were using circle positions.
+        float centerY = Screen.height / 2; //This will be on the vertical center of the screen.
         // The indicator is placed on a 100-pixel circle around the screen centre. Example: with
         // finalAngle 0 (source straight ahead), the angle is 90, which puts it at centre + (0,
         // 100), the top.
-        float realposX = 180 + finalAngle;
-        float newangleZ = (finalAngle) + 90;
-        float sin = Mathf.Sin(newangleZ * Mathf.Deg2Rad) * posY;
-        float cos = Mathf.Cos(newangleZ * Mathf.Deg2Rad) * posY;
+        float rotationZ = 180 + finalAngle;
+        float circleAngle = (finalAngle) + 90;
+        float sin = Mathf.Sin(circleAngle * Mathf.Deg2Rad) * radius;
+        float cos = Mathf.Cos(circleAngle * Mathf.Deg2Rad) * radius;
         RectTransform rt = this.img_damageIndicator.GetComponent<RectTransform>();
-        rt.rotation = Quaternion.Euler(0, 0, realposX + 180);
-        rt.position = new Vector3(posX + cos, disToCenterPos + sin, 0);
+        rt.rotation = Quaternion.Euler(0, 0, rotationZ + 180);
+        rt.position = new Vector3(centerX + cos, centerY + sin, 0);
 
         this.img_damageIndicator.CrossFadeAlpha(1, 0, true); //Adjust the alpha
         this.img_damageIndicator.CrossFadeAlpha(0, 0.5f, true);
