@@ -310,8 +310,7 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
                  (?<=[^A-Z])(?=[A-Z]) |
                  (?<=[A-Za-z])(?=[^A-Za-z])", RegexOptions.IgnorePatternWhitespace);
 
-        string splittedProperly = reg.Replace(stringToFix, " ");
-        return splittedProperly;
+        return reg.Replace(stringToFix, " ");
     }
 
     public void UpdateBuildableWindow()
@@ -350,10 +349,9 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
                 titleStr = HELPER_FormatFixEnumStringToSpaced(buildable.type.ToString().Replace("_", string.Empty));
             }
 
-            String itemName = titleStr;
             // The index is zero-based, so 1 is added. Example: index 0 of 4 gives "Wood Wall
             // (1/4)".
-            titleStr = itemName + " (" + (BuildSystem.Singleton.getCurrentBuildableIndex() + 1) + "/" + (BuildSystem.Singleton.getAvailableBuildables()) + ")";
+            titleStr = titleStr + " (" + (BuildSystem.Singleton.getCurrentBuildableIndex() + 1) + "/" + (BuildSystem.Singleton.getAvailableBuildables()) + ")";
 
             reqsTypes = buildable.reqTypes;
             reqsCnts = buildable.reqCnts;
@@ -373,8 +371,7 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
 
             titleStr = HELPER_FormatFixEnumStringToSpaced(buildable.type.ToString().Replace("_", string.Empty));
 
-            String itemName = titleStr;
-            titleStr = itemName + " (" + (ConstructingSystem.Singleton.getCurrentBuildableIndex() + 1) + "/" + (ConstructingSystem.Singleton.getAvailableBuildables()) + ")";
+            titleStr = titleStr + " (" + (ConstructingSystem.Singleton.getCurrentBuildableIndex() + 1) + "/" + (ConstructingSystem.Singleton.getAvailableBuildables()) + ")";
 
             reqsTypes = buildable.reqTypes;
             reqsCnts = buildable.reqCnts;
@@ -564,7 +561,7 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
         }
         else
         {
-            m_lastFramerate = (float)m_frameCounter / m_timeCounter;
+            m_lastFramerate = m_frameCounter / m_timeCounter;
             m_frameCounter = 0;
             m_timeCounter = 0.0f;
         }
