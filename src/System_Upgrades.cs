@@ -22,8 +22,7 @@ public class System_Upgrades : ISystem
     /// </summary>
     public static float GetUpgradeValue(string key)
     {
-        float value = PlayerPrefs.GetFloat(key);
-        return value;
+        return PlayerPrefs.GetFloat(key);
     }
     
     /// <summary>
@@ -32,7 +31,7 @@ public class System_Upgrades : ISystem
     public static void SetUpgradeValue(string key, float newValue)
     {
         // The old value is read before the write so listeners receive both old and new values.
-        float curval = GetUpgradeValue(key);
+        float oldValue = GetUpgradeValue(key);
         newValue = Mathf.Clamp(newValue, 0.0f, 100.0f);
         PlayerPrefs.SetFloat(key, newValue);
         // Writes still persist when the system is not loaded; only the UI refresh and the listener
@@ -43,7 +42,7 @@ public class System_Upgrades : ISystem
             {
                 System_Upgrades.singleton.uiUpgrades.Refresh();
             }
-            System_Upgrades.singleton.Trigger_OnUpgradeValueChanged(key, curval, newValue);
+            System_Upgrades.singleton.Trigger_OnUpgradeValueChanged(key, oldValue, newValue);
         }
     }
     
@@ -51,9 +50,9 @@ public class System_Upgrades : ISystem
     /// Adds onto the stored value, so the 0..100 clamp in SetUpgradeValue also caps repeated
     /// rewards.
     /// </summary>
-    public static void IncreseUpgradeValue(string key, float val)
+    public static void IncreseUpgradeValue(string key, float amount)
     {
-        float newValue = GetUpgradeValue(key) + val;
+        float newValue = GetUpgradeValue(key) + amount;
         SetUpgradeValue(key, newValue);
     }
     
