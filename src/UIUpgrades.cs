@@ -144,10 +144,10 @@ public class UIUpgrades : MonoBehaviour
     
     public void ShowHelp()
     {
-    	string s = "Here you can improve your character parameters - maximum health, stamina, etc. Upgrades here are persistent in all games (they do not reset after dying).";
-        if(s != string.Empty)
+    	string helpText = "Here you can improve your character parameters - maximum health, stamina, etc. Upgrades here are persistent in all games (they do not reset after dying).";
+        if(helpText != string.Empty)
         {
-            System_UINotification.SafeShow(s);
+            System_UINotification.SafeShow(helpText);
         }
     }
 }
