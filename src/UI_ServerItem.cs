@@ -63,13 +63,13 @@ public class UI_ServerItem : MonoBehaviour
 		}
 	}
 
-	public static string GET_NICE_NETGAMETYPE(MultiGameType gtype)
+	public static string GET_NICE_NETGAMETYPE(MultiGameType gameType)
 	{
-		if (gtype == MultiGameType.NOFIGHTING) return "CHAT ONLY";
+		if (gameType == MultiGameType.NOFIGHTING) return "CHAT ONLY";
 		// The default enum value shows as "CUSTOM"; any other mode shows its enum name with
 		// underscores as spaces, e.g. TEAM_DEATHMATCH becomes "TEAM DEATHMATCH".
-		if (gtype == default(MultiGameType)) return "CUSTOM";
-		return gtype.ToString().Replace("_", " ");
+		if (gameType == default(MultiGameType)) return "CUSTOM";
+		return gameType.ToString().Replace("_", " ");
 
 	}
 
@@ -77,7 +77,7 @@ public class UI_ServerItem : MonoBehaviour
 	/// The checks run in order: full, then unknown map, then password. An empty password on a
 	/// protected server opens the password dialog, which is passed this row to retry with.
 	/// </summary>
-	public void TryConnect(string passwrd = "")
+	public void TryConnect(string password = "")
 	{
 		if (serverInfo.maxPlayers <= serverInfo.players)
 		{
@@ -91,13 +91,13 @@ public class UI_ServerItem : MonoBehaviour
 			return;
 		}
 
-		if (serverInfo.isPassword && passwrd.Length == 0)
+		if (serverInfo.isPassword && password.Length == 0)
 		{
 			Dialog_Passwd.singleton.SetVisible(true, this);
 			return;
 		}
 
-		serverInfo.beginConnecting(passwrd);
+		serverInfo.beginConnecting(password);
 	}
 
 	// Enter game button
