@@ -13,16 +13,16 @@ public class TouchButton : MonoBehaviour,IPointerDownHandler,IPointerUpHandler,I
 	/// released.
 	/// </summary>
 	private void UpdateDown() {
-		float val = 1.0f;
+		float pressure = 1.0f;
 		if(Input.touchPressureSupported && (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)) {
 			for(int i = 0; i < Input.touchCount; i++) {
 				Touch touch = Input.GetTouch(i);
 				if(touch.fingerId == downEventData.pointerId)
-					val = touch.pressure;
+					pressure = touch.pressure;
 			}
 		}
 
-		System_InputAction.UpdateCustomInput(keyInputCode,val);
+		System_InputAction.UpdateCustomInput(keyInputCode,pressure);
 	}
 
 	/// <summary>
