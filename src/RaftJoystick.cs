@@ -17,13 +17,13 @@ public class RaftJoystick : UnityEngine.MonoBehaviour {
 		PointerEventData ped = basePed as PointerEventData;
 		Vector2 pos = Vector2.zero;     //  record the position
 		if (RectTransformUtility.ScreenPointToLocalPointInRectangle(imgBg.rectTransform, ped.position, ped.pressEventCamera, out pos)) {	//convert the position
-			float joystickBottomSize;
+			float travelRadius;
 			// Travel radius is 90% of half the background width, so full deflection is reached
 			// slightly inside the edge.
-			joystickBottomSize = imgBg.rectTransform.sizeDelta.x / 2 * (0.9f) ;
+			travelRadius = imgBg.rectTransform.sizeDelta.x / 2 * (0.9f) ;
 
-			float x =  pos.x / joystickBottomSize;
-			float y = pos.y / joystickBottomSize;
+			float x =  pos.x / travelRadius;
+			float y = pos.y / travelRadius;
 			// Screen Y is stored in z so the vector reads as a ground-plane direction; y stays 0
 			// so the magnitude uses only x and z.
 			joystickVec.x = x;    joystickVec.y = 0;   joystickVec.z = y;
@@ -35,7 +35,7 @@ public class RaftJoystick : UnityEngine.MonoBehaviour {
 
 
 			// Knob is placed from the clamped vector, so it never leaves the travel radius.
-			joystickImg.rectTransform.anchoredPosition = new Vector3(joystickVec.x * joystickBottomSize, joystickVec.z * joystickBottomSize);   //the joystickImg follows the pos
+			joystickImg.rectTransform.anchoredPosition = new Vector3(joystickVec.x * travelRadius, joystickVec.z * travelRadius);   //the joystickImg follows the pos
 		}
 
 	}
