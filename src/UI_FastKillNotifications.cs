@@ -19,15 +19,15 @@ public class UI_FastKillNotifications : MonoBehaviour {
 		}
 		for (int i = 0; i < Slots.Length; i++) {
 			//Spawn Slots
-			UI_FastNotif notifScrIns;
-			notifScrIns = ((GameObject)GameObject.Instantiate (Prefab_NewItem)).GetComponent<UI_FastNotif> ();
+			UI_FastNotif slot;
+			slot = ((GameObject)GameObject.Instantiate (Prefab_NewItem)).GetComponent<UI_FastNotif> ();
 			// Idle slots are kept unparented and inactive; being active marks a slot as in use.
-			notifScrIns.transform.SetParent (null);
-			notifScrIns.transform.localScale = Vector3.one;
-			notifScrIns.leftDuration = 0;
-			notifScrIns.secsDuration = 0;
-			notifScrIns.gameObject.SetActive (false);
-			Slots [i] = notifScrIns;
+			slot.transform.SetParent (null);
+			slot.transform.localScale = Vector3.one;
+			slot.leftDuration = 0;
+			slot.secsDuration = 0;
+			slot.gameObject.SetActive (false);
+			Slots [i] = slot;
 		}
 
 		// Instances with notUseSingleton set stay private and do not replace the HUD's kill feed.

@@ -13,14 +13,14 @@ public class UI_FastNotifcations : MonoBehaviour {
 	void Awake () {
 		for (int i = 0; i < Slots.Length; i++) {
 			//Spawn Slots
-			UI_FastNotif notifScrIns;
-			notifScrIns = ((GameObject)GameObject.Instantiate (Prefab_NewItem)).GetComponent<UI_FastNotif> ();
-			notifScrIns.transform.SetParent (null);
-			notifScrIns.transform.localScale = Vector3.one;
-			notifScrIns.leftDuration = 0;
-			notifScrIns.secsDuration = 0;
-			notifScrIns.gameObject.SetActive (false);
-			Slots [i] = notifScrIns;
+			UI_FastNotif slot;
+			slot = ((GameObject)GameObject.Instantiate (Prefab_NewItem)).GetComponent<UI_FastNotif> ();
+			slot.transform.SetParent (null);
+			slot.transform.localScale = Vector3.one;
+			slot.leftDuration = 0;
+			slot.secsDuration = 0;
+			slot.gameObject.SetActive (false);
+			Slots [i] = slot;
 		}
 		if (System_HUD.singleton != null) {
 			System_HUD.singleton.ui_fastNotifications = this;
