@@ -21,10 +21,10 @@ public class UI_Trading : UI_ItemsPanelBase
 		Hide();
 	}
 
-	public void Show(IUITrader t)
+	public void Show(IUITrader newTrader)
 	{
-		trader = t;
-		txt_traderName.text = t.getTraderName();
+		trader = newTrader;
+		txt_traderName.text = newTrader.getTraderName();
 		Show();
 		Refresh();
 	}
@@ -34,9 +34,9 @@ public class UI_Trading : UI_ItemsPanelBase
 		base.Hide();
 		if (trader != null)
 		{
-			IUITrader t = trader;
+			IUITrader finishedTrader = trader;
 			trader = null;
-			t.onTradeFinished();
+			finishedTrader.onTradeFinished();
 		}
 	}
 
