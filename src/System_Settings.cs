@@ -140,7 +140,7 @@ public class System_Settings : ISystem
 
     public float GetCanvasScalerScreenScale()
     {
-        float curScreenH = (float)Screen.height;
+        float curScreenH = Screen.height;
         float curGuiRefH = GetGUIReferenceResolution().y;
 
         // we're bigger than reference size
