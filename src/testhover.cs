@@ -71,27 +71,27 @@ public class testhover : MonoBehaviour
     void FixedUpdate()
     {
         Rigidbody rigidbody = GetComponent<Rigidbody>();
-        BoxCollider m_collider = GetComponent<BoxCollider>();
+        BoxCollider boxCollider = GetComponent<BoxCollider>();
 
-        Vector3 collCenter = m_collider.center;
+        Vector3 collCenter = boxCollider.center;
         // The local centre shifted down by half the size gives the bottom face. The corners are
         // converted to world space below.
-        collCenter.y -= m_collider.size.y / 2;
+        collCenter.y -= boxCollider.size.y / 2;
         Vector3 frontRight = collCenter;
-        frontRight.x += m_collider.size.x / 2;
-        frontRight.z += m_collider.size.z / 2;
+        frontRight.x += boxCollider.size.x / 2;
+        frontRight.z += boxCollider.size.z / 2;
 
         Vector3 backRight = collCenter;
-        backRight.x -= m_collider.size.x / 2;
-        backRight.z -= m_collider.size.z / 2;
+        backRight.x -= boxCollider.size.x / 2;
+        backRight.z -= boxCollider.size.z / 2;
 
         Vector3 backLeft = collCenter;
-        backLeft.x -= m_collider.size.x / 2;
-        backLeft.z += m_collider.size.z / 2;
+        backLeft.x -= boxCollider.size.x / 2;
+        backLeft.z += boxCollider.size.z / 2;
 
         Vector3 frontLeft = collCenter;
-        frontLeft.x += m_collider.size.x / 2;
-        frontLeft.z -= m_collider.size.z / 2;
+        frontLeft.x += boxCollider.size.x / 2;
+        frontLeft.z -= boxCollider.size.z / 2;
 
         frontRight = rigidbody.transform.TransformPoint(frontRight);
         backRight = rigidbody.transform.TransformPoint(backRight);
