@@ -173,9 +173,9 @@ public class System_InputAction : ISystem {
 	/// when the last bind lets go.
 	/// </summary>
 	public override void OnUpdate() {
-		for(int a = 0; a < actions.Count; a++)
+		for(int actionIndex = 0; actionIndex < actions.Count; actionIndex++)
 		{
-			InputAction action = actions[a];
+			InputAction action = actions[actionIndex];
 			if(!action.GetActive()) 
 				continue;
 
@@ -183,9 +183,9 @@ public class System_InputAction : ISystem {
 			int pressedBindCount = 0;
 			int prevDownCount = action.downCount;
 
-			for(int b = 0; b < action.binds.Count; b++)
+			for(int bindIndex = 0; bindIndex < action.binds.Count; bindIndex++)
 			{
-				InputBind bind = action.binds[b];
+				InputBind bind = action.binds[bindIndex];
 				string inputName = bind.GetInputName();
 				InputType type = bind.GetInputType();
 				float oldBindvalue = bind.value;
