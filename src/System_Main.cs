@@ -150,9 +150,7 @@ public class System_Main : ISystem
         byte legsClothId = (byte)System_SimplyData.GetInt("cloth_legs_colorId");
         byte shirtClothId = (byte)System_SimplyData.GetInt("cloth_shirt_colorId");
 
-        byte res = (byte)(shirtClothId | (legsClothId << 4));
-
-        return res;
+        return (byte)(shirtClothId | (legsClothId << 4));
     }
 
     public static int GetTorsoClothColorIdFromTorsoAndLegsClothIdByte(byte torsoAndLegsClothIdByte)
