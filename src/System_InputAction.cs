@@ -173,20 +173,19 @@ public class System_InputAction : ISystem {
 	/// when the last bind lets go.
 	/// </summary>
 	public override void OnUpdate() {
-		for(int a = 0; a < actions.Count; a++)
+		for(int actionIndex = 0; actionIndex < actions.Count; actionIndex++)
 		{
-			InputAction action = actions[a];
+			InputAction action = actions[actionIndex];
 			if(!action.GetActive()) 
 				continue;
 
-			float fvalue = 0.0f;
-			int allBindsDown = 0;
-			float oldvalue = action.value;
-			int downCount = action.downCount;
+			float pressedValueSum = 0.0f;
+			int pressedBindCount = 0;
+			int prevDownCount = action.downCount;
 
-			for(int b = 0; b < action.binds.Count; b++)
+			for(int bindIndex = 0; bindIndex < action.binds.Count; bindIndex++)
 			{
-				InputBind bind = action.binds[b];
+				InputBind bind = action.binds[bindIndex];
 				string inputName = bind.GetInputName();
 				InputType type = bind.GetInputType();
 				float oldBindvalue = bind.value;
@@ -212,8 +211,8 @@ public class System_InputAction : ISystem {
 							action.downCount = action.binds.Count;
 					}
 
-					fvalue += bind.value;
-					allBindsDown += 1;
+					pressedValueSum += bind.value;
+					pressedBindCount += 1;
 				}
 				else
 				{
@@ -234,7 +233,7 @@ public class System_InputAction : ISystem {
 			
 			// Uses the count captured before the bind loop, so OnUp fires only on the frame the
 			// action goes from pressed to released.
-			if(downCount > 0 && action.downCount <= 0)
+			if(prevDownCount > 0 && action.downCount <= 0)
 			{
 				action.downCount = 0;
 				action.value = 0;
@@ -244,9 +243,9 @@ public class System_InputAction : ISystem {
 			{
 				// Averages only the pressed binds. W (1) plus a touch axis at 0.5 gives 0.75. A
 				// (-1) and D (+1) held together give 0.
-				action.value = fvalue / allBindsDown;
+				action.value = pressedValueSum / pressedBindCount;
 
-				if(downCount <= 0)
+				if(prevDownCount <= 0)
 					TriggerInputAction(TypeActionInput.OnDown, action.name, action.value);
 				TriggerInputAction(TypeActionInput.Hold, action.name, action.value);
 			}

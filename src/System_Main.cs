@@ -12,11 +12,11 @@ using UnityEngine.Advertisements;
 /// </summary>
 public struct FastColor
 {
-    public FastColor(byte a, byte a2, byte a3)
+    public FastColor(byte red, byte green, byte blue)
     {
-        r = a;
-        g = a2;
-        b = a3;
+        r = red;
+        g = green;
+        b = blue;
     }
 
     public byte r;
@@ -150,9 +150,7 @@ public class System_Main : ISystem
         byte legsClothId = (byte)System_SimplyData.GetInt("cloth_legs_colorId");
         byte shirtClothId = (byte)System_SimplyData.GetInt("cloth_shirt_colorId");
 
-        byte res = (byte)(shirtClothId | (legsClothId << 4));
-
-        return res;
+        return (byte)(shirtClothId | (legsClothId << 4));
     }
 
     public static int GetTorsoClothColorIdFromTorsoAndLegsClothIdByte(byte torsoAndLegsClothIdByte)

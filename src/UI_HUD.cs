@@ -310,8 +310,7 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
                  (?<=[^A-Z])(?=[A-Z]) |
                  (?<=[A-Za-z])(?=[^A-Za-z])", RegexOptions.IgnorePatternWhitespace);
 
-        string splittedProperly = reg.Replace(stringToFix, " ");
-        return splittedProperly;
+        return reg.Replace(stringToFix, " ");
     }
 
     public void UpdateBuildableWindow()
@@ -350,10 +349,9 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
                 titleStr = HELPER_FormatFixEnumStringToSpaced(buildable.type.ToString().Replace("_", string.Empty));
             }
 
-            String itemName = titleStr;
             // The index is zero-based, so 1 is added. Example: index 0 of 4 gives "Wood Wall
             // (1/4)".
-            titleStr = itemName + " (" + (BuildSystem.Singleton.getCurrentBuildableIndex() + 1) + "/" + (BuildSystem.Singleton.getAvailableBuildables()) + ")";
+            titleStr = titleStr + " (" + (BuildSystem.Singleton.getCurrentBuildableIndex() + 1) + "/" + (BuildSystem.Singleton.getAvailableBuildables()) + ")";
 
             reqsTypes = buildable.reqTypes;
             reqsCnts = buildable.reqCnts;
@@ -373,8 +371,7 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
 
             titleStr = HELPER_FormatFixEnumStringToSpaced(buildable.type.ToString().Replace("_", string.Empty));
 
-            String itemName = titleStr;
-            titleStr = itemName + " (" + (ConstructingSystem.Singleton.getCurrentBuildableIndex() + 1) + "/" + (ConstructingSystem.Singleton.getAvailableBuildables()) + ")";
+            titleStr = titleStr + " (" + (ConstructingSystem.Singleton.getCurrentBuildableIndex() + 1) + "/" + (ConstructingSystem.Singleton.getAvailableBuildables()) + ")";
 
             reqsTypes = buildable.reqTypes;
             reqsCnts = buildable.reqCnts;
@@ -564,7 +561,7 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
         }
         else
         {
-            m_lastFramerate = (float)m_frameCounter / m_timeCounter;
+            m_lastFramerate = m_frameCounter / m_timeCounter;
             m_frameCounter = 0;
             m_timeCounter = 0.0f;
         }
@@ -870,19 +867,19 @@ public class UI_HUD : MonoBehaviour, IListener_Character, IListener_Settings
         float cameraAngle = eulerAngle.y * Mathf.Rad2Deg; // Convert the camera's euler angle from radians to degrees                                                          
         float finalAngle = cameraAngle - directionAngle; //This is the angle between      
         //This part is used to place the UI onto the edge of the damage screen.
-        float posX = Screen.width / 2; //This will be on the horizontal center of the screen.
-        float posY = 100f; //This will be the radius of the circle (a pixel based radius), since were using circle positions.
-        float disToCenterPos = Screen.height / 2; //This will be on the vertical center of the screen.
+        float centerX = Screen.width / 2; //This will be on the horizontal center of the screen.
+        float radius = 100f; //This will be the radius of the circle (a pixel based radius), since were using circle positions.
+        float centerY = Screen.height / 2; //This will be on the vertical center of the screen.
         // The indicator is placed on a 100-pixel circle around the screen centre. Example: with
         // finalAngle 0 (source straight ahead), the angle is 90, which puts it at centre + (0,
         // 100), the top.
-        float realposX = 180 + finalAngle;
-        float newangleZ = (finalAngle) + 90;
-        float sin = Mathf.Sin(newangleZ * Mathf.Deg2Rad) * posY;
-        float cos = Mathf.Cos(newangleZ * Mathf.Deg2Rad) * posY;
+        float rotationZ = 180 + finalAngle;
+        float circleAngle = (finalAngle) + 90;
+        float sin = Mathf.Sin(circleAngle * Mathf.Deg2Rad) * radius;
+        float cos = Mathf.Cos(circleAngle * Mathf.Deg2Rad) * radius;
         RectTransform rt = this.img_damageIndicator.GetComponent<RectTransform>();
-        rt.rotation = Quaternion.Euler(0, 0, realposX + 180);
-        rt.position = new Vector3(posX + cos, disToCenterPos + sin, 0);
+        rt.rotation = Quaternion.Euler(0, 0, rotationZ + 180);
+        rt.position = new Vector3(centerX + cos, centerY + sin, 0);
 
         this.img_damageIndicator.CrossFadeAlpha(1, 0, true); //Adjust the alpha
         this.img_damageIndicator.CrossFadeAlpha(0, 0.5f, true);
