@@ -39,13 +39,13 @@ public class VehicleSpawner : MonoBehaviour
 
     private void Start()
     {
-        float num;
+        float roll;
         if (hasChanceToSpawn)
         {
             // A roll above chanceToSpawn removes the spawner, so 1 always spawns and 0.25 spawns
             // about a quarter of the time.
-            num = UnityEngine.Random.RandomRange(0f, 1f);
-            if (num > chanceToSpawn)
+            roll = UnityEngine.Random.RandomRange(0f, 1f);
+            if (roll > chanceToSpawn)
             {
                 UnityEngine.Object.Destroy(base.gameObject);
                 return;
@@ -54,17 +54,17 @@ public class VehicleSpawner : MonoBehaviour
         // Spawning is delayed a tenth of a second rather than done here; the marker mesh and
         // collider below are removed in the meantime.
         base.Invoke("spawnVehicle", 0.1f);
-        MeshRenderer component = base.GetComponent<MeshRenderer>();
-        if (component != null)
+        MeshRenderer markerRenderer = base.GetComponent<MeshRenderer>();
+        if (markerRenderer != null)
         {
-            component.enabled = false;
-            UnityEngine.Object.Destroy(component);
+            markerRenderer.enabled = false;
+            UnityEngine.Object.Destroy(markerRenderer);
         }
-        Collider component2 = base.GetComponent<Collider>();
-        if (component2 != null)
+        Collider markerCollider = base.GetComponent<Collider>();
+        if (markerCollider != null)
         {
-            component2.enabled = false;
-            UnityEngine.Object.Destroy(component2);
+            markerCollider.enabled = false;
+            UnityEngine.Object.Destroy(markerCollider);
         }
     }
 
@@ -76,20 +76,20 @@ public class VehicleSpawner : MonoBehaviour
             GameObject vehicleObject = VehicleManager.Singleton.spawnVehicle(this.wantedName, base.transform.position, base.transform.eulerAngles);
             if (vehicleObject != null)
             {
-                Vehicle component = vehicleObject.GetComponent<Vehicle>();
-                if (component != null)
+                Vehicle vehicle = vehicleObject.GetComponent<Vehicle>();
+                if (vehicle != null)
                 {
                     // startHealth is set right after spawning, so the custom value replaces the
                     // prefab's default.
                     if (this.hasCustomHealth)
                     {
-                        component.startHealth = this.customHealth;
+                        vehicle.startHealth = this.customHealth;
                     }
                     if (this.hasAI)
                     {
                         // The AI component is added at runtime, and team and behaviour are copied
                         // from this spawner.
-                        VehicleAI vehicleAI = component.gameObject.AddComponent<VehicleAI>();
+                        VehicleAI vehicleAI = vehicle.gameObject.AddComponent<VehicleAI>();
                         vehicleAI.team = this.team;
                         vehicleAI.forcedBeh = this.forcedBeh;
                     }
