@@ -7,13 +7,13 @@ public class VehicleBreakableJoint : MonoBehaviour
 	{
 		// Allow the joint to break after a short delay
 		base.Invoke("EnableBreaking", 1f);
-		Collider component = base.GetComponent<Collider>();
-		component.enabled = false;
+		Collider ownCollider = base.GetComponent<Collider>();
+		ownCollider.enabled = false;
 	}
 	public void EnableBreaking()
 	{
-		HingeJoint component = base.GetComponent<HingeJoint>();
-		component.breakForce = 1500;
+		HingeJoint hinge = base.GetComponent<HingeJoint>();
+		hinge.breakForce = 1500;
 	}
 	private void Update()
 	{
