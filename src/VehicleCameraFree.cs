@@ -64,9 +64,9 @@ public class VehicleCameraFree : MonoBehaviour
         //Check cursor lock
         if ( this._lockedCursor )
         {
-			Vector2 vector = new Vector2 (Input.GetAxisRaw ("Mouse X"), Input.GetAxisRaw ("Mouse Y"));
-			this.Yaw += vector.x * this.CursorSensitivity.x;
-			this.Pitch -= vector.y * this.CursorSensitivity.y;
+			Vector2 mouseDelta = new Vector2 (Input.GetAxisRaw ("Mouse X"), Input.GetAxisRaw ("Mouse Y"));
+			this.Yaw += mouseDelta.x * this.CursorSensitivity.x;
+			this.Pitch -= mouseDelta.y * this.CursorSensitivity.y;
 		}
 
         // Remote Camera position
