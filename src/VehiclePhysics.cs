@@ -88,10 +88,10 @@ public class VehiclePhysics : MonoBehaviour
             wheel.collider.forceAppPointDistance = 0f;
             wheel.collider.center = Vector3.up * handlingData.wheelDistance;
 
-            MeshFilter mF = wheel.renderWheel.GetComponent<MeshFilter>();
+            MeshFilter meshFilter = wheel.renderWheel.GetComponent<MeshFilter>();
             // Half the mesh height is taken as the unscaled wheel radius, so the collider radius
             // matches the visual after the height scale.
-            float wheelSize= mF.sharedMesh.bounds.size.y / 2f;
+            float wheelSize= meshFilter.sharedMesh.bounds.size.y / 2f;
 
             Vector3 wheelScale = new Vector3(
                 handlingData.wheelWidthScale,
@@ -234,7 +234,7 @@ public class VehiclePhysics : MonoBehaviour
 
     public void ProcessTranssmision()
     {
-        float directoion = GetMoveDirection();
+        float direction = GetMoveDirection();
 
         pedalBrake = 0f;
         pedalThrottle = 0f;
@@ -248,7 +248,7 @@ public class VehiclePhysics : MonoBehaviour
         else if (controlVertical >0f)
         {
             //forward
-            if (directoion == 1f || directoion == 0f)
+            if (direction == 1f || direction == 0f)
             {
                 pedalThrottle = controlVertical;
             }
@@ -260,7 +260,7 @@ public class VehiclePhysics : MonoBehaviour
         if (controlVertical <0f)
         {
             //backward
-            if (directoion == -1f || directoion == 0f)
+            if (direction == -1f || direction == 0f)
             {
                 pedalThrottle = controlVertical;
             }
@@ -281,30 +281,30 @@ public class VehiclePhysics : MonoBehaviour
         if (ShouldSteer(wheel))
         {
             // The wheel on the inside of the turn gets 60% of the angle.
-            float stare = 1f;
+            float steerFactor = 1f;
 
             if (controlHorizontal > 0) //turning right
             {
                 if (wheel.alignment == WheelAlignment.LeftFront)
                 {
-                    stare = 0.6f;
+                    steerFactor = 0.6f;
                 }
                 else
                 {
-                    stare = 1f;
+                    steerFactor = 1f;
                 }
             }
             else if (wheel.alignment == WheelAlignment.RightFront)
             {
-                stare = 0.6f;
+                steerFactor = 0.6f;
             }
             else
             {
-                stare = 1f;
+                steerFactor = 1f;
             }
             // Eases toward the target angle by lerpSpeed each physics step instead of snapping to
             // it.
-            wheel.collider.steerAngle = Mathf.Lerp(wheel.collider.steerAngle, steerAngle * controlHorizontal * stare , lerpSpeed);
+            wheel.collider.steerAngle = Mathf.Lerp(wheel.collider.steerAngle, steerAngle * controlHorizontal * steerFactor , lerpSpeed);
         }
     }
 
@@ -439,20 +439,20 @@ public class VehiclePhysics : MonoBehaviour
         // Downforce grows linearly with speed.
         rb.AddForce(-transform.up * handlingData.downForce * rb.velocity.magnitude);
 
-        // The names look swapped: minVelocity is the low-speed angle (up to 90, capped by
-        // steeringLock) and maxVelocity is the 10-degree high-speed angle.
-        float maxVelocity = 10;
-        float minVelocity = 90;
-        minVelocity = Mathf.Min(minVelocity, handlingData.steeringLock);
+        // The low-speed angle is up to 90, capped by steeringLock; the high-speed angle is 10
+        // degrees.
+        float highSpeedSteerAngle = 10;
+        float lowSpeedSteerAngle = 90;
+        lowSpeedSteerAngle = Mathf.Min(lowSpeedSteerAngle, handlingData.steeringLock);
 
         const float maxVelocityDiv = 200;
 
         float kmh = GetSpeedKmh();
         // Blend reaches the high-speed angle at 200/1.5 ≈ 133 km/h.
-        float critKmh = kmh / maxVelocityDiv;
-        critKmh *= 1.5f;
-        critKmh = Mathf.Clamp(critKmh, 0, 1f);
-        steerAngle = Mathf.LerpAngle(minVelocity, maxVelocity, critKmh);
+        float speedBlend = kmh / maxVelocityDiv;
+        speedBlend *= 1.5f;
+        speedBlend = Mathf.Clamp(speedBlend, 0, 1f);
+        steerAngle = Mathf.LerpAngle(lowSpeedSteerAngle, highSpeedSteerAngle, speedBlend);
 
         // At low speed or with the handbrake, the full steering lock is used.
         if(kmh <= ConstMaxLowSpeed || controlHandbrake> 0)
@@ -479,8 +479,7 @@ public class VehiclePhysics : MonoBehaviour
         {
             // Track rotation follows the first wheel's rpm; the tank turn in FixedUpdate adds to
             // the same value.
-            var d = vehicle.wheels[0].collider.rpm;
-            traveled += d * Time.deltaTime ;
+            traveled += vehicle.wheels[0].collider.rpm * Time.deltaTime ;
         }
 
         Quaternion rot = Quaternion.identity;
