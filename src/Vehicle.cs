@@ -261,9 +261,9 @@ public class Vehicle : MonoBehaviour
             this.turret.localEulerAngles = localEulerAngles;
         }
     }
-    public void setTurretYaw(float ny)
+    public void setTurretYaw(float yaw)
     {
-        targetTurretRot = ny;
+        targetTurretRot = yaw;
         rotateTurretTowardsTargetInternal(360);
         rotateTurretTowardsTargetInternal(360);
         rotateTurretTowardsTargetInternal(360);
@@ -297,10 +297,10 @@ public class Vehicle : MonoBehaviour
         // Slows the turn as the error shrinks; with the threshold of 3 and delta at most 2, mult
         // is |delta|/3, e.g. delta 0.3 gives 0.1.
         float mult = calcMult(delta);
-        float newAxisX = Mathf.Asin(delta) * Mathf.Rad2Deg;
+        float pitchOffset = Mathf.Asin(delta) * Mathf.Rad2Deg;
         // Target pitch is the current pitch minus asin(delta); subtracting because a positive
         // local x tips the gun down.
-        localEulerAngles.x = Mathf.MoveTowardsAngle(localEulerAngles.x, localEulerAngles.x - newAxisX, Time.deltaTime * gunSpeed * mult);
+        localEulerAngles.x = Mathf.MoveTowardsAngle(localEulerAngles.x, localEulerAngles.x - pitchOffset, Time.deltaTime * gunSpeed * mult);
 
         // Maps eulerAngles back into -180..180 so the ±25 clamp below works on signed values, e.g.
         // 350 becomes -10.
@@ -323,14 +323,13 @@ public class Vehicle : MonoBehaviour
 
         gun.localEulerAngles = localEulerAngles;
     }
-    public static float calcMult(float a)
+    public static float calcMult(float delta)
     {
-        float ang = 3;
-        a = Mathf.Abs(a);
-        if (a > ang)
+        float threshold = 3;
+        delta = Mathf.Abs(delta);
+        if (delta > threshold)
             return 1.0f;
-        float d = a / ang;
-        return d;
+        return delta / threshold;
     }
 
     public void Update()
@@ -450,14 +449,14 @@ public class Vehicle : MonoBehaviour
             {
                 // Aims the gun at whatever is under the screen centre, on layers 0 and 9, up to
                 // 1000 units.
-                Ray ray2 = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.5f));
+                Ray aimRay = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.5f));
 
-                RaycastHit hit2;
+                RaycastHit aimHit;
                 bool didFindHit = false;
-                if (Physics.Raycast(ray2, out hit2, 1000, 1 | 1 << 9))
+                if (Physics.Raycast(aimRay, out aimHit, 1000, 1 | 1 << 9))
                 {
                     didFindHit = true;
-                    moveGunPitchTowards(hit2.point);
+                    moveGunPitchTowards(aimHit.point);
                 }
 
             }
@@ -505,7 +504,7 @@ public class Vehicle : MonoBehaviour
         return false;
     }
     
-    internal void applyDamage_offline(Character oh, float dmg, ItemType atkWpn)
+    internal void applyDamage_offline(Character attacker, float dmg, ItemType atkWpn)
     {
         // Already destroyed vehicles ignore further damage so the death path and explosion run
         // once.
@@ -524,7 +523,7 @@ public class Vehicle : MonoBehaviour
         {
             if (this.vehAI != null)
             {
-                this.vehAI.onVehicleDeath(oh, dmg, atkWpn);
+                this.vehAI.onVehicleDeath(attacker, dmg, atkWpn);
                 this.vehAI.enabled = false;
                 UnityEngine.Object.Destroy(this.vehAI);
             }  
@@ -616,8 +615,8 @@ public class Vehicle : MonoBehaviour
 
     private void destroyInteractionComponents()
     {
-        VehicleComponentInteraction[] array = base.GetComponentsInChildren<VehicleComponentInteraction>();
-        foreach (VehicleComponentInteraction comp in array)
+        VehicleComponentInteraction[] interactions = base.GetComponentsInChildren<VehicleComponentInteraction>();
+        foreach (VehicleComponentInteraction comp in interactions)
         {
             if (comp == null)
                 continue;
@@ -651,18 +650,18 @@ public class Vehicle : MonoBehaviour
             if (comp == null)
                 continue;
             comp.gameObject.transform.SetParent(null);
-            GameObject gameObject = comp.gameObject;
+            GameObject wheelObject = comp.gameObject;
             UnityEngine.Object.Destroy(comp);
             // Converts each wheel into a loose physics object; assumes the wheel has a MeshFilter,
             // otherwise this line throws.
-            var myMeshCollider = gameObject.AddComponent<MeshCollider>();
+            var myMeshCollider = wheelObject.AddComponent<MeshCollider>();
             myMeshCollider.convex = true;
 
-            var comp2 = gameObject.GetComponent<MeshFilter>();
-            myMeshCollider.sharedMesh = comp2.sharedMesh;
+            var meshFilter = wheelObject.GetComponent<MeshFilter>();
+            myMeshCollider.sharedMesh = meshFilter.sharedMesh;
 
 
-            gameObject.AddComponent<Rigidbody>();
+            wheelObject.AddComponent<Rigidbody>();
         }
 
         // Remove from list
