@@ -81,14 +81,14 @@ public class VehicleAI : MonoBehaviour
         if (enemy == null)
             return;
 
-        Vector3 d = enemy.transform.position - transform.position;
-        veh.targetTurretRot = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
+        Vector3 toEnemy = enemy.transform.position - transform.position;
+        veh.targetTurretRot = Mathf.Atan2(toEnemy.x, toEnemy.z) * Mathf.Rad2Deg;
 
         // The default tank turns toward the enemy and closes in to 30 m.
         if (forcedBeh == TankBehaviour.DefaultTankBeh)
         {
             phy.controlHorizontal = Mathf.Clamp(Mathf.DeltaAngle(transform.eulerAngles.y, veh.targetTurretRot) / 45f, -1f, 1f);
-            if (d.magnitude > 30f)
+            if (toEnemy.magnitude > 30f)
                 phy.controlVertical = 1f;
         }
 
@@ -102,26 +102,26 @@ public class VehicleAI : MonoBehaviour
     /// <summary>
     /// Damage from outside the team; true when it destroyed the tank.
     /// </summary>
-    public bool applyDamage_offline(Character oh, float dmg, ItemType atkWpn)
+    public bool applyDamage_offline(Character attacker, float dmg, ItemType atkWpn)
     {
-        if (oh != null && team != AITeam.None && oh.team == team)
+        if (attacker != null && team != AITeam.None && attacker.team == team)
             return false;
         bool wasAlive = isAlive();
-        veh.applyDamage_offline(oh, dmg, atkWpn);
+        veh.applyDamage_offline(attacker, dmg, atkWpn);
         return wasAlive && !isAlive();
     }
 
     /// <summary>
     /// The destroyer gets the kill and the crew dies with the tank.
     /// </summary>
-    public void onVehicleDeath(Character oh, float dmg, ItemType atkWpn)
+    public void onVehicleDeath(Character attacker, float dmg, ItemType atkWpn)
     {
-        if (oh != null && oh != crew)
-            oh.addKill();
+        if (attacker != null && attacker != crew)
+            attacker.addKill();
         if (crew == null)
             return;
         crew.health = 0;
-        System_Characters.Trigger_OnPlayerDeath(crew.getNickName(), oh != null ? oh.getNickName() : "Zone", atkWpn);
+        System_Characters.Trigger_OnPlayerDeath(crew.getNickName(), attacker != null ? attacker.getNickName() : "Zone", atkWpn);
         GameMode_Base.Singleton.refreshPlayerCounts();
     }
 }
