@@ -39,18 +39,18 @@ public class WeaponManager : MonoBehaviour
         SimplePool.Preload(pfb_rocket_full, 20);
     }
 
-    public Weapon getWeaponByIndexSafe(int w)
+    public Weapon getWeaponByIndexSafe(int index)
     {
-        if (w < 0)
+        if (index < 0)
         {
             return null;
         }
-        if (w >= weapons.Length)
+        if (index >= weapons.Length)
         {
             return null;
         }
 
-        return weapons[w];
+        return weapons[index];
     }
 
     /// <summary>
@@ -100,12 +100,12 @@ public class WeaponManager : MonoBehaviour
     /// <summary>
     /// Returns the first matching index, or -1 if the type is not a weapon.
     /// </summary>
-    public int getIndexForitemType(ItemType v)
+    public int getIndexForitemType(ItemType itemType)
     {
         for (int i = 0; i < weapons.Length; i++)
         {
             Weapon w = weapons[i];
-            if (w.itemType == v)
+            if (w.itemType == itemType)
             {
                 return i;
             }
@@ -114,9 +114,9 @@ public class WeaponManager : MonoBehaviour
         return -1;
     }
 
-    public Weapon instanceWeaponForitemType(ItemType v)
+    public Weapon instanceWeaponForitemType(ItemType itemType)
     {
-        int ind = getIndexForitemType(v);
+        int ind = getIndexForitemType(itemType);
         if (ind == -1)
         {
             return null;
@@ -188,12 +188,12 @@ public class WeaponManager : MonoBehaviour
         }
         // Starts at a random index and walks the array once with wraparound, skipping hammers,
         // wrenches and disabled rocket or flamer weapons. Returns 0 if nothing qualifies.
-        int firstIndex = Random.RandomRange(0, weapons.Length);
+        int index = Random.RandomRange(0, weapons.Length);
         for (int i = 0; i < weapons.Length; i++)
         {
-            firstIndex++;
-            firstIndex %= weapons.Length;
-            Weapon w = weapons[firstIndex];
+            index++;
+            index %= weapons.Length;
+            Weapon w = weapons[index];
             if (w.itemType == ItemType.Hammer)
             {
                 continue;
@@ -216,7 +216,7 @@ public class WeaponManager : MonoBehaviour
                     continue;
                 }
             }
-            return firstIndex;
+            return index;
         }
         return 0;
     }
@@ -276,37 +276,36 @@ public class WeaponManager : MonoBehaviour
         return 0;
     }
 
-    public Weapon instanceWeaponForId(int v)
+    public Weapon instanceWeaponForId(int id)
     {
-        if (v < 0)
+        if (id < 0)
         {
             return null;
         }
-        if (v >= weapons.Length)
+        if (id >= weapons.Length)
         {
             return null;
         }
 
-        GameObject source = weapons[v].gameObject;
+        GameObject source = weapons[id].gameObject;
         GameObject spawned = GameObject.Instantiate(source) as GameObject;
         // The copy starts inactive; the caller must activate it.
         spawned.active = false;
         return spawned.GetComponent<Weapon>();
     }
 
-    public Weapon getWeaponDefForId(int v)
+    public Weapon getWeaponDefForId(int id)
     {
-        if (v < 0)
+        if (id < 0)
         {
             return null;
         }
-        if (v >= weapons.Length)
+        if (id >= weapons.Length)
         {
             return null;
         }
 
-        Weapon source = weapons[v];
-        return source;
+        return weapons[id];
     }
     public Weapon getWeaponDefForItemType(ItemType t)
     {
@@ -337,14 +336,14 @@ public class WeaponManager : MonoBehaviour
 
     public void doFX_BulletHit(Vector3 p, Vector3 n, bool bLeaveDecal)
     {
-        GameObject si;
+        GameObject impact;
         if (bLeaveDecal == false)
         {
             if (pfb_BImpact_SoftBody_noDecal == null)
             {
                 return;
             }
-            si = GameObject.Instantiate<GameObject>(pfb_BImpact_SoftBody_noDecal);
+            impact = GameObject.Instantiate<GameObject>(pfb_BImpact_SoftBody_noDecal);
         }
         else
         {
@@ -352,10 +351,10 @@ public class WeaponManager : MonoBehaviour
             {
                 return;
             }
-            si = GameObject.Instantiate<GameObject>(pfb_BImpact_SoftBody);
+            impact = GameObject.Instantiate<GameObject>(pfb_BImpact_SoftBody);
         }
-        si.transform.position = p;
-        si.transform.forward = n;
+        impact.transform.position = p;
+        impact.transform.forward = n;
     }
 
     public void doExplosion_Interaction(Vector3 p, Character owner, bool bApplyDamage, bool bApplyForce)
@@ -517,11 +516,11 @@ public class WeaponManager : MonoBehaviour
             return;
         }
 
-        GameObject si = SimplePool.Spawn(pfb_explosion, p, Quaternion.LookRotation(n));
-        DePoolAfterTime de = si.GetComponent<DePoolAfterTime>();
+        GameObject explosion = SimplePool.Spawn(pfb_explosion, p, Quaternion.LookRotation(n));
+        DePoolAfterTime de = explosion.GetComponent<DePoolAfterTime>();
         if (de == null)
         {
-            de = si.AddComponent<DePoolAfterTime>();
+            de = explosion.AddComponent<DePoolAfterTime>();
         }
         // Pooled explosions are returned to the pool after 2 seconds instead of being destroyed.
         if (de != null)
@@ -559,35 +558,35 @@ public class WeaponManager : MonoBehaviour
     {
         // Rockets come from the pool, so every runtime field is reset here.
         GameObject spawned = SimplePool.Spawn(pfb_rocket_full, r.origin, Quaternion.LookRotation(r.direction));
-        Rocket rf = spawned.GetComponent<Rocket>();
-        rf.bImmediateExplode = bImmediateExplode;
-        rf.speed = 40;
+        Rocket rocket = spawned.GetComponent<Rocket>();
+        rocket.bImmediateExplode = bImmediateExplode;
+        rocket.speed = 40;
         spawned.transform.position = r.origin;
         spawned.transform.forward = r.direction;
-        rf.owner = character;
-        rf.myFX.active = true;
-        rf.elapsedTime = 0;
-        rf.dieTime = 0;
+        rocket.owner = character;
+        rocket.myFX.active = true;
+        rocket.elapsedTime = 0;
+        rocket.dieTime = 0;
     }
 
-    internal ItemType getItemTypeForWeaponIndex(int w)
+    internal ItemType getItemTypeForWeaponIndex(int index)
     {
-        if (w < 0)
+        if (index < 0)
         {
             return ItemType.None;
         }
-        if (w >= weapons.Length)
-        {
-            return ItemType.None;
-        }
-
-        Weapon x = weapons[w];
-        if (x == null)
+        if (index >= weapons.Length)
         {
             return ItemType.None;
         }
 
-        return x.itemType;
+        Weapon weapon = weapons[index];
+        if (weapon == null)
+        {
+            return ItemType.None;
+        }
+
+        return weapon.itemType;
     }
 
     /// <summary>
@@ -642,8 +641,7 @@ public class WeaponManager : MonoBehaviour
         if (srcTurret != null)
         {
             // Returns a new instance, never the prefab itself.
-            Turret t = Instantiate<Turret>(srcTurret);
-            return t;
+            return Instantiate<Turret>(srcTurret);
         }
 
         return null;
