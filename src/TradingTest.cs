@@ -47,12 +47,12 @@ public class TradingTest : MonoBehaviour, IUITrader
     }
 
     /// <summary>
-    /// The player buys ccount of t. The call fails without changes if the trader holds fewer.
-    /// Otherwise the full ccount goes to the player's inventory.
+    /// The player buys count of t. The call fails without changes if the trader holds fewer.
+    /// Otherwise the full count goes to the player's inventory.
     /// </summary>
-    public bool tryTakeItem(InventorySlot slot, ItemType t, int ccount)
+    public bool tryTakeItem(InventorySlot slot, ItemType t, int count)
     {
-        int togive = ccount;
+        int togive = count;
         int mycount = calculateTotalItemCount(t);
         if (mycount < togive)
         {
@@ -82,7 +82,7 @@ public class TradingTest : MonoBehaviour, IUITrader
             }
         }
         removeEmptySlots();
-        System_Inventory.singleton.addItem(t, ccount, false, false);
+        System_Inventory.singleton.addItem(t, count, false, false);
         return true;
     }
 
@@ -103,31 +103,31 @@ public class TradingTest : MonoBehaviour, IUITrader
         {
             return null;
         }
-        InventorySlot glo = new InventorySlot();
-        glo.type = t;
-        glo.count = 0;
-        items.Add(glo);
-        return glo;
+        InventorySlot newSlot = new InventorySlot();
+        newSlot.type = t;
+        newSlot.count = 0;
+        items.Add(newSlot);
+        return newSlot;
     }
 
     public int calculateAvailablePlaceFor(ItemType t)
     {
         // Free slots count in full, plus headroom in slots of t. With 18 slots used and one of t
         // holding 70: 2*100 + 30 = 230.
-        int p = (maxSize - items.Count) * maxItemsPerSlot;
+        int freePlace = (maxSize - items.Count) * maxItemsPerSlot;
         for (int i = 0; i < items.Count; i++)
         {
             if (items[i].type == t)
             {
-                p += maxItemsPerSlot - items[i].count;
+                freePlace += maxItemsPerSlot - items[i].count;
             }
         }
-        return p;
+        return freePlace;
     }
 
-    public bool tryAddItem(InventorySlot srcSlot, ItemType t, int ccount)
+    public bool tryAddItem(InventorySlot srcSlot, ItemType t, int count)
     {
-        int togive = ccount;
+        int togive = count;
         if (!System_Inventory.singleton.hasItem(t, togive))
         {
             return false;
@@ -147,21 +147,21 @@ public class TradingTest : MonoBehaviour, IUITrader
                 return false;
             }
             // Fill the slot to 100 or with what is left, whichever is smaller.
-            int risize = maxItemsPerSlot - s.count;
-            int rrequired;
-            if (risize > togive)
+            int room = maxItemsPerSlot - s.count;
+            int amount;
+            if (room > togive)
             {
-                rrequired = togive;
+                amount = togive;
             }
             else
             {
-                rrequired = risize;
+                amount = room;
             }
-            s.count += rrequired;
-            togive -= rrequired;
+            s.count += amount;
+            togive -= amount;
         }
         // The player's inventory is charged only after the placement loop completes.
-        System_Inventory.singleton.takeFunds(t, ccount);
+        System_Inventory.singleton.takeFunds(t, count);
         return true;
     }
 
@@ -182,17 +182,17 @@ public class TradingTest : MonoBehaviour, IUITrader
         // slots.
         for (int i = 0; i < 15; i++)
         {
-            ItemType cr = (ItemType)UnityEngine.Random.Range(0, 54);
-            if (cr == ItemType.None)
+            ItemType itemType = (ItemType)UnityEngine.Random.Range(0, 54);
+            if (itemType == ItemType.None)
             {
                 Core.DebugLog("SetChestState: someone tried to instance the ItemType.None");
                 continue;
             }
-            InventorySlot glo = new InventorySlot();
-            glo.type = cr;
+            InventorySlot slot = new InventorySlot();
+            slot.type = itemType;
             // Counts run from 1 to 9, because the int Range excludes the upper bound.
-            glo.count = UnityEngine.Random.Range(1, 10);
-            items.Add(glo);
+            slot.count = UnityEngine.Random.Range(1, 10);
+            items.Add(slot);
         }
     }
 
