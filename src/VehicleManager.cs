@@ -111,23 +111,23 @@ public class VehicleManager : MonoBehaviour
         return VehicleComponentState.Unkown;
     }
     
-    VehicleComponentSide DetectComponentSide(string s)
+    VehicleComponentSide DetectComponentSide(string partName)
     {
         // The side is read from the first character after the first underscore, for example
         // door_lf gives Left.
-        int p = s.IndexOf("_");
-        if(p == -1)
+        int underscore = partName.IndexOf("_");
+        if(underscore == -1)
         {
             //not found
             return VehicleComponentSide.Unkown;
         }
         // If the underscore is the last character this index is out of range and throws.
-        char c = s[p+1];
-        if(c == 'l')
+        char sideLetter = partName[underscore+1];
+        if(sideLetter == 'l')
         {
             return VehicleComponentSide.Left;
         }
-        if(c == 'r')
+        if(sideLetter == 'r')
         {
             return VehicleComponentSide.Right;
         }
@@ -150,10 +150,10 @@ public class VehicleManager : MonoBehaviour
     /// </summary>
     VehicleComponent RegisterComponent(string componentName)
     {
-        VehicleComponent fc = FindComponentByName(componentName);
-        if(fc != null)
+        VehicleComponent existing = FindComponentByName(componentName);
+        if(existing != null)
         {
-            return fc;
+            return existing;
         }
         
         VehicleComponent vc = new VehicleComponent();
@@ -302,9 +302,9 @@ public class VehicleManager : MonoBehaviour
         //recursively process hierarchy
         for(int i=0; i<t.childCount; i++)
         {
-            Transform ctr = t.GetChild(i);
-            GameObject go = ctr.gameObject;
-            this.RecursiveSetup(ctr);
+            Transform child = t.GetChild(i);
+            GameObject go = child.gameObject;
+            this.RecursiveSetup(child);
         }
     }
 
@@ -361,15 +361,15 @@ public class VehicleManager : MonoBehaviour
     }
     
     //very convenient method
-    public GameObject spawnVehicle(ItemType tt, Vector3 pos, Vector3 eu)
+    public GameObject spawnVehicle(ItemType itemType, Vector3 pos, Vector3 eulerAngles)
     {
-        string name = this.findVehicleNameForItemType(tt);
+        string name = this.findVehicleNameForItemType(itemType);
         if(name == null)
             return null;
-        return this.spawnVehicle(name, pos, eu);
+        return this.spawnVehicle(name, pos, eulerAngles);
     }
 
-    public GameObject spawnVehicle(string name, Vector3 pos, Vector3 eu)
+    public GameObject spawnVehicle(string name, Vector3 pos, Vector3 eulerAngles)
     {
         if(name == null)
             return null;
@@ -387,7 +387,7 @@ public class VehicleManager : MonoBehaviour
         // active.
         gameModel.active = true;
         gameModel.transform.position = pos;
-        gameModel.transform.eulerAngles = eu;
+        gameModel.transform.eulerAngles = eulerAngles;
         return gameModel;
     }
 
