@@ -19,41 +19,41 @@ public class TankDef : MonoBehaviour
 
     private void removeTankAddon()
     {
-        MeshRenderer ms = GetComponent<MeshRenderer>();
-        if (ms != null)
+        MeshRenderer rootRenderer = GetComponent<MeshRenderer>();
+        if (rootRenderer != null)
         {
-            ms.enabled = false;
-            UnityEngine.Object.Destroy(ms);
+            rootRenderer.enabled = false;
+            UnityEngine.Object.Destroy(rootRenderer);
         }
     }
 
-    private void addLodGroups(string s)
+    private void addLodGroups(string chainName)
     {
-        Transform me = transform.FindDeepChild(s);
-        if (me == null)
+        Transform chain = transform.FindDeepChild(chainName);
+        if (chain == null)
         {
             return;
         }
-        for (int j = 0; j < me.childCount; j++)
+        for (int j = 0; j < chain.childCount; j++)
         {
-            GameObject go = me.GetChild(j).gameObject;
+            GameObject go = chain.GetChild(j).gameObject;
             MeshRenderer mr = go.GetComponent<MeshRenderer>();
             if (mr == null)
             {
                 continue;
             }
-            LODGroup lgr = go.GetComponent<LODGroup>();
+            LODGroup lodGroup = go.GetComponent<LODGroup>();
             
             // Pieces that already have an LODGroup are left unchanged.
-            if (lgr == null)
+            if (lodGroup == null)
             {
-                lgr = go.AddComponent<LODGroup>();
+                lodGroup = go.AddComponent<LODGroup>();
                 // With a single LOD level, the renderers are culled once the piece falls below
                 // 0.5% of screen height.
                 LOD[] lods = new LOD[1];
                 lods[0].renderers = go.GetComponentsInChildren<Renderer>();
                 lods[0].screenRelativeTransitionHeight = 0.005f;
-                lgr.SetLODs(lods);
+                lodGroup.SetLODs(lods);
             }                
         }
         
