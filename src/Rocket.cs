@@ -32,7 +32,7 @@ public class Rocket : MonoBehaviour
 		}
 	}
 
-	static Ray r = new Ray();
+	static Ray ray = new Ray();
 
 	/// <summary>
 	/// Walks up the parents to the root, so any collider on the owner's hierarchy counts as the
@@ -86,16 +86,16 @@ public class Rocket : MonoBehaviour
 			return;
 		}
 
-		float dl=speed*Time.deltaTime*System_Main.gameSpeed;
+		float stepLength=speed*Time.deltaTime*System_Main.gameSpeed;
 
-		Vector3 tgtpos = transform.position+transform.forward*dl;
+		Vector3 nextPos = transform.position+transform.forward*stepLength;
 		float padding = 0.4f;
-		// The ray starts 0.4 behind and is dl+0.8 long, so it covers the step plus margin at both
-		// ends. Example: speed 50 at 60 fps gives dl ≈ 0.83 and a ray of ≈ 1.63.
-		r.origin=transform.position-transform.forward*padding;
-		r.direction=transform.forward;
+		// The ray starts 0.4 behind and is stepLength+0.8 long, so it covers the step plus margin at both
+		// ends. Example: speed 50 at 60 fps gives stepLength ≈ 0.83 and a ray of ≈ 1.63.
+		ray.origin=transform.position-transform.forward*padding;
+		ray.direction=transform.forward;
 		RaycastHit hit;
-		if(Physics.Raycast(r,out hit, dl+2*padding,Character.shootableMaskInteger))
+		if(Physics.Raycast(ray,out hit, stepLength+2*padding,Character.shootableMaskInteger))
 		{
 			// Only the first hit is reported. When it belongs to the owner, anything beyond it
 			// this frame goes unchecked.
@@ -107,10 +107,10 @@ public class Rocket : MonoBehaviour
 				GameObject go = hit.collider.gameObject;
 				if(go!=null)
 				{
-					BarrelExplosive b=go.GetComponent<BarrelExplosive>();
-					if(b!=null)
+					BarrelExplosive barrel=go.GetComponent<BarrelExplosive>();
+					if(barrel!=null)
 					{
-						b.explodeBarrel(owner);
+						barrel.explodeBarrel(owner);
 					}
 				}
 				doExplosion(hit.point);
@@ -119,6 +119,6 @@ public class Rocket : MonoBehaviour
 		}
 
 		elapsedTime+=Time.deltaTime*System_Main.gameSpeed;
-		transform.position=tgtpos;
+		transform.position=nextPos;
 	}
 }
