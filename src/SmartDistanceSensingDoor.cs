@@ -41,40 +41,40 @@ public class SmartDistanceSensingDoor : MonoBehaviour
         }
         if (state == DoorState.Opening)
         {
-            float w = Time.deltaTime * moveSpeed*System_Main.gameSpeed;
-            traveled += w;
+            float step = Time.deltaTime * moveSpeed*System_Main.gameSpeed;
+            traveled += step;
             if (traveled > moveDistance)
             {
-                w -= traveled - moveDistance;
+                step -= traveled - moveDistance;
                 state = DoorState.Open;
                 traveled = 0;
                 
             }
-            transform.Translate(0f, w, 0f, Space.World);
+            transform.Translate(0f, step, 0f, Space.World);
         }
         else if (state == DoorState.Closing)
         {
-            float w = Time.deltaTime * moveSpeed * System_Main.gameSpeed;
-            traveled += w;
+            float step = Time.deltaTime * moveSpeed * System_Main.gameSpeed;
+            traveled += step;
             if (traveled > moveDistance)
             {
-                w -= traveled - moveDistance;
+                step -= traveled - moveDistance;
                 state = DoorState.Closed;
                 traveled = 0;
             }
-            transform.Translate(0f, -w, 0f, Space.World);
+            transform.Translate(0f, -step, 0f, Space.World);
         }
         else if (state == DoorState.Closed)
         {
             if (Camera.main != null)
             {
-                Vector3 p = Camera.main.transform.position;
-                Vector3 re = p - transform.position;
+                Vector3 cameraPos = Camera.main.transform.position;
+                Vector3 offset = cameraPos - transform.position;
                 // Height is ignored, so the trigger range is a horizontal circle around the door.
-                re.y = 0;
-                float sc = re.sqrMagnitude;
+                offset.y = 0;
+                float sqrDistance = offset.sqrMagnitude;
                 // A squared comparison avoids a square root. A range of 20 compares against 400.
-                if (sc < distanceToAutoOpen * distanceToAutoOpen)
+                if (sqrDistance < distanceToAutoOpen * distanceToAutoOpen)
                 {
                     beginOpening();
                 }
