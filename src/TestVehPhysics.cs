@@ -29,8 +29,8 @@ public class TestVehPhysics : MonoBehaviour
         // 200 km/h divided by 3.6 is about 55.6 m/s, the unit of Rigidbody velocity.
         float maxSpeed = maxSpeed_kmh / 3.6f;
 
-        float speedVia1 = rb.velocity.magnitude;
-        if (speedVia1 > maxSpeed)
+        float speed = rb.velocity.magnitude;
+        if (speed > maxSpeed)
         {
             // Caps only the magnitude and keeps the direction.
             rb.velocity = rb.velocity.normalized * maxSpeed;
@@ -62,9 +62,9 @@ public class TestVehPhysics : MonoBehaviour
         controlVertical = -rev + accel;
         controlHorizontal = steering;
 
-        float speedKh = GetSpeedKmh();
+        float speedKmh = GetSpeedKmh();
 
-        if (speedKh > 0.5f)
+        if (speedKmh > 0.5f)
         {
             // Timing starts above 0.5 km/h, and only after the first second of play.
             if (time_1to100start == 0 && Time.time > 1)
@@ -72,7 +72,7 @@ public class TestVehPhysics : MonoBehaviour
                 time_1to100start = Time.time;
             }
         }
-        if (speedKh >= 100f)
+        if (speedKmh >= 100f)
         {
             // Logged only once, since the finish time is never reset.
             if (time_1to100finish == 0)
