@@ -10,8 +10,8 @@ public class MyShellPooler
 		// Prefills 100 inactive shells so firing rarely has to instantiate.
 		for (int i = 0; i < 100; i++)
 		{
-			MyShell msh = allocNextShell();
-			msh.gameObject.active = false;
+			MyShell shell = allocNextShell();
+			shell.gameObject.active = false;
 		}
 	}
 
