@@ -23,7 +23,7 @@ public class Water_Manager : MonoBehaviour, IListener_Settings
     {
         if (name == "draw_dist" || name == "water_quality")
         {
-            UpdaterWaterQuality();
+            UpdateWaterQuality();
         }
     }
 
@@ -49,7 +49,7 @@ public class Water_Manager : MonoBehaviour, IListener_Settings
     {
         // Requires System_Water to have loaded first; otherwise singleton is null here.
         System_Water.singleton.waterManager = this;
-        UpdaterWaterQuality();
+        UpdateWaterQuality();
     }
 
     public void updateWaterPosition()
@@ -64,14 +64,14 @@ public class Water_Manager : MonoBehaviour, IListener_Settings
             camPos = Vector3.zero;
         }
 
-        Vector3 waterTrans = camPos;
-        waterTrans.y = waterLevel;
+        Vector3 waterPos = camPos;
+        waterPos.y = waterLevel;
 
 
-        activeWater.transform.position = waterTrans;
+        activeWater.transform.position = waterPos;
 
         // Below the surface the plane is flipped so its face points at the camera.
-        if(camPos.y < waterTrans.y)
+        if(camPos.y < waterPos.y)
         {
             activeWater.transform.rotation = Quaternion.Euler(180f, 0f, 0f);
         }
@@ -90,7 +90,7 @@ public class Water_Manager : MonoBehaviour, IListener_Settings
     /// Quality 0 picks the pro water and 1 picks the simple water. Any other value keeps the
     /// previous plane, or none on first call, which then fails.
     /// </summary>
-    void UpdaterWaterQuality()
+    void UpdateWaterQuality()
     {
         int waterQuality = System_Settings.singleton.GetWaterQuality();
 
