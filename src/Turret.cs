@@ -44,10 +44,10 @@ public class Turret : MonoBehaviour
 
     public Vector3 getGunnerPosition()
     {
-        Vector3 back = getFacinggDir();
-        back.y = 0;
-        back.Normalize();
-        return transform.position - back;
+        Vector3 facing = getFacinggDir();
+        facing.y = 0;
+        facing.Normalize();
+        return transform.position - facing;
     }
 
     public Vector3 getCamBasePosition()
