@@ -18,13 +18,13 @@ public class System_Water : ISystem
         Core.LoadScene("Additive_Water", LoadSceneMode.Additive);
     }
 
-    public static void SetWaterLevel(float lvl)
+    public static void SetWaterLevel(float level)
     {
         if(singleton != null)
         {
             if (singleton.waterManager != null)
             {
-                singleton.waterManager.waterLevel = lvl;
+                singleton.waterManager.waterLevel = level;
                 singleton.waterManager.updateWaterPosition();
             }
         }
