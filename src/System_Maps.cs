@@ -27,10 +27,10 @@ public class System_Maps : ISystem
 		public string sceneName; // just a simple name, scene name
 		public string label;
 
-		public MapDef(string sn, string lab)
+		public MapDef(string sceneName, string label)
 		{
-			sceneName = sn;
-			label = lab;
+			this.sceneName = sceneName;
+			this.label = label;
 		}
 	}
 
@@ -230,7 +230,7 @@ public class System_Maps : ISystem
 	/// A map is known when its bare name or its "Additive_" name matches a scene in the build
 	/// settings. The match is case sensitive, unlike the label lookups.
 	/// </summary>
-	public static bool isMapKnown(string s)
+	public static bool isMapKnown(string mapName)
 	{
 		int scenesCount = SceneManager.sceneCountInBuildSettings;
 		string[] scenes = new string[scenesCount];
@@ -242,11 +242,11 @@ public class System_Maps : ISystem
 		for(int i=0;i<scenes.Length;i++)
       {
 
-			if (s.CompareTo(scenes[i]) == 0) return true;
+			if (mapName.CompareTo(scenes[i]) == 0) return true;
 
 
-			string k = "Additive_" + s;
-			if (k.CompareTo(scenes[i]) == 0) return true;
+			string additiveName = "Additive_" + mapName;
+			if (additiveName.CompareTo(scenes[i]) == 0) return true;
 		}
 		return false;
 	}
