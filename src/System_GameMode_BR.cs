@@ -163,13 +163,13 @@ public class System_GameMode_BR : ISystem
         }
 
         // setup Character
-        Character c = go.GetComponent<Character>();
+        Character character = go.GetComponent<Character>();
 
         if (Scene_Play.prefs_singleplayer_gamemode_id == AIGameMode.DefendBeach)
         {
             // The camp-spot teleport happens only on the first spawn (respawnCount 0) and not on
             // later respawns.
-            if (c.respawnCount == 0)
+            if (character.respawnCount == 0)
             {
                 PlayerCharacter.Singleton.teleportToCampSpot();
             }
@@ -177,12 +177,12 @@ public class System_GameMode_BR : ISystem
 
         if (Scene_Play.prefs_singleplayer_gamemode_id == AIGameMode.BaseBuilding)
         {
-            var cpush = go.GetComponent<CharacterPushing>();
+            var pushing = go.GetComponent<CharacterPushing>();
             // Adds CharacterPushing only when it is missing, so repeated respawns never stack
             // duplicate components.
-            if (cpush == null)
+            if (pushing == null)
             {
-                cpush = go.AddComponent<CharacterPushing>();
+                pushing = go.AddComponent<CharacterPushing>();
             }
         }
 
@@ -191,16 +191,16 @@ public class System_GameMode_BR : ISystem
         // Only offline play enables the Character and runs its respawn handling here.
         if (NetGame.state == NetGameState.Offline)
         {
-            c.enabled = true;
-            c.handleRespawn(bPara, false);
+            character.enabled = true;
+            character.handleRespawn(bPara, false);
         }
 
         {
-            CharacterClothes cc = go.GetComponent<CharacterClothes>();
+            CharacterClothes clothes = go.GetComponent<CharacterClothes>();
 
-            if (cc != null)
+            if (clothes != null)
             {
-                cc.setFromPrefs();
+                clothes.setFromPrefs();
             }
         }
 
