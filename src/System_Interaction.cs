@@ -49,7 +49,7 @@ public class System_Interaction : ISystem
 		if (!active || PlayerCharacter.Singleton == null)
 			return;
 
-		Vector3 p = PlayerCharacter.Singleton.transform.position;
+		Vector3 playerPos = PlayerCharacter.Singleton.transform.position;
 		Interactionable best = null;
 		float bestDistance = reach;
 		for (int i = 0; i < interactions.Count; i++)
@@ -58,7 +58,7 @@ public class System_Interaction : ISystem
 			GameObject target = it.GetTarget();
 			if (target == null || !target.activeInHierarchy || !it.GetState())
 				continue;
-			float d = Vector3.Distance(p, it.GetInteractionablePosition());
+			float d = Vector3.Distance(playerPos, it.GetInteractionablePosition());
 			if (d <= bestDistance)
 			{
 				best = it;
