@@ -90,10 +90,10 @@ public class TileThink : MonoBehaviour
                 bStartedDancing = true;
             }
             float speed = 5;
-            float height = 5;
+            float tiltDegrees = 5;
             // The wobble tilts up to 5 degrees and is driven by global time, so all wobbling tiles
             // move in step.
-            rb.rotation = Quaternion.Euler(height * Mathf.Cos(Time.time * speed), height * Mathf.Sin(Time.time * speed), 0f);
+            rb.rotation = Quaternion.Euler(tiltDegrees * Mathf.Cos(Time.time * speed), tiltDegrees * Mathf.Sin(Time.time * speed), 0f);
         }
     }
 }
