@@ -33,10 +33,10 @@ public class VehicleCameraFree : MonoBehaviour
 			// Wraps into 0..360; for example -30 gives -30 + 360 = 330 and 370 gives 10. Exactly
 			// -360 yields 360.
 			this._yaw = value % 360f + (float)((value >= 0f) ? 0 : 360);
-			Transform transform = this.Camera.transform;
-			Vector3 localEulerAngles = transform.localEulerAngles;
+			Transform cameraTransform = this.Camera.transform;
+			Vector3 localEulerAngles = cameraTransform.localEulerAngles;
             localEulerAngles.y = this._yaw;
-			transform.localEulerAngles = localEulerAngles;
+			cameraTransform.localEulerAngles = localEulerAngles;
 		}
 	}
 	private void Awake ()
