@@ -1461,9 +1461,9 @@ public class BuildSystem : MonoBehaviour {
 
     private void updateBuilding ()
     {
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
-        component = this.tempObject.GetComponent<Buildable> ();
-        if (component.type == BuildableType.Floor_Catcher) {
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
+        placingBuildable = this.tempObject.GetComponent<Buildable> ();
+        if (placingBuildable.type == BuildableType.Floor_Catcher) {
             this.chosenRotIndex = 0;
             this.preferredRotIndex = 0;
         }
@@ -1471,85 +1471,84 @@ public class BuildSystem : MonoBehaviour {
         // Converts the player's height to a level of 4 units, biased by half a unit so standing
         // slightly below a floor still counts as on it. For example, y = 4.3 gives floor(4.8 / 4)
         // = 1. The literal 2f matches GRID_Y only while GRID_Y stays 2.
-        int num = (int)Mathf.Floor ((y + 0.5f) / (2f * BuildSystem.BUILD_SCALE));
-        this.placingPlane.transform.position = new Vector3 (this.placingPlane.transform.position.x, (float)num * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, this.placingPlane.transform.position.z);
-        this.placingPlaneTop.transform.position = new Vector3 (this.placingPlane.transform.position.x, (float)(num + 1) * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, this.placingPlaneTop.transform.position.z);
+        int gridY = (int)Mathf.Floor ((y + 0.5f) / (2f * BuildSystem.BUILD_SCALE));
+        this.placingPlane.transform.position = new Vector3 (this.placingPlane.transform.position.x, (float)gridY * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, this.placingPlane.transform.position.z);
+        this.placingPlaneTop.transform.position = new Vector3 (this.placingPlane.transform.position.x, (float)(gridY + 1) * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, this.placingPlaneTop.transform.position.z);
         Ray ray = Camera.main.ScreenPointToRay (new Vector3 ((float)(Screen.width / 2), (float)(Screen.height / 2)));
         RaycastHit raycastHit;
-        int num2 = 0;
+        int layerMask = 0;
         // The ray hits layer 22 and layer 0 (Default). Objects on any other layer are ignored when
         // aiming.
-        num2 |= 1 << 22;
-        num2 |= 1;
-        Physics.Raycast (ray, out raycastHit, 100f, num2);
+        layerMask |= 1 << 22;
+        layerMask |= 1;
+        Physics.Raycast (ray, out raycastHit, 100f, layerMask);
         if (raycastHit.collider == null) {
             return;
         }
         // Aiming at the upper helper plane targets the level above the player.
         if (raycastHit.collider.gameObject == this.placingPlaneTop) {
-            num++;
+            gridY++;
         }
         // When terrain or other Default-layer geometry is hit, the level comes from the hit height
         // instead of the player's height.
         if (raycastHit.collider.gameObject.layer == 0) {
-            Vector3 vector = raycastHit.point;
-            num = Mathf.RoundToInt (vector.y / (2f * BuildSystem.BUILD_SCALE));
+            gridY = Mathf.RoundToInt (raycastHit.point.y / (2f * BuildSystem.BUILD_SCALE));
         }
-        Buildable component2 = raycastHit.collider.gameObject.GetComponent<Buildable> ();
+        Buildable hitBuildable = raycastHit.collider.gameObject.GetComponent<Buildable> ();
         // X and Z are rounded to the nearest 2-unit cell. For example, a hit at x = 5.2 gives cell
         // 3.
-        int num3 = Mathf.RoundToInt (raycastHit.point.x / BuildSystem.BUILD_SCALE);
-        int num4 = Mathf.RoundToInt (raycastHit.point.z / BuildSystem.BUILD_SCALE);
+        int gridX = Mathf.RoundToInt (raycastHit.point.x / BuildSystem.BUILD_SCALE);
+        int gridZ = Mathf.RoundToInt (raycastHit.point.z / BuildSystem.BUILD_SCALE);
         // On entering a new cell, the player's preferred rotation is tried first. If it does not
         // fit there, the rotation that was in use is kept, and canPlace may still turn it below.
-        if (num3 != this.pX || num != this.pY || num4 != this.pZ) {
-            int num5 = this.chosenRotIndex;
+        if (gridX != this.pX || gridY != this.pY || gridZ != this.pZ) {
+            int prevRotIndex = this.chosenRotIndex;
             this.chosenRotIndex = this.preferredRotIndex;
             this.updateRotIndex ();
-            if (!this.canPlace (num3, num, num4)) {
-                this.chosenRotIndex = num5;
-                this.preferredRotIndex = num5;
+            if (!this.canPlace (gridX, gridY, gridZ)) {
+                this.chosenRotIndex = prevRotIndex;
+                this.preferredRotIndex = prevRotIndex;
                 this.updateRotIndex ();
             }
         }
         // Fallbacks when the aimed cell is invalid. A pillar may drop one level. A floor may
         // extend into the neighbouring cell on the side of the hit floor tile the ray landed on.
         // Every other type shows no ghost.
-        if (!this.canPlace (num3, num, num4)) {
-            if (component.type == BuildableType.Pillar) {
-                num--;
-                if (!this.canPlace (num3, num, num4)) {
+        if (!this.canPlace (gridX, gridY, gridZ)) {
+            if (placingBuildable.type == BuildableType.Pillar) {
+                gridY--;
+                if (!this.canPlace (gridX, gridY, gridZ)) {
                     return;
                 }
-            } else if (component.type == BuildableType.Floor) {
-                if (component2 == null) {
+            } else if (placingBuildable.type == BuildableType.Floor) {
+                if (hitBuildable == null) {
                     return;
                 }
-                if (component2.type != BuildableType.Floor) {
+                if (hitBuildable.type != BuildableType.Floor) {
                     return;
                 }
-                Debug.DrawLine (component2.transform.position, component2.transform.position + Vector3.up * 2f, Color.green, 2f);
-                Debug.DrawLine (component2.transform.position, raycastHit.point, Color.blue, 2f);
-                Vector3 vector2 = raycastHit.point - component2.transform.position;
-                Debug.Log ("Dir : " + vector2);
-                int num6 = 0;
-                int num7 = 0;
+                Debug.DrawLine (hitBuildable.transform.position, hitBuildable.transform.position + Vector3.up * 2f, Color.green, 2f);
+                Debug.DrawLine (hitBuildable.transform.position, raycastHit.point, Color.blue, 2f);
+                Vector3 hitOffset = raycastHit.point - hitBuildable.transform.position;
+                Debug.Log ("Dir : " + hitOffset);
+                int stepX = 0;
+                int stepZ = 0;
                 // Picks the dominant horizontal axis of the hit offset from the tile centre. For
                 // example, an offset of (0.8, 0, -0.3) steps +1 in x.
-                if (Mathf.Abs (vector2.x) > Mathf.Abs (vector2.z)) {
-                    if (vector2.x > 0f) {
-                        num6 = 1;
+                if (Mathf.Abs (hitOffset.x) > Mathf.Abs (hitOffset.z)) {
+                    if (hitOffset.x > 0f) {
+                        stepX = 1;
                     } else {
-                        num6 = -1;
+                        stepX = -1;
                     }
-                } else if (vector2.z > 0f) {
-                    num7 = 1;
+                } else if (hitOffset.z > 0f) {
+                    stepZ = 1;
                 } else {
-                    num7 = -1;
+                    stepZ = -1;
                 }
-                num3 += num6;
-                num4 += num7;
-                if (!this.canPlace (num3, num, num4)) {
+                gridX += stepX;
+                gridZ += stepZ;
+                if (!this.canPlace (gridX, gridY, gridZ)) {
                     return;
                 }
             } else {
@@ -1559,10 +1558,10 @@ public class BuildSystem : MonoBehaviour {
         // The ghost is shown only after a valid cell is found. lX/lY/lZ are the cell that
         // placeCurrentBuildable will use.
         this.tempObject.active = true;
-        this.tempObject.transform.position = new Vector3 ((float)num3 * BuildSystem.BUILD_SCALE, (float)num * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, (float)num4 * BuildSystem.BUILD_SCALE);
-        this.lX = num3;
-        this.lY = num;
-        this.lZ = num4;
+        this.tempObject.transform.position = new Vector3 ((float)gridX * BuildSystem.BUILD_SCALE, (float)gridY * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, (float)gridZ * BuildSystem.BUILD_SCALE);
+        this.lX = gridX;
+        this.lY = gridY;
+        this.lZ = gridZ;
         if (this.pX != this.lX || this.pY != this.lY || this.pZ != this.lZ) {
             this.pX = this.lX;
             this.pY = this.lY;
