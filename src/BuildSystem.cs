@@ -1109,36 +1109,36 @@ public class BuildSystem : MonoBehaviour {
     private bool checkWorldSupport (Buildable placingBuildable, int x, int gy, int z)
     {
         bool flag = true;
-        bool flag2 = false;
+        bool hasOverlap = false;
         if (flag) {
-            Vector3 a = this.gridToReal (x, gy, z);
-            BoxCollider component = placingBuildable.GetComponent<BoxCollider> ();
-            Vector3 vector;
-            Vector3 vector2;
-            if (component == null) {
+            Vector3 boxCenter = this.gridToReal (x, gy, z);
+            BoxCollider boxCollider = placingBuildable.GetComponent<BoxCollider> ();
+            Vector3 halfExtents;
+            Vector3 boxOffset;
+            if (boxCollider == null) {
                 // Without a BoxCollider, the half-extents are 1, so the test box is 2 units on
                 // each side and centred on the cell origin.
-                vector = new Vector3 (1f, 1f, 1f);
-                vector2 = Vector3.zero;
+                halfExtents = new Vector3 (1f, 1f, 1f);
+                boxOffset = Vector3.zero;
             } else {
                 if (placingBuildable.type == BuildableType.Wall) {
-                    vector = component.size;
-                    vector2 = component.center;
+                    halfExtents = boxCollider.size;
+                    boxOffset = boxCollider.center;
                 } else {
-                    vector = this.swapYZ (component.size);
-                    vector2 = this.swapYZ (component.center);
+                    halfExtents = this.swapYZ (boxCollider.size);
+                    boxOffset = this.swapYZ (boxCollider.center);
                 }
-                a += vector2;
+                boxCenter += boxOffset;
             }
-            this.DebugDrawBox (a, vector, Color.red, 0.2f);
+            this.DebugDrawBox (boxCenter, halfExtents, Color.red, 0.2f);
             // OverlapBox takes half-extents, so the collider size is used as half the box. This
             // doubles the tested volume compared with the collider.
-            Collider[] array = Physics.OverlapBox (a, vector, Quaternion.identity, 1);
-            if (array.Length > 0) {
-                flag2 = true;
+            Collider[] overlaps = Physics.OverlapBox (boxCenter, halfExtents, Quaternion.identity, 1);
+            if (overlaps.Length > 0) {
+                hasOverlap = true;
             }
         }
-        return flag2;
+        return hasOverlap;
     }
 
     /// <summary>
@@ -1156,11 +1156,11 @@ public class BuildSystem : MonoBehaviour {
         if (component.type == BuildableType.Pillar) {
             // Touching static world geometry counts as support. Otherwise a pillar needs a floor
             // in its cell or another pillar directly below it.
-            bool flag = this.checkWorldSupport (component, x, gy, z);
+            bool hasWorldSupport = this.checkWorldSupport (component, x, gy, z);
             if (this.isPillarAtSlot (x, gy, z)) {
                 return false;
             }
-            if (!flag) {
+            if (!hasWorldSupport) {
                 if (!this.isTileAtSlot (x, gy, z) && !this.isPillarAtSlot (x, gy - 1, z)) {
                     return false;
                 }
@@ -1179,18 +1179,18 @@ public class BuildSystem : MonoBehaviour {
                 }
             }
         } else if (component.type == BuildableType.Wall || component.type == BuildableType.WallBalustrade || component.type == BuildableType.Door || component.type == BuildableType.WallWithWindow) {
-            bool flag2 = false;
-            bool flag3 = this.checkWorldSupport (component, x, gy, z);
+            bool freeRotationFound = false;
+            bool hasWorldSupport = this.checkWorldSupport (component, x, gy, z);
             // Without a floor or world contact, a wall-like piece must stand on a wall of the same
             // rotation one level down. With either, any free rotation is enough.
-            if (!this.isTileAtSlot (x, gy, z) && !flag3) {
+            if (!this.isTileAtSlot (x, gy, z) && !hasWorldSupport) {
                 for (int i = 0; i < 4; i++) {
                     // A rotation is taken only if that edge of the cell holds neither the same
                     // type nor any wall, door or windowed wall.
                     if (!this.isBuildableOfTypeAt (component.type, x, gy, z, this.chosenRotIndex)) {
                         if (this.isWallAtSlot (x, gy - 1, z, this.chosenRotIndex)) {
                             if (!this.isWallAtSlot (x, gy, z, this.chosenRotIndex)) {
-                                flag2 = true;
+                                freeRotationFound = true;
                                 break;
                             }
                         }
@@ -1203,7 +1203,7 @@ public class BuildSystem : MonoBehaviour {
                 for (int j = 0; j < 4; j++) {
                     if (!this.isBuildableOfTypeAt (component.type, x, gy, z, this.chosenRotIndex)) {
                         if (!this.isWallAtSlot (x, gy, z, this.chosenRotIndex)) {
-                            flag2 = true;
+                            freeRotationFound = true;
                             break;
                         }
                     }
@@ -1212,51 +1212,51 @@ public class BuildSystem : MonoBehaviour {
                     this.updateRotIndex ();
                 }
             }
-            if (!flag2) {
+            if (!freeRotationFound) {
                 return false;
             }
         } else if (component.type == BuildableType.Stairs) {
-            bool flag4 = false;
+            bool fittingRotationFound = false;
             for (int k = 0; k < 4; k++) {
                 if (!this.isBuildableOfTypeAt (component.type, x, gy, z, this.chosenRotIndex)) {
-                    bool flag5 = true;
-                    bool flag6 = this.checkWorldSupport (component, x, gy, z);
+                    bool footprintHasFloor = true;
+                    bool hasWorldSupport = this.checkWorldSupport (component, x, gy, z);
                     // Unless the stairs touch world geometry, all three cells of the footprint
                     // need a floor. For rotation 0 that is z-2 to z. Rotations 1, 2 and 3 run
                     // along -x, +z and +x.
-                    if (!flag6) {
+                    if (!hasWorldSupport) {
                         if (this.chosenRotIndex == 0) {
-                            for (int l = z - 2; l <= z; l++) {
-                                if (!this.isTileAtSlot (x, gy, l)) {
-                                    flag5 = false;
+                            for (int cellZ = z - 2; cellZ <= z; cellZ++) {
+                                if (!this.isTileAtSlot (x, gy, cellZ)) {
+                                    footprintHasFloor = false;
                                     break;
                                 }
                             }
                         } else if (this.chosenRotIndex == 1) {
-                            for (int m = x - 2; m <= x; m++) {
-                                if (!this.isTileAtSlot (m, gy, z)) {
-                                    flag5 = false;
+                            for (int cellX = x - 2; cellX <= x; cellX++) {
+                                if (!this.isTileAtSlot (cellX, gy, z)) {
+                                    footprintHasFloor = false;
                                     break;
                                 }
                             }
                         } else if (this.chosenRotIndex == 2) {
-                            for (int n = z; n <= z + 2; n++) {
-                                if (!this.isTileAtSlot (x, gy, n)) {
-                                    flag5 = false;
+                            for (int cellZ = z; cellZ <= z + 2; cellZ++) {
+                                if (!this.isTileAtSlot (x, gy, cellZ)) {
+                                    footprintHasFloor = false;
                                     break;
                                 }
                             }
                         } else if (this.chosenRotIndex == 3) {
-                            for (int num = x; num <= x + 2; num++) {
-                                if (!this.isTileAtSlot (num, gy, z)) {
-                                    flag5 = false;
+                            for (int cellX = x; cellX <= x + 2; cellX++) {
+                                if (!this.isTileAtSlot (cellX, gy, z)) {
+                                    footprintHasFloor = false;
                                     break;
                                 }
                             }
                         }
                     }
-                    if (flag5) {
-                        flag4 = true;
+                    if (footprintHasFloor) {
+                        fittingRotationFound = true;
                         break;
                     }
                 }
@@ -1264,7 +1264,7 @@ public class BuildSystem : MonoBehaviour {
                 this.chosenRotIndex %= 4;
                 this.updateRotIndex ();
             }
-            if (!flag4) {
+            if (!fittingRotationFound) {
                 return false;
             }
         } else if (component.type == BuildableType.PillarHorizontal) {
@@ -1321,12 +1321,12 @@ public class BuildSystem : MonoBehaviour {
             if (!this.canBuildOnSlot (x, gy, z)) {
                 return false;
             }
-            bool flag7 = this.checkWorldSupport (component, x, gy, z);
+            bool hasWorldSupport = this.checkWorldSupport (component, x, gy, z);
             // A floor is rejected only when every support is missing: world contact, the special
             // level, a global ground floor, a wall below, a ladder below this cell or one of its
             // four neighbours, a pillar below, an occupied neighbour cell (walls and pillars do
             // not count), or the top of a stairway.
-            if (!flag7) {
+            if (!hasWorldSupport) {
                 if (this.specialFloorLevel != gy) {
                     if (!this.isFloorEverywhere) {
                         if (!this.isWallUnder (x, gy, z)) {
