@@ -656,10 +656,10 @@ public class BuildSystem : MonoBehaviour {
 
     public bool spawnOnGrid (BuildableType typeCode, int gridX, int gridY, int gridZ, int rotIndex, bool bSpawnedByLocalPlayer, int netID = -1)
     {
-        GameObject gameObject = this.findBuildableForType (typeCode);
+        GameObject prefab = this.findBuildableForType (typeCode);
         // A type with no registered prefab also returns true ("nothing spawned"), in line with the
         // overload below.
-        return gameObject == null || this.spawnOnGrid (gameObject, gridX, gridY, gridZ, rotIndex, bSpawnedByLocalPlayer, netID);
+        return prefab == null || this.spawnOnGrid (prefab, gridX, gridY, gridZ, rotIndex, bSpawnedByLocalPlayer, netID);
     }
 
     public bool isBuildableOfTypeAt_anyrot (BuildableType type, int x, int y, int z)
@@ -712,11 +712,11 @@ public class BuildSystem : MonoBehaviour {
     /// </summary>
     public bool spawnOnGrid (GameObject go, int x, int y, int z, int rotIndex, bool bSpawnedByLocalPlayer, int netID = -1)
     {
-        Buildable component = go.GetComponent<Buildable> ();
-        if (this.isBuildableOfTypeAt (component.type, x, y, z, rotIndex)) {
+        Buildable prefabBuildable = go.GetComponent<Buildable> ();
+        if (this.isBuildableOfTypeAt (prefabBuildable.type, x, y, z, rotIndex)) {
             return true;
         }
-        if (component.type == BuildableType.Floor || component.type == BuildableType.Floor_Catcher) {
+        if (prefabBuildable.type == BuildableType.Floor || prefabBuildable.type == BuildableType.Floor_Catcher) {
             if (this.isBuildableOfTypeAt_anyrot (BuildableType.Floor, x, y, z)) {
                 return true;
             }
@@ -724,23 +724,23 @@ public class BuildSystem : MonoBehaviour {
                 return true;
             }
         }
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject> (go);
-        gameObject.transform.position = this.gridToReal (x, y, z);
-        gameObject.transform.localScale = new Vector3 (BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE);
-        Collider[] components = gameObject.GetComponents<Collider> ();
-        foreach (Collider collider in components) {
+        GameObject instance = UnityEngine.Object.Instantiate<GameObject> (go);
+        instance.transform.position = this.gridToReal (x, y, z);
+        instance.transform.localScale = new Vector3 (BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE);
+        Collider[] colliders = instance.GetComponents<Collider> ();
+        foreach (Collider collider in colliders) {
             collider.enabled = true;
         }
-        Buildable component2 = gameObject.GetComponent<Buildable> ();
-        component2.netBuildID = netID;
-        component2.gridX = x;
-        component2.gridY = y;
-        component2.gridZ = z;
-        component2.rotIndex = rotIndex;
-        Vector3 eulerAngles = component2.transform.rotation.eulerAngles;
+        Buildable buildable = instance.GetComponent<Buildable> ();
+        buildable.netBuildID = netID;
+        buildable.gridX = x;
+        buildable.gridY = y;
+        buildable.gridZ = z;
+        buildable.rotIndex = rotIndex;
+        Vector3 eulerAngles = buildable.transform.rotation.eulerAngles;
         eulerAngles.y = (float)rotIndex * 90f;
-        component2.transform.rotation = Quaternion.Euler (eulerAngles);
-        this.build.Add (component2);
+        buildable.transform.rotation = Quaternion.Euler (eulerAngles);
+        this.build.Add (buildable);
         // The bounds only grow here. Removals do not shrink them until recalcBounds runs.
         if (x < this.minX) {
             this.minX = x;
@@ -756,15 +756,15 @@ public class BuildSystem : MonoBehaviour {
         }
         // Doors stay unparented, so they are left out of the navmesh collection over the static
         // parent's children and out of static batching in rebatchWorld.
-        if (component2.type != BuildableType.Door) {
-            gameObject.transform.SetParent (this.staticWorldParent.transform);
+        if (buildable.type != BuildableType.Door) {
+            instance.transform.SetParent (this.staticWorldParent.transform);
         }
         // The hinge anchor is pinned to the connected body's origin rather than auto-configured
         // from the spawn position.
-        HingeJoint componentInChildren = gameObject.GetComponentInChildren<HingeJoint> ();
-        if (componentInChildren != null) {
-            componentInChildren.autoConfigureConnectedAnchor = false;
-            componentInChildren.connectedAnchor = Vector3.zero;
+        HingeJoint hinge = instance.GetComponentInChildren<HingeJoint> ();
+        if (hinge != null) {
+            hinge.autoConfigureConnectedAnchor = false;
+            hinge.connectedAnchor = Vector3.zero;
         }
         return false;
     }
