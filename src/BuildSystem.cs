@@ -964,35 +964,35 @@ public class BuildSystem : MonoBehaviour {
         MeshRenderer prefabMeshRendererForObject = this.getPrefabMeshRendererForObject (go);
         if (prefabMeshRendererForObject == null) {
             if (prefabMeshRendererForObject == null) {
-                GameObject gameObject = this.findPrefabFor (go);
-                if (gameObject == null) {
+                GameObject prefab = this.findPrefabFor (go);
+                if (prefab == null) {
                     Debug.Log ("restoreObjectColor: no prefab found for " + go.name);
                     return;
                 }
-                bool flag = false;
+                bool copiedAnyMaterial = false;
                 // The fallback copies materials child by child and assumes the instance and its
                 // prefab list their children in the same order.
                 for (int i = 0; i < go.transform.GetChildCount (); i++) {
-                    GameObject gameObject2 = go.transform.GetChild (i).gameObject;
-                    GameObject gameObject3 = gameObject.transform.GetChild (i).gameObject;
-                    MeshRenderer component = gameObject2.GetComponent<MeshRenderer> ();
-                    if (!(component == null)) {
-                        MeshRenderer component2 = gameObject3.GetComponent<MeshRenderer> ();
-                        if (!(component2 == null)) {
-                            flag = true;
-                            component.material = component2.sharedMaterial;
-                            component.materials = component2.sharedMaterials;
+                    GameObject child = go.transform.GetChild (i).gameObject;
+                    GameObject prefabChild = prefab.transform.GetChild (i).gameObject;
+                    MeshRenderer childRenderer = child.GetComponent<MeshRenderer> ();
+                    if (!(childRenderer == null)) {
+                        MeshRenderer prefabChildRenderer = prefabChild.GetComponent<MeshRenderer> ();
+                        if (!(prefabChildRenderer == null)) {
+                            copiedAnyMaterial = true;
+                            childRenderer.material = prefabChildRenderer.sharedMaterial;
+                            childRenderer.materials = prefabChildRenderer.sharedMaterials;
                         }
                     }
                 }
-                if (flag) {
+                if (copiedAnyMaterial) {
                     return;
                 }
             }
         } else {
-            MeshRenderer component3 = go.GetComponent<MeshRenderer> ();
-            component3.material = prefabMeshRendererForObject.sharedMaterial;
-            component3.materials = prefabMeshRendererForObject.sharedMaterials;
+            MeshRenderer meshRenderer = go.GetComponent<MeshRenderer> ();
+            meshRenderer.material = prefabMeshRendererForObject.sharedMaterial;
+            meshRenderer.materials = prefabMeshRendererForObject.sharedMaterials;
         }
     }
 
@@ -1024,13 +1024,13 @@ public class BuildSystem : MonoBehaviour {
             return;
         }
         Buildable component = this.tempObject.GetComponent<Buildable> ();
-        bool flag;
+        bool canAfford;
         if (PlayerCharacter.Singleton == null) {
-            flag = false;
+            canAfford = false;
         } else {
-            flag = PlayerCharacter.Singleton.canBuy (component);
+            canAfford = PlayerCharacter.Singleton.canBuy (component);
         }
-        Color col = (!flag) ? Color.red : Color.green;
+        Color col = (!canAfford) ? Color.red : Color.green;
         this.setMaterialColors (this.tempObject, col);
     }
 
