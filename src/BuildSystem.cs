@@ -1411,8 +1411,7 @@ public class BuildSystem : MonoBehaviour {
             return false;
         }
         Buildable component = this.tempObject.GetComponent<Buildable> ();
-        bool flag = PlayerCharacter.Singleton.canBuy (component);
-        return flag;
+        return PlayerCharacter.Singleton.canBuy (component);
     }
 
     public void placeCurrentBuildable ()
@@ -1424,13 +1423,12 @@ public class BuildSystem : MonoBehaviour {
         // The 0.5 second cooldown matches build_cooldown and is counted down in Update.
         if (this.cooldownLeft <= 0f) {
             if (this.tempObject.active) {
-                bool flag = PlayerCharacter.Singleton.canBuy (component);
-                if (flag) {
+                if (PlayerCharacter.Singleton.canBuy (component)) {
                     BuildableType type = component.type;
                     // Returns false only when a new piece was actually instantiated. True means a
                     // matching piece was already there, so nothing is charged, synced or rebuilt.
                     if (!this.spawnOnGrid (this.tempObjectPfb, this.lX, this.lY, this.lZ, this.chosenRotIndex, true, -1)) {
-                        this.cooldownLeft = 0.5f;
+                        this.cooldownLeft = BuildSystem.build_cooldown;
                         if (System_Inventory.singleton != null) {
                             System_Inventory.singleton.takeFunds (component);
                         }
