@@ -503,16 +503,16 @@ public class BuildSystem : MonoBehaviour {
     /// </summary>
     public bool canBuildOnSlot (int x, int y, int z)
     {
-        for (int num = 0; num < this.build.Count; num++) {
-            Buildable buildable = this.build [num];
+        for (int index = 0; index < this.build.Count; index++) {
+            Buildable buildable = this.build [index];
             // Destroyed Unity objects compare equal to null. They are pruned here, and the index
             // is stepped back so the next entry is not skipped.
             if (buildable == null || buildable.gameObject == null) {
                 if (buildable != null) {
                     UnityEngine.Object.Destroy (buildable);
                 }
-                this.build.RemoveAt (num);
-                num--;
+                this.build.RemoveAt (index);
+                index--;
                 continue;
             }
             if (buildable.type == BuildableType.Wall || buildable.type == BuildableType.Door || buildable.type == BuildableType.Ladder || buildable.type == BuildableType.PillarHorizontal || buildable.type == BuildableType.Pillar || buildable.type == BuildableType.WallWithWindow || buildable.type == BuildableType.WallBalustrade) {
@@ -525,10 +525,10 @@ public class BuildSystem : MonoBehaviour {
                 // Stairs on rotation 0 fill z-2 to z on their own level and the level above, plus
                 // cell z+1 one level up. The other rotations mirror this along their axis.
                 if (buildable.rotIndex == 0) {
-                    for (int i = 0; i < 2; i++) {
-                        for (int j = buildable.gridZ - 2; j <= buildable.gridZ; j++) {
-                            if (buildable.gridX == x && j == z) {
-                                if (y == buildable.gridY + i) {
+                    for (int levelOffset = 0; levelOffset < 2; levelOffset++) {
+                        for (int cellZ = buildable.gridZ - 2; cellZ <= buildable.gridZ; cellZ++) {
+                            if (buildable.gridX == x && cellZ == z) {
+                                if (y == buildable.gridY + levelOffset) {
                                     return false;
                                 }
                             }
@@ -543,10 +543,10 @@ public class BuildSystem : MonoBehaviour {
                     }
                 }
                 if (buildable.rotIndex == 1) {
-                    for (int k = 0; k < 2; k++) {
-                        for (int l = buildable.gridX - 2; l <= buildable.gridX; l++) {
-                            if (l == x && buildable.gridZ == z) {
-                                if (y == buildable.gridY + k) {
+                    for (int levelOffset = 0; levelOffset < 2; levelOffset++) {
+                        for (int cellX = buildable.gridX - 2; cellX <= buildable.gridX; cellX++) {
+                            if (cellX == x && buildable.gridZ == z) {
+                                if (y == buildable.gridY + levelOffset) {
                                     return false;
                                 }
                             }
@@ -561,10 +561,10 @@ public class BuildSystem : MonoBehaviour {
                     }
                 }
                 if (buildable.rotIndex == 2) {
-                    for (int m = 0; m < 2; m++) {
-                        for (int n = buildable.gridZ; n <= buildable.gridZ + 2; n++) {
-                            if (buildable.gridX == x && n == z) {
-                                if (y == buildable.gridY + m) {
+                    for (int levelOffset = 0; levelOffset < 2; levelOffset++) {
+                        for (int cellZ = buildable.gridZ; cellZ <= buildable.gridZ + 2; cellZ++) {
+                            if (buildable.gridX == x && cellZ == z) {
+                                if (y == buildable.gridY + levelOffset) {
                                     return false;
                                 }
                             }
@@ -579,10 +579,10 @@ public class BuildSystem : MonoBehaviour {
                     }
                 }
                 if (buildable.rotIndex == 3) {
-                    for (int num2 = 0; num2 < 2; num2++) {
-                        for (int num3 = buildable.gridX; num3 <= buildable.gridX + 2; num3++) {
-                            if (num3 == x && buildable.gridZ == z) {
-                                if (y == buildable.gridY + num2) {
+                    for (int levelOffset = 0; levelOffset < 2; levelOffset++) {
+                        for (int cellX = buildable.gridX; cellX <= buildable.gridX + 2; cellX++) {
+                            if (cellX == x && buildable.gridZ == z) {
+                                if (y == buildable.gridY + levelOffset) {
                                     return false;
                                 }
                             }
