@@ -1355,28 +1355,28 @@ public class BuildSystem : MonoBehaviour {
         return true;
     }
 
-    private void DebugDrawBox (Vector3 realPos, Vector3 hs, Color col, float v)
+    private void DebugDrawBox (Vector3 realPos, Vector3 halfSize, Color col, float duration)
     {
-        Vector3 vector = realPos + new Vector3 (hs.x, hs.y, hs.z);
-        Vector3 b = realPos + new Vector3 (-hs.x, hs.y, hs.z);
-        Vector3 b2 = realPos + new Vector3 (-hs.x, hs.y, -hs.z);
-        Vector3 a = realPos + new Vector3 (hs.x, hs.y, -hs.z);
-        Vector3 vector2 = realPos + new Vector3 (hs.x, -hs.y, hs.z);
-        Vector3 b3 = realPos + new Vector3 (-hs.x, -hs.y, hs.z);
-        Vector3 b4 = realPos + new Vector3 (-hs.x, -hs.y, -hs.z);
-        Vector3 b5 = realPos + new Vector3 (hs.x, -hs.y, -hs.z);
-        Debug.DrawLine (vector, vector2, col, v);
-        Debug.DrawLine (b, b3, col, v);
-        Debug.DrawLine (b2, b4, col, v);
-        Debug.DrawLine (a, b5, col, v);
-        Debug.DrawLine (vector, b, col, v);
-        Debug.DrawLine (b2, b, col, v);
-        Debug.DrawLine (b2, a, col, v);
-        Debug.DrawLine (vector, a, col, v);
-        Debug.DrawLine (vector2, b3, col, v);
-        Debug.DrawLine (b4, b3, col, v);
-        Debug.DrawLine (b4, b5, col, v);
-        Debug.DrawLine (vector2, b5, col, v);
+        Vector3 top1 = realPos + new Vector3 (halfSize.x, halfSize.y, halfSize.z);
+        Vector3 top2 = realPos + new Vector3 (-halfSize.x, halfSize.y, halfSize.z);
+        Vector3 top3 = realPos + new Vector3 (-halfSize.x, halfSize.y, -halfSize.z);
+        Vector3 top4 = realPos + new Vector3 (halfSize.x, halfSize.y, -halfSize.z);
+        Vector3 bottom1 = realPos + new Vector3 (halfSize.x, -halfSize.y, halfSize.z);
+        Vector3 bottom2 = realPos + new Vector3 (-halfSize.x, -halfSize.y, halfSize.z);
+        Vector3 bottom3 = realPos + new Vector3 (-halfSize.x, -halfSize.y, -halfSize.z);
+        Vector3 bottom4 = realPos + new Vector3 (halfSize.x, -halfSize.y, -halfSize.z);
+        Debug.DrawLine (top1, bottom1, col, duration);
+        Debug.DrawLine (top2, bottom2, col, duration);
+        Debug.DrawLine (top3, bottom3, col, duration);
+        Debug.DrawLine (top4, bottom4, col, duration);
+        Debug.DrawLine (top1, top2, col, duration);
+        Debug.DrawLine (top3, top2, col, duration);
+        Debug.DrawLine (top3, top4, col, duration);
+        Debug.DrawLine (top1, top4, col, duration);
+        Debug.DrawLine (bottom1, bottom2, col, duration);
+        Debug.DrawLine (bottom3, bottom2, col, duration);
+        Debug.DrawLine (bottom3, bottom4, col, duration);
+        Debug.DrawLine (bottom1, bottom4, col, duration);
     }
 
     public BuildableType getActiveBuildableType ()
