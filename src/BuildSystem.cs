@@ -105,13 +105,13 @@ public class BuildSystem : MonoBehaviour {
         }
         // The first call builds a surface over the children of the static world parent. Later
         // calls update it incrementally. Characters are then told so they can repath.
-        NavMeshSurface component = this.staticWorldParent.GetComponent<NavMeshSurface> ();
-        if (component == null) {
-            component = this.staticWorldParent.AddComponent<NavMeshSurface> ();
-            component.collectObjects = CollectObjects.Children;
-            component.BuildNavMesh ();
+        NavMeshSurface surface = this.staticWorldParent.GetComponent<NavMeshSurface> ();
+        if (surface == null) {
+            surface = this.staticWorldParent.AddComponent<NavMeshSurface> ();
+            surface.collectObjects = CollectObjects.Children;
+            surface.BuildNavMesh ();
         } else {
-            component.MY_UpdateNavMesh ();
+            surface.MY_UpdateNavMesh ();
         }
         for (int i = 0; i < Character.chars.Count; i++) {
             Character.chars [i].onNavmeshModified ();
@@ -128,14 +128,14 @@ public class BuildSystem : MonoBehaviour {
 
     public int countBuildablesForType (BuildableType t)
     {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < this.build.Count; i++) {
             Buildable buildable = this.build [i];
             if (buildable.type == t) {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 
     public Buildable findBuildableDefForType (BuildableType t)
@@ -168,15 +168,15 @@ public class BuildSystem : MonoBehaviour {
         if (this.build.Count == 0) {
             return null;
         }
-        float num = float.MaxValue;
+        float nearestDistance = float.MaxValue;
         Buildable result = null;
         for (int i = 0; i < this.build.Count; i++) {
             Buildable buildable = this.build [i];
             if (buildable.gridY == lvl) {
                 if (buildable.type == t) {
-                    float num2 = Vector3.Distance (buildable.transform.position, p);
-                    if (num2 < num) {
-                        num = num2;
+                    float distance = Vector3.Distance (buildable.transform.position, p);
+                    if (distance < nearestDistance) {
+                        nearestDistance = distance;
                         result = buildable;
                     }
                 }
@@ -190,14 +190,14 @@ public class BuildSystem : MonoBehaviour {
         if (this.build.Count == 0) {
             return null;
         }
-        float num = float.MaxValue;
+        float nearestDistance = float.MaxValue;
         Buildable result = null;
         for (int i = 0; i < this.build.Count; i++) {
             Buildable buildable = this.build [i];
             if (buildable.type == t) {
-                float num2 = Vector3.Distance (buildable.transform.position, p);
-                if (num2 < num) {
-                    num = num2;
+                float distance = Vector3.Distance (buildable.transform.position, p);
+                if (distance < nearestDistance) {
+                    nearestDistance = distance;
                     result = buildable;
                 }
             }
