@@ -244,9 +244,9 @@ public class BuildSystem : MonoBehaviour {
         this.placingPlaneTop = GameObject.CreatePrimitive (PrimitiveType.Plane);
         this.setupPlane (this.placingPlaneTop);
         this.staticWorldParent = new GameObject ("StaticWorldParent");
-        GameObject gameObject = GameObject.Find ("BuildableWorldGroundPlane");
-        if (gameObject != null) {
-            gameObject.transform.SetParent (this.staticWorldParent.transform, true);
+        GameObject groundPlane = GameObject.Find ("BuildableWorldGroundPlane");
+        if (groundPlane != null) {
+            groundPlane.transform.SetParent (this.staticWorldParent.transform, true);
         }
         // Only these four prefabs can be selected in the build menu. Other types can still be
         // spawned by type only if they are listed here.
@@ -262,10 +262,10 @@ public class BuildSystem : MonoBehaviour {
     public GameObject findBuildableForType (BuildableType t)
     {
         for (int i = 0; i < this.buildables.Count; i++) {
-            GameObject gameObject = this.buildables [i];
-            Buildable component = gameObject.GetComponent<Buildable> ();
+            GameObject prefab = this.buildables [i];
+            Buildable component = prefab.GetComponent<Buildable> ();
             if (component.type == t) {
-                return gameObject;
+                return prefab;
             }
         }
         return null;
@@ -936,8 +936,8 @@ public class BuildSystem : MonoBehaviour {
 
     public MeshRenderer getPrefabMeshRendererForObject (GameObject go)
     {
-        GameObject gameObject = this.findPrefabFor (go);
-        return (!(gameObject == null)) ? gameObject.GetComponent<MeshRenderer> () : null;
+        GameObject prefab = this.findPrefabFor (go);
+        return (!(prefab == null)) ? prefab.GetComponent<MeshRenderer> () : null;
     }
 
     public int getAvailableBuildables ()
