@@ -30,50 +30,50 @@ public class AirDropManager : MonoBehaviour
 		{
 			return;
 		}
-		if ((int)this.prefabsForPlanes.Length == 0)
+		if (this.prefabsForPlanes.Length == 0)
 		{
 			return;
 		}
-		float single = 90f;
+		float baseHeight = 90f;
 		if (GameMode_Base.aiGameMode == AIGameMode.TankAttack)
 		{
-			single = 200f;
+			baseHeight = 200f;
 		}
 		else if (Scene_Play.requestedMapName == "WorldTest")
 		{
-			single = 230f;
+			baseHeight = 230f;
 		}
 		// A negative startTime gives a negative index here and would throw.
-		int num = startTime % (int)this.prefabsForPlanes.Length;
-		AirDropPlane airDropPlane = this.prefabsForPlanes[num];
-		AirDropPlane airDropPlane1 = UnityEngine.Object.Instantiate<AirDropPlane>(airDropPlane);
-		airDropPlane1.mode = mode;
-		airDropPlane1.modeRepeats = modeRepeats;
+		int planeIndex = startTime % this.prefabsForPlanes.Length;
+		AirDropPlane planePrefab = this.prefabsForPlanes[planeIndex];
+		AirDropPlane plane = UnityEngine.Object.Instantiate<AirDropPlane>(planePrefab);
+		plane.mode = mode;
+		plane.modeRepeats = modeRepeats;
 		// Bearing in degrees from startTime, turned to radians; e.g. startTime 450 gives 90°, so
 		// the plane starts due +X of the target.
-		float single1 = (float)(startTime % 360);
-		float single2 = 0.0174532924f * single1;
-		float single3 = 1000f;
+		float bearingDegrees = (float)(startTime % 360);
+		float bearing = 0.0174532924f * bearingDegrees;
+		float startDistance = 1000f;
 		// Start distance is 1000 to 1400 units, chosen at random, so it is not fixed by startTime.
-		single3 = single3 + UnityEngine.Random.RandomRange(0f, 400f);
-		Vector3 vector3 = new Vector3(Mathf.Sin(single2) * single3, 0f, Mathf.Cos(single2) * single3);
-		Vector3 vector31 = target + vector3;
+		startDistance = startDistance + UnityEngine.Random.RandomRange(0f, 400f);
+		Vector3 offsetFromTarget = new Vector3(Mathf.Sin(bearing) * startDistance, 0f, Mathf.Cos(bearing) * startDistance);
+		Vector3 startPos = target + offsetFromTarget;
 		// Height offset runs from -20 to +19 around the base height; e.g. startTime 1 gives 123 %
 		// 40 = 3, so the plane flies 17 below base.
-		int num1 = startTime * 123 % 40;
-		if (num1 < 0)
+		int heightOffset = startTime * 123 % 40;
+		if (heightOffset < 0)
 		{
-			num1 = -num1;
+			heightOffset = -heightOffset;
 		}
-		vector31.y = single + (float)(num1 - this.planeHeightVariation);
+		startPos.y = baseHeight + (float)(heightOffset - this.planeHeightVariation);
 		// The plane faces the target, so it flies straight over it.
-		Vector3 vector32 = -vector3.normalized;
-		airDropPlane1.transform.position = vector31;
-		airDropPlane1.transform.forward = vector32;
-		airDropPlane1.transform.localScale = Vector3.one * this.planeScale;
-		airDropPlane1.target = target;
-		airDropPlane1.startTime = startTime;
-		airDropPlane1.boxID = boxID;
+		Vector3 heading = -offsetFromTarget.normalized;
+		plane.transform.position = startPos;
+		plane.transform.forward = heading;
+		plane.transform.localScale = Vector3.one * this.planeScale;
+		plane.target = target;
+		plane.startTime = startTime;
+		plane.boxID = boxID;
 	}
 
 	private void Update()
