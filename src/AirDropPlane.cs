@@ -27,24 +27,23 @@ public class AirDropPlane : MonoBehaviour
 
 	private void doCargoDrop()
 	{
-		GameObject boxPrefab;
+		GameObject box;
 		// Only this project type picks a random crate prefab; all others always use the first one.
 		AirDropBox[] boxPrefabs = System_AirDrop.airDropMgr.prefabsForBoxes;
-		int num = UnityEngine.Random.RandomRange(0, (int)boxPrefabs.Length);
+		int boxIndex = UnityEngine.Random.RandomRange(0, boxPrefabs.Length);
 		if (CurrentProjectType.type != ProjectType.UgandanKnucklesBattleRoyale)
 		{
-			num = 0;
+			boxIndex = 0;
 		}
-		boxPrefab = UnityEngine.Object.Instantiate<GameObject>(boxPrefabs[num].gameObject);
-		Vector3 vector3 = this.target;
-		Vector3 vector32 = base.transform.position;
+		box = UnityEngine.Object.Instantiate<GameObject>(boxPrefabs[boxIndex].gameObject);
+		Vector3 dropPos = this.target;
 		// The crate spawns at the target's ground position but at the plane's height.
-		vector3.y = vector32.y;
-		boxPrefab.transform.position = vector3;
-		AirDropBox airDropBox = boxPrefab.GetComponent<AirDropBox>();
+		dropPos.y = base.transform.position.y;
+		box.transform.position = dropPos;
+		AirDropBox airDropBox = box.GetComponent<AirDropBox>();
 		if (airDropBox == null)
 		{
-			airDropBox = boxPrefab.AddComponent<AirDropBox>();
+			airDropBox = box.AddComponent<AirDropBox>();
 		}
 		airDropBox.boxID = this.boxID;
 	}
@@ -61,15 +60,15 @@ public class AirDropPlane : MonoBehaviour
 	{
 		if (!this.bDroppedCargo)
 		{
-			Vector3 vector3 = this.target - base.transform.position;
-			vector3.y = 0f;
-			float single = vector3.sqrMagnitude;
-			if (single > this.prevDistanceToDestinationSQ || single < 0.5f)
+			Vector3 toTarget = this.target - base.transform.position;
+			toTarget.y = 0f;
+			float distanceToTargetSQ = toTarget.sqrMagnitude;
+			if (distanceToTargetSQ > this.prevDistanceToDestinationSQ || distanceToTargetSQ < 0.5f)
 			{
 				this.doCargoDrop();
 				this.bDroppedCargo = true;
 			}
-			this.prevDistanceToDestinationSQ = single;
+			this.prevDistanceToDestinationSQ = distanceToTargetSQ;
 		}
 	}
 
@@ -81,23 +80,23 @@ public class AirDropPlane : MonoBehaviour
 	{
 		if (!this.bDroppedCargo)
 		{
-			Vector3 vector3 = this.target - base.transform.position;
-			vector3.y = 0f;
-			float single = vector3.sqrMagnitude;
-			if (single > this.prevDistanceToDestinationSQ || single < 0.5f)
+			Vector3 toTarget = this.target - base.transform.position;
+			toTarget.y = 0f;
+			float distanceToTargetSQ = toTarget.sqrMagnitude;
+			if (distanceToTargetSQ > this.prevDistanceToDestinationSQ || distanceToTargetSQ < 0.5f)
 			{
 				this.timeUntilNextEnemy = 0f;
 				this.bDroppedCargo = true;
 			}
-			this.prevDistanceToDestinationSQ = single;
+			this.prevDistanceToDestinationSQ = distanceToTargetSQ;
 		}
 		if (this.bDroppedCargo)
 		{
 			this.timeUntilNextEnemy -= Time.deltaTime;
 			if (this.timeUntilNextEnemy <= 0f && this.modeRepeats > 0)
 			{
-				Vector3 vector3 = (this.modeRepeats % 2 != 1 ? -base.transform.right : base.transform.right);
-				System_AI.aiMgr.spawnAI(base.transform.position + vector3 * 2f, AITeam.Reds, ItemType.None, CharacterType.Knubles, true);
+				Vector3 side = (this.modeRepeats % 2 != 1 ? -base.transform.right : base.transform.right);
+				System_AI.aiMgr.spawnAI(base.transform.position + side * 2f, AITeam.Reds, ItemType.None, CharacterType.Knubles, true);
 				this.modeRepeats--;
 				this.timeUntilNextEnemy = 0.01f;
 			}
