@@ -27,10 +27,10 @@ public class ArenaDoor : MonoBehaviour
 		return all.FindAll(d => !d.bOpen);
 	}
 
-	public void startArenaSpawn(AITeam team, int num, WeaponClass cl)
+	public void startArenaSpawn(AITeam team, int count, WeaponClass cl)
 	{
 		bOpen = true;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			System_AI.aiMgr.spawnAI(transform.position, team, WeaponManager.getRandomItemOfClass(cl));
 		}

@@ -489,9 +489,9 @@ public class GameMode_BR : GameMode_Base {
 			for (int i = 0; i < dropCnt; i++) {
 				// The group size grows by one each wave, on top of the arena's configured starting
 				// count.
-				int num = startEnemyCount + arenaWaveCounter;
+				int groupSize = startEnemyCount + arenaWaveCounter;
 				if (isVeh) {
-					num += UnityEngine.Random.Range(0, 3);
+					groupSize += UnityEngine.Random.Range(0, 3);
 				}
 				AITeam team;
 				// The integer range 0 to 2 gives each of the three teams a one-in-three chance.
@@ -534,12 +534,12 @@ public class GameMode_BR : GameMode_Base {
 				// one extra member.
 				if (isVeh && UnityEngine.Random.RandomRange(0, 100) > 30) {
 					cl = WeaponClass.Bazooka;
-					if (num < 5) {
-						num++;
+					if (groupSize < 5) {
+						groupSize++;
 					}
 				}
 
-				doors[i].startArenaSpawn(team, num, cl);
+				doors[i].startArenaSpawn(team, groupSize, cl);
 			}
 		}
 	}
