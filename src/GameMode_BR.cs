@@ -1107,18 +1107,18 @@ public class GameMode_BR : GameMode_Base {
 			} else if (aiGameMode == AIGameMode.Arena || aiGameMode == AIGameMode.BaseBuilding || aiGameMode == AIGameMode.ParachutesAttack) {
 				int kills = PlayerCharacter.getKillCount();
 				int wave = arenaWaveCounter;
-				int et = (int)elapsedGameTime;
+				int elapsedSeconds = (int)elapsedGameTime;
 				// This splits the seconds into minutes and seconds with a zero-padded second
 				// field. For example, 125 s shows as "2:05".
-				int ets = et % 60;
-				int etm = (et - ets) / 60;
-				string sEt = etm + ":";
-				if (ets < 10) {
-					sEt += "0";
+				int seconds = elapsedSeconds % 60;
+				int minutes = (elapsedSeconds - seconds) / 60;
+				string elapsedText = minutes + ":";
+				if (seconds < 10) {
+					elapsedText += "0";
 				}
-				sEt += ets;
-				int enemi = Character.countAlivesExceptPlayerOrQueen();
-				System_HUD.SetPlayerNum("STAGE " + wave + "     KILLS " + kills + "    ALIVE ENEMIES " + enemi + "   TIME " + sEt);
+				elapsedText += seconds;
+				int aliveEnemies = Character.countAlivesExceptPlayerOrQueen();
+				System_HUD.SetPlayerNum("STAGE " + wave + "     KILLS " + kills + "    ALIVE ENEMIES " + aliveEnemies + "   TIME " + elapsedText);
 			} else if (aiGameMode == AIGameMode.TeamDeathMatch || aiGameMode == AIGameMode.DefendBeach || aiGameMode == AIGameMode.TankAttack) {
 				int red = Character.countTeamAlive(AITeam.Reds);
 				int blue = Character.countTeamAlive(AITeam.Blues);
@@ -1130,18 +1130,18 @@ public class GameMode_BR : GameMode_Base {
 					s = "";
 				}
 				if (aiGameMode == AIGameMode.DefendBeach || aiGameMode == AIGameMode.TankAttack) {
-					int ql = (int)timeLeft;
-					int qly = ql % 60;
-					int qlx = (ql - qly) / 60;
-					string sl = qlx + ":";
-					if (qly < 10) {
-						sl += "0";
+					int secondsLeft = (int)timeLeft;
+					int seconds = secondsLeft % 60;
+					int minutes = (secondsLeft - seconds) / 60;
+					string timeLeftText = minutes + ":";
+					if (seconds < 10) {
+						timeLeftText += "0";
 					}
-					sl += qly;
+					timeLeftText += seconds;
 					if (aiGameMode == AIGameMode.TankAttack) {
-						s += "    " + FlagOneTimeCapture.getTriggeredCount() + "/" + FlagOneTimeCapture.getTotalCounter() + " FLAGS   " + sl + " TIMELEFT";
+						s += "    " + FlagOneTimeCapture.getTriggeredCount() + "/" + FlagOneTimeCapture.getTotalCounter() + " FLAGS   " + timeLeftText + " TIMELEFT";
 					} else {
-						s += "    " + TriggerTargetZone.getTriggeredCount() + "/" + TriggerTargetZone.getTotalCounter() + " BUNKERS   " + sl + " TIMELEFT";
+						s += "    " + TriggerTargetZone.getTriggeredCount() + "/" + TriggerTargetZone.getTotalCounter() + " BUNKERS   " + timeLeftText + " TIMELEFT";
 					}
 				}
 				System_HUD.SetPlayerNum(s);
