@@ -1179,8 +1179,7 @@ public class GameMode_BR : GameMode_Base {
 			ps.bLocalPlayer = c.myPC != null;
 			pss.Add(ps);
 		}
-		PlayerSummary[] pssss = pss.ToArray();
-		System_GameSummary.singleton.ui_gameSummary.OnGameSummaryPlayerListReceived(pssss);
+		System_GameSummary.singleton.ui_gameSummary.OnGameSummaryPlayerListReceived(pss.ToArray());
 	}
 
 	public void finishRoundAndShowSummary() {
@@ -1239,11 +1238,11 @@ public class GameMode_BR : GameMode_Base {
 				return;
 			}
 		}
-		bool nP = System_GameSummary.singleton.ui_gameSummary.Show("ROUND FINISHED" + s);
+		bool summaryShown = System_GameSummary.singleton.ui_gameSummary.Show("ROUND FINISHED" + s);
 		System_GameSummary.singleton.ui_gameSummary.StartRoundEndTimer(15);
 
 		// The player list is sent only when Show returns true.
-		if (nP) {
+		if (summaryShown) {
 			SendSummaryPlayerList();
 		}
 	}
