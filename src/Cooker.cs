@@ -54,7 +54,7 @@ public class Cooker : MonoBehaviour
 		destroyButton();
 
 		// The copy is forced active because the source prefab may be inactive.
-		cookingObj = (GameObject)Instantiate(go);
+		cookingObj = Instantiate(go);
 		cookingObj.active=true;
 		// Potatoes lie rotated 90 degrees on X; every other food stays upright.
 		if (cookingType == ItemType.Potato)
@@ -175,6 +175,6 @@ public class Cooker : MonoBehaviour
 	{
 		bw.Write((int) state);
 		bw.Write((int) cookingType);
-		bw.Write((Single) timeLeft);
+		bw.Write(timeLeft);
 	}
 }

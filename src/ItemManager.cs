@@ -57,7 +57,7 @@ public class ItemManager : MonoBehaviour
 			return null;
 		}
 
-		GameObject newHelmet = (GameObject)GameObject.Instantiate(pfb.gameObject);
+		GameObject newHelmet = GameObject.Instantiate(pfb.gameObject);
 
 		// The pickup script is switched off so a worn helmet cannot be picked up or interacted
 		// with.
@@ -91,8 +91,7 @@ public class ItemManager : MonoBehaviour
 		{
 			return null;
 		}
-		ItemPickup newItemPickup = (ItemPickup)ItemPickup.Instantiate(pfb);
-		return newItemPickup;
+		return ItemPickup.Instantiate(pfb);
 	}
 
 	/// <summary>
