@@ -58,8 +58,7 @@ public class Buildable : MonoBehaviour
 	{
 		if (this.type == BuildableType.Floor)
 		{
-			int num = BuildSystem.Singleton.countBuildablesForType(BuildableType.Floor);
-			if (num < 2)
+			if (BuildSystem.Singleton.countBuildablesForType(BuildableType.Floor) < 2)
 			{
 				return false;
 			}

@@ -37,8 +37,7 @@ public class GameZone : MonoBehaviour
     public void SetRadius(float f)
     {
         radius = f;
-        Vector3 nScale = new Vector3(radius * 2, zoneHeight, radius * 2);
-        transform.localScale = nScale;
+        transform.localScale = new Vector3(radius * 2, zoneHeight, radius * 2);
     }
 
 
