@@ -10,7 +10,7 @@ public class CFX_AutoStopLoopedEffect : MonoBehaviour
 {
 	public float effectDuration = 2.5f;
 	
-	private float d;
+	private float timeLeft;
 	/// <summary>
 	/// The countdown restarts on every enable, so a re-enabled effect runs for the full duration
 	/// again.
@@ -18,7 +18,7 @@ public class CFX_AutoStopLoopedEffect : MonoBehaviour
 	private void OnEnable()
 	{
 		
-		d = effectDuration;
+		timeLeft = effectDuration;
 						
 			
 	}
@@ -27,17 +27,17 @@ public class CFX_AutoStopLoopedEffect : MonoBehaviour
 	
 	private void Update ()
 	{
-		if (d > 0)
+		if (timeLeft > 0)
 		{
-			d -= Time.deltaTime;
-			if (d<=0)
+			timeLeft -= Time.deltaTime;
+			if (timeLeft<=0)
 			{
 				// Stop(true) also stops child systems. Any attached translate mover is disabled
 				// too.
 				GetComponent<ParticleSystem>().Stop(true);
-				CFX_Demo_Translate cc  = gameObject.GetComponent<CFX_Demo_Translate>();
-				if(cc != null)
-					cc.enabled = false;
+				CFX_Demo_Translate translate  = gameObject.GetComponent<CFX_Demo_Translate>();
+				if(translate != null)
+					translate.enabled = false;
 			}
 		}
 	}
