@@ -1148,15 +1148,15 @@ public class BuildSystem : MonoBehaviour {
     /// </summary>
     private bool canPlace (int x, int gy, int z)
     {
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
         // Catchers are only allowed on level 0.
-        if (gy != 0 && component.type == BuildableType.Floor_Catcher) {
+        if (gy != 0 && placingBuildable.type == BuildableType.Floor_Catcher) {
             return false;
         }
-        if (component.type == BuildableType.Pillar) {
+        if (placingBuildable.type == BuildableType.Pillar) {
             // Touching static world geometry counts as support. Otherwise a pillar needs a floor
             // in its cell or another pillar directly below it.
-            bool hasWorldSupport = this.checkWorldSupport (component, x, gy, z);
+            bool hasWorldSupport = this.checkWorldSupport (placingBuildable, x, gy, z);
             if (this.isPillarAtSlot (x, gy, z)) {
                 return false;
             }
@@ -1165,7 +1165,7 @@ public class BuildSystem : MonoBehaviour {
                     return false;
                 }
             }
-        } else if (component.type == BuildableType.Ladder) {
+        } else if (placingBuildable.type == BuildableType.Ladder) {
             if (this.isLadderAtSlot (x, gy, z)) {
                 return false;
             }
@@ -1178,16 +1178,16 @@ public class BuildSystem : MonoBehaviour {
                     }
                 }
             }
-        } else if (component.type == BuildableType.Wall || component.type == BuildableType.WallBalustrade || component.type == BuildableType.Door || component.type == BuildableType.WallWithWindow) {
+        } else if (placingBuildable.type == BuildableType.Wall || placingBuildable.type == BuildableType.WallBalustrade || placingBuildable.type == BuildableType.Door || placingBuildable.type == BuildableType.WallWithWindow) {
             bool freeRotationFound = false;
-            bool hasWorldSupport = this.checkWorldSupport (component, x, gy, z);
+            bool hasWorldSupport = this.checkWorldSupport (placingBuildable, x, gy, z);
             // Without a floor or world contact, a wall-like piece must stand on a wall of the same
             // rotation one level down. With either, any free rotation is enough.
             if (!this.isTileAtSlot (x, gy, z) && !hasWorldSupport) {
                 for (int i = 0; i < 4; i++) {
                     // A rotation is taken only if that edge of the cell holds neither the same
                     // type nor any wall, door or windowed wall.
-                    if (!this.isBuildableOfTypeAt (component.type, x, gy, z, this.chosenRotIndex)) {
+                    if (!this.isBuildableOfTypeAt (placingBuildable.type, x, gy, z, this.chosenRotIndex)) {
                         if (this.isWallAtSlot (x, gy - 1, z, this.chosenRotIndex)) {
                             if (!this.isWallAtSlot (x, gy, z, this.chosenRotIndex)) {
                                 freeRotationFound = true;
@@ -1201,7 +1201,7 @@ public class BuildSystem : MonoBehaviour {
                 }
             } else {
                 for (int j = 0; j < 4; j++) {
-                    if (!this.isBuildableOfTypeAt (component.type, x, gy, z, this.chosenRotIndex)) {
+                    if (!this.isBuildableOfTypeAt (placingBuildable.type, x, gy, z, this.chosenRotIndex)) {
                         if (!this.isWallAtSlot (x, gy, z, this.chosenRotIndex)) {
                             freeRotationFound = true;
                             break;
@@ -1215,12 +1215,12 @@ public class BuildSystem : MonoBehaviour {
             if (!freeRotationFound) {
                 return false;
             }
-        } else if (component.type == BuildableType.Stairs) {
+        } else if (placingBuildable.type == BuildableType.Stairs) {
             bool fittingRotationFound = false;
             for (int k = 0; k < 4; k++) {
-                if (!this.isBuildableOfTypeAt (component.type, x, gy, z, this.chosenRotIndex)) {
+                if (!this.isBuildableOfTypeAt (placingBuildable.type, x, gy, z, this.chosenRotIndex)) {
                     bool footprintHasFloor = true;
-                    bool hasWorldSupport = this.checkWorldSupport (component, x, gy, z);
+                    bool hasWorldSupport = this.checkWorldSupport (placingBuildable, x, gy, z);
                     // Unless the stairs touch world geometry, all three cells of the footprint
                     // need a floor. For rotation 0 that is z-2 to z. Rotations 1, 2 and 3 run
                     // along -x, +z and +x.
@@ -1267,7 +1267,7 @@ public class BuildSystem : MonoBehaviour {
             if (!fittingRotationFound) {
                 return false;
             }
-        } else if (component.type == BuildableType.PillarHorizontal) {
+        } else if (placingBuildable.type == BuildableType.PillarHorizontal) {
             // A beam in the same rotation or the opposite one occupies the same span, so either
             // blocks placement.
             if (this.isTypeAtSlot (x, gy, z, BuildableType.PillarHorizontal, this.chosenRotIndex) || this.isTypeAtSlot (x, gy, z, BuildableType.PillarHorizontal, (this.chosenRotIndex + 2) % 4)) {
@@ -1317,11 +1317,11 @@ public class BuildSystem : MonoBehaviour {
                     }
                 }
             }
-        } else if (component.type == BuildableType.Floor) {
+        } else if (placingBuildable.type == BuildableType.Floor) {
             if (!this.canBuildOnSlot (x, gy, z)) {
                 return false;
             }
-            bool hasWorldSupport = this.checkWorldSupport (component, x, gy, z);
+            bool hasWorldSupport = this.checkWorldSupport (placingBuildable, x, gy, z);
             // A floor is rejected only when every support is missing: world contact, the special
             // level, a global ground floor, a wall below, a ladder below this cell or one of its
             // four neighbours, a pillar below, an occupied neighbour cell (walls and pillars do
