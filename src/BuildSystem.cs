@@ -348,7 +348,7 @@ public class BuildSystem : MonoBehaviour {
         return false;
     }
 
-    public bool isWallAtSlot (int x, int y, int z, int ri)
+    public bool isWallAtSlot (int x, int y, int z, int rotIndex)
     {
         for (int i = 0; i < this.build.Count; i++) {
             Buildable buildable = this.build [i];
@@ -356,7 +356,7 @@ public class BuildSystem : MonoBehaviour {
                 if (buildable.gridX == x) {
                     if (buildable.gridY == y) {
                         if (buildable.gridZ == z) {
-                            if (ri == buildable.rotIndex) {
+                            if (rotIndex == buildable.rotIndex) {
                                 return true;
                             }
                         }
@@ -857,8 +857,8 @@ public class BuildSystem : MonoBehaviour {
 
     public static void convertMaterialsToSelected (GameObject o)
     {
-        MeshRenderer[] componentsInChildren = o.GetComponentsInChildren<MeshRenderer> (true);
-        foreach (MeshRenderer mr in componentsInChildren) {
+        MeshRenderer[] renderers = o.GetComponentsInChildren<MeshRenderer> (true);
+        foreach (MeshRenderer mr in renderers) {
             BuildSystem.convertMaterialsToSelected (mr);
         }
     }
@@ -894,8 +894,8 @@ public class BuildSystem : MonoBehaviour {
         this.tempObjectPfb = go;
         this.tempObject = UnityEngine.Object.Instantiate<GameObject> (go);
         this.tempObject.active = false;
-        Collider[] components = this.tempObject.GetComponents<Collider> ();
-        foreach (Collider collider in components) {
+        Collider[] colliders = this.tempObject.GetComponents<Collider> ();
+        foreach (Collider collider in colliders) {
             collider.enabled = false;
         }
         this.tempObject.layer = LayerMask.NameToLayer ("BuildableDisabled");
@@ -996,7 +996,7 @@ public class BuildSystem : MonoBehaviour {
         }
     }
 
-    internal void removeFrom (BuildableType realType, int x, int y, int z, int brot)
+    internal void removeFrom (BuildableType realType, int x, int y, int z, int rotIndex)
     {
         for (int i = 0; i < this.build.Count; i++) {
             Buildable buildable = this.build [i];
@@ -1004,7 +1004,7 @@ public class BuildSystem : MonoBehaviour {
                 if (buildable.gridX == x) {
                     if (buildable.gridY == y) {
                         if (buildable.gridZ == z) {
-                            if (buildable.rotIndex == brot) {
+                            if (buildable.rotIndex == rotIndex) {
                                 this.build.RemoveAt (i);
                                 i--;
                                 buildable.gameObject.transform.SetParent (null);
@@ -1096,9 +1096,9 @@ public class BuildSystem : MonoBehaviour {
         }
     }
 
-    private Vector3 swapYZ (Vector3 i)
+    private Vector3 swapYZ (Vector3 v)
     {
-        return new Vector3 (i.x, i.z, i.y);
+        return new Vector3 (v.x, v.z, v.y);
     }
 
     /// <summary>
