@@ -49,9 +49,9 @@ public class ItemManager : MonoBehaviour
 
 	public ItemPickup[] pickups;
 
-	public GameObject instanceHelmetForId(ItemType v)
+	public GameObject instanceHelmetForId(ItemType type)
 	{
-		ItemPickup pfb = findPickupForItemType(v);
+		ItemPickup pfb = findPickupForItemType(type);
 		if (pfb == null)
 		{
 			return null;

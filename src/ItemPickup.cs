@@ -89,11 +89,11 @@ public class ItemPickup : MonoBehaviour, Interactionable
 
 	public string GetHint()
 	{
-		ItemInfo i = System_Items.singleton.GetItemInfo(itemType);
+		ItemInfo info = System_Items.singleton.GetItemInfo(itemType);
 		string itemName;
-		if (i != null)
+		if (info != null)
 		{
-			itemName = i.Name;
+			itemName = info.Name;
 		}
 		else
 		{
@@ -172,9 +172,9 @@ public class ItemPickup : MonoBehaviour, Interactionable
 	{
 		ItemPickup[] items = GameObject.FindObjectsOfType<ItemPickup>();
 
-		foreach (ItemPickup i in items)
+		foreach (ItemPickup item in items)
 		{
-			Destroy(i.gameObject);
+			Destroy(item.gameObject);
 		}
 	}
 }
