@@ -54,7 +54,7 @@ public class Buildable : MonoBehaviour
 	/// A floor takes no damage while it is the only floor left. Returns true only when this hit
 	/// destroys the piece.
 	/// </summary>
-	public bool applyDamage(int d)
+	public bool applyDamage(int damage)
 	{
 		if (this.type == BuildableType.Floor)
 		{
@@ -63,7 +63,7 @@ public class Buildable : MonoBehaviour
 				return false;
 			}
 		}
-		this.health -= d;
+		this.health -= damage;
 		if (this.health <= 0)
 		{
 			// The build system is told before the object is destroyed.

@@ -34,9 +34,9 @@ public class GameZone : MonoBehaviour
     /// Scale is diameter on X and Z; for example a radius of 1000 gives a scale of 2000. Set
     /// zoneHeight before calling this.
     /// </summary>
-    public void SetRadius(float f)
+    public void SetRadius(float newRadius)
     {
-        radius = f;
+        radius = newRadius;
         transform.localScale = new Vector3(radius * 2, zoneHeight, radius * 2);
     }
 
