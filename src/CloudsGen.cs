@@ -184,19 +184,19 @@ public class CloudsGen : MonoBehaviour, IListener_Settings
 				// Converts degrees to radians. The int overload gives an integer angle from 0 to
 				// 359.
 				float rads = 0.0174532925f * (90-angle);
-				float X = Mathf.Cos(rads) * radius;
-				float Y = Mathf.Sin(rads) * radius; 
+				float offsetX = Mathf.Cos(rads) * radius;
+				float offsetZ = Mathf.Sin(rads) * radius; 
 				Vector3 spot = new Vector3();
 				if (Camera.main != null)
 				{
 					// relative to player
-					spot.x = Camera.main.transform.position.x + X * (UnityEngine.Random.Range(0, 2) * 2 - 1);
+					spot.x = Camera.main.transform.position.x + offsetX * (UnityEngine.Random.Range(0, 2) * 2 - 1);
 					spot.y = UnityEngine.Random.Range(height - 20, height + 20);
-					spot.z = Camera.main.transform.position.z + Y * (UnityEngine.Random.Range(0, 2) * 2 - 1);
+					spot.z = Camera.main.transform.position.z + offsetZ * (UnityEngine.Random.Range(0, 2) * 2 - 1);
 				}else{
-					spot.x = Vector3.zero.x + X * (UnityEngine.Random.Range(0, 2) * 2 - 1);
+					spot.x = Vector3.zero.x + offsetX * (UnityEngine.Random.Range(0, 2) * 2 - 1);
 					spot.y = UnityEngine.Random.Range(height - 20, height + 20);
-					spot.z = Vector3.zero.z + Y * (UnityEngine.Random.Range(0, 2) * 2 - 1);
+					spot.z = Vector3.zero.z + offsetZ * (UnityEngine.Random.Range(0, 2) * 2 - 1);
 				}
 
 				// enabled clouds cannot be to close to each other. please
@@ -206,18 +206,18 @@ public class CloudsGen : MonoBehaviour, IListener_Settings
 					// pick up spot that has the farest spot
 					for(int k = clouds.Count -1; k >= 0; k--)
 					{
-						GameObject k_cloud = clouds[k];
-						if (!k_cloud.active)
+						GameObject otherCloud = clouds[k];
+						if (!otherCloud.active)
 							continue;
-						float kmag = (k_cloud.transform.position - spot).magnitude;
-						if (kmag > farestmag)
+						float otherCloudDist = (otherCloud.transform.position - spot).magnitude;
+						if (otherCloudDist > farestmag)
 						{
 							// A candidate is kept only if no active cloud is within maxCloudRadius
 							// of it and it lies farther from some active cloud than the best spot
 							// so far.
 							if (!IsAnyCloudNearPoint(spot) )
 							{
-								farestmag = kmag;
+								farestmag = otherCloudDist;
 								farestspot = spot;
 								found = true;
 							}
