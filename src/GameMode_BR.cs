@@ -658,10 +658,10 @@ public class GameMode_BR : GameMode_Base {
 		if (aiGameMode == AIGameMode.Arena || aiGameMode == AIGameMode.BaseBuilding || aiGameMode == AIGameMode.ParachutesAttack) {
 			// The HUD is refreshed at most once per whole second of elapsed time.
 			// refreshPlayerCounts also runs the end-of-round check.
-			int el = (int)elapsedGameTime;
-			if (prevElapsedTime != el) {
+			int elapsedSeconds = (int)elapsedGameTime;
+			if (prevElapsedTime != elapsedSeconds) {
 				refreshPlayerCounts();
-				prevElapsedTime = el;
+				prevElapsedTime = elapsedSeconds;
 			}
 		}
 
@@ -687,10 +687,10 @@ public class GameMode_BR : GameMode_Base {
 
 			if (timeLeft > 0) {
 				timeLeft -= Time.deltaTime * System_Main.gameSpeed;
-				int tl = (int)timeLeft;
-				if (prevTimeLeft != tl) {
+				int secondsLeft = (int)timeLeft;
+				if (prevTimeLeft != secondsLeft) {
 					refreshPlayerCounts();
-					prevTimeLeft = tl;
+					prevTimeLeft = secondsLeft;
 				}
 				respawnWaveTimer -= Time.deltaTime * System_Main.gameSpeed;
 				if (respawnWaveTimer < 0) {
