@@ -906,9 +906,9 @@ public class BuildSystem : MonoBehaviour {
         this.tempObject.transform.position = new Vector3 (9999f, -9999f, 99999f);
         this.tempObject.transform.localScale = new Vector3 (BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE);
         this.updatePlacingObjectColor ();
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
         // The first child of the catcher ghost stays hidden while previewing.
-        if (component != null && component.type == BuildableType.Floor_Catcher) {
+        if (placingBuildable != null && placingBuildable.type == BuildableType.Floor_Catcher) {
             this.tempObject.transform.GetChild (0).gameObject.active = false;
         }
         BuildSystem.refreshBuildingHUD ();
@@ -955,8 +955,8 @@ public class BuildSystem : MonoBehaviour {
         if (this.tempObject == null) {
             return BuildableType.Bad;
         }
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
-        return component.type;
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
+        return placingBuildable.type;
     }
 
     public void restoreObjectColor (GameObject go)
@@ -1023,12 +1023,12 @@ public class BuildSystem : MonoBehaviour {
         if (this.tempObject == null) {
             return;
         }
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
         bool canAfford;
         if (PlayerCharacter.Singleton == null) {
             canAfford = false;
         } else {
-            canAfford = PlayerCharacter.Singleton.canBuy (component);
+            canAfford = PlayerCharacter.Singleton.canBuy (placingBuildable);
         }
         Color col = (!canAfford) ? Color.red : Color.green;
         this.setMaterialColors (this.tempObject, col);
@@ -1036,9 +1036,9 @@ public class BuildSystem : MonoBehaviour {
 
     public void updateRotIndex ()
     {
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
         // Catchers are always placed unrotated.
-        if (component != null && component.type == BuildableType.Floor_Catcher) {
+        if (placingBuildable != null && placingBuildable.type == BuildableType.Floor_Catcher) {
             this.chosenRotIndex = 0;
             this.preferredRotIndex = 0;
         }
@@ -1410,8 +1410,8 @@ public class BuildSystem : MonoBehaviour {
         if (this.tempObject == null) {
             return false;
         }
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
-        return PlayerCharacter.Singleton.canBuy (component);
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
+        return PlayerCharacter.Singleton.canBuy (placingBuildable);
     }
 
     public void placeCurrentBuildable ()
@@ -1419,18 +1419,18 @@ public class BuildSystem : MonoBehaviour {
         if (this.tempObject == null) {
             return;
         }
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
         // The 0.5 second cooldown matches build_cooldown and is counted down in Update.
         if (this.cooldownLeft <= 0f) {
             if (this.tempObject.active) {
-                if (PlayerCharacter.Singleton.canBuy (component)) {
-                    BuildableType type = component.type;
+                if (PlayerCharacter.Singleton.canBuy (placingBuildable)) {
+                    BuildableType type = placingBuildable.type;
                     // Returns false only when a new piece was actually instantiated. True means a
                     // matching piece was already there, so nothing is charged, synced or rebuilt.
                     if (!this.spawnOnGrid (this.tempObjectPfb, this.lX, this.lY, this.lZ, this.chosenRotIndex, true, -1)) {
                         this.cooldownLeft = BuildSystem.build_cooldown;
                         if (System_Inventory.singleton != null) {
-                            System_Inventory.singleton.takeFunds (component);
+                            System_Inventory.singleton.takeFunds (placingBuildable);
                         }
                         this.updatePlacingObjectColor ();
                         this.rebuildNav ();
@@ -1446,7 +1446,7 @@ public class BuildSystem : MonoBehaviour {
                 }
             } else {
                 // An inactive ghost means updateBuilding found no valid cell.
-                System_UINotification.SafeShow ("You can't build " + component.type.ToString () + " here, please look around for better position. ");
+                System_UINotification.SafeShow ("You can't build " + placingBuildable.type.ToString () + " here, please look around for better position. ");
             }
         }
         BuildSystem.refreshBuildingHUD ();
