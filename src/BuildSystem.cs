@@ -141,9 +141,9 @@ public class BuildSystem : MonoBehaviour {
     public Buildable findBuildableDefForType (BuildableType t)
     {
         for (int i = 0; i < this.buildables.Count; i++) {
-            Buildable component = this.buildables [i].GetComponent<Buildable> ();
-            if (component.type == t) {
-                return component;
+            Buildable buildable = this.buildables [i].GetComponent<Buildable> ();
+            if (buildable.type == t) {
+                return buildable;
             }
         }
         return null;
@@ -208,9 +208,9 @@ public class BuildSystem : MonoBehaviour {
     public void setupPlane (GameObject go)
     {
         go.transform.localScale = new Vector3 (1000f, 1f, 1000f);
-        MeshRenderer component = go.GetComponent<MeshRenderer> ();
-        if (component != null) {
-            component.enabled = false;
+        MeshRenderer meshRenderer = go.GetComponent<MeshRenderer> ();
+        if (meshRenderer != null) {
+            meshRenderer.enabled = false;
         }
         go.layer = LayerMask.NameToLayer ("GhostPlaneLayer");
     }
@@ -263,8 +263,8 @@ public class BuildSystem : MonoBehaviour {
     {
         for (int i = 0; i < this.buildables.Count; i++) {
             GameObject prefab = this.buildables [i];
-            Buildable component = prefab.GetComponent<Buildable> ();
-            if (component.type == t) {
+            Buildable buildable = prefab.GetComponent<Buildable> ();
+            if (buildable.type == t) {
                 return prefab;
             }
         }
@@ -876,12 +876,12 @@ public class BuildSystem : MonoBehaviour {
 
     public void setMaterialColors (GameObject go, Color c)
     {
-        MeshRenderer component = go.GetComponent<MeshRenderer> ();
-        for (int i = 0; i < component.sharedMaterials.Length; i++) {
+        MeshRenderer meshRenderer = go.GetComponent<MeshRenderer> ();
+        for (int i = 0; i < meshRenderer.sharedMaterials.Length; i++) {
             // Only the converted copies are tinted, so materials shared with placed pieces keep
             // their colour.
-            if (component.sharedMaterials [i].name.StartsWith ("SELECTED")) {
-                component.sharedMaterials [i].color = c;
+            if (meshRenderer.sharedMaterials [i].name.StartsWith ("SELECTED")) {
+                meshRenderer.sharedMaterials [i].color = c;
             }
         }
     }
