@@ -926,9 +926,9 @@ public class BuildSystem : MonoBehaviour {
 
     public GameObject findPrefabFor (GameObject go)
     {
-        Buildable component = go.GetComponent<Buildable> ();
-        if (component != null) {
-            Buildable buildable = this.findBuildableDefForType (component.type);
+        Buildable objectBuildable = go.GetComponent<Buildable> ();
+        if (objectBuildable != null) {
+            Buildable buildable = this.findBuildableDefForType (objectBuildable.type);
             return (!(buildable == null)) ? buildable.gameObject : null;
         }
         return null;
