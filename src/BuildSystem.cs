@@ -105,13 +105,13 @@ public class BuildSystem : MonoBehaviour {
         }
         // The first call builds a surface over the children of the static world parent. Later
         // calls update it incrementally. Characters are then told so they can repath.
-        NavMeshSurface component = this.staticWorldParent.GetComponent<NavMeshSurface> ();
-        if (component == null) {
-            component = this.staticWorldParent.AddComponent<NavMeshSurface> ();
-            component.collectObjects = CollectObjects.Children;
-            component.BuildNavMesh ();
+        NavMeshSurface surface = this.staticWorldParent.GetComponent<NavMeshSurface> ();
+        if (surface == null) {
+            surface = this.staticWorldParent.AddComponent<NavMeshSurface> ();
+            surface.collectObjects = CollectObjects.Children;
+            surface.BuildNavMesh ();
         } else {
-            component.MY_UpdateNavMesh ();
+            surface.MY_UpdateNavMesh ();
         }
         for (int i = 0; i < Character.chars.Count; i++) {
             Character.chars [i].onNavmeshModified ();
@@ -128,22 +128,22 @@ public class BuildSystem : MonoBehaviour {
 
     public int countBuildablesForType (BuildableType t)
     {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < this.build.Count; i++) {
             Buildable buildable = this.build [i];
             if (buildable.type == t) {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 
     public Buildable findBuildableDefForType (BuildableType t)
     {
         for (int i = 0; i < this.buildables.Count; i++) {
-            Buildable component = this.buildables [i].GetComponent<Buildable> ();
-            if (component.type == t) {
-                return component;
+            Buildable buildable = this.buildables [i].GetComponent<Buildable> ();
+            if (buildable.type == t) {
+                return buildable;
             }
         }
         return null;
@@ -168,15 +168,15 @@ public class BuildSystem : MonoBehaviour {
         if (this.build.Count == 0) {
             return null;
         }
-        float num = float.MaxValue;
+        float nearestDistance = float.MaxValue;
         Buildable result = null;
         for (int i = 0; i < this.build.Count; i++) {
             Buildable buildable = this.build [i];
             if (buildable.gridY == lvl) {
                 if (buildable.type == t) {
-                    float num2 = Vector3.Distance (buildable.transform.position, p);
-                    if (num2 < num) {
-                        num = num2;
+                    float distance = Vector3.Distance (buildable.transform.position, p);
+                    if (distance < nearestDistance) {
+                        nearestDistance = distance;
                         result = buildable;
                     }
                 }
@@ -190,14 +190,14 @@ public class BuildSystem : MonoBehaviour {
         if (this.build.Count == 0) {
             return null;
         }
-        float num = float.MaxValue;
+        float nearestDistance = float.MaxValue;
         Buildable result = null;
         for (int i = 0; i < this.build.Count; i++) {
             Buildable buildable = this.build [i];
             if (buildable.type == t) {
-                float num2 = Vector3.Distance (buildable.transform.position, p);
-                if (num2 < num) {
-                    num = num2;
+                float distance = Vector3.Distance (buildable.transform.position, p);
+                if (distance < nearestDistance) {
+                    nearestDistance = distance;
                     result = buildable;
                 }
             }
@@ -208,9 +208,9 @@ public class BuildSystem : MonoBehaviour {
     public void setupPlane (GameObject go)
     {
         go.transform.localScale = new Vector3 (1000f, 1f, 1000f);
-        MeshRenderer component = go.GetComponent<MeshRenderer> ();
-        if (component != null) {
-            component.enabled = false;
+        MeshRenderer meshRenderer = go.GetComponent<MeshRenderer> ();
+        if (meshRenderer != null) {
+            meshRenderer.enabled = false;
         }
         go.layer = LayerMask.NameToLayer ("GhostPlaneLayer");
     }
@@ -244,9 +244,9 @@ public class BuildSystem : MonoBehaviour {
         this.placingPlaneTop = GameObject.CreatePrimitive (PrimitiveType.Plane);
         this.setupPlane (this.placingPlaneTop);
         this.staticWorldParent = new GameObject ("StaticWorldParent");
-        GameObject gameObject = GameObject.Find ("BuildableWorldGroundPlane");
-        if (gameObject != null) {
-            gameObject.transform.SetParent (this.staticWorldParent.transform, true);
+        GameObject groundPlane = GameObject.Find ("BuildableWorldGroundPlane");
+        if (groundPlane != null) {
+            groundPlane.transform.SetParent (this.staticWorldParent.transform, true);
         }
         // Only these four prefabs can be selected in the build menu. Other types can still be
         // spawned by type only if they are listed here.
@@ -262,10 +262,10 @@ public class BuildSystem : MonoBehaviour {
     public GameObject findBuildableForType (BuildableType t)
     {
         for (int i = 0; i < this.buildables.Count; i++) {
-            GameObject gameObject = this.buildables [i];
-            Buildable component = gameObject.GetComponent<Buildable> ();
-            if (component.type == t) {
-                return gameObject;
+            GameObject prefab = this.buildables [i];
+            Buildable buildable = prefab.GetComponent<Buildable> ();
+            if (buildable.type == t) {
+                return prefab;
             }
         }
         return null;
@@ -348,7 +348,7 @@ public class BuildSystem : MonoBehaviour {
         return false;
     }
 
-    public bool isWallAtSlot (int x, int y, int z, int ri)
+    public bool isWallAtSlot (int x, int y, int z, int rotIndex)
     {
         for (int i = 0; i < this.build.Count; i++) {
             Buildable buildable = this.build [i];
@@ -356,7 +356,7 @@ public class BuildSystem : MonoBehaviour {
                 if (buildable.gridX == x) {
                     if (buildable.gridY == y) {
                         if (buildable.gridZ == z) {
-                            if (ri == buildable.rotIndex) {
+                            if (rotIndex == buildable.rotIndex) {
                                 return true;
                             }
                         }
@@ -503,16 +503,16 @@ public class BuildSystem : MonoBehaviour {
     /// </summary>
     public bool canBuildOnSlot (int x, int y, int z)
     {
-        for (int num = 0; num < this.build.Count; num++) {
-            Buildable buildable = this.build [num];
+        for (int index = 0; index < this.build.Count; index++) {
+            Buildable buildable = this.build [index];
             // Destroyed Unity objects compare equal to null. They are pruned here, and the index
             // is stepped back so the next entry is not skipped.
             if (buildable == null || buildable.gameObject == null) {
                 if (buildable != null) {
                     UnityEngine.Object.Destroy (buildable);
                 }
-                this.build.RemoveAt (num);
-                num--;
+                this.build.RemoveAt (index);
+                index--;
                 continue;
             }
             if (buildable.type == BuildableType.Wall || buildable.type == BuildableType.Door || buildable.type == BuildableType.Ladder || buildable.type == BuildableType.PillarHorizontal || buildable.type == BuildableType.Pillar || buildable.type == BuildableType.WallWithWindow || buildable.type == BuildableType.WallBalustrade) {
@@ -525,10 +525,10 @@ public class BuildSystem : MonoBehaviour {
                 // Stairs on rotation 0 fill z-2 to z on their own level and the level above, plus
                 // cell z+1 one level up. The other rotations mirror this along their axis.
                 if (buildable.rotIndex == 0) {
-                    for (int i = 0; i < 2; i++) {
-                        for (int j = buildable.gridZ - 2; j <= buildable.gridZ; j++) {
-                            if (buildable.gridX == x && j == z) {
-                                if (y == buildable.gridY + i) {
+                    for (int levelOffset = 0; levelOffset < 2; levelOffset++) {
+                        for (int cellZ = buildable.gridZ - 2; cellZ <= buildable.gridZ; cellZ++) {
+                            if (buildable.gridX == x && cellZ == z) {
+                                if (y == buildable.gridY + levelOffset) {
                                     return false;
                                 }
                             }
@@ -543,10 +543,10 @@ public class BuildSystem : MonoBehaviour {
                     }
                 }
                 if (buildable.rotIndex == 1) {
-                    for (int k = 0; k < 2; k++) {
-                        for (int l = buildable.gridX - 2; l <= buildable.gridX; l++) {
-                            if (l == x && buildable.gridZ == z) {
-                                if (y == buildable.gridY + k) {
+                    for (int levelOffset = 0; levelOffset < 2; levelOffset++) {
+                        for (int cellX = buildable.gridX - 2; cellX <= buildable.gridX; cellX++) {
+                            if (cellX == x && buildable.gridZ == z) {
+                                if (y == buildable.gridY + levelOffset) {
                                     return false;
                                 }
                             }
@@ -561,10 +561,10 @@ public class BuildSystem : MonoBehaviour {
                     }
                 }
                 if (buildable.rotIndex == 2) {
-                    for (int m = 0; m < 2; m++) {
-                        for (int n = buildable.gridZ; n <= buildable.gridZ + 2; n++) {
-                            if (buildable.gridX == x && n == z) {
-                                if (y == buildable.gridY + m) {
+                    for (int levelOffset = 0; levelOffset < 2; levelOffset++) {
+                        for (int cellZ = buildable.gridZ; cellZ <= buildable.gridZ + 2; cellZ++) {
+                            if (buildable.gridX == x && cellZ == z) {
+                                if (y == buildable.gridY + levelOffset) {
                                     return false;
                                 }
                             }
@@ -579,10 +579,10 @@ public class BuildSystem : MonoBehaviour {
                     }
                 }
                 if (buildable.rotIndex == 3) {
-                    for (int num2 = 0; num2 < 2; num2++) {
-                        for (int num3 = buildable.gridX; num3 <= buildable.gridX + 2; num3++) {
-                            if (num3 == x && buildable.gridZ == z) {
-                                if (y == buildable.gridY + num2) {
+                    for (int levelOffset = 0; levelOffset < 2; levelOffset++) {
+                        for (int cellX = buildable.gridX; cellX <= buildable.gridX + 2; cellX++) {
+                            if (cellX == x && buildable.gridZ == z) {
+                                if (y == buildable.gridY + levelOffset) {
                                     return false;
                                 }
                             }
@@ -656,10 +656,10 @@ public class BuildSystem : MonoBehaviour {
 
     public bool spawnOnGrid (BuildableType typeCode, int gridX, int gridY, int gridZ, int rotIndex, bool bSpawnedByLocalPlayer, int netID = -1)
     {
-        GameObject gameObject = this.findBuildableForType (typeCode);
+        GameObject prefab = this.findBuildableForType (typeCode);
         // A type with no registered prefab also returns true ("nothing spawned"), in line with the
         // overload below.
-        return gameObject == null || this.spawnOnGrid (gameObject, gridX, gridY, gridZ, rotIndex, bSpawnedByLocalPlayer, netID);
+        return prefab == null || this.spawnOnGrid (prefab, gridX, gridY, gridZ, rotIndex, bSpawnedByLocalPlayer, netID);
     }
 
     public bool isBuildableOfTypeAt_anyrot (BuildableType type, int x, int y, int z)
@@ -712,11 +712,11 @@ public class BuildSystem : MonoBehaviour {
     /// </summary>
     public bool spawnOnGrid (GameObject go, int x, int y, int z, int rotIndex, bool bSpawnedByLocalPlayer, int netID = -1)
     {
-        Buildable component = go.GetComponent<Buildable> ();
-        if (this.isBuildableOfTypeAt (component.type, x, y, z, rotIndex)) {
+        Buildable prefabBuildable = go.GetComponent<Buildable> ();
+        if (this.isBuildableOfTypeAt (prefabBuildable.type, x, y, z, rotIndex)) {
             return true;
         }
-        if (component.type == BuildableType.Floor || component.type == BuildableType.Floor_Catcher) {
+        if (prefabBuildable.type == BuildableType.Floor || prefabBuildable.type == BuildableType.Floor_Catcher) {
             if (this.isBuildableOfTypeAt_anyrot (BuildableType.Floor, x, y, z)) {
                 return true;
             }
@@ -724,23 +724,23 @@ public class BuildSystem : MonoBehaviour {
                 return true;
             }
         }
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject> (go);
-        gameObject.transform.position = this.gridToReal (x, y, z);
-        gameObject.transform.localScale = new Vector3 (BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE);
-        Collider[] components = gameObject.GetComponents<Collider> ();
-        foreach (Collider collider in components) {
+        GameObject instance = UnityEngine.Object.Instantiate<GameObject> (go);
+        instance.transform.position = this.gridToReal (x, y, z);
+        instance.transform.localScale = new Vector3 (BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE);
+        Collider[] colliders = instance.GetComponents<Collider> ();
+        foreach (Collider collider in colliders) {
             collider.enabled = true;
         }
-        Buildable component2 = gameObject.GetComponent<Buildable> ();
-        component2.netBuildID = netID;
-        component2.gridX = x;
-        component2.gridY = y;
-        component2.gridZ = z;
-        component2.rotIndex = rotIndex;
-        Vector3 eulerAngles = component2.transform.rotation.eulerAngles;
+        Buildable buildable = instance.GetComponent<Buildable> ();
+        buildable.netBuildID = netID;
+        buildable.gridX = x;
+        buildable.gridY = y;
+        buildable.gridZ = z;
+        buildable.rotIndex = rotIndex;
+        Vector3 eulerAngles = buildable.transform.rotation.eulerAngles;
         eulerAngles.y = (float)rotIndex * 90f;
-        component2.transform.rotation = Quaternion.Euler (eulerAngles);
-        this.build.Add (component2);
+        buildable.transform.rotation = Quaternion.Euler (eulerAngles);
+        this.build.Add (buildable);
         // The bounds only grow here. Removals do not shrink them until recalcBounds runs.
         if (x < this.minX) {
             this.minX = x;
@@ -756,15 +756,15 @@ public class BuildSystem : MonoBehaviour {
         }
         // Doors stay unparented, so they are left out of the navmesh collection over the static
         // parent's children and out of static batching in rebatchWorld.
-        if (component2.type != BuildableType.Door) {
-            gameObject.transform.SetParent (this.staticWorldParent.transform);
+        if (buildable.type != BuildableType.Door) {
+            instance.transform.SetParent (this.staticWorldParent.transform);
         }
         // The hinge anchor is pinned to the connected body's origin rather than auto-configured
         // from the spawn position.
-        HingeJoint componentInChildren = gameObject.GetComponentInChildren<HingeJoint> ();
-        if (componentInChildren != null) {
-            componentInChildren.autoConfigureConnectedAnchor = false;
-            componentInChildren.connectedAnchor = Vector3.zero;
+        HingeJoint hinge = instance.GetComponentInChildren<HingeJoint> ();
+        if (hinge != null) {
+            hinge.autoConfigureConnectedAnchor = false;
+            hinge.connectedAnchor = Vector3.zero;
         }
         return false;
     }
@@ -857,8 +857,8 @@ public class BuildSystem : MonoBehaviour {
 
     public static void convertMaterialsToSelected (GameObject o)
     {
-        MeshRenderer[] componentsInChildren = o.GetComponentsInChildren<MeshRenderer> (true);
-        foreach (MeshRenderer mr in componentsInChildren) {
+        MeshRenderer[] renderers = o.GetComponentsInChildren<MeshRenderer> (true);
+        foreach (MeshRenderer mr in renderers) {
             BuildSystem.convertMaterialsToSelected (mr);
         }
     }
@@ -876,12 +876,12 @@ public class BuildSystem : MonoBehaviour {
 
     public void setMaterialColors (GameObject go, Color c)
     {
-        MeshRenderer component = go.GetComponent<MeshRenderer> ();
-        for (int i = 0; i < component.sharedMaterials.Length; i++) {
+        MeshRenderer meshRenderer = go.GetComponent<MeshRenderer> ();
+        for (int i = 0; i < meshRenderer.sharedMaterials.Length; i++) {
             // Only the converted copies are tinted, so materials shared with placed pieces keep
             // their colour.
-            if (component.sharedMaterials [i].name.StartsWith ("SELECTED")) {
-                component.sharedMaterials [i].color = c;
+            if (meshRenderer.sharedMaterials [i].name.StartsWith ("SELECTED")) {
+                meshRenderer.sharedMaterials [i].color = c;
             }
         }
     }
@@ -894,8 +894,8 @@ public class BuildSystem : MonoBehaviour {
         this.tempObjectPfb = go;
         this.tempObject = UnityEngine.Object.Instantiate<GameObject> (go);
         this.tempObject.active = false;
-        Collider[] components = this.tempObject.GetComponents<Collider> ();
-        foreach (Collider collider in components) {
+        Collider[] colliders = this.tempObject.GetComponents<Collider> ();
+        foreach (Collider collider in colliders) {
             collider.enabled = false;
         }
         this.tempObject.layer = LayerMask.NameToLayer ("BuildableDisabled");
@@ -906,9 +906,9 @@ public class BuildSystem : MonoBehaviour {
         this.tempObject.transform.position = new Vector3 (9999f, -9999f, 99999f);
         this.tempObject.transform.localScale = new Vector3 (BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE, BuildSystem.BUILD_SCALE);
         this.updatePlacingObjectColor ();
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
         // The first child of the catcher ghost stays hidden while previewing.
-        if (component != null && component.type == BuildableType.Floor_Catcher) {
+        if (placingBuildable != null && placingBuildable.type == BuildableType.Floor_Catcher) {
             this.tempObject.transform.GetChild (0).gameObject.active = false;
         }
         BuildSystem.refreshBuildingHUD ();
@@ -926,9 +926,9 @@ public class BuildSystem : MonoBehaviour {
 
     public GameObject findPrefabFor (GameObject go)
     {
-        Buildable component = go.GetComponent<Buildable> ();
-        if (component != null) {
-            Buildable buildable = this.findBuildableDefForType (component.type);
+        Buildable objectBuildable = go.GetComponent<Buildable> ();
+        if (objectBuildable != null) {
+            Buildable buildable = this.findBuildableDefForType (objectBuildable.type);
             return (!(buildable == null)) ? buildable.gameObject : null;
         }
         return null;
@@ -936,8 +936,8 @@ public class BuildSystem : MonoBehaviour {
 
     public MeshRenderer getPrefabMeshRendererForObject (GameObject go)
     {
-        GameObject gameObject = this.findPrefabFor (go);
-        return (!(gameObject == null)) ? gameObject.GetComponent<MeshRenderer> () : null;
+        GameObject prefab = this.findPrefabFor (go);
+        return (!(prefab == null)) ? prefab.GetComponent<MeshRenderer> () : null;
     }
 
     public int getAvailableBuildables ()
@@ -955,8 +955,8 @@ public class BuildSystem : MonoBehaviour {
         if (this.tempObject == null) {
             return BuildableType.Bad;
         }
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
-        return component.type;
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
+        return placingBuildable.type;
     }
 
     public void restoreObjectColor (GameObject go)
@@ -964,39 +964,39 @@ public class BuildSystem : MonoBehaviour {
         MeshRenderer prefabMeshRendererForObject = this.getPrefabMeshRendererForObject (go);
         if (prefabMeshRendererForObject == null) {
             if (prefabMeshRendererForObject == null) {
-                GameObject gameObject = this.findPrefabFor (go);
-                if (gameObject == null) {
+                GameObject prefab = this.findPrefabFor (go);
+                if (prefab == null) {
                     Debug.Log ("restoreObjectColor: no prefab found for " + go.name);
                     return;
                 }
-                bool flag = false;
+                bool copiedAnyMaterial = false;
                 // The fallback copies materials child by child and assumes the instance and its
                 // prefab list their children in the same order.
                 for (int i = 0; i < go.transform.GetChildCount (); i++) {
-                    GameObject gameObject2 = go.transform.GetChild (i).gameObject;
-                    GameObject gameObject3 = gameObject.transform.GetChild (i).gameObject;
-                    MeshRenderer component = gameObject2.GetComponent<MeshRenderer> ();
-                    if (!(component == null)) {
-                        MeshRenderer component2 = gameObject3.GetComponent<MeshRenderer> ();
-                        if (!(component2 == null)) {
-                            flag = true;
-                            component.material = component2.sharedMaterial;
-                            component.materials = component2.sharedMaterials;
+                    GameObject child = go.transform.GetChild (i).gameObject;
+                    GameObject prefabChild = prefab.transform.GetChild (i).gameObject;
+                    MeshRenderer childRenderer = child.GetComponent<MeshRenderer> ();
+                    if (!(childRenderer == null)) {
+                        MeshRenderer prefabChildRenderer = prefabChild.GetComponent<MeshRenderer> ();
+                        if (!(prefabChildRenderer == null)) {
+                            copiedAnyMaterial = true;
+                            childRenderer.material = prefabChildRenderer.sharedMaterial;
+                            childRenderer.materials = prefabChildRenderer.sharedMaterials;
                         }
                     }
                 }
-                if (flag) {
+                if (copiedAnyMaterial) {
                     return;
                 }
             }
         } else {
-            MeshRenderer component3 = go.GetComponent<MeshRenderer> ();
-            component3.material = prefabMeshRendererForObject.sharedMaterial;
-            component3.materials = prefabMeshRendererForObject.sharedMaterials;
+            MeshRenderer meshRenderer = go.GetComponent<MeshRenderer> ();
+            meshRenderer.material = prefabMeshRendererForObject.sharedMaterial;
+            meshRenderer.materials = prefabMeshRendererForObject.sharedMaterials;
         }
     }
 
-    internal void removeFrom (BuildableType realType, int x, int y, int z, int brot)
+    internal void removeFrom (BuildableType realType, int x, int y, int z, int rotIndex)
     {
         for (int i = 0; i < this.build.Count; i++) {
             Buildable buildable = this.build [i];
@@ -1004,7 +1004,7 @@ public class BuildSystem : MonoBehaviour {
                 if (buildable.gridX == x) {
                     if (buildable.gridY == y) {
                         if (buildable.gridZ == z) {
-                            if (buildable.rotIndex == brot) {
+                            if (buildable.rotIndex == rotIndex) {
                                 this.build.RemoveAt (i);
                                 i--;
                                 buildable.gameObject.transform.SetParent (null);
@@ -1023,22 +1023,22 @@ public class BuildSystem : MonoBehaviour {
         if (this.tempObject == null) {
             return;
         }
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
-        bool flag;
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
+        bool canAfford;
         if (PlayerCharacter.Singleton == null) {
-            flag = false;
+            canAfford = false;
         } else {
-            flag = PlayerCharacter.Singleton.canBuy (component);
+            canAfford = PlayerCharacter.Singleton.canBuy (placingBuildable);
         }
-        Color col = (!flag) ? Color.red : Color.green;
+        Color col = (!canAfford) ? Color.red : Color.green;
         this.setMaterialColors (this.tempObject, col);
     }
 
     public void updateRotIndex ()
     {
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
         // Catchers are always placed unrotated.
-        if (component != null && component.type == BuildableType.Floor_Catcher) {
+        if (placingBuildable != null && placingBuildable.type == BuildableType.Floor_Catcher) {
             this.chosenRotIndex = 0;
             this.preferredRotIndex = 0;
         }
@@ -1096,9 +1096,9 @@ public class BuildSystem : MonoBehaviour {
         }
     }
 
-    private Vector3 swapYZ (Vector3 i)
+    private Vector3 swapYZ (Vector3 v)
     {
-        return new Vector3 (i.x, i.z, i.y);
+        return new Vector3 (v.x, v.z, v.y);
     }
 
     /// <summary>
@@ -1109,36 +1109,36 @@ public class BuildSystem : MonoBehaviour {
     private bool checkWorldSupport (Buildable placingBuildable, int x, int gy, int z)
     {
         bool flag = true;
-        bool flag2 = false;
+        bool hasOverlap = false;
         if (flag) {
-            Vector3 a = this.gridToReal (x, gy, z);
-            BoxCollider component = placingBuildable.GetComponent<BoxCollider> ();
-            Vector3 vector;
-            Vector3 vector2;
-            if (component == null) {
+            Vector3 boxCenter = this.gridToReal (x, gy, z);
+            BoxCollider boxCollider = placingBuildable.GetComponent<BoxCollider> ();
+            Vector3 halfExtents;
+            Vector3 boxOffset;
+            if (boxCollider == null) {
                 // Without a BoxCollider, the half-extents are 1, so the test box is 2 units on
                 // each side and centred on the cell origin.
-                vector = new Vector3 (1f, 1f, 1f);
-                vector2 = Vector3.zero;
+                halfExtents = new Vector3 (1f, 1f, 1f);
+                boxOffset = Vector3.zero;
             } else {
                 if (placingBuildable.type == BuildableType.Wall) {
-                    vector = component.size;
-                    vector2 = component.center;
+                    halfExtents = boxCollider.size;
+                    boxOffset = boxCollider.center;
                 } else {
-                    vector = this.swapYZ (component.size);
-                    vector2 = this.swapYZ (component.center);
+                    halfExtents = this.swapYZ (boxCollider.size);
+                    boxOffset = this.swapYZ (boxCollider.center);
                 }
-                a += vector2;
+                boxCenter += boxOffset;
             }
-            this.DebugDrawBox (a, vector, Color.red, 0.2f);
+            this.DebugDrawBox (boxCenter, halfExtents, Color.red, 0.2f);
             // OverlapBox takes half-extents, so the collider size is used as half the box. This
             // doubles the tested volume compared with the collider.
-            Collider[] array = Physics.OverlapBox (a, vector, Quaternion.identity, 1);
-            if (array.Length > 0) {
-                flag2 = true;
+            Collider[] overlaps = Physics.OverlapBox (boxCenter, halfExtents, Quaternion.identity, 1);
+            if (overlaps.Length > 0) {
+                hasOverlap = true;
             }
         }
-        return flag2;
+        return hasOverlap;
     }
 
     /// <summary>
@@ -1148,24 +1148,24 @@ public class BuildSystem : MonoBehaviour {
     /// </summary>
     private bool canPlace (int x, int gy, int z)
     {
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
         // Catchers are only allowed on level 0.
-        if (gy != 0 && component.type == BuildableType.Floor_Catcher) {
+        if (gy != 0 && placingBuildable.type == BuildableType.Floor_Catcher) {
             return false;
         }
-        if (component.type == BuildableType.Pillar) {
+        if (placingBuildable.type == BuildableType.Pillar) {
             // Touching static world geometry counts as support. Otherwise a pillar needs a floor
             // in its cell or another pillar directly below it.
-            bool flag = this.checkWorldSupport (component, x, gy, z);
+            bool hasWorldSupport = this.checkWorldSupport (placingBuildable, x, gy, z);
             if (this.isPillarAtSlot (x, gy, z)) {
                 return false;
             }
-            if (!flag) {
+            if (!hasWorldSupport) {
                 if (!this.isTileAtSlot (x, gy, z) && !this.isPillarAtSlot (x, gy - 1, z)) {
                     return false;
                 }
             }
-        } else if (component.type == BuildableType.Ladder) {
+        } else if (placingBuildable.type == BuildableType.Ladder) {
             if (this.isLadderAtSlot (x, gy, z)) {
                 return false;
             }
@@ -1178,19 +1178,19 @@ public class BuildSystem : MonoBehaviour {
                     }
                 }
             }
-        } else if (component.type == BuildableType.Wall || component.type == BuildableType.WallBalustrade || component.type == BuildableType.Door || component.type == BuildableType.WallWithWindow) {
-            bool flag2 = false;
-            bool flag3 = this.checkWorldSupport (component, x, gy, z);
+        } else if (placingBuildable.type == BuildableType.Wall || placingBuildable.type == BuildableType.WallBalustrade || placingBuildable.type == BuildableType.Door || placingBuildable.type == BuildableType.WallWithWindow) {
+            bool freeRotationFound = false;
+            bool hasWorldSupport = this.checkWorldSupport (placingBuildable, x, gy, z);
             // Without a floor or world contact, a wall-like piece must stand on a wall of the same
             // rotation one level down. With either, any free rotation is enough.
-            if (!this.isTileAtSlot (x, gy, z) && !flag3) {
+            if (!this.isTileAtSlot (x, gy, z) && !hasWorldSupport) {
                 for (int i = 0; i < 4; i++) {
                     // A rotation is taken only if that edge of the cell holds neither the same
                     // type nor any wall, door or windowed wall.
-                    if (!this.isBuildableOfTypeAt (component.type, x, gy, z, this.chosenRotIndex)) {
+                    if (!this.isBuildableOfTypeAt (placingBuildable.type, x, gy, z, this.chosenRotIndex)) {
                         if (this.isWallAtSlot (x, gy - 1, z, this.chosenRotIndex)) {
                             if (!this.isWallAtSlot (x, gy, z, this.chosenRotIndex)) {
-                                flag2 = true;
+                                freeRotationFound = true;
                                 break;
                             }
                         }
@@ -1201,9 +1201,9 @@ public class BuildSystem : MonoBehaviour {
                 }
             } else {
                 for (int j = 0; j < 4; j++) {
-                    if (!this.isBuildableOfTypeAt (component.type, x, gy, z, this.chosenRotIndex)) {
+                    if (!this.isBuildableOfTypeAt (placingBuildable.type, x, gy, z, this.chosenRotIndex)) {
                         if (!this.isWallAtSlot (x, gy, z, this.chosenRotIndex)) {
-                            flag2 = true;
+                            freeRotationFound = true;
                             break;
                         }
                     }
@@ -1212,51 +1212,51 @@ public class BuildSystem : MonoBehaviour {
                     this.updateRotIndex ();
                 }
             }
-            if (!flag2) {
+            if (!freeRotationFound) {
                 return false;
             }
-        } else if (component.type == BuildableType.Stairs) {
-            bool flag4 = false;
+        } else if (placingBuildable.type == BuildableType.Stairs) {
+            bool fittingRotationFound = false;
             for (int k = 0; k < 4; k++) {
-                if (!this.isBuildableOfTypeAt (component.type, x, gy, z, this.chosenRotIndex)) {
-                    bool flag5 = true;
-                    bool flag6 = this.checkWorldSupport (component, x, gy, z);
+                if (!this.isBuildableOfTypeAt (placingBuildable.type, x, gy, z, this.chosenRotIndex)) {
+                    bool footprintHasFloor = true;
+                    bool hasWorldSupport = this.checkWorldSupport (placingBuildable, x, gy, z);
                     // Unless the stairs touch world geometry, all three cells of the footprint
                     // need a floor. For rotation 0 that is z-2 to z. Rotations 1, 2 and 3 run
                     // along -x, +z and +x.
-                    if (!flag6) {
+                    if (!hasWorldSupport) {
                         if (this.chosenRotIndex == 0) {
-                            for (int l = z - 2; l <= z; l++) {
-                                if (!this.isTileAtSlot (x, gy, l)) {
-                                    flag5 = false;
+                            for (int cellZ = z - 2; cellZ <= z; cellZ++) {
+                                if (!this.isTileAtSlot (x, gy, cellZ)) {
+                                    footprintHasFloor = false;
                                     break;
                                 }
                             }
                         } else if (this.chosenRotIndex == 1) {
-                            for (int m = x - 2; m <= x; m++) {
-                                if (!this.isTileAtSlot (m, gy, z)) {
-                                    flag5 = false;
+                            for (int cellX = x - 2; cellX <= x; cellX++) {
+                                if (!this.isTileAtSlot (cellX, gy, z)) {
+                                    footprintHasFloor = false;
                                     break;
                                 }
                             }
                         } else if (this.chosenRotIndex == 2) {
-                            for (int n = z; n <= z + 2; n++) {
-                                if (!this.isTileAtSlot (x, gy, n)) {
-                                    flag5 = false;
+                            for (int cellZ = z; cellZ <= z + 2; cellZ++) {
+                                if (!this.isTileAtSlot (x, gy, cellZ)) {
+                                    footprintHasFloor = false;
                                     break;
                                 }
                             }
                         } else if (this.chosenRotIndex == 3) {
-                            for (int num = x; num <= x + 2; num++) {
-                                if (!this.isTileAtSlot (num, gy, z)) {
-                                    flag5 = false;
+                            for (int cellX = x; cellX <= x + 2; cellX++) {
+                                if (!this.isTileAtSlot (cellX, gy, z)) {
+                                    footprintHasFloor = false;
                                     break;
                                 }
                             }
                         }
                     }
-                    if (flag5) {
-                        flag4 = true;
+                    if (footprintHasFloor) {
+                        fittingRotationFound = true;
                         break;
                     }
                 }
@@ -1264,10 +1264,10 @@ public class BuildSystem : MonoBehaviour {
                 this.chosenRotIndex %= 4;
                 this.updateRotIndex ();
             }
-            if (!flag4) {
+            if (!fittingRotationFound) {
                 return false;
             }
-        } else if (component.type == BuildableType.PillarHorizontal) {
+        } else if (placingBuildable.type == BuildableType.PillarHorizontal) {
             // A beam in the same rotation or the opposite one occupies the same span, so either
             // blocks placement.
             if (this.isTypeAtSlot (x, gy, z, BuildableType.PillarHorizontal, this.chosenRotIndex) || this.isTypeAtSlot (x, gy, z, BuildableType.PillarHorizontal, (this.chosenRotIndex + 2) % 4)) {
@@ -1317,16 +1317,16 @@ public class BuildSystem : MonoBehaviour {
                     }
                 }
             }
-        } else if (component.type == BuildableType.Floor) {
+        } else if (placingBuildable.type == BuildableType.Floor) {
             if (!this.canBuildOnSlot (x, gy, z)) {
                 return false;
             }
-            bool flag7 = this.checkWorldSupport (component, x, gy, z);
+            bool hasWorldSupport = this.checkWorldSupport (placingBuildable, x, gy, z);
             // A floor is rejected only when every support is missing: world contact, the special
             // level, a global ground floor, a wall below, a ladder below this cell or one of its
             // four neighbours, a pillar below, an occupied neighbour cell (walls and pillars do
             // not count), or the top of a stairway.
-            if (!flag7) {
+            if (!hasWorldSupport) {
                 if (this.specialFloorLevel != gy) {
                     if (!this.isFloorEverywhere) {
                         if (!this.isWallUnder (x, gy, z)) {
@@ -1355,28 +1355,28 @@ public class BuildSystem : MonoBehaviour {
         return true;
     }
 
-    private void DebugDrawBox (Vector3 realPos, Vector3 hs, Color col, float v)
+    private void DebugDrawBox (Vector3 realPos, Vector3 halfSize, Color col, float duration)
     {
-        Vector3 vector = realPos + new Vector3 (hs.x, hs.y, hs.z);
-        Vector3 b = realPos + new Vector3 (-hs.x, hs.y, hs.z);
-        Vector3 b2 = realPos + new Vector3 (-hs.x, hs.y, -hs.z);
-        Vector3 a = realPos + new Vector3 (hs.x, hs.y, -hs.z);
-        Vector3 vector2 = realPos + new Vector3 (hs.x, -hs.y, hs.z);
-        Vector3 b3 = realPos + new Vector3 (-hs.x, -hs.y, hs.z);
-        Vector3 b4 = realPos + new Vector3 (-hs.x, -hs.y, -hs.z);
-        Vector3 b5 = realPos + new Vector3 (hs.x, -hs.y, -hs.z);
-        Debug.DrawLine (vector, vector2, col, v);
-        Debug.DrawLine (b, b3, col, v);
-        Debug.DrawLine (b2, b4, col, v);
-        Debug.DrawLine (a, b5, col, v);
-        Debug.DrawLine (vector, b, col, v);
-        Debug.DrawLine (b2, b, col, v);
-        Debug.DrawLine (b2, a, col, v);
-        Debug.DrawLine (vector, a, col, v);
-        Debug.DrawLine (vector2, b3, col, v);
-        Debug.DrawLine (b4, b3, col, v);
-        Debug.DrawLine (b4, b5, col, v);
-        Debug.DrawLine (vector2, b5, col, v);
+        Vector3 top1 = realPos + new Vector3 (halfSize.x, halfSize.y, halfSize.z);
+        Vector3 top2 = realPos + new Vector3 (-halfSize.x, halfSize.y, halfSize.z);
+        Vector3 top3 = realPos + new Vector3 (-halfSize.x, halfSize.y, -halfSize.z);
+        Vector3 top4 = realPos + new Vector3 (halfSize.x, halfSize.y, -halfSize.z);
+        Vector3 bottom1 = realPos + new Vector3 (halfSize.x, -halfSize.y, halfSize.z);
+        Vector3 bottom2 = realPos + new Vector3 (-halfSize.x, -halfSize.y, halfSize.z);
+        Vector3 bottom3 = realPos + new Vector3 (-halfSize.x, -halfSize.y, -halfSize.z);
+        Vector3 bottom4 = realPos + new Vector3 (halfSize.x, -halfSize.y, -halfSize.z);
+        Debug.DrawLine (top1, bottom1, col, duration);
+        Debug.DrawLine (top2, bottom2, col, duration);
+        Debug.DrawLine (top3, bottom3, col, duration);
+        Debug.DrawLine (top4, bottom4, col, duration);
+        Debug.DrawLine (top1, top2, col, duration);
+        Debug.DrawLine (top3, top2, col, duration);
+        Debug.DrawLine (top3, top4, col, duration);
+        Debug.DrawLine (top1, top4, col, duration);
+        Debug.DrawLine (bottom1, bottom2, col, duration);
+        Debug.DrawLine (bottom3, bottom2, col, duration);
+        Debug.DrawLine (bottom3, bottom4, col, duration);
+        Debug.DrawLine (bottom1, bottom4, col, duration);
     }
 
     public BuildableType getActiveBuildableType ()
@@ -1410,9 +1410,8 @@ public class BuildSystem : MonoBehaviour {
         if (this.tempObject == null) {
             return false;
         }
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
-        bool flag = PlayerCharacter.Singleton.canBuy (component);
-        return flag;
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
+        return PlayerCharacter.Singleton.canBuy (placingBuildable);
     }
 
     public void placeCurrentBuildable ()
@@ -1420,19 +1419,18 @@ public class BuildSystem : MonoBehaviour {
         if (this.tempObject == null) {
             return;
         }
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
         // The 0.5 second cooldown matches build_cooldown and is counted down in Update.
         if (this.cooldownLeft <= 0f) {
             if (this.tempObject.active) {
-                bool flag = PlayerCharacter.Singleton.canBuy (component);
-                if (flag) {
-                    BuildableType type = component.type;
+                if (PlayerCharacter.Singleton.canBuy (placingBuildable)) {
+                    BuildableType type = placingBuildable.type;
                     // Returns false only when a new piece was actually instantiated. True means a
                     // matching piece was already there, so nothing is charged, synced or rebuilt.
                     if (!this.spawnOnGrid (this.tempObjectPfb, this.lX, this.lY, this.lZ, this.chosenRotIndex, true, -1)) {
-                        this.cooldownLeft = 0.5f;
+                        this.cooldownLeft = BuildSystem.build_cooldown;
                         if (System_Inventory.singleton != null) {
-                            System_Inventory.singleton.takeFunds (component);
+                            System_Inventory.singleton.takeFunds (placingBuildable);
                         }
                         this.updatePlacingObjectColor ();
                         this.rebuildNav ();
@@ -1448,7 +1446,7 @@ public class BuildSystem : MonoBehaviour {
                 }
             } else {
                 // An inactive ghost means updateBuilding found no valid cell.
-                System_UINotification.SafeShow ("You can't build " + component.type.ToString () + " here, please look around for better position. ");
+                System_UINotification.SafeShow ("You can't build " + placingBuildable.type.ToString () + " here, please look around for better position. ");
             }
         }
         BuildSystem.refreshBuildingHUD ();
@@ -1461,9 +1459,9 @@ public class BuildSystem : MonoBehaviour {
 
     private void updateBuilding ()
     {
-        Buildable component = this.tempObject.GetComponent<Buildable> ();
-        component = this.tempObject.GetComponent<Buildable> ();
-        if (component.type == BuildableType.Floor_Catcher) {
+        Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
+        placingBuildable = this.tempObject.GetComponent<Buildable> ();
+        if (placingBuildable.type == BuildableType.Floor_Catcher) {
             this.chosenRotIndex = 0;
             this.preferredRotIndex = 0;
         }
@@ -1471,85 +1469,84 @@ public class BuildSystem : MonoBehaviour {
         // Converts the player's height to a level of 4 units, biased by half a unit so standing
         // slightly below a floor still counts as on it. For example, y = 4.3 gives floor(4.8 / 4)
         // = 1. The literal 2f matches GRID_Y only while GRID_Y stays 2.
-        int num = (int)Mathf.Floor ((y + 0.5f) / (2f * BuildSystem.BUILD_SCALE));
-        this.placingPlane.transform.position = new Vector3 (this.placingPlane.transform.position.x, (float)num * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, this.placingPlane.transform.position.z);
-        this.placingPlaneTop.transform.position = new Vector3 (this.placingPlane.transform.position.x, (float)(num + 1) * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, this.placingPlaneTop.transform.position.z);
+        int gridY = (int)Mathf.Floor ((y + 0.5f) / (2f * BuildSystem.BUILD_SCALE));
+        this.placingPlane.transform.position = new Vector3 (this.placingPlane.transform.position.x, (float)gridY * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, this.placingPlane.transform.position.z);
+        this.placingPlaneTop.transform.position = new Vector3 (this.placingPlane.transform.position.x, (float)(gridY + 1) * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, this.placingPlaneTop.transform.position.z);
         Ray ray = Camera.main.ScreenPointToRay (new Vector3 ((float)(Screen.width / 2), (float)(Screen.height / 2)));
         RaycastHit raycastHit;
-        int num2 = 0;
+        int layerMask = 0;
         // The ray hits layer 22 and layer 0 (Default). Objects on any other layer are ignored when
         // aiming.
-        num2 |= 1 << 22;
-        num2 |= 1;
-        Physics.Raycast (ray, out raycastHit, 100f, num2);
+        layerMask |= 1 << 22;
+        layerMask |= 1;
+        Physics.Raycast (ray, out raycastHit, 100f, layerMask);
         if (raycastHit.collider == null) {
             return;
         }
         // Aiming at the upper helper plane targets the level above the player.
         if (raycastHit.collider.gameObject == this.placingPlaneTop) {
-            num++;
+            gridY++;
         }
         // When terrain or other Default-layer geometry is hit, the level comes from the hit height
         // instead of the player's height.
         if (raycastHit.collider.gameObject.layer == 0) {
-            Vector3 vector = raycastHit.point;
-            num = Mathf.RoundToInt (vector.y / (2f * BuildSystem.BUILD_SCALE));
+            gridY = Mathf.RoundToInt (raycastHit.point.y / (2f * BuildSystem.BUILD_SCALE));
         }
-        Buildable component2 = raycastHit.collider.gameObject.GetComponent<Buildable> ();
+        Buildable hitBuildable = raycastHit.collider.gameObject.GetComponent<Buildable> ();
         // X and Z are rounded to the nearest 2-unit cell. For example, a hit at x = 5.2 gives cell
         // 3.
-        int num3 = Mathf.RoundToInt (raycastHit.point.x / BuildSystem.BUILD_SCALE);
-        int num4 = Mathf.RoundToInt (raycastHit.point.z / BuildSystem.BUILD_SCALE);
+        int gridX = Mathf.RoundToInt (raycastHit.point.x / BuildSystem.BUILD_SCALE);
+        int gridZ = Mathf.RoundToInt (raycastHit.point.z / BuildSystem.BUILD_SCALE);
         // On entering a new cell, the player's preferred rotation is tried first. If it does not
         // fit there, the rotation that was in use is kept, and canPlace may still turn it below.
-        if (num3 != this.pX || num != this.pY || num4 != this.pZ) {
-            int num5 = this.chosenRotIndex;
+        if (gridX != this.pX || gridY != this.pY || gridZ != this.pZ) {
+            int prevRotIndex = this.chosenRotIndex;
             this.chosenRotIndex = this.preferredRotIndex;
             this.updateRotIndex ();
-            if (!this.canPlace (num3, num, num4)) {
-                this.chosenRotIndex = num5;
-                this.preferredRotIndex = num5;
+            if (!this.canPlace (gridX, gridY, gridZ)) {
+                this.chosenRotIndex = prevRotIndex;
+                this.preferredRotIndex = prevRotIndex;
                 this.updateRotIndex ();
             }
         }
         // Fallbacks when the aimed cell is invalid. A pillar may drop one level. A floor may
         // extend into the neighbouring cell on the side of the hit floor tile the ray landed on.
         // Every other type shows no ghost.
-        if (!this.canPlace (num3, num, num4)) {
-            if (component.type == BuildableType.Pillar) {
-                num--;
-                if (!this.canPlace (num3, num, num4)) {
+        if (!this.canPlace (gridX, gridY, gridZ)) {
+            if (placingBuildable.type == BuildableType.Pillar) {
+                gridY--;
+                if (!this.canPlace (gridX, gridY, gridZ)) {
                     return;
                 }
-            } else if (component.type == BuildableType.Floor) {
-                if (component2 == null) {
+            } else if (placingBuildable.type == BuildableType.Floor) {
+                if (hitBuildable == null) {
                     return;
                 }
-                if (component2.type != BuildableType.Floor) {
+                if (hitBuildable.type != BuildableType.Floor) {
                     return;
                 }
-                Debug.DrawLine (component2.transform.position, component2.transform.position + Vector3.up * 2f, Color.green, 2f);
-                Debug.DrawLine (component2.transform.position, raycastHit.point, Color.blue, 2f);
-                Vector3 vector2 = raycastHit.point - component2.transform.position;
-                Debug.Log ("Dir : " + vector2);
-                int num6 = 0;
-                int num7 = 0;
+                Debug.DrawLine (hitBuildable.transform.position, hitBuildable.transform.position + Vector3.up * 2f, Color.green, 2f);
+                Debug.DrawLine (hitBuildable.transform.position, raycastHit.point, Color.blue, 2f);
+                Vector3 hitOffset = raycastHit.point - hitBuildable.transform.position;
+                Debug.Log ("Dir : " + hitOffset);
+                int stepX = 0;
+                int stepZ = 0;
                 // Picks the dominant horizontal axis of the hit offset from the tile centre. For
                 // example, an offset of (0.8, 0, -0.3) steps +1 in x.
-                if (Mathf.Abs (vector2.x) > Mathf.Abs (vector2.z)) {
-                    if (vector2.x > 0f) {
-                        num6 = 1;
+                if (Mathf.Abs (hitOffset.x) > Mathf.Abs (hitOffset.z)) {
+                    if (hitOffset.x > 0f) {
+                        stepX = 1;
                     } else {
-                        num6 = -1;
+                        stepX = -1;
                     }
-                } else if (vector2.z > 0f) {
-                    num7 = 1;
+                } else if (hitOffset.z > 0f) {
+                    stepZ = 1;
                 } else {
-                    num7 = -1;
+                    stepZ = -1;
                 }
-                num3 += num6;
-                num4 += num7;
-                if (!this.canPlace (num3, num, num4)) {
+                gridX += stepX;
+                gridZ += stepZ;
+                if (!this.canPlace (gridX, gridY, gridZ)) {
                     return;
                 }
             } else {
@@ -1559,10 +1556,10 @@ public class BuildSystem : MonoBehaviour {
         // The ghost is shown only after a valid cell is found. lX/lY/lZ are the cell that
         // placeCurrentBuildable will use.
         this.tempObject.active = true;
-        this.tempObject.transform.position = new Vector3 ((float)num3 * BuildSystem.BUILD_SCALE, (float)num * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, (float)num4 * BuildSystem.BUILD_SCALE);
-        this.lX = num3;
-        this.lY = num;
-        this.lZ = num4;
+        this.tempObject.transform.position = new Vector3 ((float)gridX * BuildSystem.BUILD_SCALE, (float)gridY * BuildSystem.GRID_Y * BuildSystem.BUILD_SCALE, (float)gridZ * BuildSystem.BUILD_SCALE);
+        this.lX = gridX;
+        this.lY = gridY;
+        this.lZ = gridZ;
         if (this.pX != this.lX || this.pY != this.lY || this.pZ != this.lZ) {
             this.pX = this.lX;
             this.pY = this.lY;

@@ -54,17 +54,16 @@ public class Buildable : MonoBehaviour
 	/// A floor takes no damage while it is the only floor left. Returns true only when this hit
 	/// destroys the piece.
 	/// </summary>
-	public bool applyDamage(int d)
+	public bool applyDamage(int damage)
 	{
 		if (this.type == BuildableType.Floor)
 		{
-			int num = BuildSystem.Singleton.countBuildablesForType(BuildableType.Floor);
-			if (num < 2)
+			if (BuildSystem.Singleton.countBuildablesForType(BuildableType.Floor) < 2)
 			{
 				return false;
 			}
 		}
-		this.health -= d;
+		this.health -= damage;
 		if (this.health <= 0)
 		{
 			// The build system is told before the object is destroyed.

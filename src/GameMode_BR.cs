@@ -489,9 +489,9 @@ public class GameMode_BR : GameMode_Base {
 			for (int i = 0; i < dropCnt; i++) {
 				// The group size grows by one each wave, on top of the arena's configured starting
 				// count.
-				int num = startEnemyCount + arenaWaveCounter;
+				int groupSize = startEnemyCount + arenaWaveCounter;
 				if (isVeh) {
-					num += UnityEngine.Random.Range(0, 3);
+					groupSize += UnityEngine.Random.Range(0, 3);
 				}
 				AITeam team;
 				// The integer range 0 to 2 gives each of the three teams a one-in-three chance.
@@ -534,12 +534,12 @@ public class GameMode_BR : GameMode_Base {
 				// one extra member.
 				if (isVeh && UnityEngine.Random.RandomRange(0, 100) > 30) {
 					cl = WeaponClass.Bazooka;
-					if (num < 5) {
-						num++;
+					if (groupSize < 5) {
+						groupSize++;
 					}
 				}
 
-				doors[i].startArenaSpawn(team, num, cl);
+				doors[i].startArenaSpawn(team, groupSize, cl);
 			}
 		}
 	}
@@ -658,10 +658,10 @@ public class GameMode_BR : GameMode_Base {
 		if (aiGameMode == AIGameMode.Arena || aiGameMode == AIGameMode.BaseBuilding || aiGameMode == AIGameMode.ParachutesAttack) {
 			// The HUD is refreshed at most once per whole second of elapsed time.
 			// refreshPlayerCounts also runs the end-of-round check.
-			int el = (int)elapsedGameTime;
-			if (prevElapsedTime != el) {
+			int elapsedSeconds = (int)elapsedGameTime;
+			if (prevElapsedTime != elapsedSeconds) {
 				refreshPlayerCounts();
-				prevElapsedTime = el;
+				prevElapsedTime = elapsedSeconds;
 			}
 		}
 
@@ -687,10 +687,10 @@ public class GameMode_BR : GameMode_Base {
 
 			if (timeLeft > 0) {
 				timeLeft -= Time.deltaTime * System_Main.gameSpeed;
-				int tl = (int)timeLeft;
-				if (prevTimeLeft != tl) {
+				int secondsLeft = (int)timeLeft;
+				if (prevTimeLeft != secondsLeft) {
 					refreshPlayerCounts();
-					prevTimeLeft = tl;
+					prevTimeLeft = secondsLeft;
 				}
 				respawnWaveTimer -= Time.deltaTime * System_Main.gameSpeed;
 				if (respawnWaveTimer < 0) {
@@ -1107,18 +1107,18 @@ public class GameMode_BR : GameMode_Base {
 			} else if (aiGameMode == AIGameMode.Arena || aiGameMode == AIGameMode.BaseBuilding || aiGameMode == AIGameMode.ParachutesAttack) {
 				int kills = PlayerCharacter.getKillCount();
 				int wave = arenaWaveCounter;
-				int et = (int)elapsedGameTime;
+				int elapsedSeconds = (int)elapsedGameTime;
 				// This splits the seconds into minutes and seconds with a zero-padded second
 				// field. For example, 125 s shows as "2:05".
-				int ets = et % 60;
-				int etm = (et - ets) / 60;
-				string sEt = etm + ":";
-				if (ets < 10) {
-					sEt += "0";
+				int seconds = elapsedSeconds % 60;
+				int minutes = (elapsedSeconds - seconds) / 60;
+				string elapsedText = minutes + ":";
+				if (seconds < 10) {
+					elapsedText += "0";
 				}
-				sEt += ets;
-				int enemi = Character.countAlivesExceptPlayerOrQueen();
-				System_HUD.SetPlayerNum("STAGE " + wave + "     KILLS " + kills + "    ALIVE ENEMIES " + enemi + "   TIME " + sEt);
+				elapsedText += seconds;
+				int aliveEnemies = Character.countAlivesExceptPlayerOrQueen();
+				System_HUD.SetPlayerNum("STAGE " + wave + "     KILLS " + kills + "    ALIVE ENEMIES " + aliveEnemies + "   TIME " + elapsedText);
 			} else if (aiGameMode == AIGameMode.TeamDeathMatch || aiGameMode == AIGameMode.DefendBeach || aiGameMode == AIGameMode.TankAttack) {
 				int red = Character.countTeamAlive(AITeam.Reds);
 				int blue = Character.countTeamAlive(AITeam.Blues);
@@ -1130,18 +1130,18 @@ public class GameMode_BR : GameMode_Base {
 					s = "";
 				}
 				if (aiGameMode == AIGameMode.DefendBeach || aiGameMode == AIGameMode.TankAttack) {
-					int ql = (int)timeLeft;
-					int qly = ql % 60;
-					int qlx = (ql - qly) / 60;
-					string sl = qlx + ":";
-					if (qly < 10) {
-						sl += "0";
+					int secondsLeft = (int)timeLeft;
+					int seconds = secondsLeft % 60;
+					int minutes = (secondsLeft - seconds) / 60;
+					string timeLeftText = minutes + ":";
+					if (seconds < 10) {
+						timeLeftText += "0";
 					}
-					sl += qly;
+					timeLeftText += seconds;
 					if (aiGameMode == AIGameMode.TankAttack) {
-						s += "    " + FlagOneTimeCapture.getTriggeredCount() + "/" + FlagOneTimeCapture.getTotalCounter() + " FLAGS   " + sl + " TIMELEFT";
+						s += "    " + FlagOneTimeCapture.getTriggeredCount() + "/" + FlagOneTimeCapture.getTotalCounter() + " FLAGS   " + timeLeftText + " TIMELEFT";
 					} else {
-						s += "    " + TriggerTargetZone.getTriggeredCount() + "/" + TriggerTargetZone.getTotalCounter() + " BUNKERS   " + sl + " TIMELEFT";
+						s += "    " + TriggerTargetZone.getTriggeredCount() + "/" + TriggerTargetZone.getTotalCounter() + " BUNKERS   " + timeLeftText + " TIMELEFT";
 					}
 				}
 				System_HUD.SetPlayerNum(s);
@@ -1179,8 +1179,7 @@ public class GameMode_BR : GameMode_Base {
 			ps.bLocalPlayer = c.myPC != null;
 			pss.Add(ps);
 		}
-		PlayerSummary[] pssss = pss.ToArray();
-		System_GameSummary.singleton.ui_gameSummary.OnGameSummaryPlayerListReceived(pssss);
+		System_GameSummary.singleton.ui_gameSummary.OnGameSummaryPlayerListReceived(pss.ToArray());
 	}
 
 	public void finishRoundAndShowSummary() {
@@ -1239,11 +1238,11 @@ public class GameMode_BR : GameMode_Base {
 				return;
 			}
 		}
-		bool nP = System_GameSummary.singleton.ui_gameSummary.Show("ROUND FINISHED" + s);
+		bool summaryShown = System_GameSummary.singleton.ui_gameSummary.Show("ROUND FINISHED" + s);
 		System_GameSummary.singleton.ui_gameSummary.StartRoundEndTimer(15);
 
 		// The player list is sent only when Show returns true.
-		if (nP) {
+		if (summaryShown) {
 			SendSummaryPlayerList();
 		}
 	}

@@ -49,15 +49,15 @@ public class ItemManager : MonoBehaviour
 
 	public ItemPickup[] pickups;
 
-	public GameObject instanceHelmetForId(ItemType v)
+	public GameObject instanceHelmetForId(ItemType type)
 	{
-		ItemPickup pfb = findPickupForItemType(v);
+		ItemPickup pfb = findPickupForItemType(type);
 		if (pfb == null)
 		{
 			return null;
 		}
 
-		GameObject newHelmet = (GameObject)GameObject.Instantiate(pfb.gameObject);
+		GameObject newHelmet = GameObject.Instantiate(pfb.gameObject);
 
 		// The pickup script is switched off so a worn helmet cannot be picked up or interacted
 		// with.
@@ -91,8 +91,7 @@ public class ItemManager : MonoBehaviour
 		{
 			return null;
 		}
-		ItemPickup newItemPickup = (ItemPickup)ItemPickup.Instantiate(pfb);
-		return newItemPickup;
+		return ItemPickup.Instantiate(pfb);
 	}
 
 	/// <summary>
