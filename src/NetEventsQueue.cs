@@ -147,7 +147,7 @@ public class NetEventsQueue
         mbw.Write((ushort)hitClientID);
         mbw.Write((byte)dmg);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 1);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_HitPlayer);
     }
 
     public void addEvent_SetPlayerName(string newName)
@@ -158,7 +158,7 @@ public class NetEventsQueue
 
         BinaryUtils.writeStr(mbw, newName);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 12);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_SetName);
     }
 
     public void addEvent_ClientSpawnItemsList(int clientID, ItemOnList[] items)
@@ -178,7 +178,7 @@ public class NetEventsQueue
             mbw.Write((byte)items[i].count);
         }
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 13);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_ClientSpawnItemsList);
     }
 
     internal void addEvent_TankShoot(int networkedID)
@@ -187,7 +187,7 @@ public class NetEventsQueue
 
         mbw.Write((ushort)networkedID);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 20);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_TankShoot);
     }
 
     public void addEvent_RequestRespawn()
@@ -196,7 +196,7 @@ public class NetEventsQueue
 
         // Resetting the position makes len 0, so this event has no payload.
         mbw.BaseStream.Position = 0;
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 2);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_RequestRespawn);
     }
 
     internal void addEvent_LocalPlayerSay(string text)
@@ -207,7 +207,7 @@ public class NetEventsQueue
 
         BinaryUtils.writeStr(mbw, text);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 17);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_PlayerSay);
     }
 
     public void addEvent_RequestRespawnAtPos(Vector3 p)
@@ -221,7 +221,7 @@ public class NetEventsQueue
         mbw.Write(p.y);
         mbw.Write(p.z);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 14);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_RequestRespawnAtPos);
     }
 
     internal void addEvent_ItemPickedUp(int netPickupID)
@@ -232,7 +232,7 @@ public class NetEventsQueue
 
         mbw.Write((ushort)netPickupID);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 3);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_PickedItem);
     }
 
     /// <summary>
@@ -258,7 +258,7 @@ public class NetEventsQueue
         mbw.Write(np.y);
         mbw.Write(np.z);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 4);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_DroppedItem);
     }
 
     public void addEvent_Heal(int healAmount)
@@ -269,7 +269,7 @@ public class NetEventsQueue
 
         mbw.Write((ushort)healAmount);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 5);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_Heal);
     }
 
     public void addEvent_DoorStartedOpening(int doorID)
@@ -280,7 +280,7 @@ public class NetEventsQueue
 
         mbw.Write((ushort)doorID);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 6);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_Door_Open);
     }
 
     public void addEvent_DoorStartedClosing(int doorID)
@@ -291,7 +291,7 @@ public class NetEventsQueue
 
         mbw.Write((ushort)doorID);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 7);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_Door_Close);
     }
 
     public void addEvent_GetBoxContents(int boxID)
@@ -302,7 +302,7 @@ public class NetEventsQueue
 
         mbw.Write((ushort)boxID);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 9);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_Box_GetContents);
     }
 
     internal void addEvent_ItemSpawn(int count, ItemType itemType, Vector3 np)
@@ -320,7 +320,7 @@ public class NetEventsQueue
         mbw.Write(np.y);
         mbw.Write(np.z);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 8);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_SpawnedItem);
     }
 
     internal void addEvent_TryToTakeItemFromChest(int netBoxID, ItemType t, int ccount)
@@ -337,7 +337,7 @@ public class NetEventsQueue
 
         mbw.Write((ushort)ccount);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 10);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_TryToTakeItemFromBox);
     }
 
     internal void addEvent_TryToAddItemToChest(int netBoxID, ItemType t, int ccount)
@@ -352,7 +352,7 @@ public class NetEventsQueue
 
         mbw.Write((ushort)ccount);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 11);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_TryToAddItemToChest);
     }
 
     internal void addEvent_MyRocketHitPlayer(int netClientID, int dmg)
@@ -364,14 +364,14 @@ public class NetEventsQueue
         mbw.Write((ushort)netClientID);
         mbw.Write((byte)dmg);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 15);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_MyRocketHitPlayer);
     }
 
     internal void addEvent_RequestTeamAssign()
     {
         mbw.BaseStream.Position = 0;
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 18);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_RequestTeamAssign);
     }
 
     internal void addEvent_RequestClientName(int netClientID)
@@ -382,7 +382,7 @@ public class NetEventsQueue
 
         mbw.Write((ushort)netClientID);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 16);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_RequestClientName);
     }
 
     internal void addEvent_AFKTimeReached(int time)
@@ -392,7 +392,7 @@ public class NetEventsQueue
         mbw.BaseStream.Position = 0;
         mbw.Write((ushort)time);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 19);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_AFKTimeReached);
     }
 
     internal void addEvent_FellBelowKillPlaneY()
@@ -400,7 +400,7 @@ public class NetEventsQueue
         Core.DebugLog("addEvent_FellBelowKillPlaneY: !");
 
         mbw.BaseStream.Position = 0;
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 21);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_FellBelowKillPlaneY);
     }
 
     internal void addEvent_PlacedBuildable(BuildableType t, int lX, int lY, int lZ, int chosenRotIndex)
@@ -419,7 +419,7 @@ public class NetEventsQueue
 
         mbw.Write((byte)chosenRotIndex);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 22);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_PlacedBuildable);
     }
 
     internal void addEvent_LocalPlayerHitVehicle(Vehicle v, int dmg, ItemType itemType)
@@ -434,7 +434,7 @@ public class NetEventsQueue
 
         mbw.Write((byte)itemType);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 24);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_VehicleHitByPlayer);
     }
 
     internal void addEvent_BuildableHitByPlayer(int netBuildID, ItemType type)
@@ -448,6 +448,6 @@ public class NetEventsQueue
         mbw.Write((byte)type);
         mbw.Write((ushort)netBuildID);
 
-        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, 23);
+        addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_BuildableHitByPlayer);
     }
 }
