@@ -1,6 +1,6 @@
 /// <summary>
-/// Bits of the 16-bit state flags in player updates. NetPlayer reads 2, 4, 8, 16 and 64 by value;
-/// 128, 256, 2048 and 4096 are the team bits, so the rest take the free bits.
+/// Bits of the 16-bit state flags in player updates. 128, 256, 2048 and 4096 are the team bits
+/// (see PlayerFlags), so the rest take the free bits.
 /// </summary>
 public enum GenericStateFlags
 {

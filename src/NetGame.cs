@@ -1113,22 +1113,22 @@ public class NetGame
 
                 // Team bits: 128 Blues, 256 Reds, 4096 Zombies, 2048 Survivors. Checks run in that
                 // order and the last set bit wins; no bit means no team.
-                if ((flags & 128) != 0)
+                if ((flags & (int)PlayerFlags.PF_Blues) != 0)
                 {
                     newAITeam = AITeam.Blues;
                 }
 
-                if ((flags & 256) != 0)
+                if ((flags & (int)PlayerFlags.PF_Reds) != 0)
                 {
                     newAITeam = AITeam.Reds;
                 }
 
-                if ((flags & 4096) != 0)
+                if ((flags & (int)PlayerFlags.PF_Zombies) != 0)
                 {
                     newAITeam = AITeam.Zombies;
                 }
 
-                if ((flags & 2048) != 0)
+                if ((flags & (int)PlayerFlags.PF_Survivors) != 0)
                 {
                     newAITeam = AITeam.Survivors;
                 }
@@ -1291,17 +1291,17 @@ public class NetGame
                     // In serverTeamSet, bit 0 means spectate on death, bit 2 means Blues and bit 1
                     // means Reds. Reds is checked last, so if both team bits are set the player
                     // ends up Red.
-                    if((serverTeamSet & (1 << 0)) > 0)
+                    if((serverTeamSet & (int)RespawnFlags.RESPAWNFLAG_SPECTATOR) > 0)
                     {
                         bSpecOnDeath = true;
                     }
 
-                    if ( (serverTeamSet & (1 << 2)) > 0)
+                    if ( (serverTeamSet & (int)RespawnFlags.RESPAWNFLAG_TEAM_BLUES) > 0)
                     {
                         PlayerCharacter.Singleton.ch.team = AITeam.Blues;
                     }
 
-                    if ( (serverTeamSet & (1 << 1)) > 0)
+                    if ( (serverTeamSet & (int)RespawnFlags.RESPAWNFLAG_TEAM_REDS) > 0)
                     {
                         PlayerCharacter.Singleton.ch.team = AITeam.Reds;
                     }

@@ -57,7 +57,7 @@ public class NetPlayer : MonoBehaviour
 			float moveSpeed;
 			float speedMult = 0.95f;
 
-			inp.bSprint = (tgFlags & 4) != 0;
+			inp.bSprint = (tgFlags & (int)GenericStateFlags.IS_SPRINT) != 0;
 
 			if (inp.bSprint)
 			{
@@ -102,14 +102,14 @@ public class NetPlayer : MonoBehaviour
 			transform.eulerAngles = angles;
 			inp.yaw = angles.y;
 
-			ch.bCrouch = (tgFlags & 2) != 0;
+			ch.bCrouch = (tgFlags & (int)GenericStateFlags.IS_CROUCH) != 0;
 			ch.doForcedRayGroundCheck();
 
-			inp.bAim = (tgFlags & 8) != 0;
+			inp.bAim = (tgFlags & (int)GenericStateFlags.IS_AIMING) != 0;
 
-			inp.bAttack = (tgFlags & 16) != 0;
+			inp.bAttack = (tgFlags & (int)GenericStateFlags.IS_FIRING) != 0;
 
-			bool bReload = (tgFlags & 64) != 0;
+			bool bReload = (tgFlags & (int)GenericStateFlags.IS_RELOADING) != 0;
 			// Reload starts only from the idle weapon state, so a repeated reload flag does not
 			// restart it.
 			if (bReload)
