@@ -104,8 +104,8 @@ public class System_Multiplayer : ISystem
 			if (req_waitingForServer.state == RoomRequestState.Pending)
 			{
                 // Shows whole elapsed seconds of the search.
-                int t = ((int)gameSearchTime);
-                System_MainMenu.singleton.ui_mainMenu.SetLookingGameText("[" + t + "] Searching for game...");
+                int searchSeconds = ((int)gameSearchTime);
+                System_MainMenu.singleton.ui_mainMenu.SetLookingGameText("[" + searchSeconds + "] Searching for game...");
 			} else
 			if (req_waitingForServer.state == RoomRequestState.Ready)
 			{
@@ -220,7 +220,7 @@ class TCPRequestGetRoomsList : ClientTCP
 
 		byte cmd = br.ReadByte();
 		// Replies with another command byte are ignored and the state stays NotReady.
-		if (cmd == 1) // M2C_ROOMS_LIST
+		if (cmd == (byte)M2C.M2C_ServersList)
 		{
 			Core.DebugLog("onDataReady: ROOMS LIST");
 
@@ -296,11 +296,11 @@ class TCPRequestGetRoomsList : ClientTCP
 		//
 		string filter = "test";
 
-		MemoryStream screen1 = new MemoryStream();
-		BinaryWriter bw1 = new BinaryWriter(screen1);
+		MemoryStream requestStream = new MemoryStream();
+		BinaryWriter bw1 = new BinaryWriter(requestStream);
 		// Header is 7 bytes: command, 16-bit length and 32-bit checksum, with the last two filled
 		// in by Encode.
-		bw1.Write((byte)4); // CM_GET_ROOM_LIST
+		bw1.Write((byte)C2M.C2M_GetServersList_Protocol3);
 		bw1.Write((ushort)0); 	// msg length in bytes
 		bw1.Write((int)0); 		// crc-32
 
@@ -317,7 +317,7 @@ class TCPRequestGetRoomsList : ClientTCP
 		NetSecurity.Encode(bw1);
 		Core.DebugLog("onConnected: Sent request servers list - length " + bw1.BaseStream.Position);
 		// Sends up to the position Encode left at the end of the message.
-		s.Send(screen1.ToArray(), (int) screen1.Position, SocketFlags.None);
+		s.Send(requestStream.ToArray(), (int) requestStream.Position, SocketFlags.None);
 	}
 
 
@@ -345,7 +345,7 @@ class TCPRequestWaitingForServer : ClientTCP
 		BinaryReader br = new BinaryReader(ms);
 
 		byte cmd = br.ReadByte();
-		if (cmd == 3) // M2C_WaiterGoToServer
+		if (cmd == (byte)M2C.M2C_WaiterGoToServer)
 		{
 			int msgLen = br.ReadUInt16();
 			int chkSum = br.ReadInt32();
@@ -374,16 +374,16 @@ class TCPRequestWaitingForServer : ClientTCP
 		// send waiting request
 		//
 
-		MemoryStream screen1 = new MemoryStream();
-		BinaryWriter bw1 = new BinaryWriter(screen1);
+		MemoryStream requestStream = new MemoryStream();
+		BinaryWriter bw1 = new BinaryWriter(requestStream);
 		// Message is the 7-byte header only; Encode fills in length and a checksum over zero
 		// bytes.
-		bw1.Write((byte)2); // request server assignment
+		bw1.Write((byte)C2M.C2M_RegisterWaiter);
 		bw1.Write((ushort)0); 	// msg length in bytes
 		bw1.Write((int)0); 		// crc-32
 
 		NetSecurity.Encode(bw1);
 		Core.DebugLog("onConnected: Sent request waiter - length " + bw1.BaseStream.Position);
-		s.Send(screen1.ToArray(), (int) screen1.Position, SocketFlags.None);
+		s.Send(requestStream.ToArray(), (int) requestStream.Position, SocketFlags.None);
 	}
 }
