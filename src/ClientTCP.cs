@@ -107,9 +107,9 @@ public class ClientTCP
 		{
 			Core.DebugLog("TCP - DATA RECEIVED ");
 
-			int blen = s.Receive(buff);
+			int receivedLen = s.Receive(buff);
 					
-			onDataReceived(buff, blen);
+			onDataReceived(buff, receivedLen);
 
 
 
@@ -121,16 +121,16 @@ public class ClientTCP
 	{
 	}
 
-	public virtual void onDataReceived(byte[] ar, int s)
+	public virtual void onDataReceived(byte[] data, int len)
 	{
-		packetLen = s;
+		packetLen = len;
 
-		Core.DebugLog("Fragment size - "+s+" cur ofs "+curLen+" packet size "+packetLen);
+		Core.DebugLog("Fragment size - "+len+" cur ofs "+curLen+" packet size "+packetLen);
 
 		// The data is appended to ms before onDataReady, so subclasses see everything buffered so
 		// far.
-		curLen += s;	
-		ms.Write(ar, 0, s);
+		curLen += len;	
+		ms.Write(data, 0, len);
 	
 		onDataReady();
 
@@ -157,9 +157,9 @@ public class ClientTCP
 			// Poll waits 1 microsecond, so this barely blocks the frame. The socket becoming
 			// writable, or in error (some systems show a failed connect only so), means the
 			// connect finished, either way.
-			bool writeB = s.Poll(1, SelectMode.SelectWrite) || s.Poll(1, SelectMode.SelectError);
+			bool connectFinished = s.Poll(1, SelectMode.SelectWrite) || s.Poll(1, SelectMode.SelectError);
 
-			if (writeB == true)
+			if (connectFinished == true)
 			{
 				if (s.Connected == true)
 				{
