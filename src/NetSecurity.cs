@@ -10,9 +10,9 @@ public class NetSecurity
 		// Position after writing is the total message length; the header's length field holds it
 		// truncated to 16 bits.
 		int msgByteLength = (int)bw.BaseStream.Position;
-		ushort onlyServerNeedsNoCrc = (ushort)msgByteLength;
+		ushort lengthField = (ushort)msgByteLength;
 		bw.BaseStream.Position = 1; // skip first byte
-		bw.Write(onlyServerNeedsNoCrc);
+		bw.Write(lengthField);
 
 		// The checksum covers bytes 7 up to the end, i.e. everything after the 1-byte command,
 		// 2-byte length and 4-byte checksum.
