@@ -35,11 +35,11 @@ public class NetGame
     private string targetIP = null;
     private int targetPort = 0;
 
-    private float timeSinceNextPacket = 0f;
+    private float timeUntilNextPacket = 0f;
 
     private int randomSeed = 0;
     private int clientID = 0;
-    private System.Random ra;
+    private System.Random seedRandom;
 
     private bool bRespawnPingPong = false;
 
@@ -48,7 +48,7 @@ public class NetGame
 
     public NetGame()
     {
-        ra = new System.Random(UnityEngine.Time.frameCount);
+        seedRandom = new System.Random(UnityEngine.Time.frameCount);
     }
 
     public void destroyAllDoors()
@@ -226,7 +226,7 @@ public class NetGame
         state = NetGameState.Connecting;
 
         // A fresh seed per connect, so a reconnect is seen as a new client session.
-        randomSeed = ra.Next();
+        randomSeed = seedRandom.Next();
     }
 
     /// <summary>
@@ -510,7 +510,7 @@ public class NetGame
         }
 
         timeSinceLastServerPacket += Time.deltaTime;
-        timeSinceNextPacket -= Time.deltaTime;
+        timeUntilNextPacket -= Time.deltaTime;
         delayUntilNext_every5seconds -= Time.deltaTime;
         
         if(delayUntilNext_every5seconds < 0)
@@ -2267,9 +2267,9 @@ public class NetGame
     // C2S packets
     public void sendPackets_Connecting()
     {
-        if (timeSinceNextPacket > 0)
+        if (timeUntilNextPacket > 0)
             return;
-        timeSinceNextPacket = 0.25f;
+        timeUntilNextPacket = 0.25f;
         System.IO.MemoryStream ms = new System.IO.MemoryStream();
         System.IO.BinaryWriter bw = new System.IO.BinaryWriter(ms);
 
@@ -2395,13 +2395,13 @@ public class NetGame
 
     public void sendPackets_Disconnecting()
     {
-        if (timeSinceNextPacket > 0f)
+        if (timeUntilNextPacket > 0f)
         {
             return;
         }
 
         forceSendPacketDisconnectMe();
-        timeSinceNextPacket = 0.25f;
+        timeUntilNextPacket = 0.25f;
     }
 
     /// <summary>
@@ -2430,12 +2430,12 @@ public class NetGame
     /// </summary>
     public void sendPackets_Playing()
     {
-        if (timeSinceNextPacket > 0f)
+        if (timeUntilNextPacket > 0f)
         {
             return;
         }
 
-        timeSinceNextPacket = 0.125f;
+        timeUntilNextPacket = 0.125f;
         
         System.IO.MemoryStream ms = new System.IO.MemoryStream();
         System.IO.BinaryWriter bw = new System.IO.BinaryWriter(ms);
