@@ -182,7 +182,6 @@ public class NetGame
     }
 
     /// <summary>
-    /// The name bAllSpaces is reversed: it becomes true at the first character that is not a space.
     /// Empty or space-only text is never queued.
     /// </summary>
     private void onLocalPlayerSay(string text)
@@ -192,17 +191,17 @@ public class NetGame
             return;
         }
 
-        bool bAllSpaces = false;
+        bool bHasNonSpace = false;
         for(int i = 0; i < text.Length; i++)
         {
             if(text[i] != ' ')
             {
-                bAllSpaces = true;
+                bHasNonSpace = true;
                 break;
             }
         }
 
-        if(!bAllSpaces)
+        if(!bHasNonSpace)
         {
             return;
         }
@@ -341,9 +340,9 @@ public class NetGame
         System_HUD.singleton.uiHud.UpdatePlayerNumTeam(redsAlive, redsTot, bluesAlive, bluesTot);
     }
 
-	private void updateAliveNumberZombie(int zombiesAlive, int zombiesTot, int survirorsAlive, int survirorsTot)
+	private void updateAliveNumberZombie(int zombiesAlive, int zombiesTot, int survivorsAlive, int survivorsTot)
 	{
-		System_HUD.singleton.uiHud.UpdatePlayerNumZombie(zombiesAlive, zombiesTot, survirorsAlive, survirorsTot);
+		System_HUD.singleton.uiHud.UpdatePlayerNumZombie(zombiesAlive, zombiesTot, survivorsAlive, survivorsTot);
 	}
 
     /// <summary>
@@ -456,12 +455,12 @@ public class NetGame
             return;
         }
 
-        NetPlayer findMe = this.findFirstNetPlayerWithoutNameSet();
-        if (findMe != null)
+        NetPlayer unnamedPlayer = this.findFirstNetPlayerWithoutNameSet();
+        if (unnamedPlayer != null)
         {
             if (!this.eventsQueue.hasPendingEventOfType((int)ClientEvent.CE_RequestClientName))
             {
-                eventsQueue.addEvent_RequestClientName(findMe.playerID);
+                eventsQueue.addEvent_RequestClientName(unnamedPlayer.playerID);
             }
         }
     }
@@ -1390,7 +1389,7 @@ public class NetGame
             {
                 string killerName = BinaryUtils.readStr(br);
                 string victimName = BinaryUtils.readStr(br);
-                int bAlivePlayersAfter = br.ReadByte();
+                int alivePlayersAfter = br.ReadByte();
                 int weaponUsedId = br.ReadUInt16();
                 
                 if (serverEventIndex > lastAckedServerEvent)
@@ -1399,7 +1398,7 @@ public class NetGame
                     {
                         // The total is reused from the last SE_AlivePlayersCount, because the
                         // death event carries only the alive count.
-                        updateAliveNumber(bAlivePlayersAfter, lastTotalPlayers);
+                        updateAliveNumber(alivePlayersAfter, lastTotalPlayers);
                     }
 
                     lastAckedServerEvent = serverEventIndex;
@@ -1425,12 +1424,12 @@ public class NetGame
             else if (serverEvent == ServerEvent.SE_AlivePlayersCount)
             {
                 byte currentAlive = br.ReadByte();
-                byte lastAlive = br.ReadByte();
+                byte currentTotal = br.ReadByte();
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    updateAliveNumber(currentAlive, lastAlive);
+                    updateAliveNumber(currentAlive, currentTotal);
                 }
             }
             else if (serverEvent == ServerEvent.SE_YouHaveBeenZombified )
@@ -1458,22 +1457,22 @@ public class NetGame
             }
             else if(serverEvent == ServerEvent.SE_NotifPlayerSuicide)
             {
-                string objectName = BinaryUtils.readStr(br);
+                string playerName = BinaryUtils.readStr(br);
 
                 if(serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    System_HUD.singleton.TriggerKillNotifcation_Custom("Player " + objectName + " commited suicide.");
+                    System_HUD.singleton.TriggerKillNotifcation_Custom("Player " + playerName + " commited suicide.");
                 }
             }
             else if (serverEvent == ServerEvent.SE_NotifPlayerKilledForInactivity)
             {
-                string objectName = BinaryUtils.readStr(br);
+                string playerName = BinaryUtils.readStr(br);
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    System_HUD.singleton.TriggerKillNotifcation_Custom("Player " + objectName + " has been killed by System for inactivity.");
+                    System_HUD.singleton.TriggerKillNotifcation_Custom("Player " + playerName + " has been killed by System for inactivity.");
                 }
             }
             else if(serverEvent == ServerEvent.SE_RequestRespawnPosForTeam)
