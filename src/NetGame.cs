@@ -1198,17 +1198,15 @@ public class NetGame
         }
         else if(msgType == G2C.G2C_Disconnect)
         {
-            ServerInfo previousServerInfo = chosenServer;
-
             Core.DebugLog("Disconnect packet received!");
-            string str = BinaryUtils.readStr(br);
+            string reason = BinaryUtils.readStr(br);
             state = NetGameState.Offline;
             
             clearNetGame();
 
             // "$reconnect$" sends the client back to the main menu set to connect again to the
             // same server. Any other string is shown as the menu's starting message.
-            if (str.CompareTo("$reconnect$") == 0)
+            if (reason.CompareTo("$reconnect$") == 0)
             {
                 Scene_MainMenu.bOnStartConnectTo = true;
                 Scene_MainMenu.onStartConnectTo = chosenServer;
@@ -1217,7 +1215,7 @@ public class NetGame
             }
             else
             {
-                Scene_MainMenu.startingMessage = str;
+                Scene_MainMenu.startingMessage = reason;
                 System_LoadScreen.singleton.ShowLoadScreen();
                 SceneManager.LoadScene("MainMenu");
             }
@@ -1266,8 +1264,8 @@ public class NetGame
         {
             int serverEventIndex = i + serverStartIndex;
 
-            byte theByte = br.ReadByte();
-            ServerEvent serverEvent = (ServerEvent)theByte;
+            byte eventTypeByte = br.ReadByte();
+            ServerEvent serverEvent = (ServerEvent)eventTypeByte;
 
             if(serverEvent == ServerEvent.SE_Teleport)
             {
@@ -1582,7 +1580,7 @@ public class NetGame
             }
             else if (serverEvent == ServerEvent.SE_BoxContents)
             {
-                int netbID = br.ReadUInt16();
+                int netBoxID = br.ReadUInt16();
                 int count = br.ReadByte();
                 // The slot list is built even when the event is old, so that all count * 4 payload
                 // bytes are consumed.
@@ -1602,7 +1600,7 @@ public class NetGame
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    BoxOfItems b = BoxOfItems.findBoxForID(netbID);
+                    BoxOfItems b = BoxOfItems.findBoxForID(netBoxID);
                     b.setContents(slots);
                 }
             }
@@ -1660,7 +1658,7 @@ public class NetGame
             }
             else if(serverEvent == ServerEvent.SE_StopSpecialMode)
             {
-                int serverFlags = br.ReadByte();
+                int modeCode = br.ReadByte();
 
                 if(serverEventIndex > lastAckedServerEvent)
                 {
@@ -1669,29 +1667,29 @@ public class NetGame
                     PlayerCharacter ch = PlayerCharacter.Singleton;
                     if(ch != null)
                     {
-                        // serverFlags picks one mode to stop: 1 flying, 2 speed, 3 jump, 4
+                        // modeCode picks one mode to stop: 1 flying, 2 speed, 3 jump, 4
                         // invisible. 5 stops all four.
-                        if (serverFlags == 1)
+                        if (modeCode == 1)
                         {
                             ch.ch.stopFlyingMode();
                         }
 
-                        if (serverFlags == 2)
+                        if (modeCode == 2)
                         {
                             ch.ch.stopSpeedMode();
                         }
 
-                        if (serverFlags == 3)
+                        if (modeCode == 3)
                         {
                             ch.ch.stopJumpMode();
                         }
 
-                        if (serverFlags == 4)
+                        if (modeCode == 4)
                         {
                             ch.ch.stopInvisibleMode();
                         }
 
-                        if (serverFlags == 5)
+                        if (modeCode == 5)
                         {
                             ch.ch.stopFlyingMode();
                             ch.ch.stopSpeedMode();
@@ -1703,7 +1701,7 @@ public class NetGame
             }
             else if (serverEvent == ServerEvent.SE_EnableSpecialMode)
             {
-                int serverFlags = br.ReadByte();
+                int modeCode = br.ReadByte();
                 float plusMinutes = br.ReadSingle();
                 // Same mode codes as SE_StopSpecialMode. plusMinutes is passed unchanged to every
                 // enable call.
@@ -1712,27 +1710,27 @@ public class NetGame
                     PlayerCharacter ch = PlayerCharacter.Singleton;
                     if (ch != null)
                     {
-                        if(serverFlags == 1)
+                        if(modeCode == 1)
                         {
                             ch.ch.enableFlyingMode(plusMinutes);
                         }
 
-                        if (serverFlags == 2)
+                        if (modeCode == 2)
                         {
                             ch.ch.enableSuperSpeedMode(plusMinutes);
                         }
 
-                        if (serverFlags == 3)
+                        if (modeCode == 3)
                         {
                             ch.ch.enableSuperJumpMode(plusMinutes);
                         }
 
-                        if (serverFlags == 4)
+                        if (modeCode == 4)
                         {
                             ch.ch.enableInvisibleMode(plusMinutes);
                         }
 
-                        if (serverFlags == 5)
+                        if (modeCode == 5)
                         {
                             ch.ch.enableFlyingMode(plusMinutes);
                             ch.ch.enableSuperSpeedMode(plusMinutes);
@@ -1827,14 +1825,14 @@ public class NetGame
             }
             else if (serverEvent == ServerEvent.SE_Door_Close)
             {
-                int itemID = br.ReadUInt16();
-                Core.DebugLog("parsePendingServerEvents: SE_Door_Close - " + itemID + "!");
+                int doorID = br.ReadUInt16();
+                Core.DebugLog("parsePendingServerEvents: SE_Door_Close - " + doorID + "!");
                
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
 
-                    Door foundDoor = Door.findDoorForID(itemID);
+                    Door foundDoor = Door.findDoorForID(doorID);
                     if(foundDoor != null)
                     {
                         foundDoor.startClosing();
@@ -1843,15 +1841,15 @@ public class NetGame
             }
             else if (serverEvent == ServerEvent.SE_Door_Open)
             {
-                int itemID = br.ReadUInt16();
-                Core.DebugLog("parsePendingServerEvents: SE_Door_Open - " + itemID + "!");
+                int doorID = br.ReadUInt16();
+                Core.DebugLog("parsePendingServerEvents: SE_Door_Open - " + doorID + "!");
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
 
                     
-                    Door foundDoor = Door.findDoorForID(itemID);
+                    Door foundDoor = Door.findDoorForID(doorID);
                     if (foundDoor != null)
                     {
                         foundDoor.startOpening();
@@ -1889,12 +1887,12 @@ public class NetGame
             }
             else if(serverEvent == ServerEvent.SE_RemoveTurret)
             {
-                int itemID = br.ReadUInt16();
+                int turretID = br.ReadUInt16();
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    Turret toRemove = Turret.findByNetTurretID(itemID);
+                    Turret toRemove = Turret.findByNetTurretID(turretID);
                     if (toRemove != null)
                     {
                         if(toRemove.owner != null)
@@ -1918,9 +1916,9 @@ public class NetGame
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
-                    ItemType turIt = (ItemType)itemType;
+                    ItemType turretItemType = (ItemType)itemType;
                     
-                    netSpawnTurret(item_table_id, turIt, x, y, z, rot);
+                    netSpawnTurret(item_table_id, turretItemType, x, y, z, rot);
 
                     lastAckedServerEvent = serverEventIndex;
                 }
@@ -1937,8 +1935,8 @@ public class NetGame
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
-                    ItemType turIt = (ItemType)itemType;
-                    netSpawnVehicle(item_table_id, turIt, x, y, z, yaw, turretYaw);
+                    ItemType vehicleItemType = (ItemType)itemType;
+                    netSpawnVehicle(item_table_id, vehicleItemType, x, y, z, yaw, turretYaw);
 
                     lastAckedServerEvent = serverEventIndex;
                 }
@@ -2072,13 +2070,13 @@ public class NetGame
                     }
                     else
                     {
-                        CharacterAddons addThem = npPlayer.ch.GetComponent<CharacterAddons>();
-                        if(addThem != null)
+                        CharacterAddons addons = npPlayer.ch.GetComponent<CharacterAddons>();
+                        if(addons != null)
                         {
-                            addThem.setAddon(0, addon_0, System_Main.ClothColorIdToColor(addon_color_0));
-                            addThem.setAddon(1, addon_1, System_Main.ClothColorIdToColor(addon_color_1));
-                            addThem.setAddon(2, addon_2, System_Main.ClothColorIdToColor(addon_color_2));
-                            addThem.setAddon(3, addon_3, System_Main.ClothColorIdToColor(addon_color_3));
+                            addons.setAddon(0, addon_0, System_Main.ClothColorIdToColor(addon_color_0));
+                            addons.setAddon(1, addon_1, System_Main.ClothColorIdToColor(addon_color_1));
+                            addons.setAddon(2, addon_2, System_Main.ClothColorIdToColor(addon_color_2));
+                            addons.setAddon(3, addon_3, System_Main.ClothColorIdToColor(addon_color_3));
 
                             // skin index
                             npPlayer.ch.SetSkin(skinIndex);
@@ -2142,12 +2140,12 @@ public class NetGame
                     }
                     else
                     {
-                        BlockyCharacter bkThem = npPlayer.ch.GetComponent<BlockyCharacter>();
-                        if (bkThem != null)
+                        BlockyCharacter blockyChar = npPlayer.ch.GetComponent<BlockyCharacter>();
+                        if (blockyChar != null)
                         {
-                            bkThem.SetModel(modelID);
+                            blockyChar.SetModel(modelID);
                             Color skinColor = System_Main.SkinColorIdToColor(skinColorId);
-                            bkThem.SetSkinColor(skinColor);
+                            blockyChar.SetSkinColor(skinColor);
                             npPlayer.makeSureThatTeamGameSkinIsSet();
                         }
                         else
@@ -2179,18 +2177,18 @@ public class NetGame
                     }
                     else
                     {
-                        CharacterClothes sbrThem = npPlayer.ch.GetComponent<CharacterClothes>();
-                        if (sbrThem != null)
+                        CharacterClothes clothes = npPlayer.ch.GetComponent<CharacterClothes>();
+                        if (clothes != null)
                         {
-                            sbrThem.setLegs(legsClothIndex);
-                            sbrThem.setShirt(shirtClothIndex);
-                            sbrThem.setShoes(shoesClothIndex);
+                            clothes.setLegs(legsClothIndex);
+                            clothes.setShirt(shirtClothIndex);
+                            clothes.setShoes(shoesClothIndex);
 
                             int legsColorIndex = System_Main.GetLegsClothColorIdFromTorsoAndLegsClothIdByte(legsAndClothColorIdEncoded);
                             int shirtColorIndex = System_Main.GetTorsoClothColorIdFromTorsoAndLegsClothIdByte(legsAndClothColorIdEncoded);
 
-                            sbrThem.setLegsColor(System_Main.ClothColorIdToColor(legsColorIndex));
-                            sbrThem.setShirtColor(System_Main.ClothColorIdToColor(shirtColorIndex));
+                            clothes.setLegsColor(System_Main.ClothColorIdToColor(legsColorIndex));
+                            clothes.setShirtColor(System_Main.ClothColorIdToColor(shirtColorIndex));
 
                             npPlayer.makeSureThatTeamGameSkinIsSet();
                         }
@@ -2205,7 +2203,7 @@ public class NetGame
             {
                 // An unknown event type throws, because its payload length is unknown and nothing
                 // after it could be read reliably.
-                string errMsg = "[parsePendingServerEvents] Unknown Event type " + serverEvent + " (" + theByte + ") at pos " + br.BaseStream.Position + " of " + br.BaseStream.Length + playersInfoStr;
+                string errMsg = "[parsePendingServerEvents] Unknown Event type " + serverEvent + " (" + eventTypeByte + ") at pos " + br.BaseStream.Position + " of " + br.BaseStream.Length + playersInfoStr;
                 Core.DebugLog(errMsg);
                 throw new System.Exception(errMsg);
             }
