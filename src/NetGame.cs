@@ -53,19 +53,19 @@ public class NetGame
 
     public void destroyAllDoors()
     {
-        Door[] gos = MonoBehaviour.FindObjectsOfType<Door>();
-        for (int i = 0; i < gos.Length; i++)
+        Door[] doors = MonoBehaviour.FindObjectsOfType<Door>();
+        for (int i = 0; i < doors.Length; i++)
         {
-            UnityEngine.Object.Destroy(gos[i].gameObject);
+            UnityEngine.Object.Destroy(doors[i].gameObject);
         }
     }
 
     public void destroyAllItems()
     {
-        ItemPickup[] gos = MonoBehaviour.FindObjectsOfType<ItemPickup>();
-        for (int i = 0; i < gos.Length; i++)
+        ItemPickup[] items = MonoBehaviour.FindObjectsOfType<ItemPickup>();
+        for (int i = 0; i < items.Length; i++)
         {
-            UnityEngine.Object.Destroy(gos[i].gameObject);
+            UnityEngine.Object.Destroy(items[i].gameObject);
         }
     }
 
@@ -134,16 +134,16 @@ public class NetGame
                                                                            false);
 
         // for battle royale
-        BlockyCharacter tmpBlky = netPlayerGO.GetComponent<BlockyCharacter>();
-        if(tmpBlky != null)
+        BlockyCharacter blockyChar = netPlayerGO.GetComponent<BlockyCharacter>();
+        if(blockyChar != null)
         {
-            tmpBlky.SetRandomModel();
+            blockyChar.SetRandomModel();
         }
 
-        CharacterClothes tmpClothes = netPlayerGO.GetComponent<CharacterClothes>();
-        if(tmpClothes != null)
+        CharacterClothes clothes = netPlayerGO.GetComponent<CharacterClothes>();
+        if(clothes != null)
         {
-            tmpClothes.SetRandomClothes();
+            clothes.SetRandomClothes();
         }
         // end for battle royale
 
@@ -744,15 +744,15 @@ public class NetGame
         bw.Write(totalSyncedByMe);
         for (int i = 0; i < totalSyncedByMe; i++)
         {
-            NetPhysObj spawnedGO = syncedByMe[i];
-            Transform tx = spawnedGO.transform;
+            NetPhysObj physObj = syncedByMe[i];
+            Transform tx = physObj.transform;
             Vector3 pos = tx.position;
             Vector3 euAngles = tx.eulerAngles;
-            bw.Write((UInt16)spawnedGO.netPhysID);
+            bw.Write((UInt16)physObj.netPhysID);
             BinaryUtils.writeHalfVec(bw, pos);
             BinaryUtils.writeHalfVec(bw, euAngles);
-            BinaryUtils.writeHalfVec(bw, spawnedGO.rb.velocity);
-            BinaryUtils.writeHalfVec(bw, spawnedGO.rb.angularVelocity);
+            BinaryUtils.writeHalfVec(bw, physObj.rb.velocity);
+            BinaryUtils.writeHalfVec(bw, physObj.rb.angularVelocity);
         }
     }
 
@@ -837,10 +837,10 @@ public class NetGame
     {
         for(int i = 0; i < allPhysObjs.Count; i++)
         {
-            NetPhysObj np = allPhysObjs[i];
-            if(np.netPhysID == netPhysID)
+            NetPhysObj physObj = allPhysObjs[i];
+            if(physObj.netPhysID == netPhysID)
             {
-                return np;
+                return physObj;
             }
         }
 
@@ -2250,15 +2250,15 @@ public class NetGame
     /// </summary>
     private void netSpawnTurret(int netTurIndex, ItemType it, float x, float y, float z, float rot)
     {
-        Turret ti = WeaponManager.instantiateTurret(it);
-        ti.transform.position = new Vector3(x, y, z);
-        ti.dropToFloor();
-        ti.netTurretID = netTurIndex;
+        Turret turret = WeaponManager.instantiateTurret(it);
+        turret.transform.position = new Vector3(x, y, z);
+        turret.dropToFloor();
+        turret.netTurretID = netTurIndex;
     }
 
-    private void setMultiplayerVehiclesEnabled(bool newB)
+    private void setMultiplayerVehiclesEnabled(bool enabled)
     {
-        bVehiclesEnabled = newB;
+        bVehiclesEnabled = enabled;
     }
 
     // C2S packets
