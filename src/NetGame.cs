@@ -365,19 +365,19 @@ public class NetGame
         eventsQueue.addEvent_RequestRespawnAtPos(pos);
     }
 
-    internal void onCharacterHitCharacter(Character s, Character o, int dmg)
+    internal void onCharacterHitCharacter(Character attacker, Character victim, int dmg)
     {
-        if (s != localPlayer)
+        if (attacker != localPlayer)
         {
             return;
         }
 
-        if (s == o)
+        if (attacker == victim)
         {
             return;
         }
 
-        eventsQueue.addEvent_HitPlayer(o.getNetClientId(), dmg);
+        eventsQueue.addEvent_HitPlayer(victim.getNetClientId(), dmg);
     }
 
     /// <summary>
@@ -557,9 +557,7 @@ public class NetGame
 
     internal void onBoxOpened(BoxOfItems b)
     {
-        int bIndex = b.netBoxID;
-
-        eventsQueue.addEvent_GetBoxContents(bIndex);
+        eventsQueue.addEvent_GetBoxContents(b.netBoxID);
     }
 
     internal void onLocalPlayerTryTakeItemFromChest(BoxOfItems b, ItemType t, int ccount)
@@ -1527,7 +1525,7 @@ public class NetGame
             else if(serverEvent == ServerEvent.SE_AddItem)
             {
                 ItemType itemType = (ItemType)br.ReadByte();
-                int count = (int)br.ReadUInt16();
+                int count = br.ReadUInt16();
                 if(serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
@@ -1764,7 +1762,7 @@ public class NetGame
             else if (serverEvent == ServerEvent.SE_SpawnItem)
             {
                 int item_table_id = br.ReadUInt16();
-                int itemType = (int)br.ReadByte();
+                int itemType = br.ReadByte();
                 int count = br.ReadUInt16();
                 float x = br.ReadSingle();
                 float y = br.ReadSingle();
@@ -2096,7 +2094,7 @@ public class NetGame
 
                 UnityEngine.Debug.Log("PHYS SPAWN RECEIVED");
                 int item_table_id = br.ReadUInt16();
-                int modelID = (int)br.ReadByte();
+                int modelID = br.ReadByte();
                 float x = BinaryUtils.readHalf(br);
                 float y = BinaryUtils.readHalf(br);
                 float z = BinaryUtils.readHalf(br);
@@ -2276,7 +2274,7 @@ public class NetGame
         // A random value chosen per connection attempt. Every later packet repeats it so the
         // server can match packets to this client.
         bw.Write(randomSeed);
-        byte cliVersion = (byte)5; // V1.5
+        byte cliVersion = 5; // V1.5
         bw.Write(cliVersion);
         bw.Write((byte)Application.platform);
         bw.Write((byte)Application.systemLanguage);
@@ -2351,12 +2349,11 @@ public class NetGame
         bw.Write((byte)SystemInfo.batteryStatus);
         bw.Write(SystemInfo.systemMemorySize);
         bw.Write(SystemInfo.processorFrequency);
-        bw.Write((float)SystemInfo.batteryLevel);
+        bw.Write(SystemInfo.batteryLevel);
         bw.Write(SystemInfo.maxTextureSize);
         bw.Write(SystemInfo.maxCubemapSize);
 
-        int goldStart = System_Gold.GetGold();
-        bw.Write(goldStart);
+        bw.Write(System_Gold.GetGold());
         bw.Write(SystemInfo.graphicsMemorySize);
     }
 
@@ -2407,17 +2404,17 @@ public class NetGame
     /// </summary>
     public int getPlayerWeaponNetID()
     {
-        int curIndex;
+        int weaponNetID;
         if (localPlayer.getNextWeaponID() != -1)
         {
-            curIndex = localPlayer.getNextWeaponID() + 1;
+            weaponNetID = localPlayer.getNextWeaponID() + 1;
         }
         else
         {
-            curIndex = localPlayer.getCurWeaponID() + 1;
+            weaponNetID = localPlayer.getCurWeaponID() + 1;
         }
 
-        return curIndex;
+        return weaponNetID;
     }
 
     /// <summary>
@@ -2450,25 +2447,25 @@ public class NetGame
 
         UInt16 flags;
 
-        Vehicle isUsingVehicle = null;
+        Vehicle usedVehicle = null;
 
         if (localPlayer != null)
         {
-            isUsingVehicle = localPlayer.currentVehicle;
-            if (isUsingVehicle != null)
+            usedVehicle = localPlayer.currentVehicle;
+            if (usedVehicle != null)
             {
                 // In a vehicle, the position sent is the vehicle's, not the seated character's.
-                Vector3 posOfPlayer = isUsingVehicle.transform.position;
-                bw.Write((float)posOfPlayer.x);
-                bw.Write((float)posOfPlayer.y);
-                bw.Write((float)posOfPlayer.z);
+                Vector3 posOfPlayer = usedVehicle.transform.position;
+                bw.Write(posOfPlayer.x);
+                bw.Write(posOfPlayer.y);
+                bw.Write(posOfPlayer.z);
             }
             else
             {
                 Vector3 posOfPlayer = localPlayer.transform.position;
-                bw.Write((float)posOfPlayer.x);
-                bw.Write((float)posOfPlayer.y);
-                bw.Write((float)posOfPlayer.z);
+                bw.Write(posOfPlayer.x);
+                bw.Write(posOfPlayer.y);
+                bw.Write(posOfPlayer.z);
             }
             Vector3 angles = localPlayer.transform.eulerAngles;
             CharacterInput inp = localPlayer.GetComponent<CharacterInput>();
@@ -2476,17 +2473,17 @@ public class NetGame
             BinaryUtils.writeAngle360AsByte(bw, angles.y);
            
 
-            if (isUsingVehicle == null)
+            if (usedVehicle == null)
             {
-                int curIndex = getPlayerWeaponNetID();
+                int weaponNetID = getPlayerWeaponNetID();
                 // The weapon goes out as a byte holding index + 1. Values of 250 and above are
                 // refused rather than wrapped, so the largest index sent is 248.
-                if (curIndex >= 250)
+                if (weaponNetID >= 250)
                 {
                     throw new System.Exception("Cur weapon ID must fit into 8 bits. Update protocol or remove some weapons from game.");
                 }
 
-                bw.Write((byte)curIndex);
+                bw.Write((byte)weaponNetID);
             }
             else
             {
@@ -2502,10 +2499,10 @@ public class NetGame
             if (localPlayer.isAttackHeld()) flags |= (UInt16)GenericStateFlags.IS_FIRING;
             if (localPlayer.wpState == CharWeaponState.Reload) flags |= (UInt16)GenericStateFlags.IS_RELOADING;
 
-            if (isUsingVehicle != null)
+            if (usedVehicle != null)
             {
                 flags |= (UInt16)GenericStateFlags.IN_VEHICLE;
-                if (isUsingVehicle.isArmed())
+                if (usedVehicle.isArmed())
                 {
                     flags |= (UInt16)GenericStateFlags.TURRET_ON_VEHICLE_ATTACKED;
                 }
@@ -2532,7 +2529,7 @@ public class NetGame
         // Set outside the player block, so the respawn toggle is reported even with no local
         // character.
         if (bRespawnPingPong) flags |= (UInt16)GenericStateFlags.RESPAWN_PINGPONG;
-        bw.Write((UInt16)flags);
+        bw.Write(flags);
         // Acks the highest server event applied. The server can then stop resending events up to
         // this index.
         bw.Write((UInt16)lastAckedServerEvent);
@@ -2541,15 +2538,15 @@ public class NetGame
         // only when IN_VEHICLE is set, and the turret angle only with TURRET_ON_VEHICLE_ATTACKED.
         if ((flags & (int)GenericStateFlags.IN_VEHICLE) != 0)
         {
-            bw.Write((UInt16)isUsingVehicle.networkedID);
-            Vector3 vehicleAngles = isUsingVehicle.transform.eulerAngles;
+            bw.Write((UInt16)usedVehicle.networkedID);
+            Vector3 vehicleAngles = usedVehicle.transform.eulerAngles;
             BinaryUtils.writeAngle360AsByte(bw, vehicleAngles.x);
             BinaryUtils.writeAngle360AsByte(bw, vehicleAngles.y);
             BinaryUtils.writeAngle360AsByte(bw, vehicleAngles.z);
 
             if ((flags & (int)GenericStateFlags.TURRET_ON_VEHICLE_ATTACKED) != 0)
             {
-                BinaryUtils.writeAngle360AsByte(bw, isUsingVehicle.targetTurretRot);
+                BinaryUtils.writeAngle360AsByte(bw, usedVehicle.targetTurretRot);
             }
         }
 
