@@ -18,10 +18,10 @@ internal class BinaryUtils
 	/// </summary>
 	public static void writeStr(BinaryWriter w, string s)
 	{
-		byte[] a = Encoding.ASCII.GetBytes(s);
-		for (int i = 0; i < a.Length; i++)
+		byte[] bytes = Encoding.ASCII.GetBytes(s);
+		for (int i = 0; i < bytes.Length; i++)
 		{
-			w.Write(a[i]);
+			w.Write(bytes[i]);
 		}
 		w.Write((byte)0);
 	}

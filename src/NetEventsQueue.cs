@@ -246,17 +246,17 @@ public class NetEventsQueue
         lastAckedIndex = 0;
     }
 
-    internal void addEvent_ItemDropped(int netPickupID, Vector3 np)
+    internal void addEvent_ItemDropped(int netPickupID, Vector3 pos)
     {
-        Core.DebugLog("addEvent_ItemDropped: " + netPickupID + " at " + np + "!");
+        Core.DebugLog("addEvent_ItemDropped: " + netPickupID + " at " + pos + "!");
 
         mbw.BaseStream.Position = 0;
 
         mbw.Write((ushort)netPickupID);
 
-        mbw.Write(np.x);
-        mbw.Write(np.y);
-        mbw.Write(np.z);
+        mbw.Write(pos.x);
+        mbw.Write(pos.y);
+        mbw.Write(pos.z);
 
         addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_DroppedItem);
     }
@@ -305,9 +305,9 @@ public class NetEventsQueue
         addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_Box_GetContents);
     }
 
-    internal void addEvent_ItemSpawn(int count, ItemType itemType, Vector3 np)
+    internal void addEvent_ItemSpawn(int count, ItemType itemType, Vector3 pos)
     {
-        Core.DebugLog("addEvent_ItemSpawn: " + itemType + " at " + np + "!");
+        Core.DebugLog("addEvent_ItemSpawn: " + itemType + " at " + pos + "!");
 
         mbw.BaseStream.Position = 0;
 
@@ -316,16 +316,16 @@ public class NetEventsQueue
 
         mbw.Write((byte)itemType);
 
-        mbw.Write(np.x);
-        mbw.Write(np.y);
-        mbw.Write(np.z);
+        mbw.Write(pos.x);
+        mbw.Write(pos.y);
+        mbw.Write(pos.z);
 
         addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_SpawnedItem);
     }
 
-    internal void addEvent_TryToTakeItemFromChest(int netBoxID, ItemType t, int ccount)
+    internal void addEvent_TryToTakeItemFromChest(int netBoxID, ItemType t, int count)
     {
-        Core.DebugLog("addEvent_TryToTakeItemFromChest: " + t + " at " + ccount + "!");
+        Core.DebugLog("addEvent_TryToTakeItemFromChest: " + t + " at " + count + "!");
 
         mbw.BaseStream.Position = 0;
 
@@ -335,14 +335,14 @@ public class NetEventsQueue
 
         mbw.Write((byte)t);
 
-        mbw.Write((ushort)ccount);
+        mbw.Write((ushort)count);
 
         addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_TryToTakeItemFromBox);
     }
 
-    internal void addEvent_TryToAddItemToChest(int netBoxID, ItemType t, int ccount)
+    internal void addEvent_TryToAddItemToChest(int netBoxID, ItemType t, int count)
     {
-        Core.DebugLog("addEvent_TryToAddItemToChest: " + t + " at " + ccount + "!");
+        Core.DebugLog("addEvent_TryToAddItemToChest: " + t + " at " + count + "!");
 
         mbw.BaseStream.Position = 0;
 
@@ -350,7 +350,7 @@ public class NetEventsQueue
 
         mbw.Write((byte)t);
 
-        mbw.Write((ushort)ccount);
+        mbw.Write((ushort)count);
 
         addEvent_Raw(ms.ToArray(), (int)mbw.BaseStream.Position, (int)ClientEvent.CE_TryToAddItemToChest);
     }
