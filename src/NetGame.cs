@@ -409,14 +409,14 @@ public class NetGame
         sendPackets_Connecting();
     }
 
-    public void onLocalPlayerDeathDropItems(ItemOnList[] l)
+    public void onLocalPlayerDeathDropItems(ItemOnList[] items)
     {
         if(state != NetGameState.Playing)
         {
             return;
         }
 
-        eventsQueue.addEvent_ClientSpawnItemsList(clientID, l);
+        eventsQueue.addEvent_ClientSpawnItemsList(clientID, items);
     }
 
     private NetPlayer findFirstNetPlayerWithoutNameSet()
@@ -560,14 +560,14 @@ public class NetGame
         eventsQueue.addEvent_GetBoxContents(b.netBoxID);
     }
 
-    internal void onLocalPlayerTryTakeItemFromChest(BoxOfItems b, ItemType t, int ccount)
+    internal void onLocalPlayerTryTakeItemFromChest(BoxOfItems b, ItemType t, int count)
     {
-        eventsQueue.addEvent_TryToTakeItemFromChest(b.netBoxID, t, ccount);
+        eventsQueue.addEvent_TryToTakeItemFromChest(b.netBoxID, t, count);
     }
 
-    internal void onLocalPlayerTryAddItemToChest(BoxOfItems b, ItemType t, int ccount)
+    internal void onLocalPlayerTryAddItemToChest(BoxOfItems b, ItemType t, int count)
     {
-        eventsQueue.addEvent_TryToAddItemToChest(b.netBoxID, t, ccount);
+        eventsQueue.addEvent_TryToAddItemToChest(b.netBoxID, t, count);
     }
 
     internal static string getGameStageString()
@@ -966,12 +966,12 @@ public class NetGame
             }
 
             int totalPlayers = br.ReadUInt16();
-            int eventIndex = br.ReadUInt16();
+            int ackedClientEvent = br.ReadUInt16();
             serverState = (ServerState)br.ReadByte();
 
             // The server's echo of our highest received client event. Events up to that index are
             // dropped from the outgoing queue.
-            this.eventsQueue.onEventAcked(eventIndex);  // the event will no longer be relayed in events list
+            this.eventsQueue.onEventAcked(ackedClientEvent);  // the event will no longer be relayed in events list
 
             // The server holds local health, so the local value is overwritten whenever they
             // differ. Death is triggered from here at zero or below.
@@ -992,7 +992,7 @@ public class NetGame
                 }
             }
 
-            int playersTotal = br.ReadByte();
+            int listedPlayers = br.ReadByte();
             // Every remote player is marked first, and each one listed below is unmarked. Anyone
             // the server no longer sends is destroyed by removePlayersMarkedForDelete at the end
             // of the parse.
@@ -1001,9 +1001,9 @@ public class NetGame
                 netPlayers[i].bMarkedForDelete = true;
             }
 
-            playersInfoStr = "[" + playersTotal + " players]";
+            playersInfoStr = "[" + listedPlayers + " players]";
 
-            for (int i = 0; i < playersTotal; i++)
+            for (int i = 0; i < listedPlayers; i++)
             {
                 // Each player record is at least 14 bytes: id 2, three half-float positions 6,
                 // pitch and yaw 1 each, weapon 1, flags 2, health 1. A vehicle adds 5 bytes, plus
@@ -1662,37 +1662,37 @@ public class NetGame
                 {
                     lastAckedServerEvent = serverEventIndex;
 
-                    PlayerCharacter ch = PlayerCharacter.Singleton;
-                    if(ch != null)
+                    PlayerCharacter player = PlayerCharacter.Singleton;
+                    if(player != null)
                     {
                         // modeCode picks one mode to stop: 1 flying, 2 speed, 3 jump, 4
                         // invisible. 5 stops all four.
                         if (modeCode == 1)
                         {
-                            ch.ch.stopFlyingMode();
+                            player.ch.stopFlyingMode();
                         }
 
                         if (modeCode == 2)
                         {
-                            ch.ch.stopSpeedMode();
+                            player.ch.stopSpeedMode();
                         }
 
                         if (modeCode == 3)
                         {
-                            ch.ch.stopJumpMode();
+                            player.ch.stopJumpMode();
                         }
 
                         if (modeCode == 4)
                         {
-                            ch.ch.stopInvisibleMode();
+                            player.ch.stopInvisibleMode();
                         }
 
                         if (modeCode == 5)
                         {
-                            ch.ch.stopFlyingMode();
-                            ch.ch.stopSpeedMode();
-                            ch.ch.stopJumpMode();
-                            ch.ch.stopInvisibleMode();
+                            player.ch.stopFlyingMode();
+                            player.ch.stopSpeedMode();
+                            player.ch.stopJumpMode();
+                            player.ch.stopInvisibleMode();
                         }
                     }
                 }
@@ -1705,35 +1705,35 @@ public class NetGame
                 // enable call.
                 if (serverEventIndex > lastAckedServerEvent)
                 {
-                    PlayerCharacter ch = PlayerCharacter.Singleton;
-                    if (ch != null)
+                    PlayerCharacter player = PlayerCharacter.Singleton;
+                    if (player != null)
                     {
                         if(modeCode == 1)
                         {
-                            ch.ch.enableFlyingMode(plusMinutes);
+                            player.ch.enableFlyingMode(plusMinutes);
                         }
 
                         if (modeCode == 2)
                         {
-                            ch.ch.enableSuperSpeedMode(plusMinutes);
+                            player.ch.enableSuperSpeedMode(plusMinutes);
                         }
 
                         if (modeCode == 3)
                         {
-                            ch.ch.enableSuperJumpMode(plusMinutes);
+                            player.ch.enableSuperJumpMode(plusMinutes);
                         }
 
                         if (modeCode == 4)
                         {
-                            ch.ch.enableInvisibleMode(plusMinutes);
+                            player.ch.enableInvisibleMode(plusMinutes);
                         }
 
                         if (modeCode == 5)
                         {
-                            ch.ch.enableFlyingMode(plusMinutes);
-                            ch.ch.enableSuperSpeedMode(plusMinutes);
-                            ch.ch.enableSuperJumpMode(plusMinutes);
-                            ch.ch.enableInvisibleMode(plusMinutes);
+                            player.ch.enableFlyingMode(plusMinutes);
+                            player.ch.enableSuperSpeedMode(plusMinutes);
+                            player.ch.enableSuperJumpMode(plusMinutes);
+                            player.ch.enableInvisibleMode(plusMinutes);
                         }
                     }
 
