@@ -1186,8 +1186,8 @@ public class NetGame
 
             // This byte only signals whether the physics block follows. parsePhysState then reads
             // its own two counts.
-            byte totalPhysicsSynced = br.ReadByte();
-            if (totalPhysicsSynced != 0)
+            byte physStateFollows = br.ReadByte();
+            if (physStateFollows != 0)
             {
                 this.parsePhysState(br);
             }
@@ -2093,7 +2093,7 @@ public class NetGame
             {
 
                 UnityEngine.Debug.Log("PHYS SPAWN RECEIVED");
-                int item_table_id = br.ReadUInt16();
+                int netPhysID = br.ReadUInt16();
                 int modelID = br.ReadByte();
                 float x = BinaryUtils.readHalf(br);
                 float y = BinaryUtils.readHalf(br);
@@ -2116,7 +2116,7 @@ public class NetGame
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    netSpawnPhys(item_table_id, modelID, x, y, z, newPitch, newYaw, newRoll);
+                    netSpawnPhys(netPhysID, modelID, x, y, z, newPitch, newYaw, newRoll);
                 }
             }
             else if (serverEvent == ServerEvent.SE_SetPlayerSkinBlocky)
