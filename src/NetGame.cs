@@ -35,11 +35,11 @@ public class NetGame
     private string targetIP = null;
     private int targetPort = 0;
 
-    private float timeSinceNextPacket = 0f;
+    private float timeUntilNextPacket = 0f;
 
     private int randomSeed = 0;
     private int clientID = 0;
-    private System.Random ra;
+    private System.Random seedRandom;
 
     private bool bRespawnPingPong = false;
 
@@ -48,24 +48,24 @@ public class NetGame
 
     public NetGame()
     {
-        ra = new System.Random(UnityEngine.Time.frameCount);
+        seedRandom = new System.Random(UnityEngine.Time.frameCount);
     }
 
     public void destroyAllDoors()
     {
-        Door[] gos = MonoBehaviour.FindObjectsOfType<Door>();
-        for (int i = 0; i < gos.Length; i++)
+        Door[] doors = MonoBehaviour.FindObjectsOfType<Door>();
+        for (int i = 0; i < doors.Length; i++)
         {
-            UnityEngine.Object.Destroy(gos[i].gameObject);
+            UnityEngine.Object.Destroy(doors[i].gameObject);
         }
     }
 
     public void destroyAllItems()
     {
-        ItemPickup[] gos = MonoBehaviour.FindObjectsOfType<ItemPickup>();
-        for (int i = 0; i < gos.Length; i++)
+        ItemPickup[] items = MonoBehaviour.FindObjectsOfType<ItemPickup>();
+        for (int i = 0; i < items.Length; i++)
         {
-            UnityEngine.Object.Destroy(gos[i].gameObject);
+            UnityEngine.Object.Destroy(items[i].gameObject);
         }
     }
 
@@ -134,16 +134,16 @@ public class NetGame
                                                                            false);
 
         // for battle royale
-        BlockyCharacter tmpBlky = netPlayerGO.GetComponent<BlockyCharacter>();
-        if(tmpBlky != null)
+        BlockyCharacter blockyChar = netPlayerGO.GetComponent<BlockyCharacter>();
+        if(blockyChar != null)
         {
-            tmpBlky.SetRandomModel();
+            blockyChar.SetRandomModel();
         }
 
-        CharacterClothes tmpClothes = netPlayerGO.GetComponent<CharacterClothes>();
-        if(tmpClothes != null)
+        CharacterClothes clothes = netPlayerGO.GetComponent<CharacterClothes>();
+        if(clothes != null)
         {
-            tmpClothes.SetRandomClothes();
+            clothes.SetRandomClothes();
         }
         // end for battle royale
 
@@ -182,7 +182,6 @@ public class NetGame
     }
 
     /// <summary>
-    /// The name bAllSpaces is reversed: it becomes true at the first character that is not a space.
     /// Empty or space-only text is never queued.
     /// </summary>
     private void onLocalPlayerSay(string text)
@@ -192,17 +191,17 @@ public class NetGame
             return;
         }
 
-        bool bAllSpaces = false;
+        bool bHasNonSpace = false;
         for(int i = 0; i < text.Length; i++)
         {
             if(text[i] != ' ')
             {
-                bAllSpaces = true;
+                bHasNonSpace = true;
                 break;
             }
         }
 
-        if(!bAllSpaces)
+        if(!bHasNonSpace)
         {
             return;
         }
@@ -226,7 +225,7 @@ public class NetGame
         state = NetGameState.Connecting;
 
         // A fresh seed per connect, so a reconnect is seen as a new client session.
-        randomSeed = ra.Next();
+        randomSeed = seedRandom.Next();
     }
 
     /// <summary>
@@ -341,9 +340,9 @@ public class NetGame
         System_HUD.singleton.uiHud.UpdatePlayerNumTeam(redsAlive, redsTot, bluesAlive, bluesTot);
     }
 
-	private void updateAliveNumberZombie(int zombiesAlive, int zombiesTot, int survirorsAlive, int survirorsTot)
+	private void updateAliveNumberZombie(int zombiesAlive, int zombiesTot, int survivorsAlive, int survivorsTot)
 	{
-		System_HUD.singleton.uiHud.UpdatePlayerNumZombie(zombiesAlive, zombiesTot, survirorsAlive, survirorsTot);
+		System_HUD.singleton.uiHud.UpdatePlayerNumZombie(zombiesAlive, zombiesTot, survivorsAlive, survivorsTot);
 	}
 
     /// <summary>
@@ -366,19 +365,19 @@ public class NetGame
         eventsQueue.addEvent_RequestRespawnAtPos(pos);
     }
 
-    internal void onCharacterHitCharacter(Character s, Character o, int dmg)
+    internal void onCharacterHitCharacter(Character attacker, Character victim, int dmg)
     {
-        if (s != localPlayer)
+        if (attacker != localPlayer)
         {
             return;
         }
 
-        if (s == o)
+        if (attacker == victim)
         {
             return;
         }
 
-        eventsQueue.addEvent_HitPlayer(o.getNetClientId(), dmg);
+        eventsQueue.addEvent_HitPlayer(victim.getNetClientId(), dmg);
     }
 
     /// <summary>
@@ -410,14 +409,14 @@ public class NetGame
         sendPackets_Connecting();
     }
 
-    public void onLocalPlayerDeathDropItems(ItemOnList[] l)
+    public void onLocalPlayerDeathDropItems(ItemOnList[] items)
     {
         if(state != NetGameState.Playing)
         {
             return;
         }
 
-        eventsQueue.addEvent_ClientSpawnItemsList(clientID, l);
+        eventsQueue.addEvent_ClientSpawnItemsList(clientID, items);
     }
 
     private NetPlayer findFirstNetPlayerWithoutNameSet()
@@ -456,12 +455,12 @@ public class NetGame
             return;
         }
 
-        NetPlayer findMe = this.findFirstNetPlayerWithoutNameSet();
-        if (findMe != null)
+        NetPlayer unnamedPlayer = this.findFirstNetPlayerWithoutNameSet();
+        if (unnamedPlayer != null)
         {
             if (!this.eventsQueue.hasPendingEventOfType((int)ClientEvent.CE_RequestClientName))
             {
-                eventsQueue.addEvent_RequestClientName(findMe.playerID);
+                eventsQueue.addEvent_RequestClientName(unnamedPlayer.playerID);
             }
         }
     }
@@ -510,7 +509,7 @@ public class NetGame
         }
 
         timeSinceLastServerPacket += Time.deltaTime;
-        timeSinceNextPacket -= Time.deltaTime;
+        timeUntilNextPacket -= Time.deltaTime;
         delayUntilNext_every5seconds -= Time.deltaTime;
         
         if(delayUntilNext_every5seconds < 0)
@@ -558,19 +557,17 @@ public class NetGame
 
     internal void onBoxOpened(BoxOfItems b)
     {
-        int bIndex = b.netBoxID;
-
-        eventsQueue.addEvent_GetBoxContents(bIndex);
+        eventsQueue.addEvent_GetBoxContents(b.netBoxID);
     }
 
-    internal void onLocalPlayerTryTakeItemFromChest(BoxOfItems b, ItemType t, int ccount)
+    internal void onLocalPlayerTryTakeItemFromChest(BoxOfItems b, ItemType t, int count)
     {
-        eventsQueue.addEvent_TryToTakeItemFromChest(b.netBoxID, t, ccount);
+        eventsQueue.addEvent_TryToTakeItemFromChest(b.netBoxID, t, count);
     }
 
-    internal void onLocalPlayerTryAddItemToChest(BoxOfItems b, ItemType t, int ccount)
+    internal void onLocalPlayerTryAddItemToChest(BoxOfItems b, ItemType t, int count)
     {
-        eventsQueue.addEvent_TryToAddItemToChest(b.netBoxID, t, ccount);
+        eventsQueue.addEvent_TryToAddItemToChest(b.netBoxID, t, count);
     }
 
     internal static string getGameStageString()
@@ -745,15 +742,15 @@ public class NetGame
         bw.Write(totalSyncedByMe);
         for (int i = 0; i < totalSyncedByMe; i++)
         {
-            NetPhysObj spawnedGO = syncedByMe[i];
-            Transform tx = spawnedGO.transform;
+            NetPhysObj physObj = syncedByMe[i];
+            Transform tx = physObj.transform;
             Vector3 pos = tx.position;
             Vector3 euAngles = tx.eulerAngles;
-            bw.Write((UInt16)spawnedGO.netPhysID);
+            bw.Write((UInt16)physObj.netPhysID);
             BinaryUtils.writeHalfVec(bw, pos);
             BinaryUtils.writeHalfVec(bw, euAngles);
-            BinaryUtils.writeHalfVec(bw, spawnedGO.rb.velocity);
-            BinaryUtils.writeHalfVec(bw, spawnedGO.rb.angularVelocity);
+            BinaryUtils.writeHalfVec(bw, physObj.rb.velocity);
+            BinaryUtils.writeHalfVec(bw, physObj.rb.angularVelocity);
         }
     }
 
@@ -838,10 +835,10 @@ public class NetGame
     {
         for(int i = 0; i < allPhysObjs.Count; i++)
         {
-            NetPhysObj np = allPhysObjs[i];
-            if(np.netPhysID == netPhysID)
+            NetPhysObj physObj = allPhysObjs[i];
+            if(physObj.netPhysID == netPhysID)
             {
-                return np;
+                return physObj;
             }
         }
 
@@ -969,12 +966,12 @@ public class NetGame
             }
 
             int totalPlayers = br.ReadUInt16();
-            int eventIndex = br.ReadUInt16();
+            int ackedClientEvent = br.ReadUInt16();
             serverState = (ServerState)br.ReadByte();
 
             // The server's echo of our highest received client event. Events up to that index are
             // dropped from the outgoing queue.
-            this.eventsQueue.onEventAcked(eventIndex);  // the event will no longer be relayed in events list
+            this.eventsQueue.onEventAcked(ackedClientEvent);  // the event will no longer be relayed in events list
 
             // The server holds local health, so the local value is overwritten whenever they
             // differ. Death is triggered from here at zero or below.
@@ -995,7 +992,7 @@ public class NetGame
                 }
             }
 
-            int playersTotal = br.ReadByte();
+            int listedPlayers = br.ReadByte();
             // Every remote player is marked first, and each one listed below is unmarked. Anyone
             // the server no longer sends is destroyed by removePlayersMarkedForDelete at the end
             // of the parse.
@@ -1004,9 +1001,9 @@ public class NetGame
                 netPlayers[i].bMarkedForDelete = true;
             }
 
-            playersInfoStr = "[" + playersTotal + " players]";
+            playersInfoStr = "[" + listedPlayers + " players]";
 
-            for (int i = 0; i < playersTotal; i++)
+            for (int i = 0; i < listedPlayers; i++)
             {
                 // Each player record is at least 14 bytes: id 2, three half-float positions 6,
                 // pitch and yaw 1 each, weapon 1, flags 2, health 1. A vehicle adds 5 bytes, plus
@@ -1113,22 +1110,22 @@ public class NetGame
 
                 // Team bits: 128 Blues, 256 Reds, 4096 Zombies, 2048 Survivors. Checks run in that
                 // order and the last set bit wins; no bit means no team.
-                if ((flags & 128) != 0)
+                if ((flags & (int)PlayerFlags.PF_Blues) != 0)
                 {
                     newAITeam = AITeam.Blues;
                 }
 
-                if ((flags & 256) != 0)
+                if ((flags & (int)PlayerFlags.PF_Reds) != 0)
                 {
                     newAITeam = AITeam.Reds;
                 }
 
-                if ((flags & 4096) != 0)
+                if ((flags & (int)PlayerFlags.PF_Zombies) != 0)
                 {
                     newAITeam = AITeam.Zombies;
                 }
 
-                if ((flags & 2048) != 0)
+                if ((flags & (int)PlayerFlags.PF_Survivors) != 0)
                 {
                     newAITeam = AITeam.Survivors;
                 }
@@ -1189,8 +1186,8 @@ public class NetGame
 
             // This byte only signals whether the physics block follows. parsePhysState then reads
             // its own two counts.
-            byte totalPhysicsSynced = br.ReadByte();
-            if (totalPhysicsSynced != 0)
+            byte physStateFollows = br.ReadByte();
+            if (physStateFollows != 0)
             {
                 this.parsePhysState(br);
             }
@@ -1199,17 +1196,15 @@ public class NetGame
         }
         else if(msgType == G2C.G2C_Disconnect)
         {
-            ServerInfo previousServerInfo = chosenServer;
-
             Core.DebugLog("Disconnect packet received!");
-            string str = BinaryUtils.readStr(br);
+            string reason = BinaryUtils.readStr(br);
             state = NetGameState.Offline;
             
             clearNetGame();
 
             // "$reconnect$" sends the client back to the main menu set to connect again to the
             // same server. Any other string is shown as the menu's starting message.
-            if (str.CompareTo("$reconnect$") == 0)
+            if (reason.CompareTo("$reconnect$") == 0)
             {
                 Scene_MainMenu.bOnStartConnectTo = true;
                 Scene_MainMenu.onStartConnectTo = chosenServer;
@@ -1218,7 +1213,7 @@ public class NetGame
             }
             else
             {
-                Scene_MainMenu.startingMessage = str;
+                Scene_MainMenu.startingMessage = reason;
                 System_LoadScreen.singleton.ShowLoadScreen();
                 SceneManager.LoadScene("MainMenu");
             }
@@ -1267,8 +1262,8 @@ public class NetGame
         {
             int serverEventIndex = i + serverStartIndex;
 
-            byte theByte = br.ReadByte();
-            ServerEvent serverEvent = (ServerEvent)theByte;
+            byte eventTypeByte = br.ReadByte();
+            ServerEvent serverEvent = (ServerEvent)eventTypeByte;
 
             if(serverEvent == ServerEvent.SE_Teleport)
             {
@@ -1291,17 +1286,17 @@ public class NetGame
                     // In serverTeamSet, bit 0 means spectate on death, bit 2 means Blues and bit 1
                     // means Reds. Reds is checked last, so if both team bits are set the player
                     // ends up Red.
-                    if((serverTeamSet & (1 << 0)) > 0)
+                    if((serverTeamSet & (int)RespawnFlags.RESPAWNFLAG_SPECTATOR) > 0)
                     {
                         bSpecOnDeath = true;
                     }
 
-                    if ( (serverTeamSet & (1 << 2)) > 0)
+                    if ( (serverTeamSet & (int)RespawnFlags.RESPAWNFLAG_TEAM_BLUES) > 0)
                     {
                         PlayerCharacter.Singleton.ch.team = AITeam.Blues;
                     }
 
-                    if ( (serverTeamSet & (1 << 1)) > 0)
+                    if ( (serverTeamSet & (int)RespawnFlags.RESPAWNFLAG_TEAM_REDS) > 0)
                     {
                         PlayerCharacter.Singleton.ch.team = AITeam.Reds;
                     }
@@ -1390,7 +1385,7 @@ public class NetGame
             {
                 string killerName = BinaryUtils.readStr(br);
                 string victimName = BinaryUtils.readStr(br);
-                int bAlivePlayersAfter = br.ReadByte();
+                int alivePlayersAfter = br.ReadByte();
                 int weaponUsedId = br.ReadUInt16();
                 
                 if (serverEventIndex > lastAckedServerEvent)
@@ -1399,7 +1394,7 @@ public class NetGame
                     {
                         // The total is reused from the last SE_AlivePlayersCount, because the
                         // death event carries only the alive count.
-                        updateAliveNumber(bAlivePlayersAfter, lastTotalPlayers);
+                        updateAliveNumber(alivePlayersAfter, lastTotalPlayers);
                     }
 
                     lastAckedServerEvent = serverEventIndex;
@@ -1425,12 +1420,12 @@ public class NetGame
             else if (serverEvent == ServerEvent.SE_AlivePlayersCount)
             {
                 byte currentAlive = br.ReadByte();
-                byte lastAlive = br.ReadByte();
+                byte currentTotal = br.ReadByte();
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    updateAliveNumber(currentAlive, lastAlive);
+                    updateAliveNumber(currentAlive, currentTotal);
                 }
             }
             else if (serverEvent == ServerEvent.SE_YouHaveBeenZombified )
@@ -1458,22 +1453,22 @@ public class NetGame
             }
             else if(serverEvent == ServerEvent.SE_NotifPlayerSuicide)
             {
-                string objectName = BinaryUtils.readStr(br);
+                string playerName = BinaryUtils.readStr(br);
 
                 if(serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    System_HUD.singleton.TriggerKillNotifcation_Custom("Player " + objectName + " commited suicide.");
+                    System_HUD.singleton.TriggerKillNotifcation_Custom("Player " + playerName + " commited suicide.");
                 }
             }
             else if (serverEvent == ServerEvent.SE_NotifPlayerKilledForInactivity)
             {
-                string objectName = BinaryUtils.readStr(br);
+                string playerName = BinaryUtils.readStr(br);
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    System_HUD.singleton.TriggerKillNotifcation_Custom("Player " + objectName + " has been killed by System for inactivity.");
+                    System_HUD.singleton.TriggerKillNotifcation_Custom("Player " + playerName + " has been killed by System for inactivity.");
                 }
             }
             else if(serverEvent == ServerEvent.SE_RequestRespawnPosForTeam)
@@ -1530,7 +1525,7 @@ public class NetGame
             else if(serverEvent == ServerEvent.SE_AddItem)
             {
                 ItemType itemType = (ItemType)br.ReadByte();
-                int count = (int)br.ReadUInt16();
+                int count = br.ReadUInt16();
                 if(serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
@@ -1583,7 +1578,7 @@ public class NetGame
             }
             else if (serverEvent == ServerEvent.SE_BoxContents)
             {
-                int netbID = br.ReadUInt16();
+                int netBoxID = br.ReadUInt16();
                 int count = br.ReadByte();
                 // The slot list is built even when the event is old, so that all count * 4 payload
                 // bytes are consumed.
@@ -1603,7 +1598,7 @@ public class NetGame
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    BoxOfItems b = BoxOfItems.findBoxForID(netbID);
+                    BoxOfItems b = BoxOfItems.findBoxForID(netBoxID);
                     b.setContents(slots);
                 }
             }
@@ -1661,84 +1656,84 @@ public class NetGame
             }
             else if(serverEvent == ServerEvent.SE_StopSpecialMode)
             {
-                int serverFlags = br.ReadByte();
+                int modeCode = br.ReadByte();
 
                 if(serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
 
-                    PlayerCharacter ch = PlayerCharacter.Singleton;
-                    if(ch != null)
+                    PlayerCharacter player = PlayerCharacter.Singleton;
+                    if(player != null)
                     {
-                        // serverFlags picks one mode to stop: 1 flying, 2 speed, 3 jump, 4
+                        // modeCode picks one mode to stop: 1 flying, 2 speed, 3 jump, 4
                         // invisible. 5 stops all four.
-                        if (serverFlags == 1)
+                        if (modeCode == 1)
                         {
-                            ch.ch.stopFlyingMode();
+                            player.ch.stopFlyingMode();
                         }
 
-                        if (serverFlags == 2)
+                        if (modeCode == 2)
                         {
-                            ch.ch.stopSpeedMode();
+                            player.ch.stopSpeedMode();
                         }
 
-                        if (serverFlags == 3)
+                        if (modeCode == 3)
                         {
-                            ch.ch.stopJumpMode();
+                            player.ch.stopJumpMode();
                         }
 
-                        if (serverFlags == 4)
+                        if (modeCode == 4)
                         {
-                            ch.ch.stopInvisibleMode();
+                            player.ch.stopInvisibleMode();
                         }
 
-                        if (serverFlags == 5)
+                        if (modeCode == 5)
                         {
-                            ch.ch.stopFlyingMode();
-                            ch.ch.stopSpeedMode();
-                            ch.ch.stopJumpMode();
-                            ch.ch.stopInvisibleMode();
+                            player.ch.stopFlyingMode();
+                            player.ch.stopSpeedMode();
+                            player.ch.stopJumpMode();
+                            player.ch.stopInvisibleMode();
                         }
                     }
                 }
             }
             else if (serverEvent == ServerEvent.SE_EnableSpecialMode)
             {
-                int serverFlags = br.ReadByte();
+                int modeCode = br.ReadByte();
                 float plusMinutes = br.ReadSingle();
                 // Same mode codes as SE_StopSpecialMode. plusMinutes is passed unchanged to every
                 // enable call.
                 if (serverEventIndex > lastAckedServerEvent)
                 {
-                    PlayerCharacter ch = PlayerCharacter.Singleton;
-                    if (ch != null)
+                    PlayerCharacter player = PlayerCharacter.Singleton;
+                    if (player != null)
                     {
-                        if(serverFlags == 1)
+                        if(modeCode == 1)
                         {
-                            ch.ch.enableFlyingMode(plusMinutes);
+                            player.ch.enableFlyingMode(plusMinutes);
                         }
 
-                        if (serverFlags == 2)
+                        if (modeCode == 2)
                         {
-                            ch.ch.enableSuperSpeedMode(plusMinutes);
+                            player.ch.enableSuperSpeedMode(plusMinutes);
                         }
 
-                        if (serverFlags == 3)
+                        if (modeCode == 3)
                         {
-                            ch.ch.enableSuperJumpMode(plusMinutes);
+                            player.ch.enableSuperJumpMode(plusMinutes);
                         }
 
-                        if (serverFlags == 4)
+                        if (modeCode == 4)
                         {
-                            ch.ch.enableInvisibleMode(plusMinutes);
+                            player.ch.enableInvisibleMode(plusMinutes);
                         }
 
-                        if (serverFlags == 5)
+                        if (modeCode == 5)
                         {
-                            ch.ch.enableFlyingMode(plusMinutes);
-                            ch.ch.enableSuperSpeedMode(plusMinutes);
-                            ch.ch.enableSuperJumpMode(plusMinutes);
-                            ch.ch.enableInvisibleMode(plusMinutes);
+                            player.ch.enableFlyingMode(plusMinutes);
+                            player.ch.enableSuperSpeedMode(plusMinutes);
+                            player.ch.enableSuperJumpMode(plusMinutes);
+                            player.ch.enableInvisibleMode(plusMinutes);
                         }
                     }
 
@@ -1767,7 +1762,7 @@ public class NetGame
             else if (serverEvent == ServerEvent.SE_SpawnItem)
             {
                 int item_table_id = br.ReadUInt16();
-                int itemType = (int)br.ReadByte();
+                int itemType = br.ReadByte();
                 int count = br.ReadUInt16();
                 float x = br.ReadSingle();
                 float y = br.ReadSingle();
@@ -1828,14 +1823,14 @@ public class NetGame
             }
             else if (serverEvent == ServerEvent.SE_Door_Close)
             {
-                int itemID = br.ReadUInt16();
-                Core.DebugLog("parsePendingServerEvents: SE_Door_Close - " + itemID + "!");
+                int doorID = br.ReadUInt16();
+                Core.DebugLog("parsePendingServerEvents: SE_Door_Close - " + doorID + "!");
                
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
 
-                    Door foundDoor = Door.findDoorForID(itemID);
+                    Door foundDoor = Door.findDoorForID(doorID);
                     if(foundDoor != null)
                     {
                         foundDoor.startClosing();
@@ -1844,15 +1839,15 @@ public class NetGame
             }
             else if (serverEvent == ServerEvent.SE_Door_Open)
             {
-                int itemID = br.ReadUInt16();
-                Core.DebugLog("parsePendingServerEvents: SE_Door_Open - " + itemID + "!");
+                int doorID = br.ReadUInt16();
+                Core.DebugLog("parsePendingServerEvents: SE_Door_Open - " + doorID + "!");
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
 
                     
-                    Door foundDoor = Door.findDoorForID(itemID);
+                    Door foundDoor = Door.findDoorForID(doorID);
                     if (foundDoor != null)
                     {
                         foundDoor.startOpening();
@@ -1890,12 +1885,12 @@ public class NetGame
             }
             else if(serverEvent == ServerEvent.SE_RemoveTurret)
             {
-                int itemID = br.ReadUInt16();
+                int turretID = br.ReadUInt16();
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    Turret toRemove = Turret.findByNetTurretID(itemID);
+                    Turret toRemove = Turret.findByNetTurretID(turretID);
                     if (toRemove != null)
                     {
                         if(toRemove.owner != null)
@@ -1919,9 +1914,9 @@ public class NetGame
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
-                    ItemType turIt = (ItemType)itemType;
+                    ItemType turretItemType = (ItemType)itemType;
                     
-                    netSpawnTurret(item_table_id, turIt, x, y, z, rot);
+                    netSpawnTurret(item_table_id, turretItemType, x, y, z, rot);
 
                     lastAckedServerEvent = serverEventIndex;
                 }
@@ -1938,8 +1933,8 @@ public class NetGame
 
                 if (serverEventIndex > lastAckedServerEvent)
                 {
-                    ItemType turIt = (ItemType)itemType;
-                    netSpawnVehicle(item_table_id, turIt, x, y, z, yaw, turretYaw);
+                    ItemType vehicleItemType = (ItemType)itemType;
+                    netSpawnVehicle(item_table_id, vehicleItemType, x, y, z, yaw, turretYaw);
 
                     lastAckedServerEvent = serverEventIndex;
                 }
@@ -2073,13 +2068,13 @@ public class NetGame
                     }
                     else
                     {
-                        CharacterAddons addThem = npPlayer.ch.GetComponent<CharacterAddons>();
-                        if(addThem != null)
+                        CharacterAddons addons = npPlayer.ch.GetComponent<CharacterAddons>();
+                        if(addons != null)
                         {
-                            addThem.setAddon(0, addon_0, System_Main.ClothColorIdToColor(addon_color_0));
-                            addThem.setAddon(1, addon_1, System_Main.ClothColorIdToColor(addon_color_1));
-                            addThem.setAddon(2, addon_2, System_Main.ClothColorIdToColor(addon_color_2));
-                            addThem.setAddon(3, addon_3, System_Main.ClothColorIdToColor(addon_color_3));
+                            addons.setAddon(0, addon_0, System_Main.ClothColorIdToColor(addon_color_0));
+                            addons.setAddon(1, addon_1, System_Main.ClothColorIdToColor(addon_color_1));
+                            addons.setAddon(2, addon_2, System_Main.ClothColorIdToColor(addon_color_2));
+                            addons.setAddon(3, addon_3, System_Main.ClothColorIdToColor(addon_color_3));
 
                             // skin index
                             npPlayer.ch.SetSkin(skinIndex);
@@ -2098,8 +2093,8 @@ public class NetGame
             {
 
                 UnityEngine.Debug.Log("PHYS SPAWN RECEIVED");
-                int item_table_id = br.ReadUInt16();
-                int modelID = (int)br.ReadByte();
+                int netPhysID = br.ReadUInt16();
+                int modelID = br.ReadByte();
                 float x = BinaryUtils.readHalf(br);
                 float y = BinaryUtils.readHalf(br);
                 float z = BinaryUtils.readHalf(br);
@@ -2121,7 +2116,7 @@ public class NetGame
                 if (serverEventIndex > lastAckedServerEvent)
                 {
                     lastAckedServerEvent = serverEventIndex;
-                    netSpawnPhys(item_table_id, modelID, x, y, z, newPitch, newYaw, newRoll);
+                    netSpawnPhys(netPhysID, modelID, x, y, z, newPitch, newYaw, newRoll);
                 }
             }
             else if (serverEvent == ServerEvent.SE_SetPlayerSkinBlocky)
@@ -2143,12 +2138,12 @@ public class NetGame
                     }
                     else
                     {
-                        BlockyCharacter bkThem = npPlayer.ch.GetComponent<BlockyCharacter>();
-                        if (bkThem != null)
+                        BlockyCharacter blockyChar = npPlayer.ch.GetComponent<BlockyCharacter>();
+                        if (blockyChar != null)
                         {
-                            bkThem.SetModel(modelID);
+                            blockyChar.SetModel(modelID);
                             Color skinColor = System_Main.SkinColorIdToColor(skinColorId);
-                            bkThem.SetSkinColor(skinColor);
+                            blockyChar.SetSkinColor(skinColor);
                             npPlayer.makeSureThatTeamGameSkinIsSet();
                         }
                         else
@@ -2180,18 +2175,18 @@ public class NetGame
                     }
                     else
                     {
-                        CharacterClothes sbrThem = npPlayer.ch.GetComponent<CharacterClothes>();
-                        if (sbrThem != null)
+                        CharacterClothes clothes = npPlayer.ch.GetComponent<CharacterClothes>();
+                        if (clothes != null)
                         {
-                            sbrThem.setLegs(legsClothIndex);
-                            sbrThem.setShirt(shirtClothIndex);
-                            sbrThem.setShoes(shoesClothIndex);
+                            clothes.setLegs(legsClothIndex);
+                            clothes.setShirt(shirtClothIndex);
+                            clothes.setShoes(shoesClothIndex);
 
                             int legsColorIndex = System_Main.GetLegsClothColorIdFromTorsoAndLegsClothIdByte(legsAndClothColorIdEncoded);
                             int shirtColorIndex = System_Main.GetTorsoClothColorIdFromTorsoAndLegsClothIdByte(legsAndClothColorIdEncoded);
 
-                            sbrThem.setLegsColor(System_Main.ClothColorIdToColor(legsColorIndex));
-                            sbrThem.setShirtColor(System_Main.ClothColorIdToColor(shirtColorIndex));
+                            clothes.setLegsColor(System_Main.ClothColorIdToColor(legsColorIndex));
+                            clothes.setShirtColor(System_Main.ClothColorIdToColor(shirtColorIndex));
 
                             npPlayer.makeSureThatTeamGameSkinIsSet();
                         }
@@ -2206,7 +2201,7 @@ public class NetGame
             {
                 // An unknown event type throws, because its payload length is unknown and nothing
                 // after it could be read reliably.
-                string errMsg = "[parsePendingServerEvents] Unknown Event type " + serverEvent + " (" + theByte + ") at pos " + br.BaseStream.Position + " of " + br.BaseStream.Length + playersInfoStr;
+                string errMsg = "[parsePendingServerEvents] Unknown Event type " + serverEvent + " (" + eventTypeByte + ") at pos " + br.BaseStream.Position + " of " + br.BaseStream.Length + playersInfoStr;
                 Core.DebugLog(errMsg);
                 throw new System.Exception(errMsg);
             }
@@ -2253,23 +2248,23 @@ public class NetGame
     /// </summary>
     private void netSpawnTurret(int netTurIndex, ItemType it, float x, float y, float z, float rot)
     {
-        Turret ti = WeaponManager.instantiateTurret(it);
-        ti.transform.position = new Vector3(x, y, z);
-        ti.dropToFloor();
-        ti.netTurretID = netTurIndex;
+        Turret turret = WeaponManager.instantiateTurret(it);
+        turret.transform.position = new Vector3(x, y, z);
+        turret.dropToFloor();
+        turret.netTurretID = netTurIndex;
     }
 
-    private void setMultiplayerVehiclesEnabled(bool newB)
+    private void setMultiplayerVehiclesEnabled(bool enabled)
     {
-        bVehiclesEnabled = newB;
+        bVehiclesEnabled = enabled;
     }
 
     // C2S packets
     public void sendPackets_Connecting()
     {
-        if (timeSinceNextPacket > 0)
+        if (timeUntilNextPacket > 0)
             return;
-        timeSinceNextPacket = 0.25f;
+        timeUntilNextPacket = 0.25f;
         System.IO.MemoryStream ms = new System.IO.MemoryStream();
         System.IO.BinaryWriter bw = new System.IO.BinaryWriter(ms);
 
@@ -2279,7 +2274,7 @@ public class NetGame
         // A random value chosen per connection attempt. Every later packet repeats it so the
         // server can match packets to this client.
         bw.Write(randomSeed);
-        byte cliVersion = (byte)5; // V1.5
+        byte cliVersion = 5; // V1.5
         bw.Write(cliVersion);
         bw.Write((byte)Application.platform);
         bw.Write((byte)Application.systemLanguage);
@@ -2354,12 +2349,11 @@ public class NetGame
         bw.Write((byte)SystemInfo.batteryStatus);
         bw.Write(SystemInfo.systemMemorySize);
         bw.Write(SystemInfo.processorFrequency);
-        bw.Write((float)SystemInfo.batteryLevel);
+        bw.Write(SystemInfo.batteryLevel);
         bw.Write(SystemInfo.maxTextureSize);
         bw.Write(SystemInfo.maxCubemapSize);
 
-        int goldStart = System_Gold.GetGold();
-        bw.Write(goldStart);
+        bw.Write(System_Gold.GetGold());
         bw.Write(SystemInfo.graphicsMemorySize);
     }
 
@@ -2395,13 +2389,13 @@ public class NetGame
 
     public void sendPackets_Disconnecting()
     {
-        if (timeSinceNextPacket > 0f)
+        if (timeUntilNextPacket > 0f)
         {
             return;
         }
 
         forceSendPacketDisconnectMe();
-        timeSinceNextPacket = 0.25f;
+        timeUntilNextPacket = 0.25f;
     }
 
     /// <summary>
@@ -2410,17 +2404,17 @@ public class NetGame
     /// </summary>
     public int getPlayerWeaponNetID()
     {
-        int curIndex;
+        int weaponNetID;
         if (localPlayer.getNextWeaponID() != -1)
         {
-            curIndex = localPlayer.getNextWeaponID() + 1;
+            weaponNetID = localPlayer.getNextWeaponID() + 1;
         }
         else
         {
-            curIndex = localPlayer.getCurWeaponID() + 1;
+            weaponNetID = localPlayer.getCurWeaponID() + 1;
         }
 
-        return curIndex;
+        return weaponNetID;
     }
 
     /// <summary>
@@ -2430,12 +2424,12 @@ public class NetGame
     /// </summary>
     public void sendPackets_Playing()
     {
-        if (timeSinceNextPacket > 0f)
+        if (timeUntilNextPacket > 0f)
         {
             return;
         }
 
-        timeSinceNextPacket = 0.125f;
+        timeUntilNextPacket = 0.125f;
         
         System.IO.MemoryStream ms = new System.IO.MemoryStream();
         System.IO.BinaryWriter bw = new System.IO.BinaryWriter(ms);
@@ -2453,25 +2447,25 @@ public class NetGame
 
         UInt16 flags;
 
-        Vehicle isUsingVehicle = null;
+        Vehicle usedVehicle = null;
 
         if (localPlayer != null)
         {
-            isUsingVehicle = localPlayer.currentVehicle;
-            if (isUsingVehicle != null)
+            usedVehicle = localPlayer.currentVehicle;
+            if (usedVehicle != null)
             {
                 // In a vehicle, the position sent is the vehicle's, not the seated character's.
-                Vector3 posOfPlayer = isUsingVehicle.transform.position;
-                bw.Write((float)posOfPlayer.x);
-                bw.Write((float)posOfPlayer.y);
-                bw.Write((float)posOfPlayer.z);
+                Vector3 posOfPlayer = usedVehicle.transform.position;
+                bw.Write(posOfPlayer.x);
+                bw.Write(posOfPlayer.y);
+                bw.Write(posOfPlayer.z);
             }
             else
             {
                 Vector3 posOfPlayer = localPlayer.transform.position;
-                bw.Write((float)posOfPlayer.x);
-                bw.Write((float)posOfPlayer.y);
-                bw.Write((float)posOfPlayer.z);
+                bw.Write(posOfPlayer.x);
+                bw.Write(posOfPlayer.y);
+                bw.Write(posOfPlayer.z);
             }
             Vector3 angles = localPlayer.transform.eulerAngles;
             CharacterInput inp = localPlayer.GetComponent<CharacterInput>();
@@ -2479,17 +2473,17 @@ public class NetGame
             BinaryUtils.writeAngle360AsByte(bw, angles.y);
            
 
-            if (isUsingVehicle == null)
+            if (usedVehicle == null)
             {
-                int curIndex = getPlayerWeaponNetID();
+                int weaponNetID = getPlayerWeaponNetID();
                 // The weapon goes out as a byte holding index + 1. Values of 250 and above are
                 // refused rather than wrapped, so the largest index sent is 248.
-                if (curIndex >= 250)
+                if (weaponNetID >= 250)
                 {
                     throw new System.Exception("Cur weapon ID must fit into 8 bits. Update protocol or remove some weapons from game.");
                 }
 
-                bw.Write((byte)curIndex);
+                bw.Write((byte)weaponNetID);
             }
             else
             {
@@ -2505,10 +2499,10 @@ public class NetGame
             if (localPlayer.isAttackHeld()) flags |= (UInt16)GenericStateFlags.IS_FIRING;
             if (localPlayer.wpState == CharWeaponState.Reload) flags |= (UInt16)GenericStateFlags.IS_RELOADING;
 
-            if (isUsingVehicle != null)
+            if (usedVehicle != null)
             {
                 flags |= (UInt16)GenericStateFlags.IN_VEHICLE;
-                if (isUsingVehicle.isArmed())
+                if (usedVehicle.isArmed())
                 {
                     flags |= (UInt16)GenericStateFlags.TURRET_ON_VEHICLE_ATTACKED;
                 }
@@ -2535,7 +2529,7 @@ public class NetGame
         // Set outside the player block, so the respawn toggle is reported even with no local
         // character.
         if (bRespawnPingPong) flags |= (UInt16)GenericStateFlags.RESPAWN_PINGPONG;
-        bw.Write((UInt16)flags);
+        bw.Write(flags);
         // Acks the highest server event applied. The server can then stop resending events up to
         // this index.
         bw.Write((UInt16)lastAckedServerEvent);
@@ -2544,15 +2538,15 @@ public class NetGame
         // only when IN_VEHICLE is set, and the turret angle only with TURRET_ON_VEHICLE_ATTACKED.
         if ((flags & (int)GenericStateFlags.IN_VEHICLE) != 0)
         {
-            bw.Write((UInt16)isUsingVehicle.networkedID);
-            Vector3 vehicleAngles = isUsingVehicle.transform.eulerAngles;
+            bw.Write((UInt16)usedVehicle.networkedID);
+            Vector3 vehicleAngles = usedVehicle.transform.eulerAngles;
             BinaryUtils.writeAngle360AsByte(bw, vehicleAngles.x);
             BinaryUtils.writeAngle360AsByte(bw, vehicleAngles.y);
             BinaryUtils.writeAngle360AsByte(bw, vehicleAngles.z);
 
             if ((flags & (int)GenericStateFlags.TURRET_ON_VEHICLE_ATTACKED) != 0)
             {
-                BinaryUtils.writeAngle360AsByte(bw, isUsingVehicle.targetTurretRot);
+                BinaryUtils.writeAngle360AsByte(bw, usedVehicle.targetTurretRot);
             }
         }
 
