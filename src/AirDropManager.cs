@@ -60,12 +60,12 @@ public class AirDropManager : MonoBehaviour
 		Vector3 startPos = target + offsetFromTarget;
 		// Height offset runs from -20 to +19 around the base height; e.g. startTime 1 gives 123 %
 		// 40 = 3, so the plane flies 17 below base.
-		int heightOffset = startTime * 123 % 40;
-		if (heightOffset < 0)
+		int heightRoll = startTime * 123 % 40;
+		if (heightRoll < 0)
 		{
-			heightOffset = -heightOffset;
+			heightRoll = -heightRoll;
 		}
-		startPos.y = baseHeight + (float)(heightOffset - this.planeHeightVariation);
+		startPos.y = baseHeight + (float)(heightRoll - this.planeHeightVariation);
 		// The plane faces the target, so it flies straight over it.
 		Vector3 heading = -offsetFromTarget.normalized;
 		plane.transform.position = startPos;
