@@ -1420,7 +1420,7 @@ public class BuildSystem : MonoBehaviour {
             return;
         }
         Buildable placingBuildable = this.tempObject.GetComponent<Buildable> ();
-        // The 0.5 second cooldown matches build_cooldown and is counted down in Update.
+        // The cooldown is counted down in Update.
         if (this.cooldownLeft <= 0f) {
             if (this.tempObject.active) {
                 if (PlayerCharacter.Singleton.canBuy (placingBuildable)) {
